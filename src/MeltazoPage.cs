@@ -1,0 +1,25 @@
+using System;
+using System.Windows.Controls;
+
+namespace Meltazo
+{
+	public class MeltazoPage : Page
+	{
+		public virtual void UnloadPage()
+		{
+		}
+		public virtual void StopActivities()
+		{
+		}
+		public virtual void ResetPage(Boolean AUpdateNow)
+		{
+		}
+		public virtual void ResetDeviceInfo()
+		{
+		}
+		public virtual void UpdateFeature(MeltazoGroupID AGroupID, MeltazoControlID AID, 
+			Boolean AUpdateNow)
+		{
+		}
+	}
+}

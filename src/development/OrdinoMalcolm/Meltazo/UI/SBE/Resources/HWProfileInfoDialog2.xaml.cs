@@ -1,0 +1,56 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace Meltazo
+{
+    /// <summary>
+    /// Interaction logic for HWProfileInfoDialog2.xaml
+    /// </summary>
+    public partial class HWProfileInfoDialog2 : Window
+    {
+        public HWProfileInfoDialog2()
+        {
+            InitializeComponent();
+        }
+
+        public void ShowDialogWithInfo(uint AProfileIndex)
+        {
+            switch (AProfileIndex)
+            {
+                case 2:
+                    rbtnInfoMusic.IsChecked = true;
+                    break;
+                case 1:
+                    rbtnInfoMovie.IsChecked = true;
+                    break;
+                case 3:
+                    rbtnInfoGame.IsChecked = true;
+                    break;
+            }
+            this.ShowDialog();
+        }
+
+        private void HWProfileInfo2Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            lblInfoMusic.Content = MalcolmHWProfileUtil.GetHWProfileName(2).ToUpper();
+            lblInfoMovie.Content = MalcolmHWProfileUtil.GetHWProfileName(1).ToUpper();
+            lblInfoGame.Content = MalcolmHWProfileUtil.GetHWProfileName(3).ToUpper();
+        }
+
+        private void gridHWProfileInfo_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+            e.Handled = true;
+        }
+
+        private void HWProfileInfo2Window_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+            Close();
+        }
+
+        private void btnClose_Click(object sender, RoutedEventArgs e)
+        {
+            Close();
+        }
+    }
+}
