@@ -8,7 +8,7 @@ namespace Meltazo
 	/// <summary>
 	/// Interaction logic for CrystalVoice Demo page
 	/// </summary>
-	public partial class CrystalVoiceDemoPage : MeltazoPage
+	public partial class CrystalVoiceDemoPage : MalcolmPage
 	{
 		const string CVDemoFX = "CrystalVoice - FX enabled.wma";
 		const string CVDemoSV = "CrystalVoice - SVM enabled.wma";

@@ -3,7 +3,7 @@ using System.Windows.Controls;
 
 namespace Meltazo
 {
-	public class MeltazoPage : Page
+	public class MalcolmPage : Page
 	{
 		public virtual void UnloadPage()
 		{
@@ -17,7 +17,7 @@ namespace Meltazo
 		public virtual void ResetDeviceInfo()
 		{
 		}
-		public virtual void UpdateFeature(MeltazoGroupID AGroupID, MeltazoControlID AID, 
+		public virtual void UpdateFeature(MalcolmGroupID AGroupID, MalcolmControlID AID, 
 			Boolean AUpdateNow)
 		{
 		}

@@ -5,7 +5,7 @@ using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Collections.Generic;
 
-using static CTSoundCore;
+using CTSoundCore;
 
 
 namespace Meltazo

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Effects;
 using System.Windows.Media.Animation;
-using Interop.CTSndCr;
+using CTSoundCore;
 
 namespace Meltazo
 {

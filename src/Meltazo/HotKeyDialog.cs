@@ -25,7 +25,7 @@ namespace Meltazo
             HotKeyObjectList = new ObservableCollection<HotKeyObject> ();
             lvHotKeyList.DataContext = HotKeyObjectList;
 
-            tboxHotKeyNote2.Text = String.Format(MeltazoUtil.GetResourceString("resStrHotKeyNote2"), MeltazoUtil.GetMenuTextRunAtStartup());
+            tboxHotKeyNote2.Text = String.Format(MalcolmUtil.GetResourceString("resStrHotKeyNote2"), MalcolmUtil.GetMenuTextRunAtStartup());
         }
 
         #region Public methods
@@ -69,7 +69,7 @@ namespace Meltazo
                 HotKeyObjectList.Add(new HotKeyObject(HotKeyObjectList.Count, new HotKeyInfo { TaskID = hkList[i].TaskID, IsEnabled = hkList[i].IsEnabled, ModifierKey = hkList[i].ModifierKey, VirtualKey = hkList[i].VirtualKey, IsRegistered = hkList[i].IsRegistered, EndpointID = hkList[i].EndpointID }));
             }
             else
-                HotKeyObjectList.Add(new HotKeyObject(HotKeyObjectList.Count, new HotKeyInfo { TaskID = HotKeyTask.ScoutModeOn, IsEnabled = true, IsRegistered = (uint)Meltazo.MeltazoLegacy.S_FALSE, EndpointID = HotKeyEndpointID }));
+                HotKeyObjectList.Add(new HotKeyObject(HotKeyObjectList.Count, new HotKeyInfo { TaskID = HotKeyTask.ScoutModeOn, IsEnabled = true, IsRegistered = (uint)Meltazo.MalcolmLegacy.S_FALSE, EndpointID = HotKeyEndpointID }));
 
             i = GetHotKeyListIndex(HotKeyTask.ScoutModeOff, hkList);
             if (i >= 0)
@@ -78,7 +78,7 @@ namespace Meltazo
                 HotKeyObjectList.Add(new HotKeyObject(HotKeyObjectList.Count, new HotKeyInfo { TaskID = hkList[i].TaskID, IsEnabled = hkList[i].IsEnabled, ModifierKey = hkList[i].ModifierKey, VirtualKey = hkList[i].VirtualKey, IsRegistered = hkList[i].IsRegistered, EndpointID = hkList[i].EndpointID }));
             }
             else
-                HotKeyObjectList.Add(new HotKeyObject(HotKeyObjectList.Count, new HotKeyInfo { TaskID = HotKeyTask.ScoutModeOff, IsEnabled = true, IsRegistered = (uint)Meltazo.MeltazoLegacy.S_FALSE, EndpointID = HotKeyEndpointID }));
+                HotKeyObjectList.Add(new HotKeyObject(HotKeyObjectList.Count, new HotKeyInfo { TaskID = HotKeyTask.ScoutModeOff, IsEnabled = true, IsRegistered = (uint)Meltazo.MalcolmLegacy.S_FALSE, EndpointID = HotKeyEndpointID }));
 
             bool b = bListAMD ? true : bListAAD;
             if (b)
@@ -121,12 +121,12 @@ namespace Meltazo
                         if (failNum == 1)
                         {
                             failstr = failstr.Remove(failstr.Length - 2);
-                            MessageBox.Show(String.Format(MeltazoUtil.GetResourceString("resStrErrHotKeyFailed"), failstr), App.AppTitle);
+                            MessageBox.Show(String.Format(MalcolmUtil.GetResourceString("resStrErrHotKeyFailed"), failstr), App.AppTitle);
                         }
                         else
                         {
                             failstr = failstr.Remove(failstr.Length - 2);
-                            MessageBox.Show(String.Format(MeltazoUtil.GetResourceString("resStrErrMoreHotKeyFailed"), failstr), App.AppTitle);
+                            MessageBox.Show(String.Format(MalcolmUtil.GetResourceString("resStrErrMoreHotKeyFailed"), failstr), App.AppTitle);
                         }
                         return false;
                     }
@@ -261,7 +261,7 @@ namespace Meltazo
 
         private void btnHotKeyUnbindAll_Click(object sender, RoutedEventArgs e)
         {
-            if (MessageBox.Show(MeltazoUtil.GetResourceString("resStrConfirmClearHotKeys"), App.AppTitle, MessageBoxButton.OKCancel) == MessageBoxResult.OK)
+            if (MessageBox.Show(MalcolmUtil.GetResourceString("resStrConfirmClearHotKeys"), App.AppTitle, MessageBoxButton.OKCancel) == MessageBoxResult.OK)
             {
                 HotKeyMgr.UnbindAllHotKey(HotKeyEndpointID);
                 RefreshHotKeyList(HotKeyEndpointID);
@@ -361,7 +361,7 @@ namespace Meltazo
                 if ((hkInfo.IsRegistered == MalConst.S_OK) || (hkInfo.IsRegistered == MalConst.S_FALSE))
                 return System.Windows.Media.Brushes.Black;
             else
-                return MeltazoUtil.GetAlertTextColor();
+                return MalcolmUtil.GetAlertTextColor();
 
             }
         }

@@ -566,7 +566,7 @@ namespace Meltazo
     public struct MixerCtrlData
     {
         public string EndpointID;
-        public Malcolm.CTMixerControl MixerSlider;
+        public Meltazo.CTMixerControl MixerSlider;
         public MixerCtrlDataType CtrlDataType;
         public IntPtr CallbackHandle;
         public IntPtr MonitoringHandle;
@@ -595,19 +595,19 @@ namespace Meltazo
         DOLBYDIGITAL_DYNAMICRANGE_MODE_NIGHT
     }
 
-    public delegate int PFNCTMFSESSIONPROC(Malcolm.CTMFSESSIONPROCMSG msgCTMFSessionProc, int lParam, int lparamUserData);
+    public delegate int PFNCTMFSESSIONPROC(Meltazo.CTMFSESSIONPROCMSG msgCTMFSessionProc, int lParam, int lparamUserData);
 
     public struct PinConfig
     {
-        public Malcolm.PinSequence Sequence;
-        public Malcolm.PinAssociation DefAssociation;
+        public Meltazo.PinSequence Sequence;
+        public Meltazo.PinAssociation DefAssociation;
         public uint Misc;
-        public Malcolm.PinColor Color;
-        public Malcolm.PinConnType ConnType;
-        public Malcolm.PinDefaultDevice DefDevice;
-        public Malcolm.PinLocation03 Location1;
-        public Malcolm.PinLocation45 Location2;
-        public Malcolm.PinConnectivity Connectivity;
+        public Meltazo.PinColor Color;
+        public Meltazo.PinConnType ConnType;
+        public Meltazo.PinDefaultDevice DefDevice;
+        public Meltazo.PinLocation03 Location1;
+        public Meltazo.PinLocation45 Location2;
+        public Meltazo.PinConnectivity Connectivity;
     }
 
     public enum PinAssociation

@@ -7,7 +7,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Controls.Primitives;
 
 // CAUTION: Update below namespace if there are changes in the HWProfile EPL project [REQUIRED]
-using ctHWProfile;
 
 namespace Meltazo
 {

@@ -1,7 +1,6 @@
 using System.Windows;
 
 
-using Malcolm.Util;
 
 namespace Meltazo
 {

@@ -15,12 +15,12 @@ namespace Meltazo
         public static extern void CoTaskMemFree([In] IntPtr ptr);
 
         private object scMgr;
-        private VellaZa.ISoundCore scCtrl = null;
+        private CTSoundCore.ISoundCore scCtrl = null;
         private EventMonitor scEventMonitor;
-        private VellaZa.IEventNotify scIEventNotify;
+        private CTSoundCore.IEventNotify scIEventNotify;
 
-        private VellaZa._etContext CurrentContext = VellaZa._etContext.ETCONTEXT_INVALID;
-        private List<VellaZa._etContext> mModeIDList = new List<VellaZa._etContext>();
+        private CTSoundCore._etContext CurrentContext = CTSoundCore._etContext.ETCONTEXT_INVALID;
+        private List<CTSoundCore._etContext> mModeIDList = new List<CTSoundCore._etContext>();
         private Hashtable mFeatureInfoList = new Hashtable();
         private EventCallbackHandler evtCallbackHandler;
         public SoundCoreCallbackHandler evtSoundCoreCallbackHandler;
@@ -37,7 +37,7 @@ namespace Meltazo
         private uint dwSupportedBTDevicePID = 0;
         private bool bCheckBTDeviceID = false;
 
-        private List<VellaZa._stEnumMultiplexOutputsItemsData> EnumMultiOutputsList = null;
+        private List<CTSoundCore._stEnumMultiplexOutputsItemsData> EnumMultiOutputsList = null;
 
         public SoundCoreObject(string ACLSID, string AEndpointID, bool ACheckBTDevice = false, uint ASupportedBTDeviceVID = 0, uint ASupportedBTDevicePID = 0)
         {
@@ -57,7 +57,7 @@ namespace Meltazo
                 if (MalcolmUtil.IsInternalTest())
                 {
                     bInternalTest = true;
-                    CurrentContext = VellaZa._etContext.ETCONTEXT_STEREO;
+                    CurrentContext = CTSoundCore._etContext.ETCONTEXT_STEREO;
                 }
                 else
                     Util.PrintDebug("Empty Endpoint ID or ClSID");
@@ -127,7 +127,7 @@ namespace Meltazo
             }
         }
 
-        public VellaZa._etContext CurrentContextID
+        public CTSoundCore._etContext CurrentContextID
         {
             get
             {
@@ -140,17 +140,17 @@ namespace Meltazo
             ReleaseComObject();
         }
 
-        bool HasContext(VellaZa._etContext AContext)
+        bool HasContext(CTSoundCore._etContext AContext)
         {
             return mModeIDList.Contains(AContext);
         }
 
-        public List<VellaZa._etContext> GetContextList()
+        public List<CTSoundCore._etContext> GetContextList()
         {
             return mModeIDList;
         }
 
-        public bool SetContext(VellaZa._etContext AContext, VellaZa._etRestoreState ARestoreState)
+        public bool SetContext(CTSoundCore._etContext AContext, CTSoundCore._etRestoreState ARestoreState)
         {
             bool bResult = false;
             if (bIsInitialized && HasContext(AContext))
@@ -168,12 +168,12 @@ namespace Meltazo
             return bResult;
         }
 
-        public bool HasFeatureID(VellaZa._etFeature AFeatureID)
+        public bool HasFeatureID(CTSoundCore._etFeature AFeatureID)
         {
             return mFeatureInfoList.ContainsKey(AFeatureID);
         }
 
-        public void RemoveFeatureInfo(VellaZa._etFeature AFeatureID)
+        public void RemoveFeatureInfo(CTSoundCore._etFeature AFeatureID)
         {
             if (mFeatureInfoList.ContainsKey(AFeatureID))
             {
@@ -191,7 +191,7 @@ namespace Meltazo
                 Guid ID = (Guid)gc.ConvertFromString(AGUID);
                 System.Type objType = System.Type.GetTypeFromCLSID(ID);
                 scMgr = System.Activator.CreateInstance(objType);
-                scCtrl = (VellaZa.ISoundCore)scMgr;
+                scCtrl = (CTSoundCore.ISoundCore)scMgr;
 
                 InitializeSoundCore();
             }
@@ -201,7 +201,7 @@ namespace Meltazo
                 if (bInternalTest)
                 {
                     Util.PrintDebug("COM initialization fail: " + e.GetType());
-                    CurrentContext = VellaZa._etContext.ETCONTEXT_STEREO;
+                    CurrentContext = CTSoundCore._etContext.ETCONTEXT_STEREO;
                 }
                 else
                 {
@@ -221,15 +221,15 @@ namespace Meltazo
 
         void InitializeSoundCore()
         {
-            VellaZa._stHardwareInfo hwInfo = new VellaZa._stHardwareInfo();
+            CTSoundCore._stHardwareInfo hwInfo = new CTSoundCore._stHardwareInfo();
 
             try
             {
                 Util.PrintDebug("Bind Hardware ID: " + EndpointID);
 
                 // Bind to physical hardware after obtained endpoint ID
-                hwInfo.infoType = VellaZa._etHardwareInfoType.ETHARDWAREINFOTYPE_ENDPOINTID;
-                hwInfo.info = new VellaZa._utInfo();
+                hwInfo.infoType = CTSoundCore._etHardwareInfoType.ETHARDWAREINFOTYPE_ENDPOINTID;
+                hwInfo.info = new CTSoundCore._utInfo();
                 hwInfo.info.endpointId = new ushort[MAX_PATH];
 
                 char[] aEndpointID = EndpointID.ToCharArray();
@@ -241,7 +241,7 @@ namespace Meltazo
 
                 // Enumerate available contexts for this device feature
                 uint contextIndex = 0;
-                VellaZa._stContextInfo contextInfo = new VellaZa._stContextInfo();
+                CTSoundCore._stContextInfo contextInfo = new CTSoundCore._stContextInfo();
 
                 while (true)
                 {
@@ -269,7 +269,7 @@ namespace Meltazo
                 {
                     scEventMonitor = new EventMonitor();
                     scEventMonitor.CallbackHandler += evtCallbackHandler;
-                    scIEventNotify = (VellaZa.IEventNotify)scMgr;
+                    scIEventNotify = (CTSoundCore.IEventNotify)scMgr;
                     scIEventNotify.RegisterEventCallback(0xFF, scEventMonitor);
                 }
                 catch
@@ -298,11 +298,11 @@ namespace Meltazo
             }
         }
 
-        bool LoadFeatureSet(VellaZa._etContext AContext, bool ASetContext)
+        bool LoadFeatureSet(CTSoundCore._etContext AContext, bool ASetContext)
         {
-            VellaZa._stContextInfo contextInfo = new VellaZa._stContextInfo();
+            CTSoundCore._stContextInfo contextInfo = new CTSoundCore._stContextInfo();
             bool bControlFeature;
-            VellaZa._stFeatureInfo featureInfo = new VellaZa._stFeatureInfo();
+            CTSoundCore._stFeatureInfo featureInfo = new CTSoundCore._stFeatureInfo();
 
             if (ASetContext && (AContext == CurrentContext)) 
                 return false;
@@ -324,7 +324,7 @@ namespace Meltazo
             {
                 // Set context if needed
                 if (ASetContext)
-                    scCtrl.SetContext(AContext, VellaZa._etRestoreState.ETRESTORESTATE_DEFAULT);
+                    scCtrl.SetContext(AContext, CTSoundCore._etRestoreState.ETRESTORESTATE_DEFAULT);
 
                 // Get context info
                 scCtrl.GetContextInfo(AContext, ref contextInfo);
@@ -374,7 +374,7 @@ namespace Meltazo
             return true;
         }
 
-        Hashtable LoadFeatureInfo(VellaZa._etFeature AFeatureID)
+        Hashtable LoadFeatureInfo(CTSoundCore._etFeature AFeatureID)
         {
             if (mFeatureInfoList.ContainsKey(AFeatureID))
             {
@@ -384,15 +384,15 @@ namespace Meltazo
                     {
                         Hashtable FeatureInfoTable = new Hashtable();
                         uint ParamIndex = 0;
-                        VellaZa._stParamInfo StoreParamInfo;
+                        CTSoundCore._stParamInfo StoreParamInfo;
 
                         while (true)
                         {
-                            StoreParamInfo = new VellaZa._stParamInfo();
+                            StoreParamInfo = new CTSoundCore._stParamInfo();
 
                             try
                             {
-                                scCtrl.EnumParams(VellaZa._etContext.ETCONTEXT_INVALID, ParamIndex, AFeatureID, ref StoreParamInfo);
+                                scCtrl.EnumParams(CTSoundCore._etContext.ETCONTEXT_INVALID, ParamIndex, AFeatureID, ref StoreParamInfo);
 
                                 Util.PrintDebug(Util.ConvertToString(StoreParamInfo.szDescription));
                                 FeatureInfoTable.Add(GetUnionParamID(StoreParamInfo.paramId), StoreParamInfo);
@@ -413,7 +413,7 @@ namespace Meltazo
                 return null;
         }
 
-        private void HandleEventCallback(VellaZa._stEventInfo AEventInfo)
+        private void HandleEventCallback(CTSoundCore._stEventInfo AEventInfo)
         {
             if (!bDeviceControlPermitted) return;
 
@@ -428,7 +428,7 @@ namespace Meltazo
 
             try
             {
-                scCtrl.SetContext(CurrentContext, VellaZa._etRestoreState.ETRESTORESTATE_FACTORY);
+                scCtrl.SetContext(CurrentContext, CTSoundCore._etRestoreState.ETRESTORESTATE_FACTORY);
                 return true;
             }
             catch
@@ -440,7 +440,7 @@ namespace Meltazo
         public bool HasMalcolmControlID(MalcolmControlID AID)
         {
             bool bResult = false;
-            VellaZa._stParam AParamID = NewParamID(AID);
+            CTSoundCore._stParam AParamID = NewParamID(AID);
             Hashtable FeatureInfoTable = LoadFeatureInfo(AParamID.featureId);
 
             if (FeatureInfoTable != null)
@@ -459,16 +459,16 @@ namespace Meltazo
             if (!bIsInitialized) 
                 return MalcolmUtil.IsInternalTest();
 
-            VellaZa._stParam AParamID = NewParamID(AID);
+            CTSoundCore._stParam AParamID = NewParamID(AID);
             return UpdateParamInfo(AParamID);
         }
 
-        bool UpdateParamInfo(VellaZa._stParam AParamID)
+        bool UpdateParamInfo(CTSoundCore._stParam AParamID)
         {
             bool bResult = false;
             Hashtable FeatureInfoTable = LoadFeatureInfo(AParamID.featureId);
             int UnionParamID;
-            VellaZa._stParamInfo AParamInfo = new VellaZa._stParamInfo();
+            CTSoundCore._stParamInfo AParamInfo = new CTSoundCore._stParamInfo();
 
             if (FeatureInfoTable != null)
             {
@@ -487,7 +487,7 @@ namespace Meltazo
             return bResult;
         }
 
-        bool GetParamInfo(VellaZa._stParam AParamID, ref VellaZa._stParamInfo AParamInfo)
+        bool GetParamInfo(CTSoundCore._stParam AParamID, ref CTSoundCore._stParamInfo AParamInfo)
         {
             bool bResult = false;
             Hashtable FeatureInfoTable = LoadFeatureInfo(AParamID.featureId);
@@ -499,7 +499,7 @@ namespace Meltazo
                 {
                     try
                     {
-                        AParamInfo = (VellaZa._stParamInfo)FeatureInfoTable[UnionParamID];
+                        AParamInfo = (CTSoundCore._stParamInfo)FeatureInfoTable[UnionParamID];
                         bResult = true;
                     }
                     catch { }
@@ -508,7 +508,7 @@ namespace Meltazo
             return bResult;
         }
 
-        bool GetParamValue(VellaZa._stParam AParamID, ref VellaZa._stParamValue AParamValue)
+        bool GetParamValue(CTSoundCore._stParam AParamID, ref CTSoundCore._stParamValue AParamValue)
         {
             if (!bIsInitialized) return false;
 
@@ -524,7 +524,7 @@ namespace Meltazo
             }
         }
 
-        bool SetParamValue(VellaZa._stParam AParamID, VellaZa._stParamValue AParamValue)
+        bool SetParamValue(CTSoundCore._stParam AParamID, CTSoundCore._stParamValue AParamValue)
         {
             if (!bIsInitialized) return false;
 
@@ -540,7 +540,7 @@ namespace Meltazo
             }
         }
 
-        bool GetParamValueEx(VellaZa._stParam AParamID, ref VellaZa._PARAM_DATA ParamData)
+        bool GetParamValueEx(CTSoundCore._stParam AParamID, ref CTSoundCore._PARAM_DATA ParamData)
         {
             if (!bIsInitialized) return false;
 
@@ -555,7 +555,7 @@ namespace Meltazo
             }
         }
 
-        bool SetParamValueEx(VellaZa._stParam AParamID, ref VellaZa._PARAM_DATA ParamData)
+        bool SetParamValueEx(CTSoundCore._stParam AParamID, ref CTSoundCore._PARAM_DATA ParamData)
         {
             if (!bIsInitialized) return false;
 
@@ -570,122 +570,122 @@ namespace Meltazo
             }
         }
 
-        int GetUnionParamID(VellaZa._stParam AParam)
+        int GetUnionParamID(CTSoundCore._stParam AParam)
         {
             switch (AParam.featureId)
             {
-                case VellaZa._etFeature.ETFEATURE_MALCOLM_CONTROL:
+                case CTSoundCore._etFeature.ETFEATURE_MALCOLM_CONTROL:
                     return (int)AParam.paramId.paramIdMalcolmDeviceControl;
 
-                case VellaZa._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL:
+                case CTSoundCore._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL:
                     return (int)AParam.paramId.paramIdProcessingControl;
 
-                case VellaZa._etFeature.ETFEATURE_SPKHP_HW_PROFILE_CONTROL:
+                case CTSoundCore._etFeature.ETFEATURE_SPKHP_HW_PROFILE_CONTROL:
                     return (int)AParam.paramId.paramIdHWProfileControl;
                 
-                case VellaZa._etFeature.ETFEATURE_PROCESSING_3DENGINE:
+                case CTSoundCore._etFeature.ETFEATURE_PROCESSING_3DENGINE:
                     return (int)AParam.paramId.paramIdCMSS3D;
                 
-                case VellaZa._etFeature.ETFEATURE_PROCESSING_DIALOGPLUS:
+                case CTSoundCore._etFeature.ETFEATURE_PROCESSING_DIALOGPLUS:
                     return (int)AParam.paramId.paramIdDialogPlus;
                 
-                case VellaZa._etFeature.ETFEATURE_PROCESSING_SMARTVOLUME:
+                case CTSoundCore._etFeature.ETFEATURE_PROCESSING_SMARTVOLUME:
                     return (int)AParam.paramId.paramIdSmartVolume;
                 
-                case VellaZa._etFeature.ETFEATURE_PROCESSING_CRYSTALIZER:
+                case CTSoundCore._etFeature.ETFEATURE_PROCESSING_CRYSTALIZER:
                     return (int)AParam.paramId.paramIdCrystalizer;
                 
-                case VellaZa._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER:
+                case CTSoundCore._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER:
                     return (int)AParam.paramId.paramIdGraphicEQ;
                 
-                case VellaZa._etFeature.ETFEATURE_PROCESSING_BASSENHANCEMENT:
+                case CTSoundCore._etFeature.ETFEATURE_PROCESSING_BASSENHANCEMENT:
                     return (int)AParam.paramId.paramIdXBass;
                 
-                case VellaZa._etFeature.ETFEATURE_PROCESSING_BASSMANAGEMENT:
+                case CTSoundCore._etFeature.ETFEATURE_PROCESSING_BASSMANAGEMENT:
                     return (int)AParam.paramId.paramIdBassManagement;
                 
-                case VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERENHANCEMENT:
+                case CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERENHANCEMENT:
                     return (int)AParam.paramId.paramIdSpeakerEnhancement;
                 
-                case VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR:
+                case CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR:
                     return (int)AParam.paramId.paramIdSpeakerCalibrator;
                 
-                case VellaZa._etFeature.ETFEATURE_PROCESSING_SIMPLESURROUND:
+                case CTSoundCore._etFeature.ETFEATURE_PROCESSING_SIMPLESURROUND:
                     return (int)AParam.paramId.paramIdSimpleSurround;
                 
-                case VellaZa._etFeature.ETFEATURE_PROCESSING_EAXENVIRONMENT:
+                case CTSoundCore._etFeature.ETFEATURE_PROCESSING_EAXENVIRONMENT:
                     return (int)AParam.paramId.paramIdEAXEnvironment;
                 
-                case VellaZa._etFeature.ETFEATURE_PROCESSING_EXBASSCONTROL:
+                case CTSoundCore._etFeature.ETFEATURE_PROCESSING_EXBASSCONTROL:
                     return (int)AParam.paramId.paramIdEAX3;
                 
-                case VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_VOICEFX:
+                case CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_VOICEFX:
                     return (int)AParam.paramId.paramIdVIP_VoiceFX;
                 
-                case VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_SILENCER:
+                case CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_SILENCER:
                     return (int)AParam.paramId.paramIdVIP_Silencer;
                 
-                case VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_NOISEREDUCTION:
+                case CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_NOISEREDUCTION:
                     return (int)AParam.paramId.paramIdVIP_NoiseReduction;
                 
-                case VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_AEC:
+                case CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_AEC:
                     return (int)AParam.paramId.paramIdVIP_AEC;
                 
-                case VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICSMARTVOLUME:
+                case CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICSMARTVOLUME:
                     return (int)AParam.paramId.paramIdVIP_MicSmartVolume;
                 
-                case VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICARRAY:
+                case CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICARRAY:
                     return (int)AParam.paramId.paramIdVIP_MicArray;
                 
-                case VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ:
+                case CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ:
                     return (int)AParam.paramId.paramIdVIP_MicEQ;
                 
-                case VellaZa._etFeature.ETFEATURE_PROCESSING_SYSTEM_REVERB:
+                case CTSoundCore._etFeature.ETFEATURE_PROCESSING_SYSTEM_REVERB:
                     return (int)AParam.paramId.paramIdReverb;
                 
-                case VellaZa._etFeature.ETFEATURE_PROCESSING_PITCHSHIFT:
+                case CTSoundCore._etFeature.ETFEATURE_PROCESSING_PITCHSHIFT:
                     return (int)AParam.paramId.paramIdPitchShift;
                 
-                case VellaZa._etFeature.ETFEATURE_PROCESSING_DOLBYDIGITAL:
+                case CTSoundCore._etFeature.ETFEATURE_PROCESSING_DOLBYDIGITAL:
                     return (int)AParam.paramId.paramIdDolbyDigital;
                 
-                case VellaZa._etFeature.ETFEATURE_PROCESSING_DTS:
+                case CTSoundCore._etFeature.ETFEATURE_PROCESSING_DTS:
                     return (int)AParam.paramId.paramIdDTS;
                 
-                case VellaZa._etFeature.ETFEATURE_PROCESSING_DOLBYTRUEHD:
+                case CTSoundCore._etFeature.ETFEATURE_PROCESSING_DOLBYTRUEHD:
                     return (int)AParam.paramId.paramIdDolbyTrueHD;
                 
-                case VellaZa._etFeature.ETFEATURE_PROCESSING_DDLIVEPC:
+                case CTSoundCore._etFeature.ETFEATURE_PROCESSING_DDLIVEPC:
                     return (int)AParam.paramId.paramIdDDLive;
                 
-                case VellaZa._etFeature.ETFEATURE_PROCESSING_INTERACTIVEPC:
+                case CTSoundCore._etFeature.ETFEATURE_PROCESSING_INTERACTIVEPC:
                     return (int)AParam.paramId.paramIdDTSInteractive;
                 
-                case VellaZa._etFeature.ETFEATURE_EFX_MASTER_CONTROL:
+                case CTSoundCore._etFeature.ETFEATURE_EFX_MASTER_CONTROL:
                     return (int)AParam.paramId.paramIdEfxMasterControl;
                 
-                case VellaZa._etFeature.ETFEATURE_SPKHP_SURROUND_TYPE:
+                case CTSoundCore._etFeature.ETFEATURE_SPKHP_SURROUND_TYPE:
                     return (int)AParam.paramId.paramIdSurroundType;
 
-                case VellaZa._etFeature.ETFEATURE_DEVICE_CONTROL_EXTENSION:
+                case CTSoundCore._etFeature.ETFEATURE_DEVICE_CONTROL_EXTENSION:
                     return (int)AParam.paramId.paramIdUSBPowerOverdrive;
 
-                case VellaZa._etFeature.ETFEATURE_DEVICE_CONTROL_BLUETOOTH:
+                case CTSoundCore._etFeature.ETFEATURE_DEVICE_CONTROL_BLUETOOTH:
                     return (int)AParam.paramId.paramIdBluetoothAutoConnect;
 
-                case VellaZa._etFeature.ETFEATURE_DEVICE_CONTROL_PERMISSION:
+                case CTSoundCore._etFeature.ETFEATURE_DEVICE_CONTROL_PERMISSION:
                     return (int)AParam.paramId.paramIdDeviceControlPermission;
 
-                case VellaZa._etFeature.ETFEATURE_DIRECTAUDIO_LED_CONTROL:
+                case CTSoundCore._etFeature.ETFEATURE_DIRECTAUDIO_LED_CONTROL:
                     return (int)AParam.paramId.paramIdLEDControl;
                     
-                case VellaZa._etFeature.ETFEATURE_DIRECTAUDIO_SIREN_CONTROL:
+                case CTSoundCore._etFeature.ETFEATURE_DIRECTAUDIO_SIREN_CONTROL:
                     return (int)AParam.paramId.paramIdSirenControl;
 
-                case VellaZa._etFeature.ETFEATURE_DIRECTAUDIO_MISCELLANEOUS:
+                case CTSoundCore._etFeature.ETFEATURE_DIRECTAUDIO_MISCELLANEOUS:
                     return (int)AParam.paramId.paramIdMiscellaneous;
 
-                case VellaZa._etFeature.ETFEATURE_PROCESSING_WAVETEST:
+                case CTSoundCore._etFeature.ETFEATURE_PROCESSING_WAVETEST:
                     return (int)AParam.paramId.paramIdWaveTest;
                     
                 default:
@@ -693,7 +693,7 @@ namespace Meltazo
             }
         }
 
-        public bool ValidateFeature(VellaZa._etFeature AFeatureID)
+        public bool ValidateFeature(CTSoundCore._etFeature AFeatureID)
         {
             Hashtable FeatureInfoTable = LoadFeatureInfo(AFeatureID);
             if (FeatureInfoTable != null)
@@ -708,8 +708,8 @@ namespace Meltazo
                 // Internal test
                 return MalcolmUtil.IsInternalTest();
 
-            VellaZa._stParam AParamID = NewParamID(AID);
-            VellaZa._stParamInfo AParamInfo = new VellaZa._stParamInfo();
+            CTSoundCore._stParam AParamID = NewParamID(AID);
+            CTSoundCore._stParamInfo AParamInfo = new CTSoundCore._stParamInfo();
             
             return GetParamInfo(AParamID, ref AParamInfo);
         }
@@ -720,8 +720,8 @@ namespace Meltazo
                 // Internal test
                 return MalcolmUtil.IsInternalTest();
 
-            VellaZa._stParam AParamID = NewParamID(AID);
-            VellaZa._stParamInfo AParamInfo  = new VellaZa._stParamInfo();
+            CTSoundCore._stParam AParamID = NewParamID(AID);
+            CTSoundCore._stParamInfo AParamInfo  = new CTSoundCore._stParamInfo();
 
             if (GetParamInfo(AParamID, ref AParamInfo))
             {
@@ -732,7 +732,7 @@ namespace Meltazo
                 return false;
         }
 
-        public Hashtable GetFeatureInfo(VellaZa._etFeature AFeatureID)
+        public Hashtable GetFeatureInfo(CTSoundCore._etFeature AFeatureID)
         {
             return LoadFeatureInfo(AFeatureID);
         }
@@ -760,12 +760,12 @@ namespace Meltazo
                 else return false;
             }
 
-            VellaZa._stParam AParamID = NewParamID(AID);
-            VellaZa._stParamInfo AParamInfo = new VellaZa._stParamInfo();
+            CTSoundCore._stParam AParamID = NewParamID(AID);
+            CTSoundCore._stParamInfo AParamInfo = new CTSoundCore._stParamInfo();
 
             if (GetParamInfo(AParamID, ref AParamInfo))
             {
-                if (AParamInfo.paramType == VellaZa._etParamType.ETPARAM_TYPE_FLOAT)
+                if (AParamInfo.paramType == CTSoundCore._etParamType.ETPARAM_TYPE_FLOAT)
                 {
                     ADefValue = AParamInfo.defaultVal.paramVal.floatVal;
                     AMinValue = AParamInfo.minVal.paramVal.floatVal;
@@ -795,20 +795,20 @@ namespace Meltazo
             if (!bIsInitialized) 
                 return MalcolmUtil.IsInternalTest();
 
-            VellaZa._stParam AParamID = NewParamID(AID);
-            VellaZa._stParamValue ParamValue = new VellaZa._stParamValue();
+            CTSoundCore._stParam AParamID = NewParamID(AID);
+            CTSoundCore._stParamValue ParamValue = new CTSoundCore._stParamValue();
 
             if (GetParamValue(AParamID, ref ParamValue))
             {
                 switch (ParamValue.paramType)
                 {
-                    case VellaZa._etParamType.ETPARAM_TYPE_BOOLEAN:
+                    case CTSoundCore._etParamType.ETPARAM_TYPE_BOOLEAN:
                         AStrValue = ParamValue.paramVal.boolVal.ToString();
                         break;
-                    case VellaZa._etParamType.ETPARAM_TYPE_DWORD:
+                    case CTSoundCore._etParamType.ETPARAM_TYPE_DWORD:
                         AStrValue = ParamValue.paramVal.dwordVal.ToString();
                         break;
-                    case VellaZa._etParamType.ETPARAM_TYPE_FLOAT:
+                    case CTSoundCore._etParamType.ETPARAM_TYPE_FLOAT:
                         AStrValue = ParamValue.paramVal.floatVal.ToString(System.Globalization.CultureInfo.InvariantCulture);
                         break;
                 }
@@ -829,12 +829,12 @@ namespace Meltazo
             if (!bIsInitialized) 
                 return MalcolmUtil.IsInternalTest();
 
-            VellaZa._stParam AParamID = NewParamID(AID);
-            VellaZa._stParamValue ParamValue = new VellaZa._stParamValue();
+            CTSoundCore._stParam AParamID = NewParamID(AID);
+            CTSoundCore._stParamValue ParamValue = new CTSoundCore._stParamValue();
 
             if (GetParamValue(AParamID, ref ParamValue))
             {
-                if (ParamValue.paramType == VellaZa._etParamType.ETPARAM_TYPE_FLOAT)
+                if (ParamValue.paramType == CTSoundCore._etParamType.ETPARAM_TYPE_FLOAT)
                 {
                     double ADefValue;
                     double AMinValue;
@@ -867,20 +867,20 @@ namespace Meltazo
             if (!bIsInitialized) 
                 return MalcolmUtil.IsInternalTest();
 
-            VellaZa._stParam AParamID = NewParamID(AID);
-            VellaZa._stParamValue ParamValue = new VellaZa._stParamValue();
+            CTSoundCore._stParam AParamID = NewParamID(AID);
+            CTSoundCore._stParamValue ParamValue = new CTSoundCore._stParamValue();
 
             if (GetParamValue(AParamID, ref ParamValue))
             {
                 switch (ParamValue.paramType)
                 {
-                    case VellaZa._etParamType.ETPARAM_TYPE_BOOLEAN:
+                    case CTSoundCore._etParamType.ETPARAM_TYPE_BOOLEAN:
                         AStrValue = ((ParamValue.paramVal.boolVal == 0x01) ? MalString.StringTrue : MalString.StringFalse);
                         break;
-                    case VellaZa._etParamType.ETPARAM_TYPE_DWORD:
+                    case CTSoundCore._etParamType.ETPARAM_TYPE_DWORD:
                         AStrValue = ParamValue.paramVal.dwordVal.ToString();
                         break;
-                    case VellaZa._etParamType.ETPARAM_TYPE_FLOAT:
+                    case CTSoundCore._etParamType.ETPARAM_TYPE_FLOAT:
                         AStrValue = ParamValue.paramVal.floatVal.ToString(System.Globalization.CultureInfo.InvariantCulture);
                         break;
                 }
@@ -900,12 +900,12 @@ namespace Meltazo
             if (!bIsInitialized) 
                 return MalcolmUtil.IsInternalTest();
 
-            VellaZa._stParam AParamID = NewParamID(AID);
-            VellaZa._stParamValue ParamValue = new VellaZa._stParamValue();
+            CTSoundCore._stParam AParamID = NewParamID(AID);
+            CTSoundCore._stParamValue ParamValue = new CTSoundCore._stParamValue();
 
             if (GetParamValue(AParamID, ref ParamValue))
             {
-                if (ParamValue.paramType == VellaZa._etParamType.ETPARAM_TYPE_BOOLEAN)
+                if (ParamValue.paramType == CTSoundCore._etParamType.ETPARAM_TYPE_BOOLEAN)
                 {
                     AEnable = ParamValue.paramVal.boolVal == 0x01;
                     Util.PrintDebug("Get Param Bool " + AID.ToString() + " " +  AEnable.ToString());
@@ -928,10 +928,10 @@ namespace Meltazo
         {
             if (!bIsInitialized) return false;
 
-            VellaZa._stParam AParamID = NewParamID(AID);
-            VellaZa._stParamValue ParamValue = new VellaZa._stParamValue();
+            CTSoundCore._stParam AParamID = NewParamID(AID);
+            CTSoundCore._stParamValue ParamValue = new CTSoundCore._stParamValue();
 
-            ParamValue.paramType = VellaZa._etParamType.ETPARAM_TYPE_BOOLEAN;
+            ParamValue.paramType = CTSoundCore._etParamType.ETPARAM_TYPE_BOOLEAN;
             ParamValue.paramVal.boolVal = AEnable ? (byte)0x01 : (byte)0x00;
             
             Util.PrintDebug("Set Param " + AID.ToString() + " " + AEnable.ToString());
@@ -944,12 +944,12 @@ namespace Meltazo
             AValue = 0;
             if (!bIsInitialized) return MalcolmUtil.IsInternalTest();
 
-            VellaZa._stParam AParamID = NewParamID(AID);
-            VellaZa._stParamValue ParamValue = new VellaZa._stParamValue();
+            CTSoundCore._stParam AParamID = NewParamID(AID);
+            CTSoundCore._stParamValue ParamValue = new CTSoundCore._stParamValue();
 
             if (GetParamValue(AParamID, ref ParamValue))
             {
-                if (ParamValue.paramType == VellaZa._etParamType.ETPARAM_TYPE_DWORD)
+                if (ParamValue.paramType == CTSoundCore._etParamType.ETPARAM_TYPE_DWORD)
                 {
                     AValue = ParamValue.paramVal.dwordVal;
                     Util.PrintDebug("Get Param Value as integer: " + AValue.ToString("X"));
@@ -972,10 +972,10 @@ namespace Meltazo
         {
             if (!bIsInitialized) return false;
             
-            VellaZa._stParam AParamID = NewParamID(AID);
-            VellaZa._stParamValue ParamValue = new VellaZa._stParamValue();
+            CTSoundCore._stParam AParamID = NewParamID(AID);
+            CTSoundCore._stParamValue ParamValue = new CTSoundCore._stParamValue();
 
-            ParamValue.paramType = VellaZa._etParamType.ETPARAM_TYPE_DWORD;
+            ParamValue.paramType = CTSoundCore._etParamType.ETPARAM_TYPE_DWORD;
             ParamValue.paramVal.dwordVal = AValue;
 
             Util.PrintDebug("Set Param " + AID.ToString() + " " + AValue.ToString());
@@ -989,12 +989,12 @@ namespace Meltazo
 
             if (!bIsInitialized) return MalcolmUtil.IsInternalTest();
 
-            VellaZa._stParam AParamID = NewParamID(AID);
-            VellaZa._stParamValue ParamValue = new VellaZa._stParamValue();
+            CTSoundCore._stParam AParamID = NewParamID(AID);
+            CTSoundCore._stParamValue ParamValue = new CTSoundCore._stParamValue();
 
             if (GetParamValue(AParamID, ref ParamValue))
             {
-                if (ParamValue.paramType == VellaZa._etParamType.ETPARAM_TYPE_FLOAT)
+                if (ParamValue.paramType == CTSoundCore._etParamType.ETPARAM_TYPE_FLOAT)
                 {
                     AValue = ParamValue.paramVal.floatVal;
                     Util.PrintDebug("Get Param Value as float: " + AValue.ToString());
@@ -1017,10 +1017,10 @@ namespace Meltazo
         {
             if (!bIsInitialized) return false;
             
-            VellaZa._stParam AParamID = NewParamID(AID);
-            VellaZa._stParamValue ParamValue = new VellaZa._stParamValue();
+            CTSoundCore._stParam AParamID = NewParamID(AID);
+            CTSoundCore._stParamValue ParamValue = new CTSoundCore._stParamValue();
 
-            ParamValue.paramType = VellaZa._etParamType.ETPARAM_TYPE_FLOAT;
+            ParamValue.paramType = CTSoundCore._etParamType.ETPARAM_TYPE_FLOAT;
             ParamValue.paramVal.floatVal = AValue;
 
             Util.PrintDebug("Set Param " + AID.ToString() + " " + AValue.ToString());
@@ -1052,9 +1052,9 @@ namespace Meltazo
                 return MalcolmUtil.IsInternalTest();
 
             bool bResult = false;
-            VellaZa._stParam AParamID = NewParamID(AID);
+            CTSoundCore._stParam AParamID = NewParamID(AID);
             stPresetData presetData = new stPresetData();
-            VellaZa._PARAM_DATA ParamData = new VellaZa._PARAM_DATA();
+            CTSoundCore._PARAM_DATA ParamData = new CTSoundCore._PARAM_DATA();
             ParamData.paramData = Marshal.AllocHGlobal(Marshal.SizeOf(presetData));
             ParamData.paramSize = (uint)Marshal.SizeOf(presetData);
 
@@ -1076,10 +1076,10 @@ namespace Meltazo
             if (!bIsInitialized) 
                 return false;
 
-            VellaZa._stParam AParamID = NewParamID(AID);
+            CTSoundCore._stParam AParamID = NewParamID(AID);
             stPresetData presetData = new stPresetData();
             presetData.presetId = AIndex;
-            VellaZa._PARAM_DATA ParamData = new VellaZa._PARAM_DATA();
+            CTSoundCore._PARAM_DATA ParamData = new CTSoundCore._PARAM_DATA();
             ParamData.paramData = Marshal.AllocHGlobal(Marshal.SizeOf(presetData));
             Marshal.StructureToPtr(presetData, ParamData.paramData, false);
             ParamData.paramSize = (uint)Marshal.SizeOf(presetData);
@@ -1098,10 +1098,10 @@ namespace Meltazo
             if (!bIsInitialized) 
                 return false;
 
-            VellaZa._stParam AParamID = NewParamID(AID);
+            CTSoundCore._stParam AParamID = NewParamID(AID);
             stEnumPresetData enumData = new stEnumPresetData();
             enumData.index = 0;
-            VellaZa._PARAM_DATA ParamData = new VellaZa._PARAM_DATA();
+            CTSoundCore._PARAM_DATA ParamData = new CTSoundCore._PARAM_DATA();
             ParamData.paramData = Marshal.AllocHGlobal(Marshal.SizeOf(enumData));
             ParamData.paramSize = (uint)Marshal.SizeOf(enumData);
             uint i = 0;
@@ -1134,13 +1134,13 @@ namespace Meltazo
                 return false;
 
             bool bResult = false;
-            VellaZa._stParam AParamID = NewParamID(AID);
+            CTSoundCore._stParam AParamID = NewParamID(AID);
             stSavePresetData savePresetData = new stSavePresetData();
             savePresetData.presetName = new byte[(MalcolmControl.MaxPresetChars * 2)];
             if (AName.Length > MalcolmControl.MaxPresetChars)
                 AName = AName.Substring(0, MalcolmControl.MaxPresetChars);
             System.Text.Encoding.Unicode.GetBytes(AName, 0, AName.Length, savePresetData.presetName, 0);
-            VellaZa._PARAM_DATA ParamData = new VellaZa._PARAM_DATA();
+            CTSoundCore._PARAM_DATA ParamData = new CTSoundCore._PARAM_DATA();
             ParamData.paramData = Marshal.AllocHGlobal(Marshal.SizeOf(savePresetData));
             Marshal.StructureToPtr(savePresetData, ParamData.paramData, false);
             ParamData.paramSize = (uint)Marshal.SizeOf(savePresetData);
@@ -1158,10 +1158,10 @@ namespace Meltazo
                 return false;
 
             bool bResult = false;
-            VellaZa._stParam AParamID = NewParamID(AID);
+            CTSoundCore._stParam AParamID = NewParamID(AID);
             stPresetData removePresetData = new stPresetData();
             removePresetData.presetId = (uint)APresetID;
-            VellaZa._PARAM_DATA ParamData = new VellaZa._PARAM_DATA();
+            CTSoundCore._PARAM_DATA ParamData = new CTSoundCore._PARAM_DATA();
             ParamData.paramData = Marshal.AllocHGlobal(Marshal.SizeOf(removePresetData));
             Marshal.StructureToPtr(removePresetData, ParamData.paramData, false);
             ParamData.paramSize = (uint)Marshal.SizeOf(removePresetData);
@@ -1173,17 +1173,17 @@ namespace Meltazo
             return bResult;
         }
 
-        public bool GetSpkConfigList(MalcolmControlID AID, List<VellaZa._stEnumSpeakerConfigData> ASpkConfigList)
+        public bool GetSpkConfigList(MalcolmControlID AID, List<CTSoundCore._stEnumSpeakerConfigData> ASpkConfigList)
         {
             ASpkConfigList.Clear();
             
             if (!bIsInitialized) 
                 return false;
 
-            VellaZa._stParam AParamID = NewParamID(AID);
-            VellaZa._stEnumSpeakerConfigData configData = new VellaZa._stEnumSpeakerConfigData();
+            CTSoundCore._stParam AParamID = NewParamID(AID);
+            CTSoundCore._stEnumSpeakerConfigData configData = new CTSoundCore._stEnumSpeakerConfigData();
             configData.index = 0;
-            VellaZa._PARAM_DATA ParamData = new VellaZa._PARAM_DATA();
+            CTSoundCore._PARAM_DATA ParamData = new CTSoundCore._PARAM_DATA();
             ParamData.paramData = Marshal.AllocHGlobal(Marshal.SizeOf(configData));
             ParamData.paramSize = (uint)Marshal.SizeOf(configData);
             uint i = 0;
@@ -1193,8 +1193,8 @@ namespace Meltazo
                 Marshal.StructureToPtr(configData, ParamData.paramData, false);
                 if (GetParamValueEx(AParamID, ref ParamData))
                 {
-                    VellaZa._stEnumSpeakerConfigData speakerConfig = new VellaZa._stEnumSpeakerConfigData();
-                    speakerConfig = (VellaZa._stEnumSpeakerConfigData)Marshal.PtrToStructure(ParamData.paramData, typeof(VellaZa._stEnumSpeakerConfigData));
+                    CTSoundCore._stEnumSpeakerConfigData speakerConfig = new CTSoundCore._stEnumSpeakerConfigData();
+                    speakerConfig = (CTSoundCore._stEnumSpeakerConfigData)Marshal.PtrToStructure(ParamData.paramData, typeof(CTSoundCore._stEnumSpeakerConfigData));
                     Util.PrintDebug("Speaker Config " + i.ToString() + ": " + speakerConfig.speakerMask.ToString("X"));
                     ASpkConfigList.Add(speakerConfig);
                 }
@@ -1210,19 +1210,19 @@ namespace Meltazo
             return true;
         }
 
-        public bool GetSpeakerEQList(MalcolmControlID AID, uint ASpeakerConfig, List<VellaZa._stEnumSpeakerEnhancementPresetV2> ASpeakerEQList)
+        public bool GetSpeakerEQList(MalcolmControlID AID, uint ASpeakerConfig, List<CTSoundCore._stEnumSpeakerEnhancementPresetV2> ASpeakerEQList)
         {
             ASpeakerEQList.Clear();
 
             if (!bIsInitialized) 
                 return false;
 
-            VellaZa._stParam AParamID = NewParamID(AID);
-            VellaZa._stEnumSpeakerEnhancementPresetV2 enumPreset = new VellaZa._stEnumSpeakerEnhancementPresetV2();
-            enumPreset.SEPreset = new VellaZa._stSpeakerEnhancementPreset();
+            CTSoundCore._stParam AParamID = NewParamID(AID);
+            CTSoundCore._stEnumSpeakerEnhancementPresetV2 enumPreset = new CTSoundCore._stEnumSpeakerEnhancementPresetV2();
+            enumPreset.SEPreset = new CTSoundCore._stSpeakerEnhancementPreset();
             enumPreset.SEPreset.index = 0;
             enumPreset.SEPreset.speakerConfig = ASpeakerConfig;
-            VellaZa._PARAM_DATA ParamData = new VellaZa._PARAM_DATA();
+            CTSoundCore._PARAM_DATA ParamData = new CTSoundCore._PARAM_DATA();
             ParamData.paramData = Marshal.AllocHGlobal(Marshal.SizeOf(enumPreset));
             ParamData.paramSize = (uint)Marshal.SizeOf(enumPreset);
             uint i = 0;
@@ -1232,8 +1232,8 @@ namespace Meltazo
                 Marshal.StructureToPtr(enumPreset, ParamData.paramData, false);
                 if (GetParamValueEx(AParamID, ref ParamData))
                 {
-                    VellaZa._stEnumSpeakerEnhancementPresetV2 StoreSpeakerEQInfo = new VellaZa._stEnumSpeakerEnhancementPresetV2();
-                    StoreSpeakerEQInfo = (VellaZa._stEnumSpeakerEnhancementPresetV2)Marshal.PtrToStructure(ParamData.paramData, typeof(VellaZa._stEnumSpeakerEnhancementPresetV2));
+                    CTSoundCore._stEnumSpeakerEnhancementPresetV2 StoreSpeakerEQInfo = new CTSoundCore._stEnumSpeakerEnhancementPresetV2();
+                    StoreSpeakerEQInfo = (CTSoundCore._stEnumSpeakerEnhancementPresetV2)Marshal.PtrToStructure(ParamData.paramData, typeof(CTSoundCore._stEnumSpeakerEnhancementPresetV2));
                     Util.PrintDebug("Speaker EQ " + i.ToString() + ": " + StoreSpeakerEQInfo.presetId + " / " + Util.ConvertToString(StoreSpeakerEQInfo.displayName) + " / " + Util.ConvertToString(StoreSpeakerEQInfo.imageFile));
                     ASpeakerEQList.Add(StoreSpeakerEQInfo);
                 }
@@ -1255,10 +1255,10 @@ namespace Meltazo
             if (!bIsInitialized) 
                 return false;
 
-            VellaZa._stParam AParamID = NewParamID(AID);
-            VellaZa._stSpeakerEnhancementPreset SpeakerEQInfo = new VellaZa._stSpeakerEnhancementPreset();
+            CTSoundCore._stParam AParamID = NewParamID(AID);
+            CTSoundCore._stSpeakerEnhancementPreset SpeakerEQInfo = new CTSoundCore._stSpeakerEnhancementPreset();
             SpeakerEQInfo.speakerConfig = ASpeakerConfig;
-            VellaZa._PARAM_DATA ParamData = new VellaZa._PARAM_DATA();
+            CTSoundCore._PARAM_DATA ParamData = new CTSoundCore._PARAM_DATA();
             ParamData.paramData = Marshal.AllocHGlobal(Marshal.SizeOf(SpeakerEQInfo));
             ParamData.paramSize = (uint)Marshal.SizeOf(SpeakerEQInfo);
             bool bResult = false;
@@ -1266,8 +1266,8 @@ namespace Meltazo
             Marshal.StructureToPtr(SpeakerEQInfo, ParamData.paramData, false);
             if (GetParamValueEx(AParamID, ref ParamData))
             {
-                VellaZa._stSpeakerEnhancementPreset SpeakerPresetInfo = new VellaZa._stSpeakerEnhancementPreset();
-                SpeakerPresetInfo = (VellaZa._stSpeakerEnhancementPreset)Marshal.PtrToStructure(ParamData.paramData, typeof(VellaZa._stSpeakerEnhancementPreset));
+                CTSoundCore._stSpeakerEnhancementPreset SpeakerPresetInfo = new CTSoundCore._stSpeakerEnhancementPreset();
+                SpeakerPresetInfo = (CTSoundCore._stSpeakerEnhancementPreset)Marshal.PtrToStructure(ParamData.paramData, typeof(CTSoundCore._stSpeakerEnhancementPreset));
                 ASpeakerEQIndex = SpeakerPresetInfo.index;
                 Util.PrintDebug("Current Speaker EQ Index: " + SpeakerPresetInfo.index);
                 bResult = true;
@@ -1282,11 +1282,11 @@ namespace Meltazo
         {
             if (!bIsInitialized) return false;
 
-            VellaZa._stParam AParamID = NewParamID(AID);
-            VellaZa._stSpeakerEnhancementPreset SpeakerEQInfo = new VellaZa._stSpeakerEnhancementPreset();
+            CTSoundCore._stParam AParamID = NewParamID(AID);
+            CTSoundCore._stSpeakerEnhancementPreset SpeakerEQInfo = new CTSoundCore._stSpeakerEnhancementPreset();
             SpeakerEQInfo.speakerConfig = ASpeakerConfig;
             SpeakerEQInfo.index = ASpeakerEQIndex;
-            VellaZa._PARAM_DATA ParamData = new VellaZa._PARAM_DATA();
+            CTSoundCore._PARAM_DATA ParamData = new CTSoundCore._PARAM_DATA();
             ParamData.paramData = Marshal.AllocHGlobal(Marshal.SizeOf(SpeakerEQInfo));
             ParamData.paramSize = (uint)Marshal.SizeOf(SpeakerEQInfo);
 
@@ -1306,10 +1306,10 @@ namespace Meltazo
             if (!bIsInitialized) 
                 return false;
 
-            VellaZa._stParam AParamID = NewParamID(AID);
+            CTSoundCore._stParam AParamID = NewParamID(AID);
             stVIPInputSourceInfo enumData = new stVIPInputSourceInfo();
             enumData.index = 0;
-            VellaZa._PARAM_DATA ParamData = new VellaZa._PARAM_DATA();
+            CTSoundCore._PARAM_DATA ParamData = new CTSoundCore._PARAM_DATA();
             ParamData.paramData = Marshal.AllocHGlobal(Marshal.SizeOf(enumData));
             ParamData.paramSize = (uint)Marshal.SizeOf(enumData);
             uint i = 0;
@@ -1344,10 +1344,10 @@ namespace Meltazo
             if (!bIsInitialized) 
                 return false;
 
-            VellaZa._stParam AParamID = NewParamID(AID);
+            CTSoundCore._stParam AParamID = NewParamID(AID);
             stEnumDeviceConfigurationData enumData = new stEnumDeviceConfigurationData();
             enumData.index = 0;
-            VellaZa._PARAM_DATA ParamData = new VellaZa._PARAM_DATA();
+            CTSoundCore._PARAM_DATA ParamData = new CTSoundCore._PARAM_DATA();
             ParamData.paramData = Marshal.AllocHGlobal(Marshal.SizeOf(enumData));
             ParamData.paramSize = (uint)Marshal.SizeOf(enumData);
             uint i = 0;
@@ -1374,7 +1374,7 @@ namespace Meltazo
             return true;
         }
 
-        public bool GetMultiplexOutputsList(MalcolmControlID AID, List<VellaZa._stEnumMultiplexOutputsItemsData> AMultiOutputsList, bool AForceUpdateCache)
+        public bool GetMultiplexOutputsList(MalcolmControlID AID, List<CTSoundCore._stEnumMultiplexOutputsItemsData> AMultiOutputsList, bool AForceUpdateCache)
         {
             AMultiOutputsList.Clear();
 
@@ -1405,7 +1405,7 @@ namespace Meltazo
         {
             if (EnumMultiOutputsList == null)
             {
-                EnumMultiOutputsList = new List<VellaZa._stEnumMultiplexOutputsItemsData>();
+                EnumMultiOutputsList = new List<CTSoundCore._stEnumMultiplexOutputsItemsData>();
                 AForceUpdateCache = true;
             }
 
@@ -1417,17 +1417,17 @@ namespace Meltazo
             return true;
         }
 
-        private bool GetMultiplexOutputsList(MalcolmControlID AID, List<VellaZa._stEnumMultiplexOutputsItemsData> AMultiOutputsList)
+        private bool GetMultiplexOutputsList(MalcolmControlID AID, List<CTSoundCore._stEnumMultiplexOutputsItemsData> AMultiOutputsList)
         {
             AMultiOutputsList.Clear();
 
             if (!bIsInitialized) 
                 return false;
 
-            VellaZa._stParam AParamID = NewParamID(AID);
-            VellaZa._stEnumMultiplexOutputsItemsData enumMultiData = new VellaZa._stEnumMultiplexOutputsItemsData();
+            CTSoundCore._stParam AParamID = NewParamID(AID);
+            CTSoundCore._stEnumMultiplexOutputsItemsData enumMultiData = new CTSoundCore._stEnumMultiplexOutputsItemsData();
             enumMultiData.index = 0;
-            VellaZa._PARAM_DATA ParamData = new VellaZa._PARAM_DATA();
+            CTSoundCore._PARAM_DATA ParamData = new CTSoundCore._PARAM_DATA();
             ParamData.paramData = Marshal.AllocHGlobal(Marshal.SizeOf(enumMultiData));
             ParamData.paramSize = (uint)Marshal.SizeOf(enumMultiData);
             uint i = 0;
@@ -1437,8 +1437,8 @@ namespace Meltazo
                 Marshal.StructureToPtr(enumMultiData, ParamData.paramData, false);
                 if (GetParamValueEx(AParamID, ref ParamData))
                 {
-                    VellaZa._stEnumMultiplexOutputsItemsData jackConfig = new VellaZa._stEnumMultiplexOutputsItemsData();
-                    jackConfig = (VellaZa._stEnumMultiplexOutputsItemsData)Marshal.PtrToStructure(ParamData.paramData, typeof(VellaZa._stEnumMultiplexOutputsItemsData));
+                    CTSoundCore._stEnumMultiplexOutputsItemsData jackConfig = new CTSoundCore._stEnumMultiplexOutputsItemsData();
+                    jackConfig = (CTSoundCore._stEnumMultiplexOutputsItemsData)Marshal.PtrToStructure(ParamData.paramData, typeof(CTSoundCore._stEnumMultiplexOutputsItemsData));
                     Util.PrintDebug("Enum Multiplex Outputs " + i.ToString() + ": " + jackConfig.dwItem);
                     AMultiOutputsList.Add(jackConfig);
                 }
@@ -1454,17 +1454,17 @@ namespace Meltazo
             return true;
         }
 
-        public bool GetMultiplexInputsList(MalcolmControlID AID, List<VellaZa._stEnumMultiplexInputItemsData> AMultiInputsList)
+        public bool GetMultiplexInputsList(MalcolmControlID AID, List<CTSoundCore._stEnumMultiplexInputItemsData> AMultiInputsList)
         {
             AMultiInputsList.Clear();
 
             if (!bIsInitialized) 
                 return false;
 
-            VellaZa._stParam AParamID = NewParamID(AID);
-            VellaZa._stEnumMultiplexInputItemsData enumMultiData = new VellaZa._stEnumMultiplexInputItemsData();
+            CTSoundCore._stParam AParamID = NewParamID(AID);
+            CTSoundCore._stEnumMultiplexInputItemsData enumMultiData = new CTSoundCore._stEnumMultiplexInputItemsData();
             enumMultiData.index = 0;
-            VellaZa._PARAM_DATA ParamData = new VellaZa._PARAM_DATA();
+            CTSoundCore._PARAM_DATA ParamData = new CTSoundCore._PARAM_DATA();
             ParamData.paramData = Marshal.AllocHGlobal(Marshal.SizeOf(enumMultiData));
             ParamData.paramSize = (uint)Marshal.SizeOf(enumMultiData);
             uint i = 0;
@@ -1474,8 +1474,8 @@ namespace Meltazo
                 Marshal.StructureToPtr(enumMultiData, ParamData.paramData, false);
                 if (GetParamValueEx(AParamID, ref ParamData))
                 {
-                    VellaZa._stEnumMultiplexInputItemsData multiInputConfig = new VellaZa._stEnumMultiplexInputItemsData();
-                    multiInputConfig = (VellaZa._stEnumMultiplexInputItemsData)Marshal.PtrToStructure(ParamData.paramData, typeof(VellaZa._stEnumMultiplexInputItemsData));
+                    CTSoundCore._stEnumMultiplexInputItemsData multiInputConfig = new CTSoundCore._stEnumMultiplexInputItemsData();
+                    multiInputConfig = (CTSoundCore._stEnumMultiplexInputItemsData)Marshal.PtrToStructure(ParamData.paramData, typeof(CTSoundCore._stEnumMultiplexInputItemsData));
                     Util.PrintDebug("Enum Multiplex Inputs " + i.ToString() + ": " + multiInputConfig.dwItem);
                     AMultiInputsList.Add(multiInputConfig);
                 }
@@ -1491,17 +1491,17 @@ namespace Meltazo
             return true;
         }
 
-        public bool GetDirectMonitorInputSourceList(MalcolmControlID AID, List<VellaZa._stDirectMonitorInputSourceInfo> ADirectMonitorList)
+        public bool GetDirectMonitorInputSourceList(MalcolmControlID AID, List<CTSoundCore._stDirectMonitorInputSourceInfo> ADirectMonitorList)
         {
             ADirectMonitorList.Clear();
 
             if (!bIsInitialized) 
                 return false;
 
-            VellaZa._stParam AParamID = NewParamID(AID);
-            VellaZa._stDirectMonitorInputSourceInfo directMonitorData = new VellaZa._stDirectMonitorInputSourceInfo();
+            CTSoundCore._stParam AParamID = NewParamID(AID);
+            CTSoundCore._stDirectMonitorInputSourceInfo directMonitorData = new CTSoundCore._stDirectMonitorInputSourceInfo();
             directMonitorData.index = 0;
-            VellaZa._PARAM_DATA ParamData = new VellaZa._PARAM_DATA();
+            CTSoundCore._PARAM_DATA ParamData = new CTSoundCore._PARAM_DATA();
             ParamData.paramData = Marshal.AllocHGlobal(Marshal.SizeOf(directMonitorData));
             ParamData.paramSize = (uint)Marshal.SizeOf(directMonitorData);
             uint i = 0;
@@ -1511,8 +1511,8 @@ namespace Meltazo
                 Marshal.StructureToPtr(directMonitorData, ParamData.paramData, false);
                 if (GetParamValueEx(AParamID, ref ParamData))
                 {
-                    VellaZa._stDirectMonitorInputSourceInfo storeDirectMonitorInfo = new VellaZa._stDirectMonitorInputSourceInfo();
-                    storeDirectMonitorInfo = (VellaZa._stDirectMonitorInputSourceInfo)Marshal.PtrToStructure(ParamData.paramData, typeof(VellaZa._stDirectMonitorInputSourceInfo));
+                    CTSoundCore._stDirectMonitorInputSourceInfo storeDirectMonitorInfo = new CTSoundCore._stDirectMonitorInputSourceInfo();
+                    storeDirectMonitorInfo = (CTSoundCore._stDirectMonitorInputSourceInfo)Marshal.PtrToStructure(ParamData.paramData, typeof(CTSoundCore._stDirectMonitorInputSourceInfo));
                     Util.PrintDebug("Enum Direct Monitor Input Source " + i.ToString() + ": " + storeDirectMonitorInfo.source.ToString() + " / " + Util.ConvertToString(storeDirectMonitorInfo.DeviceName) + " / " + Util.ConvertToString(storeDirectMonitorInfo.deviceId));
                     ADirectMonitorList.Add(storeDirectMonitorInfo);
                 }
@@ -1528,17 +1528,17 @@ namespace Meltazo
             return true;
         }
 
-        public bool GetAssociatedDeviceList(MalcolmControlID AID, List<VellaZa._stAssociatedDeviceInfo> AAssociatedDeviceList)
+        public bool GetAssociatedDeviceList(MalcolmControlID AID, List<CTSoundCore._stAssociatedDeviceInfo> AAssociatedDeviceList)
         {
             AAssociatedDeviceList.Clear();
 
             if (!bIsInitialized) 
                 return false;
 
-            VellaZa._stParam AParamID = NewParamID(AID);
-            VellaZa._stAssociatedDeviceInfo associatedDevice = new VellaZa._stAssociatedDeviceInfo();
+            CTSoundCore._stParam AParamID = NewParamID(AID);
+            CTSoundCore._stAssociatedDeviceInfo associatedDevice = new CTSoundCore._stAssociatedDeviceInfo();
             associatedDevice.index = 0;
-            VellaZa._PARAM_DATA ParamData = new VellaZa._PARAM_DATA();
+            CTSoundCore._PARAM_DATA ParamData = new CTSoundCore._PARAM_DATA();
             ParamData.paramData = Marshal.AllocHGlobal(Marshal.SizeOf(associatedDevice));
             ParamData.paramSize = (uint)Marshal.SizeOf(associatedDevice);
             uint i = 0;
@@ -1548,8 +1548,8 @@ namespace Meltazo
                 Marshal.StructureToPtr(associatedDevice, ParamData.paramData, false);
                 if (GetParamValueEx(AParamID, ref ParamData))
                 {
-                    VellaZa._stAssociatedDeviceInfo storeAssociatedDevice = new VellaZa._stAssociatedDeviceInfo();
-                    storeAssociatedDevice = (VellaZa._stAssociatedDeviceInfo)Marshal.PtrToStructure(ParamData.paramData, typeof(VellaZa._stAssociatedDeviceInfo));
+                    CTSoundCore._stAssociatedDeviceInfo storeAssociatedDevice = new CTSoundCore._stAssociatedDeviceInfo();
+                    storeAssociatedDevice = (CTSoundCore._stAssociatedDeviceInfo)Marshal.PtrToStructure(ParamData.paramData, typeof(CTSoundCore._stAssociatedDeviceInfo));
                     Util.PrintDebug("Enum Associated Device Info " + i.ToString() + ": " + Util.ConvertToString(storeAssociatedDevice.DeviceName) + " / " + Util.ConvertToString(storeAssociatedDevice.deviceId));
                     AAssociatedDeviceList.Add(storeAssociatedDevice);
                 }
@@ -1565,17 +1565,17 @@ namespace Meltazo
             return (AAssociatedDeviceList.Count > 0);
         }
 
-        public bool GetMicrophoneConfigSourceList(MalcolmControlID AID, List<VellaZa._stMicrophoneConfigSourceInfo> AMicrophoneConfigSrcList)
+        public bool GetMicrophoneConfigSourceList(MalcolmControlID AID, List<CTSoundCore._stMicrophoneConfigSourceInfo> AMicrophoneConfigSrcList)
         {
             AMicrophoneConfigSrcList.Clear();
 
             if (!bIsInitialized) 
                 return false;
 
-            VellaZa._stParam AParamID = NewParamID(AID);
-            VellaZa._stMicrophoneConfigSourceInfo enumData = new VellaZa._stMicrophoneConfigSourceInfo();
+            CTSoundCore._stParam AParamID = NewParamID(AID);
+            CTSoundCore._stMicrophoneConfigSourceInfo enumData = new CTSoundCore._stMicrophoneConfigSourceInfo();
             enumData.index = 0;
-            VellaZa._PARAM_DATA ParamData = new VellaZa._PARAM_DATA();
+            CTSoundCore._PARAM_DATA ParamData = new CTSoundCore._PARAM_DATA();
             ParamData.paramData = Marshal.AllocHGlobal(Marshal.SizeOf(enumData));
             ParamData.paramSize = (uint)Marshal.SizeOf(enumData);
             uint i = 0;
@@ -1585,8 +1585,8 @@ namespace Meltazo
                 Marshal.StructureToPtr(enumData, ParamData.paramData, false);
                 if (GetParamValueEx(AParamID, ref ParamData))
                 {
-                    VellaZa._stMicrophoneConfigSourceInfo storeSourceInfo = new VellaZa._stMicrophoneConfigSourceInfo();
-                    storeSourceInfo = (VellaZa._stMicrophoneConfigSourceInfo)Marshal.PtrToStructure(ParamData.paramData, typeof(VellaZa._stMicrophoneConfigSourceInfo));
+                    CTSoundCore._stMicrophoneConfigSourceInfo storeSourceInfo = new CTSoundCore._stMicrophoneConfigSourceInfo();
+                    storeSourceInfo = (CTSoundCore._stMicrophoneConfigSourceInfo)Marshal.PtrToStructure(ParamData.paramData, typeof(CTSoundCore._stMicrophoneConfigSourceInfo));
                     Util.PrintDebug("Enum Microphone Config Source: " + i.ToString() + ": " + storeSourceInfo.source);
                     AMicrophoneConfigSrcList.Add(storeSourceInfo);
                 }
@@ -1602,24 +1602,24 @@ namespace Meltazo
             return (AMicrophoneConfigSrcList.Count > 0);
         }
 
-        public bool GetMicrophoneConfigTypeBitmask(MalcolmControlID AID, VellaZa._etMicrophoneConfigSource ASourceID, ref uint ATypeBitmask)
+        public bool GetMicrophoneConfigTypeBitmask(MalcolmControlID AID, CTSoundCore._etMicrophoneConfigSource ASourceID, ref uint ATypeBitmask)
         {
             if (!bIsInitialized) 
                 return false;
 
             bool bResult = false;
-            VellaZa._stParam AParamID = NewParamID(AID);
-            VellaZa._stMicrophoneConfigTypeInfo enumData = new VellaZa._stMicrophoneConfigTypeInfo();
+            CTSoundCore._stParam AParamID = NewParamID(AID);
+            CTSoundCore._stMicrophoneConfigTypeInfo enumData = new CTSoundCore._stMicrophoneConfigTypeInfo();
             enumData.source = ASourceID;
-            VellaZa._PARAM_DATA ParamData = new VellaZa._PARAM_DATA();
+            CTSoundCore._PARAM_DATA ParamData = new CTSoundCore._PARAM_DATA();
             ParamData.paramData = Marshal.AllocHGlobal(Marshal.SizeOf(enumData));
             ParamData.paramSize = (uint)Marshal.SizeOf(enumData);
             
             Marshal.StructureToPtr(enumData, ParamData.paramData, false);
             if (GetParamValueEx(AParamID, ref ParamData))
             {
-                VellaZa._stMicrophoneConfigTypeInfo storeTypeInfo = new VellaZa._stMicrophoneConfigTypeInfo();
-                storeTypeInfo = (VellaZa._stMicrophoneConfigTypeInfo)Marshal.PtrToStructure(ParamData.paramData, typeof(VellaZa._stMicrophoneConfigTypeInfo));
+                CTSoundCore._stMicrophoneConfigTypeInfo storeTypeInfo = new CTSoundCore._stMicrophoneConfigTypeInfo();
+                storeTypeInfo = (CTSoundCore._stMicrophoneConfigTypeInfo)Marshal.PtrToStructure(ParamData.paramData, typeof(CTSoundCore._stMicrophoneConfigTypeInfo));
                 ATypeBitmask = storeTypeInfo.type;
                 Util.PrintDebug("Enum Microphone Config Type Bitmask: " + storeTypeInfo.source + " / " + storeTypeInfo.type);
                 bResult = true;
@@ -1635,8 +1635,8 @@ namespace Meltazo
                 return false;
 
             bool bResult = false;
-            VellaZa._stParam AParamID = NewParamID(AID);
-            VellaZa._PARAM_DATA ParamData = new VellaZa._PARAM_DATA();
+            CTSoundCore._stParam AParamID = NewParamID(AID);
+            CTSoundCore._PARAM_DATA ParamData = new CTSoundCore._PARAM_DATA();
             ParamData.paramData = Marshal.AllocHGlobal(Marshal.SizeOf(ABatteryInfo));
             ParamData.paramSize = (uint)Marshal.SizeOf(ABatteryInfo);
             
@@ -1657,8 +1657,8 @@ namespace Meltazo
             if (!bIsInitialized)
                 return false;
 
-            VellaZa._stParam AParamID = NewParamID(AID);
-            VellaZa._PARAM_DATA ParamData = new VellaZa._PARAM_DATA();
+            CTSoundCore._stParam AParamID = NewParamID(AID);
+            CTSoundCore._PARAM_DATA ParamData = new CTSoundCore._PARAM_DATA();
             ParamData.paramData = Marshal.AllocHGlobal(Marshal.SizeOf(AProfileData));
             ParamData.paramSize = (uint)Marshal.SizeOf(AProfileData);
 
@@ -1683,8 +1683,8 @@ namespace Meltazo
             
             bool bResult = false;
             AProfileInfo.IsAutoSave = false;
-            VellaZa._stParam AParamID = NewParamID(AID);
-            VellaZa._PARAM_DATA ParamData = new VellaZa._PARAM_DATA();
+            CTSoundCore._stParam AParamID = NewParamID(AID);
+            CTSoundCore._PARAM_DATA ParamData = new CTSoundCore._PARAM_DATA();
             ParamData.paramData = Marshal.AllocHGlobal(Marshal.SizeOf(AProfileInfo));
             ParamData.paramSize = (uint)Marshal.SizeOf(AProfileInfo);
 
@@ -1706,8 +1706,8 @@ namespace Meltazo
                 return false;
 
             bool bResult = false;
-            VellaZa._stParam AParamID = NewParamID(AID);
-            VellaZa._PARAM_DATA ParamData = new VellaZa._PARAM_DATA();
+            CTSoundCore._stParam AParamID = NewParamID(AID);
+            CTSoundCore._PARAM_DATA ParamData = new CTSoundCore._PARAM_DATA();
             ParamData.paramData = Marshal.AllocHGlobal(Marshal.SizeOf(AActiveProfile));
             ParamData.paramSize = (uint)Marshal.SizeOf(AActiveProfile);
 
@@ -1733,8 +1733,8 @@ namespace Meltazo
             stProfileEffectsDetail ProfileDetail = new stProfileEffectsDetail();
             ProfileDetail.ProfileIndex = AProfileIndex;
 
-            VellaZa._stParam AParamID = NewParamID(AID);
-            VellaZa._PARAM_DATA ParamData = new VellaZa._PARAM_DATA();
+            CTSoundCore._stParam AParamID = NewParamID(AID);
+            CTSoundCore._PARAM_DATA ParamData = new CTSoundCore._PARAM_DATA();
             ParamData.paramData = Marshal.AllocHGlobal(Marshal.SizeOf(ProfileDetail));
             ParamData.paramSize = (uint)Marshal.SizeOf(ProfileDetail);
             
@@ -1766,8 +1766,8 @@ namespace Meltazo
             if (!bIsInitialized) 
                 return false;
 
-            VellaZa._stParam AParamID = NewParamID(AID);
-            VellaZa._PARAM_DATA ParamData = new VellaZa._PARAM_DATA();
+            CTSoundCore._stParam AParamID = NewParamID(AID);
+            CTSoundCore._PARAM_DATA ParamData = new CTSoundCore._PARAM_DATA();
             ParamData.paramData = Marshal.AllocHGlobal(Marshal.SizeOf(AProfileName));
             ParamData.paramSize = (uint)Marshal.SizeOf(AProfileName);
 
@@ -1787,8 +1787,8 @@ namespace Meltazo
             if (!bIsInitialized) 
                 return false;
 
-            VellaZa._stParam AParamID = NewParamID(AID);
-            VellaZa._PARAM_DATA ParamData = new VellaZa._PARAM_DATA();
+            CTSoundCore._stParam AParamID = NewParamID(AID);
+            CTSoundCore._PARAM_DATA ParamData = new CTSoundCore._PARAM_DATA();
             ParamData.paramData = Marshal.AllocHGlobal(Marshal.SizeOf(AProfileAvatarID));
             ParamData.paramSize = (uint)Marshal.SizeOf(AProfileAvatarID);
 
@@ -1869,9 +1869,9 @@ namespace Meltazo
             if (GetParamInt(MalcolmControlID.JackStatus, out Value))
             {
                 uint Updated = Value >> 16;
-                VellaZa._stParam AParamID = NewParamID(MalcolmControlID.JackInfo);
+                CTSoundCore._stParam AParamID = NewParamID(MalcolmControlID.JackInfo);
                 stJackInfo JackInfo = new stJackInfo();
-                VellaZa._PARAM_DATA ParamData = new VellaZa._PARAM_DATA();
+                CTSoundCore._PARAM_DATA ParamData = new CTSoundCore._PARAM_DATA();
                 ParamData.paramData = Marshal.AllocHGlobal(Marshal.SizeOf(JackInfo));
                 ParamData.paramSize = (uint)Marshal.SizeOf(JackInfo);
                 for (int i = 0; i < 16; i++)
@@ -1924,8 +1924,8 @@ namespace Meltazo
             if (!bIsInitialized) 
                 return false;
 
-            VellaZa._stParam AParamID = NewParamID(MalcolmControlID.AdvBluetoothDeviceInfo);
-            VellaZa._PARAM_DATA ParamData = new VellaZa._PARAM_DATA();
+            CTSoundCore._stParam AParamID = NewParamID(MalcolmControlID.AdvBluetoothDeviceInfo);
+            CTSoundCore._PARAM_DATA ParamData = new CTSoundCore._PARAM_DATA();
             ParamData.paramData = Marshal.AllocHGlobal(Marshal.SizeOf(ABluetoothDeviceInfo));
             ParamData.paramSize = (uint)Marshal.SizeOf(ABluetoothDeviceInfo);
 
@@ -1970,12 +1970,12 @@ namespace Meltazo
                     miscellaneousCommandList_NativePtr = (IntPtr)((long)miscellaneousCommandList_NativePtr + Marshal.SizeOf(miscellaneousCommandList_Native[i]));
                 }
 
-                VellaZa._stParam AParamID = new VellaZa._stParam();
+                CTSoundCore._stParam AParamID = new CTSoundCore._stParam();
                 AParamID.contextId = CurrentContext;
-                AParamID.featureId = VellaZa._etFeature.ETFEATURE_DIRECTAUDIO_MISCELLANEOUS;
-                AParamID.paramId.paramIdMiscellaneous = VellaZa._etParamMiscellaneous.ETPARAM_MISCELLANEOUS_MULTIPLE_COMMANDS;
+                AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DIRECTAUDIO_MISCELLANEOUS;
+                AParamID.paramId.paramIdMiscellaneous = CTSoundCore._etParamMiscellaneous.ETPARAM_MISCELLANEOUS_MULTIPLE_COMMANDS;
 
-                VellaZa._PARAM_DATA ParamData = new VellaZa._PARAM_DATA();
+                CTSoundCore._PARAM_DATA ParamData = new CTSoundCore._PARAM_DATA();
                 ParamData.paramData = Marshal.AllocHGlobal(Marshal.SizeOf(miscellaneousCommands));
                 Marshal.StructureToPtr(miscellaneousCommands, ParamData.paramData, false);
                 ParamData.paramSize = (uint)Marshal.SizeOf(miscellaneousCommands);
@@ -1989,9 +1989,9 @@ namespace Meltazo
             return bResult;
         }
 
-        VellaZa._stParam NewParamID(MalcolmControlID AID)
+        CTSoundCore._stParam NewParamID(MalcolmControlID AID)
         {
-            VellaZa._stParam AParamID = new VellaZa._stParam();
+            CTSoundCore._stParam AParamID = new CTSoundCore._stParam();
             AParamID.contextId = CurrentContext;
             switch ((int)AID / 100)
             {
@@ -2054,1256 +2054,1256 @@ namespace Meltazo
                     AssignParamIDDeviceFeature(ref AParamID, AID);
                     break;
                 case 18:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_WAVETEST;
-                    AParamID.paramId.paramIdWaveTest = VellaZa._etParamWaveTest.ETPARAM_WAVETEST_WHITENOISE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_WAVETEST;
+                    AParamID.paramId.paramIdWaveTest = CTSoundCore._etParamWaveTest.ETPARAM_WAVETEST_WHITENOISE;
                     break;
                 default:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_INVALID;
-                    AParamID.paramId.paramIdInvalid = VellaZa._etParam.ETPARAM_INVALID;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_INVALID;
+                    AParamID.paramId.paramIdInvalid = CTSoundCore._etParam.ETPARAM_INVALID;
                     Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     break;
             }
             return AParamID;
         }
 
-        void AssignParamIDTHXTruStudio(ref VellaZa._stParam AParamID, MalcolmControlID AID)
+        void AssignParamIDTHXTruStudio(ref CTSoundCore._stParam AParamID, MalcolmControlID AID)
         {
             switch (AID)
             {
                 case MalcolmControlID.THXMasterOnOff:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_EFX_MASTER_CONTROL;
-                    AParamID.paramId.paramIdEfxMasterControl = VellaZa._etParamEfxMasterControl.ETPARAM_EFX_ON_OFF;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_EFX_MASTER_CONTROL;
+                    AParamID.paramId.paramIdEfxMasterControl = CTSoundCore._etParamEfxMasterControl.ETPARAM_EFX_ON_OFF;
                     break;
                 case MalcolmControlID.THXSurroundEnable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_3DENGINE;
-                    AParamID.paramId.paramIdCMSS3D = VellaZa._etParamCMSS3D.ETPARAM_3DENGINE_ENABLE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_3DENGINE;
+                    AParamID.paramId.paramIdCMSS3D = CTSoundCore._etParamCMSS3D.ETPARAM_3DENGINE_ENABLE;
                     break;
                 case MalcolmControlID.THXSurroundValue:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_3DENGINE;
-                    AParamID.paramId.paramIdCMSS3D = VellaZa._etParamCMSS3D.ETPARAM_3DENGINE_VALUE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_3DENGINE;
+                    AParamID.paramId.paramIdCMSS3D = CTSoundCore._etParamCMSS3D.ETPARAM_3DENGINE_VALUE;
                     break;
                 case MalcolmControlID.THXSimpleSurroundEnable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SIMPLESURROUND;
-                    AParamID.paramId.paramIdSimpleSurround = VellaZa._etParamSimpleSurround.ETPARAM_SIMPLESURROUND_ENABLE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SIMPLESURROUND;
+                    AParamID.paramId.paramIdSimpleSurround = CTSoundCore._etParamSimpleSurround.ETPARAM_SIMPLESURROUND_ENABLE;
                     break;
                 case MalcolmControlID.THXSimpleSurroundValue:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SIMPLESURROUND;
-                    AParamID.paramId.paramIdSimpleSurround = VellaZa._etParamSimpleSurround.ETPARAM_SIMPLESURROUND_VALUE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SIMPLESURROUND;
+                    AParamID.paramId.paramIdSimpleSurround = CTSoundCore._etParamSimpleSurround.ETPARAM_SIMPLESURROUND_VALUE;
                     break;
                 case MalcolmControlID.THXSurroundActiveType:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_SPKHP_SURROUND_TYPE;
-                    AParamID.paramId.paramIdSurroundType = VellaZa._etParamSurroundType.ETPARAM_SURROUND_TYPE_ACTIVE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_SPKHP_SURROUND_TYPE;
+                    AParamID.paramId.paramIdSurroundType = CTSoundCore._etParamSurroundType.ETPARAM_SURROUND_TYPE_ACTIVE;
                     break;
                 case MalcolmControlID.THXCrystalEnable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_CRYSTALIZER;
-                    AParamID.paramId.paramIdCrystalizer = VellaZa._etParamCrystalizer.ETPARAM_CRYSTALIZER_ENABLE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_CRYSTALIZER;
+                    AParamID.paramId.paramIdCrystalizer = CTSoundCore._etParamCrystalizer.ETPARAM_CRYSTALIZER_ENABLE;
                     break;
                 case MalcolmControlID.THXCrystalValue:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_CRYSTALIZER;
-                    AParamID.paramId.paramIdCrystalizer = VellaZa._etParamCrystalizer.ETPARAM_CRYSTALIZER_VALUE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_CRYSTALIZER;
+                    AParamID.paramId.paramIdCrystalizer = CTSoundCore._etParamCrystalizer.ETPARAM_CRYSTALIZER_VALUE;
                     break;
                 case MalcolmControlID.THXBassEnable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_BASSENHANCEMENT;
-                    AParamID.paramId.paramIdXBass = VellaZa._etParamXBass.ETPARAM_XBASS_ENABLE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_BASSENHANCEMENT;
+                    AParamID.paramId.paramIdXBass = CTSoundCore._etParamXBass.ETPARAM_XBASS_ENABLE;
                     break;
                 case MalcolmControlID.THXBassValue:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_BASSENHANCEMENT;
-                    AParamID.paramId.paramIdXBass = VellaZa._etParamXBass.ETPARAM_XBASS_VALUE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_BASSENHANCEMENT;
+                    AParamID.paramId.paramIdXBass = CTSoundCore._etParamXBass.ETPARAM_XBASS_VALUE;
                     break;
                 case MalcolmControlID.THXBassFreqValue:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_BASSENHANCEMENT;
-                    AParamID.paramId.paramIdXBass = VellaZa._etParamXBass.ETPARAM_XBASS_FREQUENCY;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_BASSENHANCEMENT;
+                    AParamID.paramId.paramIdXBass = CTSoundCore._etParamXBass.ETPARAM_XBASS_FREQUENCY;
                     break;
                 case MalcolmControlID.THXDlgPlusEnable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_DIALOGPLUS;
-                    AParamID.paramId.paramIdDialogPlus = VellaZa._etParamDialogPlus.ETPARAM_DIALOGPLUS_ENABLE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_DIALOGPLUS;
+                    AParamID.paramId.paramIdDialogPlus = CTSoundCore._etParamDialogPlus.ETPARAM_DIALOGPLUS_ENABLE;
                     break;
                 case MalcolmControlID.THXDlgPlusValue:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_DIALOGPLUS;
-                    AParamID.paramId.paramIdDialogPlus = VellaZa._etParamDialogPlus.ETPARAM_DIALOGPLUS_VALUE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_DIALOGPLUS;
+                    AParamID.paramId.paramIdDialogPlus = CTSoundCore._etParamDialogPlus.ETPARAM_DIALOGPLUS_VALUE;
                     break;
                 case MalcolmControlID.THXSmrtVolEnable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SMARTVOLUME;
-                    AParamID.paramId.paramIdSmartVolume = VellaZa._etParamSmartVolume.ETPARAM_SMARTVOLUME_ENABLE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SMARTVOLUME;
+                    AParamID.paramId.paramIdSmartVolume = CTSoundCore._etParamSmartVolume.ETPARAM_SMARTVOLUME_ENABLE;
                     break;
                 case MalcolmControlID.THXSmrtVolValue:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SMARTVOLUME;
-                    AParamID.paramId.paramIdSmartVolume = VellaZa._etParamSmartVolume.ETPARAM_SMARTVOLUME_VALUE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SMARTVOLUME;
+                    AParamID.paramId.paramIdSmartVolume = CTSoundCore._etParamSmartVolume.ETPARAM_SMARTVOLUME_VALUE;
                     break;
                 case MalcolmControlID.THXSmrtVolMode:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SMARTVOLUME;
-                    AParamID.paramId.paramIdSmartVolume = VellaZa._etParamSmartVolume.ETPARAM_SMARTVOLUME_MODE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SMARTVOLUME;
+                    AParamID.paramId.paramIdSmartVolume = CTSoundCore._etParamSmartVolume.ETPARAM_SMARTVOLUME_MODE;
                     break;
                 case MalcolmControlID.THXSpeakerEQ:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERENHANCEMENT;
-                    AParamID.paramId.paramIdSpeakerEnhancement = VellaZa._etParamSpeakerEnhancement.ETPARAM_SPKHP_SE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERENHANCEMENT;
+                    AParamID.paramId.paramIdSpeakerEnhancement = CTSoundCore._etParamSpeakerEnhancement.ETPARAM_SPKHP_SE;
                     break;
                 case MalcolmControlID.WaveTest:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_WAVETEST;
-                    AParamID.paramId.paramIdWaveTest = VellaZa._etParamWaveTest.ETPARAM_WAVETEST_WHITENOISE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_WAVETEST;
+                    AParamID.paramId.paramIdWaveTest = CTSoundCore._etParamWaveTest.ETPARAM_WAVETEST_WHITENOISE;
                     break;
                 default:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_INVALID;
-                    AParamID.paramId.paramIdInvalid = VellaZa._etParam.ETPARAM_INVALID;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_INVALID;
+                    AParamID.paramId.paramIdInvalid = CTSoundCore._etParam.ETPARAM_INVALID;
                     Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     break;
             }
         }
 
-        void AssignParamIDSpkHP(ref VellaZa._stParam AParamID, MalcolmControlID AID)
+        void AssignParamIDSpkHP(ref CTSoundCore._stParam AParamID, MalcolmControlID AID)
         {
             switch (AID)
             {
                 case MalcolmControlID.SpkSwfMgtEnable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_BASSMANAGEMENT;
-                    AParamID.paramId.paramIdBassManagement = VellaZa._etParamBassManagement.ETPARAM_BASSMGR_ENABLE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_BASSMANAGEMENT;
+                    AParamID.paramId.paramIdBassManagement = CTSoundCore._etParamBassManagement.ETPARAM_BASSMGR_ENABLE;
                     break;
                 case MalcolmControlID.SpkSwfMgtFreqValue:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_BASSMANAGEMENT;
-                    AParamID.paramId.paramIdBassManagement = VellaZa._etParamBassManagement.ETPARAM_BASSMGR_CROSSOVER_FREQUENCY;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_BASSMANAGEMENT;
+                    AParamID.paramId.paramIdBassManagement = CTSoundCore._etParamBassManagement.ETPARAM_BASSMGR_CROSSOVER_FREQUENCY;
                     break;
                 case MalcolmControlID.SpkSwfBoostEnable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_BASSMANAGEMENT;
-                    AParamID.paramId.paramIdBassManagement = VellaZa._etParamBassManagement.ETPARAM_BASSMGR_SUB_WOOFER_BOOST;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_BASSMANAGEMENT;
+                    AParamID.paramId.paramIdBassManagement = CTSoundCore._etParamBassManagement.ETPARAM_BASSMGR_SUB_WOOFER_BOOST;
                     break;
                 case MalcolmControlID.SpkConfig:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
-                    AParamID.paramId.paramIdProcessingControl = VellaZa._etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_VIRTUALSPEAKER;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
+                    AParamID.paramId.paramIdProcessingControl = CTSoundCore._etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_VIRTUALSPEAKER;
                     break;
                 case MalcolmControlID.SpkPhysicalSpkConfig:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
-                    AParamID.paramId.paramIdProcessingControl = VellaZa._etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_SPEAKER;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
+                    AParamID.paramId.paramIdProcessingControl = CTSoundCore._etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_SPEAKER;
                     break;
                 case MalcolmControlID.SpkSizeSpkConfig:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
-                    AParamID.paramId.paramIdProcessingControl = VellaZa._etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_SPEAKERMASK;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
+                    AParamID.paramId.paramIdProcessingControl = CTSoundCore._etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_SPEAKERMASK;
                     break;
                 case MalcolmControlID.SpkEnumSpkConfig:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
-                    AParamID.paramId.paramIdProcessingControl = VellaZa._etParamProcessingControl.ETPARAM_PROCESSING_RETURN_SPEAKERMASK;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
+                    AParamID.paramId.paramIdProcessingControl = CTSoundCore._etParamProcessingControl.ETPARAM_PROCESSING_RETURN_SPEAKERMASK;
                     break;
                 case MalcolmControlID.SpkEnumMultiplexOutputs:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_MALCOLM_CONTROL;
-                    AParamID.paramId.paramIdMalcolmDeviceControl = VellaZa._etParamMalcolmDeviceControl.ETPARAM_ENUM_MULTIPLEX_OUTPUTS;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_MALCOLM_CONTROL;
+                    AParamID.paramId.paramIdMalcolmDeviceControl = CTSoundCore._etParamMalcolmDeviceControl.ETPARAM_ENUM_MULTIPLEX_OUTPUTS;
                     break;
                 case MalcolmControlID.SpkMultiplexOutput:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_MALCOLM_CONTROL;
-                    AParamID.paramId.paramIdMalcolmDeviceControl = VellaZa._etParamMalcolmDeviceControl.ETPARAM_MULTIPLEX_OUTPUT;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_MALCOLM_CONTROL;
+                    AParamID.paramId.paramIdMalcolmDeviceControl = CTSoundCore._etParamMalcolmDeviceControl.ETPARAM_MULTIPLEX_OUTPUT;
                     break;
                 case MalcolmControlID.SpkHpLoadSettings:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_MALCOLM_CONTROL;
-                    AParamID.paramId.paramIdMalcolmDeviceControl = VellaZa._etParamMalcolmDeviceControl.ETPARAM_HEADPHONE_LOAD_SETTINGS;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_MALCOLM_CONTROL;
+                    AParamID.paramId.paramIdMalcolmDeviceControl = CTSoundCore._etParamMalcolmDeviceControl.ETPARAM_HEADPHONE_LOAD_SETTINGS;
                     break;
                 case MalcolmControlID.SpkRetainHpLoadSettings:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_MALCOLM_CONTROL;
-                    AParamID.paramId.paramIdMalcolmDeviceControl = VellaZa._etParamMalcolmDeviceControl.ETPARAM_RETAIN_HP_LOAD_SETTINGS;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_MALCOLM_CONTROL;
+                    AParamID.paramId.paramIdMalcolmDeviceControl = CTSoundCore._etParamMalcolmDeviceControl.ETPARAM_RETAIN_HP_LOAD_SETTINGS;
                     break;
                 case MalcolmControlID.SpkEnumSpeakerEQ:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERENHANCEMENT;
-                    AParamID.paramId.paramIdSpeakerEnhancement = VellaZa._etParamSpeakerEnhancement.ETPARAM_SPKHP_ENUM_SEPRESET;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERENHANCEMENT;
+                    AParamID.paramId.paramIdSpeakerEnhancement = CTSoundCore._etParamSpeakerEnhancement.ETPARAM_SPKHP_ENUM_SEPRESET;
                     break;
                 case MalcolmControlID.SpkEQ:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERENHANCEMENT;
-                    AParamID.paramId.paramIdSpeakerEnhancement = VellaZa._etParamSpeakerEnhancement.ETPARAM_SPKHP_SEPRESET;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERENHANCEMENT;
+                    AParamID.paramId.paramIdSpeakerEnhancement = CTSoundCore._etParamSpeakerEnhancement.ETPARAM_SPKHP_SEPRESET;
                     break;
                 case MalcolmControlID.SpkDirectMode:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
-                    AParamID.paramId.paramIdProcessingControl = VellaZa._etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_7_1_SPEAKER_DIRECT;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
+                    AParamID.paramId.paramIdProcessingControl = CTSoundCore._etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_7_1_SPEAKER_DIRECT;
                     break;
                 case MalcolmControlID.SpkStereoDirectMode:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
-                    AParamID.paramId.paramIdProcessingControl = VellaZa._etParamProcessingControl.ETPARAM_PROCESSING_STEREO_SPEAKER_DIRECT_MODE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
+                    AParamID.paramId.paramIdProcessingControl = CTSoundCore._etParamProcessingControl.ETPARAM_PROCESSING_STEREO_SPEAKER_DIRECT_MODE;
                     break;
                 case MalcolmControlID.SpkSPDIFInPassThrough:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
-                    AParamID.paramId.paramIdProcessingControl = VellaZa._etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_SPDIF_IN_PASSTHROUGH;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
+                    AParamID.paramId.paramIdProcessingControl = CTSoundCore._etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_SPDIF_IN_PASSTHROUGH;
                     break;
                 case MalcolmControlID.SpkSPDIFOutPassThrough:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
-                    AParamID.paramId.paramIdProcessingControl = VellaZa._etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_SPDIF_OUT_PASSTHROUGH;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
+                    AParamID.paramId.paramIdProcessingControl = CTSoundCore._etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_SPDIF_OUT_PASSTHROUGH;
                     break;
                 case MalcolmControlID.SpkHighPowerAmplifier:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
-                    AParamID.paramId.paramIdProcessingControl = VellaZa._etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_HP_THROUGH_AMPLIFIER;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
+                    AParamID.paramId.paramIdProcessingControl = CTSoundCore._etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_HP_THROUGH_AMPLIFIER;
                     break;
                 case MalcolmControlID.SpkCurrentSpeakerModel:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
-                    AParamID.paramId.paramIdProcessingControl = VellaZa._etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_SPEAKER_MODEL_ID;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
+                    AParamID.paramId.paramIdProcessingControl = CTSoundCore._etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_SPEAKER_MODEL_ID;
                     break;
                 case MalcolmControlID.SpkEnumSpeakerModelInfo:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
-                    AParamID.paramId.paramIdProcessingControl = VellaZa._etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_ENUM_SPEAKER_MODEL_INFO;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
+                    AParamID.paramId.paramIdProcessingControl = CTSoundCore._etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_ENUM_SPEAKER_MODEL_INFO;
                     break;
                 case MalcolmControlID.SpkSpeakerModelInfo:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
-                    AParamID.paramId.paramIdProcessingControl = VellaZa._etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_SPEAKER_MODEL_INFO;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
+                    AParamID.paramId.paramIdProcessingControl = CTSoundCore._etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_SPEAKER_MODEL_INFO;
                     break;
                 case MalcolmControlID.SpkCurrentSpeakerModelSpeakerPreset:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
-                    AParamID.paramId.paramIdProcessingControl = VellaZa._etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_SPEAKER_MODEL_SPEAKER_PRESET;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
+                    AParamID.paramId.paramIdProcessingControl = CTSoundCore._etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_SPEAKER_MODEL_SPEAKER_PRESET;
                     break;
                 case MalcolmControlID.SpkEnumSpeakerModelSpeakerPreset:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
-                    AParamID.paramId.paramIdProcessingControl = VellaZa._etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_ENUM_SPEAKER_MODEL_SPEAKER_PRESET;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
+                    AParamID.paramId.paramIdProcessingControl = CTSoundCore._etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_ENUM_SPEAKER_MODEL_SPEAKER_PRESET;
                     break;
                 default:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_INVALID;
-                    AParamID.paramId.paramIdInvalid = VellaZa._etParam.ETPARAM_INVALID;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_INVALID;
+                    AParamID.paramId.paramIdInvalid = CTSoundCore._etParam.ETPARAM_INVALID;
                     Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     break;
             }
         }
 
-        void AssignParamIDSpkCalibrator(ref VellaZa._stParam AParamID, MalcolmControlID AID)
+        void AssignParamIDSpkCalibrator(ref CTSoundCore._stParam AParamID, MalcolmControlID AID)
         {
             switch (AID)
             {
                 case MalcolmControlID.SpkCalibratorCenterEQ:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
-                    AParamID.paramId.paramIdSpeakerCalibrator = VellaZa._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_CENTER_EQ;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
+                    AParamID.paramId.paramIdSpeakerCalibrator = CTSoundCore._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_CENTER_EQ;
                     break;
                 case MalcolmControlID.SpkCalibratorFrontLeftLevel:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
-                    AParamID.paramId.paramIdSpeakerCalibrator = VellaZa._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_FRONT_LEFT_LEVEL;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
+                    AParamID.paramId.paramIdSpeakerCalibrator = CTSoundCore._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_FRONT_LEFT_LEVEL;
                     break;
                 case MalcolmControlID.SpkCalibratorFrontRightLevel:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
-                    AParamID.paramId.paramIdSpeakerCalibrator = VellaZa._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_FRONT_RIGHT_LEVEL;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
+                    AParamID.paramId.paramIdSpeakerCalibrator = CTSoundCore._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_FRONT_RIGHT_LEVEL;
                     break;
                 case MalcolmControlID.SpkCalibratorFrontCenterLevel:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
-                    AParamID.paramId.paramIdSpeakerCalibrator = VellaZa._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_FRONT_CENTER_LEVEL;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
+                    AParamID.paramId.paramIdSpeakerCalibrator = CTSoundCore._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_FRONT_CENTER_LEVEL;
                     break;
                 case MalcolmControlID.SpkCalibratorLFELevel:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
-                    AParamID.paramId.paramIdSpeakerCalibrator = VellaZa._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_LFE_LEVEL;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
+                    AParamID.paramId.paramIdSpeakerCalibrator = CTSoundCore._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_LFE_LEVEL;
                     break;
                 case MalcolmControlID.SpkCalibratorRearLeftLevel:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
-                    AParamID.paramId.paramIdSpeakerCalibrator = VellaZa._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_REAR_LEFT_LEVEL;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
+                    AParamID.paramId.paramIdSpeakerCalibrator = CTSoundCore._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_REAR_LEFT_LEVEL;
                     break;
                 case MalcolmControlID.SpkCalibratorRearRightLevel:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
-                    AParamID.paramId.paramIdSpeakerCalibrator = VellaZa._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_REAR_RIGHT_LEVEL;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
+                    AParamID.paramId.paramIdSpeakerCalibrator = CTSoundCore._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_REAR_RIGHT_LEVEL;
                     break;
                 case MalcolmControlID.SpkCalibratorSurroundLeftLevel:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
-                    AParamID.paramId.paramIdSpeakerCalibrator = VellaZa._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_SURROUND_LEFT_LEVEL;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
+                    AParamID.paramId.paramIdSpeakerCalibrator = CTSoundCore._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_SURROUND_LEFT_LEVEL;
                     break;
                 case MalcolmControlID.SpkCalibratorSurroundRightLevel:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
-                    AParamID.paramId.paramIdSpeakerCalibrator = VellaZa._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_SURROUND_RIGHT_LEVEL;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
+                    AParamID.paramId.paramIdSpeakerCalibrator = CTSoundCore._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_SURROUND_RIGHT_LEVEL;
                     break;
                 case MalcolmControlID.SpkCalibratorFrontLeftInvert:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
-                    AParamID.paramId.paramIdSpeakerCalibrator = VellaZa._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_FRONT_LEFT_INVERT;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
+                    AParamID.paramId.paramIdSpeakerCalibrator = CTSoundCore._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_FRONT_LEFT_INVERT;
                     break;
                 case MalcolmControlID.SpkCalibratorFrontRightInvert:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
-                    AParamID.paramId.paramIdSpeakerCalibrator = VellaZa._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_FRONT_RIGHT_INVERT;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
+                    AParamID.paramId.paramIdSpeakerCalibrator = CTSoundCore._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_FRONT_RIGHT_INVERT;
                     break;
                 case MalcolmControlID.SpkCalibratorFrontCenterInvert:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
-                    AParamID.paramId.paramIdSpeakerCalibrator = VellaZa._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_FRONT_CENTER_INVERT;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
+                    AParamID.paramId.paramIdSpeakerCalibrator = CTSoundCore._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_FRONT_CENTER_INVERT;
                     break;
                 case MalcolmControlID.SpkCalibratorLFEInvert:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
-                    AParamID.paramId.paramIdSpeakerCalibrator = VellaZa._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_LFE_INVERT;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
+                    AParamID.paramId.paramIdSpeakerCalibrator = CTSoundCore._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_LFE_INVERT;
                     break;
                 case MalcolmControlID.SpkCalibratorRearLeftInvert:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
-                    AParamID.paramId.paramIdSpeakerCalibrator = VellaZa._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_REAR_LEFT_INVERT;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
+                    AParamID.paramId.paramIdSpeakerCalibrator = CTSoundCore._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_REAR_LEFT_INVERT;
                     break;
                 case MalcolmControlID.SpkCalibratorRearRightInvert:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
-                    AParamID.paramId.paramIdSpeakerCalibrator = VellaZa._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_REAR_RIGHT_INVERT;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
+                    AParamID.paramId.paramIdSpeakerCalibrator = CTSoundCore._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_REAR_RIGHT_INVERT;
                     break;
                 case MalcolmControlID.SpkCalibratorSurroundLeftInvert:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
-                    AParamID.paramId.paramIdSpeakerCalibrator = VellaZa._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_SURROUND_LEFT_INVERT;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
+                    AParamID.paramId.paramIdSpeakerCalibrator = CTSoundCore._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_SURROUND_LEFT_INVERT;
                     break;
                 case MalcolmControlID.SpkCalibratorSurroundRightInvert:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
-                    AParamID.paramId.paramIdSpeakerCalibrator = VellaZa._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_SURROUND_RIGHT_INVERT;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
+                    AParamID.paramId.paramIdSpeakerCalibrator = CTSoundCore._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_SURROUND_RIGHT_INVERT;
                     break;
                 case MalcolmControlID.SpkCalibratorFrontLeftDelay:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
-                    AParamID.paramId.paramIdSpeakerCalibrator = VellaZa._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_FRONT_LEFT_DELAY;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
+                    AParamID.paramId.paramIdSpeakerCalibrator = CTSoundCore._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_FRONT_LEFT_DELAY;
                     break;
                 case MalcolmControlID.SpkCalibratorFrontRightDelay:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
-                    AParamID.paramId.paramIdSpeakerCalibrator = VellaZa._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_FRONT_RIGHT_DELAY;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
+                    AParamID.paramId.paramIdSpeakerCalibrator = CTSoundCore._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_FRONT_RIGHT_DELAY;
                     break;
                 case MalcolmControlID.SpkCalibratorFrontCenterDelay:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
-                    AParamID.paramId.paramIdSpeakerCalibrator = VellaZa._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_FRONT_CENTER_DELAY;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
+                    AParamID.paramId.paramIdSpeakerCalibrator = CTSoundCore._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_FRONT_CENTER_DELAY;
                     break;
                 case MalcolmControlID.SpkCalibratorLFEDelay:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
-                    AParamID.paramId.paramIdSpeakerCalibrator = VellaZa._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_LFE_DELAY;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
+                    AParamID.paramId.paramIdSpeakerCalibrator = CTSoundCore._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_LFE_DELAY;
                     break;
                 case MalcolmControlID.SpkCalibratorRearLeftDelay:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
-                    AParamID.paramId.paramIdSpeakerCalibrator = VellaZa._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_REAR_LEFT_DELAY;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
+                    AParamID.paramId.paramIdSpeakerCalibrator = CTSoundCore._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_REAR_LEFT_DELAY;
                     break;
                 case MalcolmControlID.SpkCalibratorRearRightDelay:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
-                    AParamID.paramId.paramIdSpeakerCalibrator = VellaZa._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_REAR_RIGHT_DELAY;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
+                    AParamID.paramId.paramIdSpeakerCalibrator = CTSoundCore._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_REAR_RIGHT_DELAY;
                     break;
                 case MalcolmControlID.SpkCalibratorSurroundLeftDelay:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
-                    AParamID.paramId.paramIdSpeakerCalibrator = VellaZa._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_SURROUND_LEFT_DELAY;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
+                    AParamID.paramId.paramIdSpeakerCalibrator = CTSoundCore._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_SURROUND_LEFT_DELAY;
                     break;
                 case MalcolmControlID.SpkCalibratorSurroundRightDelay:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
-                    AParamID.paramId.paramIdSpeakerCalibrator = VellaZa._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_SURROUND_RIGHT_DELAY;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
+                    AParamID.paramId.paramIdSpeakerCalibrator = CTSoundCore._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_SURROUND_RIGHT_DELAY;
                     break;
                 case MalcolmControlID.SpkCalibratorMasterVolume:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
-                    AParamID.paramId.paramIdSpeakerCalibrator = VellaZa._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_MASTER_VOLUME;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
+                    AParamID.paramId.paramIdSpeakerCalibrator = CTSoundCore._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_MASTER_VOLUME;
                     break;
                 case MalcolmControlID.SpkCalibratorMute:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
-                    AParamID.paramId.paramIdSpeakerCalibrator = VellaZa._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_MUTE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
+                    AParamID.paramId.paramIdSpeakerCalibrator = CTSoundCore._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_MUTE;
                     break;
                 case MalcolmControlID.SpkCalibratorMaxSpeakerDistance:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
-                    AParamID.paramId.paramIdSpeakerCalibrator = VellaZa._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_MAX_SPEAKER_DISTANCE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_SPEAKERCALIBRATOR;
+                    AParamID.paramId.paramIdSpeakerCalibrator = CTSoundCore._etParamSpeakerCalibrator.ETPARAM_SPEAKERCALIBRATOR_MAX_SPEAKER_DISTANCE;
                     break;
                 default:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_INVALID;
-                    AParamID.paramId.paramIdInvalid = VellaZa._etParam.ETPARAM_INVALID;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_INVALID;
+                    AParamID.paramId.paramIdInvalid = CTSoundCore._etParam.ETPARAM_INVALID;
                     Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     break;
             }
         }
 
-        void AssignParamIDMixer(ref VellaZa._stParam AParamID, MalcolmControlID AID)
+        void AssignParamIDMixer(ref CTSoundCore._stParam AParamID, MalcolmControlID AID)
         {
             switch (AID)
             {
                 case MalcolmControlID.MixerEnumMultiplexInputs:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_MALCOLM_CONTROL;
-                    AParamID.paramId.paramIdMalcolmDeviceControl = VellaZa._etParamMalcolmDeviceControl.ETPARAM_ENUM_MULTIPLEX_INPUT;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_MALCOLM_CONTROL;
+                    AParamID.paramId.paramIdMalcolmDeviceControl = CTSoundCore._etParamMalcolmDeviceControl.ETPARAM_ENUM_MULTIPLEX_INPUT;
                     break;
                 case MalcolmControlID.MixerMultiplexInput:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_MALCOLM_CONTROL;
-                    AParamID.paramId.paramIdMalcolmDeviceControl = VellaZa._etParamMalcolmDeviceControl.ETPARAM_MULTIPLEX_INPUT;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_MALCOLM_CONTROL;
+                    AParamID.paramId.paramIdMalcolmDeviceControl = CTSoundCore._etParamMalcolmDeviceControl.ETPARAM_MULTIPLEX_INPUT;
                     break;
                 case MalcolmControlID.MixerEnumDirectMonitorSource:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DIRECTMONITOR_CONTROL;
-                    AParamID.paramId.paramIdDirectMonitorControl = VellaZa._etParamDirectMonitorControl.ETPARAM_DIRECTMONITOR_ENUM_SOURCE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DIRECTMONITOR_CONTROL;
+                    AParamID.paramId.paramIdDirectMonitorControl = CTSoundCore._etParamDirectMonitorControl.ETPARAM_DIRECTMONITOR_ENUM_SOURCE;
                     break;
                 case MalcolmControlID.MixerDirectMonitorLineIn1Enable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DIRECTMONITOR_CONTROL;
-                    AParamID.paramId.paramIdDirectMonitorControl = VellaZa._etParamDirectMonitorControl.ETPARAM_DIRECTMONITOR_LINEIN1_ENABLE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DIRECTMONITOR_CONTROL;
+                    AParamID.paramId.paramIdDirectMonitorControl = CTSoundCore._etParamDirectMonitorControl.ETPARAM_DIRECTMONITOR_LINEIN1_ENABLE;
                     break;
                 case MalcolmControlID.MixerDirectMonitorLineIn2Enable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DIRECTMONITOR_CONTROL;
-                    AParamID.paramId.paramIdDirectMonitorControl = VellaZa._etParamDirectMonitorControl.ETPARAM_DIRECTMONITOR_LINEIN2_ENABLE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DIRECTMONITOR_CONTROL;
+                    AParamID.paramId.paramIdDirectMonitorControl = CTSoundCore._etParamDirectMonitorControl.ETPARAM_DIRECTMONITOR_LINEIN2_ENABLE;
                     break;
                 case MalcolmControlID.MixerDirectMonitorMic1Enable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DIRECTMONITOR_CONTROL;
-                    AParamID.paramId.paramIdDirectMonitorControl = VellaZa._etParamDirectMonitorControl.ETPARAM_DIRECTMONITOR_MIC1_ENABLE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DIRECTMONITOR_CONTROL;
+                    AParamID.paramId.paramIdDirectMonitorControl = CTSoundCore._etParamDirectMonitorControl.ETPARAM_DIRECTMONITOR_MIC1_ENABLE;
                     break;
                 case MalcolmControlID.MixerDirectMonitorMic2Enable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DIRECTMONITOR_CONTROL;
-                    AParamID.paramId.paramIdDirectMonitorControl = VellaZa._etParamDirectMonitorControl.ETPARAM_DIRECTMONITOR_MIC2_ENABLE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DIRECTMONITOR_CONTROL;
+                    AParamID.paramId.paramIdDirectMonitorControl = CTSoundCore._etParamDirectMonitorControl.ETPARAM_DIRECTMONITOR_MIC2_ENABLE;
                     break;
                 case MalcolmControlID.MixerDirectMonitorFPMic1Enable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DIRECTMONITOR_CONTROL;
-                    AParamID.paramId.paramIdDirectMonitorControl = VellaZa._etParamDirectMonitorControl.ETPARAM_DIRECTMONITOR_FPMIC1_ENABLE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DIRECTMONITOR_CONTROL;
+                    AParamID.paramId.paramIdDirectMonitorControl = CTSoundCore._etParamDirectMonitorControl.ETPARAM_DIRECTMONITOR_FPMIC1_ENABLE;
                     break;
                 case MalcolmControlID.MixerDirectMonitorFPAux1Enable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DIRECTMONITOR_CONTROL;
-                    AParamID.paramId.paramIdDirectMonitorControl = VellaZa._etParamDirectMonitorControl.ETPARAM_DIRECTMONITOR_FPAUX1_ENABLE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DIRECTMONITOR_CONTROL;
+                    AParamID.paramId.paramIdDirectMonitorControl = CTSoundCore._etParamDirectMonitorControl.ETPARAM_DIRECTMONITOR_FPAUX1_ENABLE;
                     break;
                 case MalcolmControlID.MixerDirectMonitorMasterMicEnable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DIRECTMONITOR_CONTROL;
-                    AParamID.paramId.paramIdDirectMonitorControl = VellaZa._etParamDirectMonitorControl.ETPARAM_DIRECTMONITOR_MASTERMIC_ENABLE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DIRECTMONITOR_CONTROL;
+                    AParamID.paramId.paramIdDirectMonitorControl = CTSoundCore._etParamDirectMonitorControl.ETPARAM_DIRECTMONITOR_MASTERMIC_ENABLE;
                     break;
                 case MalcolmControlID.MixerDirectMonitorMic1Level:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DIRECTMONITOR_CONTROL;
-                    AParamID.paramId.paramIdDirectMonitorControl = VellaZa._etParamDirectMonitorControl.ETPARAM_DIRECTMONITOR_MIC1_LEVEL;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DIRECTMONITOR_CONTROL;
+                    AParamID.paramId.paramIdDirectMonitorControl = CTSoundCore._etParamDirectMonitorControl.ETPARAM_DIRECTMONITOR_MIC1_LEVEL;
                     break;
                 case MalcolmControlID.MixerDirectMonitorMic2Level:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DIRECTMONITOR_CONTROL;
-                    AParamID.paramId.paramIdDirectMonitorControl = VellaZa._etParamDirectMonitorControl.ETPARAM_DIRECTMONITOR_MIC2_LEVEL;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DIRECTMONITOR_CONTROL;
+                    AParamID.paramId.paramIdDirectMonitorControl = CTSoundCore._etParamDirectMonitorControl.ETPARAM_DIRECTMONITOR_MIC2_LEVEL;
                     break;
                 case MalcolmControlID.MixerEnumAssociatedDeviceData:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_MALCOLM_CONTROL;
-                    AParamID.paramId.paramIdMalcolmDeviceControl = VellaZa._etParamMalcolmDeviceControl.ETPARAM_ENUM_ASSOCIATED_DEVICE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_MALCOLM_CONTROL;
+                    AParamID.paramId.paramIdMalcolmDeviceControl = CTSoundCore._etParamMalcolmDeviceControl.ETPARAM_ENUM_ASSOCIATED_DEVICE;
                     break; 
                 default:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_INVALID;
-                    AParamID.paramId.paramIdInvalid = VellaZa._etParam.ETPARAM_INVALID;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_INVALID;
+                    AParamID.paramId.paramIdInvalid = CTSoundCore._etParam.ETPARAM_INVALID;
                     Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     break;
             }
         }
 
-        void AssignParamIDMicLineIn(ref VellaZa._stParam AParamID, MalcolmControlID AID)
+        void AssignParamIDMicLineIn(ref CTSoundCore._stParam AParamID, MalcolmControlID AID)
         {
             switch (AID)
             {
                 case MalcolmControlID.MicMasterOnOff:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_EFX_MASTER_CONTROL;
-                    AParamID.paramId.paramIdEfxMasterControl = VellaZa._etParamEfxMasterControl.ETPARAM_EFX_MIC_ON_OFF;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_EFX_MASTER_CONTROL;
+                    AParamID.paramId.paramIdEfxMasterControl = CTSoundCore._etParamEfxMasterControl.ETPARAM_EFX_MIC_ON_OFF;
                     break;
                 case MalcolmControlID.MicVoiceFXEnable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_VOICEFX;
-                    AParamID.paramId.paramIdVIP_VoiceFX = VellaZa._etParamVIP_VoiceFX.ETPARAM_VIP_VOICEFZ_ENABLE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_VOICEFX;
+                    AParamID.paramId.paramIdVIP_VoiceFX = CTSoundCore._etParamVIP_VoiceFX.ETPARAM_VIP_VOICEFZ_ENABLE;
                     break;
                 case MalcolmControlID.MicVoiceFXActivePreset:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_VOICEFX;
-                    AParamID.paramId.paramIdVIP_VoiceFX = VellaZa._etParamVIP_VoiceFX.ETPARAM_VIP_VOICEFZ_ACTIVE_PRESET;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_VOICEFX;
+                    AParamID.paramId.paramIdVIP_VoiceFX = CTSoundCore._etParamVIP_VoiceFX.ETPARAM_VIP_VOICEFZ_ACTIVE_PRESET;
                     break;
                 case MalcolmControlID.MicVoiceFXEnumPreset:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_VOICEFX;
-                    AParamID.paramId.paramIdVIP_VoiceFX = VellaZa._etParamVIP_VoiceFX.ETPARAM_VIP_VOICEFZ_ENUM_PRESET;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_VOICEFX;
+                    AParamID.paramId.paramIdVIP_VoiceFX = CTSoundCore._etParamVIP_VoiceFX.ETPARAM_VIP_VOICEFZ_ENUM_PRESET;
                     break;
                 case MalcolmControlID.MicVoiceFXSavePreset:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_VOICEFX;
-                    AParamID.paramId.paramIdVIP_VoiceFX = VellaZa._etParamVIP_VoiceFX.ETPARAM_VIP_VOICEFZ_SAVE_PRESET;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_VOICEFX;
+                    AParamID.paramId.paramIdVIP_VoiceFX = CTSoundCore._etParamVIP_VoiceFX.ETPARAM_VIP_VOICEFZ_SAVE_PRESET;
                     break;
                 case MalcolmControlID.MicVoiceFXRemovePreset:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_VOICEFX;
-                    AParamID.paramId.paramIdVIP_VoiceFX = VellaZa._etParamVIP_VoiceFX.ETPARAM_VIP_VOICEFZ_REMOVE_PRESET;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_VOICEFX;
+                    AParamID.paramId.paramIdVIP_VoiceFX = CTSoundCore._etParamVIP_VoiceFX.ETPARAM_VIP_VOICEFZ_REMOVE_PRESET;
                     break;
                 case MalcolmControlID.MicSmrtVolEnable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICSMARTVOLUME;
-                    AParamID.paramId.paramIdVIP_MicSmartVolume = VellaZa._etParamVIP_MicSmartVolume.ETPARAM_VIP_MICSMARTVOLUME_ENABLE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICSMARTVOLUME;
+                    AParamID.paramId.paramIdVIP_MicSmartVolume = CTSoundCore._etParamVIP_MicSmartVolume.ETPARAM_VIP_MICSMARTVOLUME_ENABLE;
                     break;
                 case MalcolmControlID.MicSmrtVolValue:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICSMARTVOLUME;
-                    AParamID.paramId.paramIdVIP_MicSmartVolume = VellaZa._etParamVIP_MicSmartVolume.ETPARAM_VIP_MICSMARTVOLUME_VALUE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICSMARTVOLUME;
+                    AParamID.paramId.paramIdVIP_MicSmartVolume = CTSoundCore._etParamVIP_MicSmartVolume.ETPARAM_VIP_MICSMARTVOLUME_VALUE;
                     break;
                 case MalcolmControlID.MicEQEnable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ;
-                    AParamID.paramId.paramIdVIP_MicEQ = VellaZa._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_ENABLE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ;
+                    AParamID.paramId.paramIdVIP_MicEQ = CTSoundCore._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_ENABLE;
                     break;
                 case MalcolmControlID.MicEQActivePreset:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ;
-                    AParamID.paramId.paramIdVIP_MicEQ = VellaZa._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_ACTIVE_PRESET;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ;
+                    AParamID.paramId.paramIdVIP_MicEQ = CTSoundCore._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_ACTIVE_PRESET;
                     break;
                 case MalcolmControlID.MicEQEnumPreset:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ;
-                    AParamID.paramId.paramIdVIP_MicEQ = VellaZa._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_ENUM_PRESET;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ;
+                    AParamID.paramId.paramIdVIP_MicEQ = CTSoundCore._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_ENUM_PRESET;
                     break;
                 case MalcolmControlID.MicEQSavePreset:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ;
-                    AParamID.paramId.paramIdVIP_MicEQ = VellaZa._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_SAVE_PRESET;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ;
+                    AParamID.paramId.paramIdVIP_MicEQ = CTSoundCore._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_SAVE_PRESET;
                     break;
                 case MalcolmControlID.MicEQRemovePreset:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ;
-                    AParamID.paramId.paramIdVIP_MicEQ = VellaZa._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_REMOVE_PRESET;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ;
+                    AParamID.paramId.paramIdVIP_MicEQ = CTSoundCore._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_REMOVE_PRESET;
                     break;
                 case MalcolmControlID.MicEQPreampGain:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ;
-                    AParamID.paramId.paramIdVIP_MicEQ = VellaZa._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_PREAMP_GAIN;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ;
+                    AParamID.paramId.paramIdVIP_MicEQ = CTSoundCore._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_PREAMP_GAIN;
                     break;
                 case MalcolmControlID.MicEQBand1:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ;
-                    AParamID.paramId.paramIdVIP_MicEQ = VellaZa._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND1;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ;
+                    AParamID.paramId.paramIdVIP_MicEQ = CTSoundCore._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND1;
                     break;
                 case MalcolmControlID.MicEQBand2:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ;
-                    AParamID.paramId.paramIdVIP_MicEQ = VellaZa._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND2;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ;
+                    AParamID.paramId.paramIdVIP_MicEQ = CTSoundCore._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND2;
                     break;
                 case MalcolmControlID.MicEQBand3:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ;
-                    AParamID.paramId.paramIdVIP_MicEQ = VellaZa._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND3;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ;
+                    AParamID.paramId.paramIdVIP_MicEQ = CTSoundCore._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND3;
                     break;
                 case MalcolmControlID.MicEQBand4:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ;
-                    AParamID.paramId.paramIdVIP_MicEQ = VellaZa._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND4;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ;
+                    AParamID.paramId.paramIdVIP_MicEQ = CTSoundCore._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND4;
                     break;
                 case MalcolmControlID.MicEQBand5:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ;
-                    AParamID.paramId.paramIdVIP_MicEQ = VellaZa._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND5;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ;
+                    AParamID.paramId.paramIdVIP_MicEQ = CTSoundCore._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND5;
                     break;
                 case MalcolmControlID.MicEQBand6:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ;
-                    AParamID.paramId.paramIdVIP_MicEQ = VellaZa._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND6;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ;
+                    AParamID.paramId.paramIdVIP_MicEQ = CTSoundCore._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND6;
                     break;
                 case MalcolmControlID.MicEQBand7:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ;
-                    AParamID.paramId.paramIdVIP_MicEQ = VellaZa._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND7;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ;
+                    AParamID.paramId.paramIdVIP_MicEQ = CTSoundCore._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND7;
                     break;
                 case MalcolmControlID.MicEQBand8:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ;
-                    AParamID.paramId.paramIdVIP_MicEQ = VellaZa._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND8;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ;
+                    AParamID.paramId.paramIdVIP_MicEQ = CTSoundCore._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND8;
                     break;
                 case MalcolmControlID.MicNoiseEnable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_NOISEREDUCTION;
-                    AParamID.paramId.paramIdVIP_NoiseReduction = VellaZa._etParamVIP_NoiseReduction.ETPARAM_VIP_NR_ENABLE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_NOISEREDUCTION;
+                    AParamID.paramId.paramIdVIP_NoiseReduction = CTSoundCore._etParamVIP_NoiseReduction.ETPARAM_VIP_NR_ENABLE;
                     break;
                 case MalcolmControlID.MicNoiseLevel:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_NOISEREDUCTION;
-                    AParamID.paramId.paramIdVIP_NoiseReduction = VellaZa._etParamVIP_NoiseReduction.ETPARAM_VIP_NR_LEVEL;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_NOISEREDUCTION;
+                    AParamID.paramId.paramIdVIP_NoiseReduction = CTSoundCore._etParamVIP_NoiseReduction.ETPARAM_VIP_NR_LEVEL;
                     break;
                 case MalcolmControlID.MicEchoEnable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_AEC;
-                    AParamID.paramId.paramIdVIP_AEC = VellaZa._etParamVIP_AEC.ETPARAM_VIP_AEC_ENABLE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_AEC;
+                    AParamID.paramId.paramIdVIP_AEC = CTSoundCore._etParamVIP_AEC.ETPARAM_VIP_AEC_ENABLE;
                     break;
                 case MalcolmControlID.MicVoiceFcsEnable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICARRAY;
-                    AParamID.paramId.paramIdVIP_MicArray = VellaZa._etParamVIP_MicArray.ETPARAM_VIP_MICARRAY_ENABLE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICARRAY;
+                    AParamID.paramId.paramIdVIP_MicArray = CTSoundCore._etParamVIP_MicArray.ETPARAM_VIP_MICARRAY_ENABLE;
                     break;
                 case MalcolmControlID.MicVoiceFcsValue:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICARRAY;
-                    AParamID.paramId.paramIdVIP_MicArray = VellaZa._etParamVIP_MicArray.ETPARAM_VIP_MICARRAY_VALUE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICARRAY;
+                    AParamID.paramId.paramIdVIP_MicArray = CTSoundCore._etParamVIP_MicArray.ETPARAM_VIP_MICARRAY_VALUE;
                     break;
                 case MalcolmControlID.MicReverbEnable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_ENABLE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_ENABLE;
                     break;
                 case MalcolmControlID.MicReverbActivePreset:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_ACTIVE_PRESET;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_ACTIVE_PRESET;
                     break;
                 case MalcolmControlID.MicReverbEnumPreset:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_ENUM_PRESET;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_ENUM_PRESET;
                     break;
                 case MalcolmControlID.MicReverbSavePreset:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_SAVE_PRESET;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_SAVE_PRESET;
                     break;
                 case MalcolmControlID.MicReverbRemovePreset:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_REMOVE_PRESET;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_REMOVE_PRESET;
                     break;
                 case MalcolmControlID.MicrophoneMasterMute:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICROPHONE_CONTROL;
-                    AParamID.paramId.paramIdDeviceMicrophoneControl = VellaZa._etParamDeviceMicrophoneControl.ETPARAM_VIP_MICROPHONE_MASTER_MUTE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICROPHONE_CONTROL;
+                    AParamID.paramId.paramIdDeviceMicrophoneControl = CTSoundCore._etParamDeviceMicrophoneControl.ETPARAM_VIP_MICROPHONE_MASTER_MUTE;
                     break;
                 case MalcolmControlID.MicrophoneBoost:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICROPHONE_CONTROL;
-                    AParamID.paramId.paramIdDeviceMicrophoneControl = VellaZa._etParamDeviceMicrophoneControl.ETPARAM_VIP_MICROPHONE_BOOST;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICROPHONE_CONTROL;
+                    AParamID.paramId.paramIdDeviceMicrophoneControl = CTSoundCore._etParamDeviceMicrophoneControl.ETPARAM_VIP_MICROPHONE_BOOST;
                     break;
                 case MalcolmControlID.MicrophoneConfigEnumSource:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_MICROPHONE_CONTROL;
-                    AParamID.paramId.paramIdSystemMicrophoneConfig = VellaZa._etParamSystemMicrophoneConfig.ETPARAM_MICROPHONE_ENUM_SOURCE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_MICROPHONE_CONTROL;
+                    AParamID.paramId.paramIdSystemMicrophoneConfig = CTSoundCore._etParamSystemMicrophoneConfig.ETPARAM_MICROPHONE_ENUM_SOURCE;
                     break;
                 case MalcolmControlID.MicrophoneConfigEnumType:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_MICROPHONE_CONTROL;
-                    AParamID.paramId.paramIdSystemMicrophoneConfig = VellaZa._etParamSystemMicrophoneConfig.ETPARAM_MICROPHONE_ENUM_TYPE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_MICROPHONE_CONTROL;
+                    AParamID.paramId.paramIdSystemMicrophoneConfig = CTSoundCore._etParamSystemMicrophoneConfig.ETPARAM_MICROPHONE_ENUM_TYPE;
                     break;
                 case MalcolmControlID.MicrophoneConfigMic1Type:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_MICROPHONE_CONTROL;
-                    AParamID.paramId.paramIdSystemMicrophoneConfig = VellaZa._etParamSystemMicrophoneConfig.ETPARAM_MICROPHONE_MIC1_TYPE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_MICROPHONE_CONTROL;
+                    AParamID.paramId.paramIdSystemMicrophoneConfig = CTSoundCore._etParamSystemMicrophoneConfig.ETPARAM_MICROPHONE_MIC1_TYPE;
                     break;
                 case MalcolmControlID.MicrophoneConfigMic2Type:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_MICROPHONE_CONTROL;
-                    AParamID.paramId.paramIdSystemMicrophoneConfig = VellaZa._etParamSystemMicrophoneConfig.ETPARAM_MICROPHONE_MIC2_TYPE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_MICROPHONE_CONTROL;
+                    AParamID.paramId.paramIdSystemMicrophoneConfig = CTSoundCore._etParamSystemMicrophoneConfig.ETPARAM_MICROPHONE_MIC2_TYPE;
                     break;
                 case MalcolmControlID.MicLineMic1Config:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_MALCOLM_CONTROL;
-                    AParamID.paramId.paramIdMalcolmDeviceControl = VellaZa._etParamMalcolmDeviceControl.ETPARAM_MIC1_LINEIN_CONFIG;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_MALCOLM_CONTROL;
+                    AParamID.paramId.paramIdMalcolmDeviceControl = CTSoundCore._etParamMalcolmDeviceControl.ETPARAM_MIC1_LINEIN_CONFIG;
                     break;
                 case MalcolmControlID.MicLineMic2Config:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_MALCOLM_CONTROL;
-                    AParamID.paramId.paramIdMalcolmDeviceControl = VellaZa._etParamMalcolmDeviceControl.ETPARAM_MIC2_LINEIN_CONFIG;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_MALCOLM_CONTROL;
+                    AParamID.paramId.paramIdMalcolmDeviceControl = CTSoundCore._etParamMalcolmDeviceControl.ETPARAM_MIC2_LINEIN_CONFIG;
                     break;
                 case MalcolmControlID.MicEnumVIPSource:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
-                    AParamID.paramId.paramIdProcessingControl = VellaZa._etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_ENUM_VIP_SOURCE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
+                    AParamID.paramId.paramIdProcessingControl = CTSoundCore._etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_ENUM_VIP_SOURCE;
                     break;
                 case MalcolmControlID.MicVIPSourceSelect:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
-                    AParamID.paramId.paramIdProcessingControl = VellaZa._etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_VIP_SOURCE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_SPKHP_PROCESSING_CONTROL;
+                    AParamID.paramId.paramIdProcessingControl = CTSoundCore._etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_VIP_SOURCE;
                     break;
                 default:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_INVALID;
-                    AParamID.paramId.paramIdInvalid = VellaZa._etParam.ETPARAM_INVALID;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_INVALID;
+                    AParamID.paramId.paramIdInvalid = CTSoundCore._etParam.ETPARAM_INVALID;
                     Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     break;
             }
         }
 
-        void AssignParamIDMicLineIn2(ref VellaZa._stParam AParamID, MalcolmControlID AID)
+        void AssignParamIDMicLineIn2(ref CTSoundCore._stParam AParamID, MalcolmControlID AID)
         {
             switch (AID)
             {
                 case MalcolmControlID.Mic2VoiceFXEnable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_VOICEFX2;
-                    AParamID.paramId.paramIdVIP_VoiceFX = VellaZa._etParamVIP_VoiceFX.ETPARAM_VIP_VOICEFZ_ENABLE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_VOICEFX2;
+                    AParamID.paramId.paramIdVIP_VoiceFX = CTSoundCore._etParamVIP_VoiceFX.ETPARAM_VIP_VOICEFZ_ENABLE;
                     break;
                 case MalcolmControlID.Mic2VoiceFXActivePreset:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_VOICEFX2;
-                    AParamID.paramId.paramIdVIP_VoiceFX = VellaZa._etParamVIP_VoiceFX.ETPARAM_VIP_VOICEFZ_ACTIVE_PRESET;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_VOICEFX2;
+                    AParamID.paramId.paramIdVIP_VoiceFX = CTSoundCore._etParamVIP_VoiceFX.ETPARAM_VIP_VOICEFZ_ACTIVE_PRESET;
                     break;
                 case MalcolmControlID.Mic2VoiceFXEnumPreset:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_VOICEFX2;
-                    AParamID.paramId.paramIdVIP_VoiceFX = VellaZa._etParamVIP_VoiceFX.ETPARAM_VIP_VOICEFZ_ENUM_PRESET;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_VOICEFX2;
+                    AParamID.paramId.paramIdVIP_VoiceFX = CTSoundCore._etParamVIP_VoiceFX.ETPARAM_VIP_VOICEFZ_ENUM_PRESET;
                     break;
                 case MalcolmControlID.Mic2VoiceFXSavePreset:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_VOICEFX2;
-                    AParamID.paramId.paramIdVIP_VoiceFX = VellaZa._etParamVIP_VoiceFX.ETPARAM_VIP_VOICEFZ_SAVE_PRESET;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_VOICEFX2;
+                    AParamID.paramId.paramIdVIP_VoiceFX = CTSoundCore._etParamVIP_VoiceFX.ETPARAM_VIP_VOICEFZ_SAVE_PRESET;
                     break;
                 case MalcolmControlID.Mic2VoiceFXRemovePreset:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_VOICEFX2;
-                    AParamID.paramId.paramIdVIP_VoiceFX = VellaZa._etParamVIP_VoiceFX.ETPARAM_VIP_VOICEFZ_REMOVE_PRESET;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_VOICEFX2;
+                    AParamID.paramId.paramIdVIP_VoiceFX = CTSoundCore._etParamVIP_VoiceFX.ETPARAM_VIP_VOICEFZ_REMOVE_PRESET;
                     break;
                 case MalcolmControlID.Mic2SmrtVolEnable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICSMARTVOLUME2;
-                    AParamID.paramId.paramIdVIP_MicSmartVolume = VellaZa._etParamVIP_MicSmartVolume.ETPARAM_VIP_MICSMARTVOLUME_ENABLE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICSMARTVOLUME2;
+                    AParamID.paramId.paramIdVIP_MicSmartVolume = CTSoundCore._etParamVIP_MicSmartVolume.ETPARAM_VIP_MICSMARTVOLUME_ENABLE;
                     break;
                 case MalcolmControlID.Mic2SmrtVolValue:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICSMARTVOLUME2;
-                    AParamID.paramId.paramIdVIP_MicSmartVolume = VellaZa._etParamVIP_MicSmartVolume.ETPARAM_VIP_MICSMARTVOLUME_VALUE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICSMARTVOLUME2;
+                    AParamID.paramId.paramIdVIP_MicSmartVolume = CTSoundCore._etParamVIP_MicSmartVolume.ETPARAM_VIP_MICSMARTVOLUME_VALUE;
                     break;
                 case MalcolmControlID.Mic2EQEnable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ2;
-                    AParamID.paramId.paramIdVIP_MicEQ = VellaZa._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_ENABLE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ2;
+                    AParamID.paramId.paramIdVIP_MicEQ = CTSoundCore._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_ENABLE;
                     break;
                 case MalcolmControlID.Mic2EQActivePreset:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ2;
-                    AParamID.paramId.paramIdVIP_MicEQ = VellaZa._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_ACTIVE_PRESET;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ2;
+                    AParamID.paramId.paramIdVIP_MicEQ = CTSoundCore._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_ACTIVE_PRESET;
                     break;
                 case MalcolmControlID.Mic2EQEnumPreset:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ2;
-                    AParamID.paramId.paramIdVIP_MicEQ = VellaZa._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_ENUM_PRESET;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ2;
+                    AParamID.paramId.paramIdVIP_MicEQ = CTSoundCore._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_ENUM_PRESET;
                     break;
                 case MalcolmControlID.Mic2EQSavePreset:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ2;
-                    AParamID.paramId.paramIdVIP_MicEQ = VellaZa._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_SAVE_PRESET;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ2;
+                    AParamID.paramId.paramIdVIP_MicEQ = CTSoundCore._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_SAVE_PRESET;
                     break;
                 case MalcolmControlID.Mic2EQRemovePreset:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ2;
-                    AParamID.paramId.paramIdVIP_MicEQ = VellaZa._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_REMOVE_PRESET;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ2;
+                    AParamID.paramId.paramIdVIP_MicEQ = CTSoundCore._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_REMOVE_PRESET;
                     break;
                 case MalcolmControlID.Mic2EQPreampGain:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ2;
-                    AParamID.paramId.paramIdVIP_MicEQ = VellaZa._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_PREAMP_GAIN;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ2;
+                    AParamID.paramId.paramIdVIP_MicEQ = CTSoundCore._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_PREAMP_GAIN;
                     break;
                 case MalcolmControlID.Mic2EQBand1:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ2;
-                    AParamID.paramId.paramIdVIP_MicEQ = VellaZa._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND1;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ2;
+                    AParamID.paramId.paramIdVIP_MicEQ = CTSoundCore._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND1;
                     break;
                 case MalcolmControlID.Mic2EQBand2:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ2;
-                    AParamID.paramId.paramIdVIP_MicEQ = VellaZa._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND2;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ2;
+                    AParamID.paramId.paramIdVIP_MicEQ = CTSoundCore._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND2;
                     break;
                 case MalcolmControlID.Mic2EQBand3:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ2;
-                    AParamID.paramId.paramIdVIP_MicEQ = VellaZa._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND3;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ2;
+                    AParamID.paramId.paramIdVIP_MicEQ = CTSoundCore._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND3;
                     break;
                 case MalcolmControlID.Mic2EQBand4:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ2;
-                    AParamID.paramId.paramIdVIP_MicEQ = VellaZa._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND4;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ2;
+                    AParamID.paramId.paramIdVIP_MicEQ = CTSoundCore._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND4;
                     break;
                 case MalcolmControlID.Mic2EQBand5:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ2;
-                    AParamID.paramId.paramIdVIP_MicEQ = VellaZa._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND5;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ2;
+                    AParamID.paramId.paramIdVIP_MicEQ = CTSoundCore._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND5;
                     break;
                 case MalcolmControlID.Mic2EQBand6:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ2;
-                    AParamID.paramId.paramIdVIP_MicEQ = VellaZa._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND6;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ2;
+                    AParamID.paramId.paramIdVIP_MicEQ = CTSoundCore._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND6;
                     break;
                 case MalcolmControlID.Mic2EQBand7:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ2;
-                    AParamID.paramId.paramIdVIP_MicEQ = VellaZa._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND7;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ2;
+                    AParamID.paramId.paramIdVIP_MicEQ = CTSoundCore._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND7;
                     break;
                 case MalcolmControlID.Mic2EQBand8:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ2;
-                    AParamID.paramId.paramIdVIP_MicEQ = VellaZa._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND8;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_VIP_MICEQ2;
+                    AParamID.paramId.paramIdVIP_MicEQ = CTSoundCore._etParamVIP_MicEQ.ETPARAM_VIP_MICEQ_FILTER_GAIN_BAND8;
                     break;
                 case MalcolmControlID.Mic2ReverbEnable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERIB2;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_ENABLE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERIB2;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_ENABLE;
                     break;
                 default:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_INVALID;
-                    AParamID.paramId.paramIdInvalid = VellaZa._etParam.ETPARAM_INVALID;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_INVALID;
+                    AParamID.paramId.paramIdInvalid = CTSoundCore._etParam.ETPARAM_INVALID;
                     Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     break;
             }
         }
 
-        void AssignParamIDMicReverb(ref VellaZa._stParam AParamID, MalcolmControlID AID)
+        void AssignParamIDMicReverb(ref CTSoundCore._stParam AParamID, MalcolmControlID AID)
         {
             switch (AID)
             {
                 case MalcolmControlID.MicReverbRoomLevel:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_ROOM_LEVEL;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_ROOM_LEVEL;
                     break;
                 case MalcolmControlID.MicReverbRoomHF:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_ROOM_HF;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_ROOM_HF;
                     break;
                 case MalcolmControlID.MicReverbRoomLF:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_ROOM_LF;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_ROOM_LF;
                     break;
                 case MalcolmControlID.MicReverbDecayTime:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_DECAY_TIME;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_DECAY_TIME;
                     break;
                 case MalcolmControlID.MicReverbDecayHFRatio:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_DECAY_HF_RATIO;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_DECAY_HF_RATIO;
                     break;
                 case MalcolmControlID.MicReverbDecayLFRatio:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_DECAY_LF_RATIO;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_DECAY_LF_RATIO;
                     break;
                 case MalcolmControlID.MicReverbReflectionsLevel:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_REFLECTIONS_LEVEL;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_REFLECTIONS_LEVEL;
                     break;
                 case MalcolmControlID.MicReverbReflectionsDelay:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_REFLECTIONS_DELAY;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_REFLECTIONS_DELAY;
                     break;
                 case MalcolmControlID.MicReverbReverbLevel:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_REVERB_LEVEL;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_REVERB_LEVEL;
                     break;
                 case MalcolmControlID.MicReverbReverbDelay:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_REVERB_DELAY;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_REVERB_DELAY;
                     break;
                 case MalcolmControlID.MicReverbSize:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_SIZE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_SIZE;
                     break;
                 case MalcolmControlID.MicReverbDiffusion:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_DIFFUSION;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_DIFFUSION;
                     break;
                 case MalcolmControlID.MicReverbAirAbsorptionHF:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_AIR_ABSORPTION_HF;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_AIR_ABSORPTION_HF;
                     break;
                 case MalcolmControlID.MicReverbDecayTimeScale:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_DECAY_TIME_SCALE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_DECAY_TIME_SCALE;
                     break;
                 case MalcolmControlID.MicReverbDecayHFLimit:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_DECAY_HF_LIMIT;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_DECAY_HF_LIMIT;
                     break;
                 case MalcolmControlID.MicReverbReflectionsLevelScale:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_REFLECTIONS_LEVEL_SCALE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_REFLECTIONS_LEVEL_SCALE;
                     break;
                 case MalcolmControlID.MicReverbReflectionsDelayScale:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_REFLECTIONS_DELAY_SCALE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_REFLECTIONS_DELAY_SCALE;
                     break;
                 case MalcolmControlID.MicReverbReverbLevelScale:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_REVERB_LEVEL_SCALE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_REVERB_LEVEL_SCALE;
                     break;
                 case MalcolmControlID.MicReverbReverbDelayScale:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_REVERB_DELAY_SCALE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_REVERB_DELAY_SCALE;
                     break;
                 case MalcolmControlID.MicReverbHFCutOff:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_HF_CUTOFF;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_HF_CUTOFF;
                     break;
                 case MalcolmControlID.MicReverbLFCutOff:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_LF_CUTOFF;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_LF_CUTOFF;
                     break;
                 case MalcolmControlID.MicReverbDetuneRate:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_DETUNE_RATE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_DETUNE_RATE;
                     break;
                 case MalcolmControlID.MicReverbDetuneDepth:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_DETUNE_DEPTH;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_DETUNE_DEPTH;
                     break;
                 case MalcolmControlID.MicReverbEchoDepth:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_ECHO_DEPTH;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_ECHO_DEPTH;
                     break;
                 case MalcolmControlID.MicReverbEchoRate:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_ECHO_RATE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_ECHO_RATE;
                     break;
                 case MalcolmControlID.MicReverbDetuneRateScale:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_DETUNE_RATE_SCALE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_DETUNE_RATE_SCALE;
                     break;
                 case MalcolmControlID.MicReverbEchoRateScale:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_ECHO_RATE_SCALE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_ECHO_RATE_SCALE;
                     break;
                 case MalcolmControlID.MicReverbReflectionsPanAzimuth:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_REFLECTIONS_PAN_AZIMUTH;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_REFLECTIONS_PAN_AZIMUTH;
                     break;
                 case MalcolmControlID.MicReverbReflectionsPanDiverge:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_REFLECTIONS_PAN_DIVERGE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_REFLECTIONS_PAN_DIVERGE;
                     break;
                 case MalcolmControlID.MicReverbReverbPanAzimuth:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_REVERB_PAN_AZIMUTH;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_REVERB_PAN_AZIMUTH;
                     break;
                 case MalcolmControlID.MicReverbReverbPanDiverge:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_REVERB;
-                    AParamID.paramId.paramIdReverb = VellaZa._etParamReverb.ETPARAM_REVERB_REVERB_PAN_DIVERGE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_REVERB;
+                    AParamID.paramId.paramIdReverb = CTSoundCore._etParamReverb.ETPARAM_REVERB_REVERB_PAN_DIVERGE;
                     break;
                 default:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_INVALID;
-                    AParamID.paramId.paramIdInvalid = VellaZa._etParam.ETPARAM_INVALID;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_INVALID;
+                    AParamID.paramId.paramIdInvalid = CTSoundCore._etParam.ETPARAM_INVALID;
                     Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     break;
             }
         }
 
-        void AssignParamIDEqualizer(ref VellaZa._stParam AParamID, MalcolmControlID AID)
+        void AssignParamIDEqualizer(ref CTSoundCore._stParam AParamID, MalcolmControlID AID)
         {
             switch (AID)
             {
                 case MalcolmControlID.EqualizerEnable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
-                    AParamID.paramId.paramIdGraphicEQ = VellaZa._etParamGraphicEQ.ETPARAM_GEQ_ENABLE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
+                    AParamID.paramId.paramIdGraphicEQ = CTSoundCore._etParamGraphicEQ.ETPARAM_GEQ_ENABLE;
                     break;
                 case MalcolmControlID.EqualizerActivePreset:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
-                    AParamID.paramId.paramIdGraphicEQ = VellaZa._etParamGraphicEQ.ETPARAM_GEQ_ACTIVE_PRESET;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
+                    AParamID.paramId.paramIdGraphicEQ = CTSoundCore._etParamGraphicEQ.ETPARAM_GEQ_ACTIVE_PRESET;
                     break;
                 case MalcolmControlID.EqualizerEnumPreset:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
-                    AParamID.paramId.paramIdGraphicEQ = VellaZa._etParamGraphicEQ.ETPARAM_GEQ_ENUM_PRESET;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
+                    AParamID.paramId.paramIdGraphicEQ = CTSoundCore._etParamGraphicEQ.ETPARAM_GEQ_ENUM_PRESET;
                     break;
                 case MalcolmControlID.EqualizerSavePreset:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
-                    AParamID.paramId.paramIdGraphicEQ = VellaZa._etParamGraphicEQ.ETPARAM_GEQ_SAVE_PRESET;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
+                    AParamID.paramId.paramIdGraphicEQ = CTSoundCore._etParamGraphicEQ.ETPARAM_GEQ_SAVE_PRESET;
                     break;
                 case MalcolmControlID.EqualizerRemovePreset:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
-                    AParamID.paramId.paramIdGraphicEQ = VellaZa._etParamGraphicEQ.ETPARAM_GEQ_REMOVE_PRESET;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
+                    AParamID.paramId.paramIdGraphicEQ = CTSoundCore._etParamGraphicEQ.ETPARAM_GEQ_REMOVE_PRESET;
                     break;
                 case MalcolmControlID.EqualizerPreamp:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
-                    AParamID.paramId.paramIdGraphicEQ = VellaZa._etParamGraphicEQ.ETPARAM_GEQ_PREAMP_GAIN;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
+                    AParamID.paramId.paramIdGraphicEQ = CTSoundCore._etParamGraphicEQ.ETPARAM_GEQ_PREAMP_GAIN;
                     break;
                 case MalcolmControlID.EqualizerBand1:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
-                    AParamID.paramId.paramIdGraphicEQ = VellaZa._etParamGraphicEQ.ETPARAM_GEQ_FILTER_GAIN_BAND1;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
+                    AParamID.paramId.paramIdGraphicEQ = CTSoundCore._etParamGraphicEQ.ETPARAM_GEQ_FILTER_GAIN_BAND1;
                     break;
                 case MalcolmControlID.EqualizerBand2:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
-                    AParamID.paramId.paramIdGraphicEQ = VellaZa._etParamGraphicEQ.ETPARAM_GEQ_FILTER_GAIN_BAND2;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
+                    AParamID.paramId.paramIdGraphicEQ = CTSoundCore._etParamGraphicEQ.ETPARAM_GEQ_FILTER_GAIN_BAND2;
                     break;
                 case MalcolmControlID.EqualizerBand3:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
-                    AParamID.paramId.paramIdGraphicEQ = VellaZa._etParamGraphicEQ.ETPARAM_GEQ_FILTER_GAIN_BAND3;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
+                    AParamID.paramId.paramIdGraphicEQ = CTSoundCore._etParamGraphicEQ.ETPARAM_GEQ_FILTER_GAIN_BAND3;
                     break;
                 case MalcolmControlID.EqualizerBand4:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
-                    AParamID.paramId.paramIdGraphicEQ = VellaZa._etParamGraphicEQ.ETPARAM_GEQ_FILTER_GAIN_BAND4;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
+                    AParamID.paramId.paramIdGraphicEQ = CTSoundCore._etParamGraphicEQ.ETPARAM_GEQ_FILTER_GAIN_BAND4;
                     break;
                 case MalcolmControlID.EqualizerBand5:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
-                    AParamID.paramId.paramIdGraphicEQ = VellaZa._etParamGraphicEQ.ETPARAM_GEQ_FILTER_GAIN_BAND5;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
+                    AParamID.paramId.paramIdGraphicEQ = CTSoundCore._etParamGraphicEQ.ETPARAM_GEQ_FILTER_GAIN_BAND5;
                     break;
                 case MalcolmControlID.EqualizerBand6:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
-                    AParamID.paramId.paramIdGraphicEQ = VellaZa._etParamGraphicEQ.ETPARAM_GEQ_FILTER_GAIN_BAND6;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
+                    AParamID.paramId.paramIdGraphicEQ = CTSoundCore._etParamGraphicEQ.ETPARAM_GEQ_FILTER_GAIN_BAND6;
                     break;
                 case MalcolmControlID.EqualizerBand7:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
-                    AParamID.paramId.paramIdGraphicEQ = VellaZa._etParamGraphicEQ.ETPARAM_GEQ_FILTER_GAIN_BAND7;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
+                    AParamID.paramId.paramIdGraphicEQ = CTSoundCore._etParamGraphicEQ.ETPARAM_GEQ_FILTER_GAIN_BAND7;
                     break;
                 case MalcolmControlID.EqualizerBand8:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
-                    AParamID.paramId.paramIdGraphicEQ = VellaZa._etParamGraphicEQ.ETPARAM_GEQ_FILTER_GAIN_BAND8;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
+                    AParamID.paramId.paramIdGraphicEQ = CTSoundCore._etParamGraphicEQ.ETPARAM_GEQ_FILTER_GAIN_BAND8;
                     break;
                 case MalcolmControlID.EqualizerBand9:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
-                    AParamID.paramId.paramIdGraphicEQ = VellaZa._etParamGraphicEQ.ETPARAM_GEQ_FILTER_GAIN_BAND9;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
+                    AParamID.paramId.paramIdGraphicEQ = CTSoundCore._etParamGraphicEQ.ETPARAM_GEQ_FILTER_GAIN_BAND9;
                     break;
                 case MalcolmControlID.EqualizerBand10:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
-                    AParamID.paramId.paramIdGraphicEQ = VellaZa._etParamGraphicEQ.ETPARAM_GEQ_FILTER_GAIN_BAND10;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER;
+                    AParamID.paramId.paramIdGraphicEQ = CTSoundCore._etParamGraphicEQ.ETPARAM_GEQ_FILTER_GAIN_BAND10;
                     break;
                 default:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_INVALID;
-                    AParamID.paramId.paramIdInvalid = VellaZa._etParam.ETPARAM_INVALID;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_INVALID;
+                    AParamID.paramId.paramIdInvalid = CTSoundCore._etParam.ETPARAM_INVALID;
                     Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     break;
             }
         }
 
-        void AssignParamIDKaraoke(ref VellaZa._stParam AParamID, MalcolmControlID AID)
+        void AssignParamIDKaraoke(ref CTSoundCore._stParam AParamID, MalcolmControlID AID)
         {
             switch (AID)
             {
                 case MalcolmControlID.PitchShiftFactor:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_PITCHSHIFT;
-                    AParamID.paramId.paramIdPitchShift = VellaZa._etParamPitchShift.ETPARAM_PITCH_SHIFT_PITCH_SEMITONE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_PITCHSHIFT;
+                    AParamID.paramId.paramIdPitchShift = CTSoundCore._etParamPitchShift.ETPARAM_PITCH_SHIFT_PITCH_SEMITONE;
                     break;
                 default:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_INVALID;
-                    AParamID.paramId.paramIdInvalid = VellaZa._etParam.ETPARAM_INVALID;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_INVALID;
+                    AParamID.paramId.paramIdInvalid = CTSoundCore._etParam.ETPARAM_INVALID;
                     Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     break;
             }
         }
 
-        void AssignParamIDCinematic(ref VellaZa._stParam AParamID, MalcolmControlID AID)
+        void AssignParamIDCinematic(ref CTSoundCore._stParam AParamID, MalcolmControlID AID)
         {
             switch (AID)
             {
                 case MalcolmControlID.CineEncDDLEnable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_DDLIVEPC;
-                    AParamID.paramId.paramIdDDLive = VellaZa._etParamDDLive.ETPARAM_DDLIVEPC_ENABLE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_DDLIVEPC;
+                    AParamID.paramId.paramIdDDLive = CTSoundCore._etParamDDLive.ETPARAM_DDLIVEPC_ENABLE;
                     break;
                 case MalcolmControlID.CineEncDTSEnable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_INTERACTIVEPC;
-                    AParamID.paramId.paramIdDTSInteractive = VellaZa._etParamDTSInteractive.ETPARAM_INTERACTIVEPC_ENABLE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_INTERACTIVEPC;
+                    AParamID.paramId.paramIdDTSInteractive = CTSoundCore._etParamDTSInteractive.ETPARAM_INTERACTIVEPC_ENABLE;
                     break;
                 case MalcolmControlID.CineEncDTSNeoPCEnable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_INTERACTIVEPC;
-                    AParamID.paramId.paramIdDTSInteractive = VellaZa._etParamDTSInteractive.ETPARAM_INTERACTIVEPC_NEOPC_ENABLE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_INTERACTIVEPC;
+                    AParamID.paramId.paramIdDTSInteractive = CTSoundCore._etParamDTSInteractive.ETPARAM_INTERACTIVEPC_NEOPC_ENABLE;
                     break;
                 case MalcolmControlID.CineEncDTSNeoPCMode:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_INTERACTIVEPC;
-                    AParamID.paramId.paramIdDTSInteractive = VellaZa._etParamDTSInteractive.ETPARAM_INTERACTIVEPC_NEOPC_MODE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_INTERACTIVEPC;
+                    AParamID.paramId.paramIdDTSInteractive = CTSoundCore._etParamDTSInteractive.ETPARAM_INTERACTIVEPC_NEOPC_MODE;
                     break;
                 case MalcolmControlID.CineEncDTSNeoPCLevel:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_INTERACTIVEPC;
-                    AParamID.paramId.paramIdDTSInteractive = VellaZa._etParamDTSInteractive.ETPARAM_INTERACTIVEPC_NEOPC_LEVEL;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_INTERACTIVEPC;
+                    AParamID.paramId.paramIdDTSInteractive = CTSoundCore._etParamDTSInteractive.ETPARAM_INTERACTIVEPC_NEOPC_LEVEL;
                     break;
                 case MalcolmControlID.CineDecDRCMode:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_DOLBYDIGITAL;
-                    AParamID.paramId.paramIdDolbyDigital = VellaZa._etParamDolbyDigital.ETPARAM_DD_DRC_MODE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_DOLBYDIGITAL;
+                    AParamID.paramId.paramIdDolbyDigital = CTSoundCore._etParamDolbyDigital.ETPARAM_DD_DRC_MODE;
                     break;
                 case MalcolmControlID.CineDecDPLMode:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_DOLBYDIGITAL;
-                    AParamID.paramId.paramIdDolbyDigital = VellaZa._etParamDolbyDigital.ETPARAM_DD_DPL_MODE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_DOLBYDIGITAL;
+                    AParamID.paramId.paramIdDolbyDigital = CTSoundCore._etParamDolbyDigital.ETPARAM_DD_DPL_MODE;
                     break;
                 case MalcolmControlID.CineDecDDExMode:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_DOLBYDIGITAL;
-                    AParamID.paramId.paramIdDolbyDigital = VellaZa._etParamDolbyDigital.ETPARAM_DD_DDEX_MODE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_DOLBYDIGITAL;
+                    AParamID.paramId.paramIdDolbyDigital = CTSoundCore._etParamDolbyDigital.ETPARAM_DD_DDEX_MODE;
                     break;
                 default:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_INVALID;
-                    AParamID.paramId.paramIdInvalid = VellaZa._etParam.ETPARAM_INVALID;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_INVALID;
+                    AParamID.paramId.paramIdInvalid = CTSoundCore._etParam.ETPARAM_INVALID;
                     Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     break;
             }
         }
 
-        void AssignParamIDJackSetup(ref VellaZa._stParam AParamID, MalcolmControlID AID)
+        void AssignParamIDJackSetup(ref CTSoundCore._stParam AParamID, MalcolmControlID AID)
         {
             switch (AID)
             {
                 case MalcolmControlID.JackEnumDeviceConfig:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_MALCOLM_CONTROL;
-                    AParamID.paramId.paramIdMalcolmDeviceControl = VellaZa._etParamMalcolmDeviceControl.ETPARAM_JACK_ENUM_DEVICECONFIG;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_MALCOLM_CONTROL;
+                    AParamID.paramId.paramIdMalcolmDeviceControl = CTSoundCore._etParamMalcolmDeviceControl.ETPARAM_JACK_ENUM_DEVICECONFIG;
                     break;
                 case MalcolmControlID.JackDeviceConfig:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_MALCOLM_CONTROL;
-                    AParamID.paramId.paramIdMalcolmDeviceControl = VellaZa._etParamMalcolmDeviceControl.ETPARAM_JACK_DEVICECONFIG;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_MALCOLM_CONTROL;
+                    AParamID.paramId.paramIdMalcolmDeviceControl = CTSoundCore._etParamMalcolmDeviceControl.ETPARAM_JACK_DEVICECONFIG;
                     break;
                 case MalcolmControlID.JackLineOutConfig:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_MALCOLM_CONTROL;
-                    AParamID.paramId.paramIdMalcolmDeviceControl = VellaZa._etParamMalcolmDeviceControl.ETPARAM_LINE_OUT_CONFIG;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_MALCOLM_CONTROL;
+                    AParamID.paramId.paramIdMalcolmDeviceControl = CTSoundCore._etParamMalcolmDeviceControl.ETPARAM_LINE_OUT_CONFIG;
                     break;
                 case MalcolmControlID.JackStatus:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_MALCOLM_CONTROL;
-                    AParamID.paramId.paramIdMalcolmDeviceControl = VellaZa._etParamMalcolmDeviceControl.ETPARAM_JACK_STATUS;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_MALCOLM_CONTROL;
+                    AParamID.paramId.paramIdMalcolmDeviceControl = CTSoundCore._etParamMalcolmDeviceControl.ETPARAM_JACK_STATUS;
                     break;
                 case MalcolmControlID.JackInfo:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_MALCOLM_CONTROL;
-                    AParamID.paramId.paramIdMalcolmDeviceControl = VellaZa._etParamMalcolmDeviceControl.ETPARAM_JACK_INFO;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_MALCOLM_CONTROL;
+                    AParamID.paramId.paramIdMalcolmDeviceControl = CTSoundCore._etParamMalcolmDeviceControl.ETPARAM_JACK_INFO;
                     break;
                 default:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_INVALID;
-                    AParamID.paramId.paramIdInvalid = VellaZa._etParam.ETPARAM_INVALID;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_INVALID;
+                    AParamID.paramId.paramIdInvalid = CTSoundCore._etParam.ETPARAM_INVALID;
                     Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     break;
             }
         }
 
-        void AssignParamIDAdvance(ref VellaZa._stParam AParamID, MalcolmControlID AID)
+        void AssignParamIDAdvance(ref CTSoundCore._stParam AParamID, MalcolmControlID AID)
         {
             switch (AID)
             {                
                 case MalcolmControlID.AdvBitMatch:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_MALCOLM_CONTROL;
-                    AParamID.paramId.paramIdMalcolmDeviceControl = VellaZa._etParamMalcolmDeviceControl.ETPARAM_BITMATCH;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_MALCOLM_CONTROL;
+                    AParamID.paramId.paramIdMalcolmDeviceControl = CTSoundCore._etParamMalcolmDeviceControl.ETPARAM_BITMATCH;
                     break;
                 case MalcolmControlID.AdvSpdifOutSource:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_MALCOLM_CONTROL;
-                    AParamID.paramId.paramIdMalcolmDeviceControl = VellaZa._etParamMalcolmDeviceControl.ETPARAM_SPDIF_OUT_SOURCE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_MALCOLM_CONTROL;
+                    AParamID.paramId.paramIdMalcolmDeviceControl = CTSoundCore._etParamMalcolmDeviceControl.ETPARAM_SPDIF_OUT_SOURCE;
                     break;
                 case MalcolmControlID.AdvUSBPowerOverdrive:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DEVICE_CONTROL_EXTENSION;
-                    AParamID.paramId.paramIdUSBPowerOverdrive = VellaZa._etParamUSBPowerOverdrive.ETPARAM_USB_POWER_OVERDRIVE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DEVICE_CONTROL_EXTENSION;
+                    AParamID.paramId.paramIdUSBPowerOverdrive = CTSoundCore._etParamUSBPowerOverdrive.ETPARAM_USB_POWER_OVERDRIVE;
                     break;
                 case MalcolmControlID.AdvBluetoothAutoConnect:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DEVICE_CONTROL_BLUETOOTH;
-                    AParamID.paramId.paramIdBluetoothAutoConnect = VellaZa._etParamBluetoothAutoConnect.ETPARAM_BLUETOOTH_AUTOCONNECT;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DEVICE_CONTROL_BLUETOOTH;
+                    AParamID.paramId.paramIdBluetoothAutoConnect = CTSoundCore._etParamBluetoothAutoConnect.ETPARAM_BLUETOOTH_AUTOCONNECT;
                     break;
                     
                 case MalcolmControlID.AdvNumHWProfileTHX:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_SPKHP_HW_PROFILE_CONTROL;
-                    AParamID.paramId.paramIdHWProfileControl = VellaZa._etParamHWProfileControl.ETPARAM_NUM_HW_PROFILE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_SPKHP_HW_PROFILE_CONTROL;
+                    AParamID.paramId.paramIdHWProfileControl = CTSoundCore._etParamHWProfileControl.ETPARAM_NUM_HW_PROFILE;
                     break;
                 case MalcolmControlID.AdvSaveHWProfileTHX:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_SPKHP_HW_PROFILE_CONTROL;
-                    AParamID.paramId.paramIdHWProfileControl = VellaZa._etParamHWProfileControl.ETPARAM_SAVE_HW_PROFILE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_SPKHP_HW_PROFILE_CONTROL;
+                    AParamID.paramId.paramIdHWProfileControl = CTSoundCore._etParamHWProfileControl.ETPARAM_SAVE_HW_PROFILE;
                     break;
                 case MalcolmControlID.AdvSaveHWProfileTHXValid:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_SPKHP_HW_PROFILE_CONTROL;
-                    AParamID.paramId.paramIdHWProfileControl = VellaZa._etParamHWProfileControl.ETPARAM_SAVE_HW_PROFILE_VALID;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_SPKHP_HW_PROFILE_CONTROL;
+                    AParamID.paramId.paramIdHWProfileControl = CTSoundCore._etParamHWProfileControl.ETPARAM_SAVE_HW_PROFILE_VALID;
                     break;
                 case MalcolmControlID.AdvLoadHWProfileTHX:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_SPKHP_HW_PROFILE_CONTROL;
-                    AParamID.paramId.paramIdHWProfileControl = VellaZa._etParamHWProfileControl.ETPARAM_LOAD_HW_PROFILE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_SPKHP_HW_PROFILE_CONTROL;
+                    AParamID.paramId.paramIdHWProfileControl = CTSoundCore._etParamHWProfileControl.ETPARAM_LOAD_HW_PROFILE;
                     break;
                 case MalcolmControlID.AdvQueryHWProfileTHX:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_SPKHP_HW_PROFILE_CONTROL;
-                    AParamID.paramId.paramIdHWProfileControl = VellaZa._etParamHWProfileControl.ETPARAM_QUERY_HW_PROFILE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_SPKHP_HW_PROFILE_CONTROL;
+                    AParamID.paramId.paramIdHWProfileControl = CTSoundCore._etParamHWProfileControl.ETPARAM_QUERY_HW_PROFILE;
                     break;                    
                                        
                 case MalcolmControlID.AdvLEDOnOff:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DIRECTAUDIO_LED_CONTROL;
-                    AParamID.paramId.paramIdLEDControl = VellaZa._etParamLEDControl.ETPARAM_LED_ONOFF;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DIRECTAUDIO_LED_CONTROL;
+                    AParamID.paramId.paramIdLEDControl = CTSoundCore._etParamLEDControl.ETPARAM_LED_ONOFF;
                     break;                   
                 case MalcolmControlID.AdvSirenCtrlEnable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DIRECTAUDIO_SIREN_CONTROL;
-                    AParamID.paramId.paramIdSirenControl = VellaZa._etParamSirenControl.ETPARAM_SIREN_CONTROL;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DIRECTAUDIO_SIREN_CONTROL;
+                    AParamID.paramId.paramIdSirenControl = CTSoundCore._etParamSirenControl.ETPARAM_SIREN_CONTROL;
                     break;
                 case MalcolmControlID.AdvBluetoothDeviceInfo:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_MALCOLM_CONTROL;
-                    AParamID.paramId.paramIdMalcolmDeviceControl = VellaZa._etParamMalcolmDeviceControl.ETPARAM_BT_DEVICE_INFO;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_MALCOLM_CONTROL;
+                    AParamID.paramId.paramIdMalcolmDeviceControl = CTSoundCore._etParamMalcolmDeviceControl.ETPARAM_BT_DEVICE_INFO;
                     break;
                 case MalcolmControlID.AdvMiscellaneousSingleCommand:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DIRECTAUDIO_MISCELLANEOUS;
-                    AParamID.paramId.paramIdMiscellaneous = VellaZa._etParamMiscellaneous.ETPARAM_MISCELLANEOUS_SINGLE_COMMAND;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DIRECTAUDIO_MISCELLANEOUS;
+                    AParamID.paramId.paramIdMiscellaneous = CTSoundCore._etParamMiscellaneous.ETPARAM_MISCELLANEOUS_SINGLE_COMMAND;
                     break;
                 case MalcolmControlID.AdvMiscellaneousMultipleCommands:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DIRECTAUDIO_MISCELLANEOUS;
-                    AParamID.paramId.paramIdMiscellaneous = VellaZa._etParamMiscellaneous.ETPARAM_MISCELLANEOUS_MULTIPLE_COMMANDS;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DIRECTAUDIO_MISCELLANEOUS;
+                    AParamID.paramId.paramIdMiscellaneous = CTSoundCore._etParamMiscellaneous.ETPARAM_MISCELLANEOUS_MULTIPLE_COMMANDS;
                     break;
                     
                 default:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_INVALID;
-                    AParamID.paramId.paramIdInvalid = VellaZa._etParam.ETPARAM_INVALID;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_INVALID;
+                    AParamID.paramId.paramIdInvalid = CTSoundCore._etParam.ETPARAM_INVALID;
                     Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     break;
             }
         }
 
-        void AssignParamIDEAXReverb(ref VellaZa._stParam AParamID, MalcolmControlID AID)
+        void AssignParamIDEAXReverb(ref CTSoundCore._stParam AParamID, MalcolmControlID AID)
         {
             switch (AID)
             {
                 case MalcolmControlID.EAXEnvEnable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_EAXENVIRONMENT;
-                    AParamID.paramId.paramIdEAXEnvironment = VellaZa._etParamEAXEnvironment.ETPARAM_EAXENVIRONMENT_ENABLE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_EAXENVIRONMENT;
+                    AParamID.paramId.paramIdEAXEnvironment = CTSoundCore._etParamEAXEnvironment.ETPARAM_EAXENVIRONMENT_ENABLE;
                     break;
                 case MalcolmControlID.EAXEnvValue:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_EAXENVIRONMENT;
-                    AParamID.paramId.paramIdEAXEnvironment = VellaZa._etParamEAXEnvironment.ETPARAM_EAXENVIRONMENT_VALUE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_EAXENVIRONMENT;
+                    AParamID.paramId.paramIdEAXEnvironment = CTSoundCore._etParamEAXEnvironment.ETPARAM_EAXENVIRONMENT_VALUE;
                     break;
                 case MalcolmControlID.EAX3ActivePreset:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_EXBASSCONTROL;
-                    AParamID.paramId.paramIdEAX3 = VellaZa._etParamEAX3.ETPARAM_EAX3_ACTIVE_PRESET;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_EXBASSCONTROL;
+                    AParamID.paramId.paramIdEAX3 = CTSoundCore._etParamEAX3.ETPARAM_EAX3_ACTIVE_PRESET;
                     break;
                 case MalcolmControlID.EAX3EnumPreset:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_PROCESSING_EXBASSCONTROL;
-                    AParamID.paramId.paramIdEAX3 = VellaZa._etParamEAX3.ETPARAM_EAX3_ENUM_PRESET;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_PROCESSING_EXBASSCONTROL;
+                    AParamID.paramId.paramIdEAX3 = CTSoundCore._etParamEAX3.ETPARAM_EAX3_ENUM_PRESET;
                     break;
                 default:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_INVALID;
-                    AParamID.paramId.paramIdInvalid = VellaZa._etParam.ETPARAM_INVALID;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_INVALID;
+                    AParamID.paramId.paramIdInvalid = CTSoundCore._etParam.ETPARAM_INVALID;
                     Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     break;
             }
         }
 
-        void AssignParamIDScoutMode(ref VellaZa._stParam AParamID, MalcolmControlID AID)
+        void AssignParamIDScoutMode(ref CTSoundCore._stParam AParamID, MalcolmControlID AID)
         {
             switch (AID)
             {
                 case MalcolmControlID.ScoutModeOnOff:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_EFX_MASTER_CONTROL;
-                    AParamID.paramId.paramIdEfxMasterControl = VellaZa._etParamEfxMasterControl.ETPARAM_EFX_SCOUT_ON_OFF;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_EFX_MASTER_CONTROL;
+                    AParamID.paramId.paramIdEfxMasterControl = CTSoundCore._etParamEfxMasterControl.ETPARAM_EFX_SCOUT_ON_OFF;
                     break;
                 default:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_INVALID;
-                    AParamID.paramId.paramIdInvalid = VellaZa._etParam.ETPARAM_INVALID;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_INVALID;
+                    AParamID.paramId.paramIdInvalid = CTSoundCore._etParam.ETPARAM_INVALID;
                     Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     break;
             }
         }
 
-        void AssignParamIDHWProfile(ref VellaZa._stParam AParamID, MalcolmControlID AID)
+        void AssignParamIDHWProfile(ref CTSoundCore._stParam AParamID, MalcolmControlID AID)
         {
             switch (AID)
             {
                 case MalcolmControlID.SBXMasterOnOff:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_EFX_MASTER_CONTROL;
-                    AParamID.paramId.paramIdEfxMasterControl = VellaZa._etParamEfxMasterControl.ETPARAM_EFX_SBX_ON_OFF;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_EFX_MASTER_CONTROL;
+                    AParamID.paramId.paramIdEfxMasterControl = CTSoundCore._etParamEfxMasterControl.ETPARAM_EFX_SBX_ON_OFF;
                     break;
                 case MalcolmControlID.ProfileNum:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_MALCOLM_EFFECTS_PROFILE;
-                    AParamID.paramId.paramIdEffectsProfile = VellaZa._etParamEffectsProfile.ETPARAM_EFFECTS_PROFILE_NUM;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_MALCOLM_EFFECTS_PROFILE;
+                    AParamID.paramId.paramIdEffectsProfile = CTSoundCore._etParamEffectsProfile.ETPARAM_EFFECTS_PROFILE_NUM;
                     break;
                 case MalcolmControlID.ProfileInfo:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_MALCOLM_EFFECTS_PROFILE;
-                    AParamID.paramId.paramIdEffectsProfile = VellaZa._etParamEffectsProfile.ETPARAM_EFFECTS_PROFILE_INFO;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_MALCOLM_EFFECTS_PROFILE;
+                    AParamID.paramId.paramIdEffectsProfile = CTSoundCore._etParamEffectsProfile.ETPARAM_EFFECTS_PROFILE_INFO;
                     break;
                 case MalcolmControlID.ProfileSave:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_MALCOLM_EFFECTS_PROFILE;
-                    AParamID.paramId.paramIdEffectsProfile = VellaZa._etParamEffectsProfile.ETPARAM_EFFECTS_PROFILE_SAVE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_MALCOLM_EFFECTS_PROFILE;
+                    AParamID.paramId.paramIdEffectsProfile = CTSoundCore._etParamEffectsProfile.ETPARAM_EFFECTS_PROFILE_SAVE;
                     break;
                 case MalcolmControlID.ProfileLoad:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_MALCOLM_EFFECTS_PROFILE;
-                    AParamID.paramId.paramIdEffectsProfile = VellaZa._etParamEffectsProfile.ETPARAM_EFFECTS_PROFILE_LOAD;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_MALCOLM_EFFECTS_PROFILE;
+                    AParamID.paramId.paramIdEffectsProfile = CTSoundCore._etParamEffectsProfile.ETPARAM_EFFECTS_PROFILE_LOAD;
                     break;
                 case MalcolmControlID.ProfileActive:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_MALCOLM_EFFECTS_PROFILE;
-                    AParamID.paramId.paramIdEffectsProfile = VellaZa._etParamEffectsProfile.ETPARAM_EFFECTS_PROFILE_ACTIVE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_MALCOLM_EFFECTS_PROFILE;
+                    AParamID.paramId.paramIdEffectsProfile = CTSoundCore._etParamEffectsProfile.ETPARAM_EFFECTS_PROFILE_ACTIVE;
                     break;
                 case MalcolmControlID.ProfileDetail:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_MALCOLM_EFFECTS_PROFILE;
-                    AParamID.paramId.paramIdEffectsProfile = VellaZa._etParamEffectsProfile.ETPARAM_EFFECTS_PROFILE_DETAIL;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_MALCOLM_EFFECTS_PROFILE;
+                    AParamID.paramId.paramIdEffectsProfile = CTSoundCore._etParamEffectsProfile.ETPARAM_EFFECTS_PROFILE_DETAIL;
                     break;
                 case MalcolmControlID.ProfileAvatarID:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_MALCOLM_EFFECTS_PROFILE;
-                    AParamID.paramId.paramIdEffectsProfile = VellaZa._etParamEffectsProfile.ETPARAM_EFFECTS_PROFILE_AVATARID;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_MALCOLM_EFFECTS_PROFILE;
+                    AParamID.paramId.paramIdEffectsProfile = CTSoundCore._etParamEffectsProfile.ETPARAM_EFFECTS_PROFILE_AVATARID;
                     break;
                 case MalcolmControlID.ProfileRestore:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_MALCOLM_EFFECTS_PROFILE;
-                    AParamID.paramId.paramIdEffectsProfile = VellaZa._etParamEffectsProfile.ETPARAM_EFFECTS_PROFILE_RESTORE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_MALCOLM_EFFECTS_PROFILE;
+                    AParamID.paramId.paramIdEffectsProfile = CTSoundCore._etParamEffectsProfile.ETPARAM_EFFECTS_PROFILE_RESTORE;
                     break;
                 case MalcolmControlID.ProfileLoadComplete:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_MALCOLM_EFFECTS_PROFILE;
-                    AParamID.paramId.paramIdEffectsProfile = VellaZa._etParamEffectsProfile.ETPARAM_EFFECTS_PROFILE_LOAD_COMPLETE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_MALCOLM_EFFECTS_PROFILE;
+                    AParamID.paramId.paramIdEffectsProfile = CTSoundCore._etParamEffectsProfile.ETPARAM_EFFECTS_PROFILE_LOAD_COMPLETE;
                     break;
                 default:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_INVALID;
-                    AParamID.paramId.paramIdInvalid = VellaZa._etParam.ETPARAM_INVALID;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_INVALID;
+                    AParamID.paramId.paramIdInvalid = CTSoundCore._etParam.ETPARAM_INVALID;
                     Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     break;
             }
         }
         
-        void AssignParamIDDeviceControlPermission(ref VellaZa._stParam AParamID, MalcolmControlID AID)
+        void AssignParamIDDeviceControlPermission(ref CTSoundCore._stParam AParamID, MalcolmControlID AID)
         {
             switch (AID)
             {
                 case MalcolmControlID.DeviceControlPermissionState:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DEVICE_CONTROL_PERMISSION;
-                    AParamID.paramId.paramIdDeviceControlPermission = VellaZa._etParamDeviceControlPermission.ETPARAM_DEVICE_CONTROL_PERMISSION_STATE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DEVICE_CONTROL_PERMISSION;
+                    AParamID.paramId.paramIdDeviceControlPermission = CTSoundCore._etParamDeviceControlPermission.ETPARAM_DEVICE_CONTROL_PERMISSION_STATE;
                     break;
                 default:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_INVALID;
-                    AParamID.paramId.paramIdInvalid = VellaZa._etParam.ETPARAM_INVALID;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_INVALID;
+                    AParamID.paramId.paramIdInvalid = CTSoundCore._etParam.ETPARAM_INVALID;
                     Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     break;
             }
         }
 
-        void AssignParamIDXena2Control(ref VellaZa._stParam AParamID, MalcolmControlID AID)
+        void AssignParamIDXena2Control(ref CTSoundCore._stParam AParamID, MalcolmControlID AID)
         {
             switch (AID)
             {
                 case MalcolmControlID.Xena2ControlSlotcardStatus:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DIRECTAUDIO_XENA2_CONTROL;
-                    AParamID.paramId.paramIdXena2Control = VellaZa._etParamXena2Control.ETPARAM_XENA2_CONTROL_SLOTCARD_STATUS;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DIRECTAUDIO_XENA2_CONTROL;
+                    AParamID.paramId.paramIdXena2Control = CTSoundCore._etParamXena2Control.ETPARAM_XENA2_CONTROL_SLOTCARD_STATUS;
                     break;
                 case MalcolmControlID.Xena2ControlHeadsetStatus:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DIRECTAUDIO_XENA2_CONTROL;
-                    AParamID.paramId.paramIdXena2Control = VellaZa._etParamXena2Control.ETPARAM_XENA2_CONTROL_HEADSET_STATUS;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DIRECTAUDIO_XENA2_CONTROL;
+                    AParamID.paramId.paramIdXena2Control = CTSoundCore._etParamXena2Control.ETPARAM_XENA2_CONTROL_HEADSET_STATUS;
                     break;
                 case MalcolmControlID.Xena2ControlPulsation:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DIRECTAUDIO_XENA2_CONTROL;
-                    AParamID.paramId.paramIdXena2Control = VellaZa._etParamXena2Control.ETPARAM_XENA2_PULSATION;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DIRECTAUDIO_XENA2_CONTROL;
+                    AParamID.paramId.paramIdXena2Control = CTSoundCore._etParamXena2Control.ETPARAM_XENA2_PULSATION;
                     break;
                 case MalcolmControlID.Xena2ControlIntensity:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DIRECTAUDIO_XENA2_CONTROL;
-                    AParamID.paramId.paramIdXena2Control = VellaZa._etParamXena2Control.ETPARAM_XENA2_INTENSITY;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DIRECTAUDIO_XENA2_CONTROL;
+                    AParamID.paramId.paramIdXena2Control = CTSoundCore._etParamXena2Control.ETPARAM_XENA2_INTENSITY;
                     break;
                 case MalcolmControlID.Xena2ControlBatteryLevel:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DIRECTAUDIO_XENA2_CONTROL;
-                    AParamID.paramId.paramIdXena2Control = VellaZa._etParamXena2Control.ETPARAM_XENA2_BATTERY_LEVEL;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DIRECTAUDIO_XENA2_CONTROL;
+                    AParamID.paramId.paramIdXena2Control = CTSoundCore._etParamXena2Control.ETPARAM_XENA2_BATTERY_LEVEL;
                     break;
                 case MalcolmControlID.Xena2ControlBatteryLevelStepSize:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DIRECTAUDIO_XENA2_CONTROL;
-                    AParamID.paramId.paramIdXena2Control = VellaZa._etParamXena2Control.ETPARAM_XENA2_BATTERY_LEVEL_STEPSIZE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DIRECTAUDIO_XENA2_CONTROL;
+                    AParamID.paramId.paramIdXena2Control = CTSoundCore._etParamXena2Control.ETPARAM_XENA2_BATTERY_LEVEL_STEPSIZE;
                     break;
                 case MalcolmControlID.Xena2ControlBatteryChargingStatus:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DIRECTAUDIO_XENA2_CONTROL;
-                    AParamID.paramId.paramIdXena2Control = VellaZa._etParamXena2Control.ETPARAM_XENA2_BATTERY_CHARGING_STATUS;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DIRECTAUDIO_XENA2_CONTROL;
+                    AParamID.paramId.paramIdXena2Control = CTSoundCore._etParamXena2Control.ETPARAM_XENA2_BATTERY_CHARGING_STATUS;
                     break;
                 case MalcolmControlID.Xena2ControlLowBattStatus:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DIRECTAUDIO_XENA2_CONTROL;
-                    AParamID.paramId.paramIdXena2Control = VellaZa._etParamXena2Control.ETPARAM_XENA2_LOW_BATT_STATUS;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DIRECTAUDIO_XENA2_CONTROL;
+                    AParamID.paramId.paramIdXena2Control = CTSoundCore._etParamXena2Control.ETPARAM_XENA2_LOW_BATT_STATUS;
                     break;
                 case MalcolmControlID.Xena2ControlUSBPowered:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DIRECTAUDIO_XENA2_CONTROL;
-                    AParamID.paramId.paramIdXena2Control = VellaZa._etParamXena2Control.ETPARAM_XENA2_USB_POWERED;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DIRECTAUDIO_XENA2_CONTROL;
+                    AParamID.paramId.paramIdXena2Control = CTSoundCore._etParamXena2Control.ETPARAM_XENA2_USB_POWERED;
                     break;
                 case MalcolmControlID.Xena2ControlPollingInterval:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DIRECTAUDIO_XENA2_CONTROL;
-                    AParamID.paramId.paramIdXena2Control = VellaZa._etParamXena2Control.ETPARAM_XENA2_POLLING_INTERVAL;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DIRECTAUDIO_XENA2_CONTROL;
+                    AParamID.paramId.paramIdXena2Control = CTSoundCore._etParamXena2Control.ETPARAM_XENA2_POLLING_INTERVAL;
                     break;
                 case MalcolmControlID.Xena2ControlTxVersion:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DIRECTAUDIO_XENA2_CONTROL;
-                    AParamID.paramId.paramIdXena2Control = VellaZa._etParamXena2Control.ETPARAM_XENA2_TX_VERSION;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DIRECTAUDIO_XENA2_CONTROL;
+                    AParamID.paramId.paramIdXena2Control = CTSoundCore._etParamXena2Control.ETPARAM_XENA2_TX_VERSION;
                     break;
                 case MalcolmControlID.Xena2ControlRxVersion:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DIRECTAUDIO_XENA2_CONTROL;
-                    AParamID.paramId.paramIdXena2Control = VellaZa._etParamXena2Control.ETPARAM_XENA2_RX_VERSION;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DIRECTAUDIO_XENA2_CONTROL;
+                    AParamID.paramId.paramIdXena2Control = CTSoundCore._etParamXena2Control.ETPARAM_XENA2_RX_VERSION;
                     break;
                 default:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_INVALID;
-                    AParamID.paramId.paramIdInvalid = VellaZa._etParam.ETPARAM_INVALID;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_INVALID;
+                    AParamID.paramId.paramIdInvalid = CTSoundCore._etParam.ETPARAM_INVALID;
                     Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     break;
             }
         }
 
-        public void AssignParamIDBattery(ref VellaZa._stParam AParamID, MalcolmControlID AID)
+        public void AssignParamIDBattery(ref CTSoundCore._stParam AParamID, MalcolmControlID AID)
         {
             switch (AID)
             {
                 case MalcolmControlID.BatteryInfo:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DIRECTAUDIO_BATTERY_STATUS;
-                    AParamID.paramId.paramIdBattery = VellaZa._etParamBattery.ETPARAM_BATTERY_DEVICE_INFO;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DIRECTAUDIO_BATTERY_STATUS;
+                    AParamID.paramId.paramIdBattery = CTSoundCore._etParamBattery.ETPARAM_BATTERY_DEVICE_INFO;
                     break;
                 case MalcolmControlID.BatteryLevel:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DIRECTAUDIO_BATTERY_STATUS;
-                    AParamID.paramId.paramIdBattery = VellaZa._etParamBattery.ETPARAM_BATTERY_LEVEL;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DIRECTAUDIO_BATTERY_STATUS;
+                    AParamID.paramId.paramIdBattery = CTSoundCore._etParamBattery.ETPARAM_BATTERY_LEVEL;
                     break;
                 case MalcolmControlID.BatteryStatus:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DIRECTAUDIO_BATTERY_STATUS;
-                    AParamID.paramId.paramIdBattery = VellaZa._etParamBattery.ETPARAM_BATTERY_STATUS;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DIRECTAUDIO_BATTERY_STATUS;
+                    AParamID.paramId.paramIdBattery = CTSoundCore._etParamBattery.ETPARAM_BATTERY_STATUS;
                     break;
                 default:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_INVALID;
-                    AParamID.paramId.paramIdInvalid = VellaZa._etParam.ETPARAM_INVALID;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_INVALID;
+                    AParamID.paramId.paramIdInvalid = CTSoundCore._etParam.ETPARAM_INVALID;
                     Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     break;
             }
         }
 
-        public void AssignParamIDDeviceFeature(ref VellaZa._stParam AParamID, MalcolmControlID AID)
+        public void AssignParamIDDeviceFeature(ref CTSoundCore._stParam AParamID, MalcolmControlID AID)
         {
             switch (AID)
             {
                 case MalcolmControlID.ANCEnable:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_DIRECTAUDIO_ANC_CONTROL;
-                    AParamID.paramId.paramIdANC = VellaZa._etParamANC.ETPARAM_ANC_ENABLE;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_DIRECTAUDIO_ANC_CONTROL;
+                    AParamID.paramId.paramIdANC = CTSoundCore._etParamANC.ETPARAM_ANC_ENABLE;
                     break;
                 default:
-                    AParamID.featureId = VellaZa._etFeature.ETFEATURE_INVALID;
-                    AParamID.paramId.paramIdInvalid = VellaZa._etParam.ETPARAM_INVALID;
+                    AParamID.featureId = CTSoundCore._etFeature.ETFEATURE_INVALID;
+                    AParamID.paramId.paramIdInvalid = CTSoundCore._etParam.ETPARAM_INVALID;
                     Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     break;
             }
@@ -3314,14 +3314,14 @@ namespace Meltazo
             bool bResult = false;
             if (bIsInitialized)
             {
-                VellaZa._stParam AParamID = NewParamID(MalcolmControlID.WaveTest);
+                CTSoundCore._stParam AParamID = NewParamID(MalcolmControlID.WaveTest);
 
                 stSpeakerWhiteNoiseTestControls speakerWhiteNoiseTestControls = new stSpeakerWhiteNoiseTestControls();
                 speakerWhiteNoiseTestControls.bControl = (byte)bControl;
                 speakerWhiteNoiseTestControls.dwChannelMask = (uint)ChannelMask;
                 speakerWhiteNoiseTestControls.usDurationInSeconds = usDuration;
                 
-                VellaZa._PARAM_DATA ParamData = new VellaZa._PARAM_DATA();
+                CTSoundCore._PARAM_DATA ParamData = new CTSoundCore._PARAM_DATA();
                 ParamData.paramData = Marshal.AllocHGlobal(Marshal.SizeOf(speakerWhiteNoiseTestControls));
                 Marshal.StructureToPtr(speakerWhiteNoiseTestControls, ParamData.paramData, false);
                 ParamData.paramSize = (uint)Marshal.SizeOf(speakerWhiteNoiseTestControls);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Windows.Input;
+using MalLgcyLib = MalcolmLegacy.MalcolmLegacyLibrary;
 namespace Meltazo
 {
     internal class HotKeyMgr
@@ -38,7 +39,7 @@ namespace Meltazo
         {
             if (eEvent == 1)
             {
-                string mCLSID = MalLgcyLib.GetMeltazoCLSID(AEndpointID);
+                string mCLSID = MalLgcyLib.GetMalcolmCLSID(AEndpointID);
                 SoundCoreObject soundCoreObject = GetSoundCoreObject(mCLSID, AEndpointID);
                 if (soundCoreObject == null)
                 {
@@ -47,10 +48,10 @@ namespace Meltazo
                 switch (ATaskID)
                 {
                     case HotKeyTask.ScoutModeOn:
-                        soundCoreObject.SetParamBool(MeltazoControlID.ScoutModeOnOff, true);
+                        soundCoreObject.SetParamBool(MalcolmControlID.ScoutModeOnOff, true);
                         break;
                     case HotKeyTask.ScoutModeOff:
-                        soundCoreObject.SetParamBool(MeltazoControlID.ScoutModeOnOff, false);
+                        soundCoreObject.SetParamBool(MalcolmControlID.ScoutModeOnOff, false);
                         break;
                 }
             }

@@ -100,9 +100,9 @@ namespace Meltazo
                 switch (TaskID)
                 {
                     case HotKeyTask.ScoutModeOn:
-                        return MeltazoUtil.GetResourceString("resStrHotKeyTurnOnScoutMode");
+                        return MalcolmUtil.GetResourceString("resStrHotKeyTurnOnScoutMode");
                     case HotKeyTask.ScoutModeOff:
-                        return MeltazoUtil.GetResourceString("resStrHotKeyTurnOffScoutMode");
+                        return MalcolmUtil.GetResourceString("resStrHotKeyTurnOffScoutMode");
                     default:
                         return "";
                 }
@@ -116,15 +116,15 @@ namespace Meltazo
                 string text = "";
                 if ((ModifierKey & 2) != 0)
                 {
-                    text = text + MeltazoUtil.GetResourceString("resStrKeyCtrl") + " + ";
+                    text = text + MalcolmUtil.GetResourceString("resStrKeyCtrl") + " + ";
                 }
                 if ((ModifierKey & 4) != 0)
                 {
-                    text = text + MeltazoUtil.GetResourceString("resStrKeyShift") + " + ";
+                    text = text + MalcolmUtil.GetResourceString("resStrKeyShift") + " + ";
                 }
                 if ((ModifierKey & 1) != 0)
                 {
-                    text = text + MeltazoUtil.GetResourceString("resStrKeyAlt") + " + ";
+                    text = text + MalcolmUtil.GetResourceString("resStrKeyAlt") + " + ";
                 }
                 if (VirtualKey == 0)
                 {

@@ -9,7 +9,7 @@ namespace Meltazo
     public partial class MicEQDialog : Window
     {
         private bool bUpdateUI = false;
-        private MeltazoControl MalCtrl;
+        private MalcolmControl MalCtrl;
         private MicrophoneID MicID;
 
         public MicEQDialog()
@@ -18,24 +18,24 @@ namespace Meltazo
         }
 
         // Call instead of ShowDialog on this Window (MicEQDlg)
-        public bool ShowDialogWith(MeltazoControl AMalCtrl, MicrophoneID AMicID,
-                                   ref MeltazoControlValueChangedNotify OnMeltazoControlValueChanged)
+        public bool ShowDialogWith(MalcolmControl AMalCtrl, MicrophoneID AMicID,
+                                   ref MalcolmControlValueChangedNotify OnMeltazoControlValueChanged)
         {
             MalCtrl = AMalCtrl;
             MicID = AMicID;
 
-            // Register for MeltazoControl changes
+            // Register for MalcolmControl changes
             OnMeltazoControlValueChanged +=
-                new MeltazoControlValueChangedNotify(HandleMeltazoControlValueChanged);
+                new MalcolmControlValueChangedNotify(HandleMeltazoControlValueChanged);
 
             // Set dialog title based on mic
             if (MicID == MicrophoneID.Mic1)
             {
-                Title = MeltazoUtil.GetResourceString("resStrMic1");
+                Title = MalcolmUtil.GetResourceString("resStrMic1");
             }
             else if (MicID == MicrophoneID.Mic2)
             {
-                Title = MeltazoUtil.GetResourceString("resStrMic2");
+                Title = MalcolmUtil.GetResourceString("resStrMic2");
             }
 
             InitializeMicEQ();
@@ -44,21 +44,21 @@ namespace Meltazo
             // Wait until MicEQDlg is finished and then return
             ShowDialog();
 
-            // Unregister for MeltazoControl changes
+            // Unregister for MalcolmControl changes
             OnMeltazoControlValueChanged -=
-                new MeltazoControlValueChangedNotify(HandleMeltazoControlValueChanged);
+                new MalcolmControlValueChangedNotify(HandleMeltazoControlValueChanged);
 
             return true;
         }
 
-        // Notification of MeltazoControl changes
-        private void HandleMeltazoControlValueChanged(MeltazoControlID AID)
+        // Notification of MalcolmControl changes
+        private void HandleMeltazoControlValueChanged(MalcolmControlID AID)
         {
             UpdateFeature(AID);
         }
 
-        // Called to update individual MeltazoControl changes (see HandleMeltazoControlValueChanged)
-        public void UpdateFeature(MeltazoControlID AID)
+        // Called to update individual MalcolmControl changes (see HandleMeltazoControlValueChanged)
+        public void UpdateFeature(MalcolmControlID AID)
         {
             bUpdateUI = true;
             UpdateMicEQComboBox();
@@ -96,27 +96,27 @@ namespace Meltazo
             // Macpro
             if (MicID == MicrophoneID.Mic1)
             {
-                MeltazoUtil.InitializeSlider(MeltazoControlID.MicEQBand1, sldrMicEQ1);
-                MeltazoUtil.InitializeSlider(MeltazoControlID.MicEQBand2, sldrMicEQ2);
-                MeltazoUtil.InitializeSlider(MeltazoControlID.MicEQBand3, sldrMicEQ3);
-                MeltazoUtil.InitializeSlider(MeltazoControlID.MicEQBand4, sldrMicEQ4);
-                MeltazoUtil.InitializeSlider(MeltazoControlID.MicEQBand5, sldrMicEQ5);
-                MeltazoUtil.InitializeSlider(MeltazoControlID.MicEQBand6, sldrMicEQ6);
-                MeltazoUtil.InitializeSlider(MeltazoControlID.MicEQBand7, sldrMicEQ7);
-                MeltazoUtil.InitializeSlider(MeltazoControlID.MicEQBand8, sldrMicEQ8);
+                MalcolmUtil.InitializeSlider(MalcolmControlID.MicEQBand1, sldrMicEQ1);
+                MalcolmUtil.InitializeSlider(MalcolmControlID.MicEQBand2, sldrMicEQ2);
+                MalcolmUtil.InitializeSlider(MalcolmControlID.MicEQBand3, sldrMicEQ3);
+                MalcolmUtil.InitializeSlider(MalcolmControlID.MicEQBand4, sldrMicEQ4);
+                MalcolmUtil.InitializeSlider(MalcolmControlID.MicEQBand5, sldrMicEQ5);
+                MalcolmUtil.InitializeSlider(MalcolmControlID.MicEQBand6, sldrMicEQ6);
+                MalcolmUtil.InitializeSlider(MalcolmControlID.MicEQBand7, sldrMicEQ7);
+                MalcolmUtil.InitializeSlider(MalcolmControlID.MicEQBand8, sldrMicEQ8);
             }
 
             // Mac2
             if (MicID == MicrophoneID.Mic2)
             {
-                MeltazoUtil.InitializeSlider(MeltazoControlID.Mic2EQBand1, sldrMicEQ1);
-                MeltazoUtil.InitializeSlider(MeltazoControlID.Mic2EQBand2, sldrMicEQ2);
-                MeltazoUtil.InitializeSlider(MeltazoControlID.Mic2EQBand3, sldrMicEQ3);
-                MeltazoUtil.InitializeSlider(MeltazoControlID.Mic2EQBand4, sldrMicEQ4);
-                MeltazoUtil.InitializeSlider(MeltazoControlID.Mic2EQBand5, sldrMicEQ5);
-                MeltazoUtil.InitializeSlider(MeltazoControlID.Mic2EQBand6, sldrMicEQ6);
-                MeltazoUtil.InitializeSlider(MeltazoControlID.Mic2EQBand7, sldrMicEQ7);
-                MeltazoUtil.InitializeSlider(MeltazoControlID.Mic2EQBand8, sldrMicEQ8);
+                MalcolmUtil.InitializeSlider(MalcolmControlID.Mic2EQBand1, sldrMicEQ1);
+                MalcolmUtil.InitializeSlider(MalcolmControlID.Mic2EQBand2, sldrMicEQ2);
+                MalcolmUtil.InitializeSlider(MalcolmControlID.Mic2EQBand3, sldrMicEQ3);
+                MalcolmUtil.InitializeSlider(MalcolmControlID.Mic2EQBand4, sldrMicEQ4);
+                MalcolmUtil.InitializeSlider(MalcolmControlID.Mic2EQBand5, sldrMicEQ5);
+                MalcolmUtil.InitializeSlider(MalcolmControlID.Mic2EQBand6, sldrMicEQ6);
+                MalcolmUtil.InitializeSlider(MalcolmControlID.Mic2EQBand7, sldrMicEQ7);
+                MalcolmUtil.InitializeSlider(MalcolmControlID.Mic2EQBand8, sldrMicEQ8);
             }
         }
 
@@ -126,21 +126,21 @@ namespace Meltazo
             // Macpro (mic 1)
             if (MicID == MicrophoneID.Mic1)
             {
-                if (MeltazoUtil.InitializeMicEQPresetComboBox(cboxMicEQ,
-                                                              MeltazoControlID.MicEQEnumPreset))
+                if (MalcolmUtil.InitializeMicEQPresetComboBox(cboxMicEQ,
+                                                              MalcolmControlID.MicEQEnumPreset))
                 {
-                    MeltazoUtil.GetCurrentMicEQPreset(cboxMicEQ,
-                                                      MeltazoControlID.MicEQActivePreset);
+                    MalcolmUtil.GetCurrentMicEQPreset(cboxMicEQ,
+                                                      MalcolmControlID.MicEQActivePreset);
                 }
             }
             // Mac2 (mic 2)
             else if (MicID == MicrophoneID.Mic2)
             {
-                if (MeltazoUtil.InitializeMicEQPresetComboBox(cboxMicEQ,
-                                                              MeltazoControlID.Mic2EQEnumPreset))
+                if (MalcolmUtil.InitializeMicEQPresetComboBox(cboxMicEQ,
+                                                              MalcolmControlID.Mic2EQEnumPreset))
                 {
-                    MeltazoUtil.GetCurrentMicEQPreset(cboxMicEQ,
-                                                      MeltazoControlID.Mic2EQActivePreset);
+                    MalcolmUtil.GetCurrentMicEQPreset(cboxMicEQ,
+                                                      MalcolmControlID.Mic2EQActivePreset);
                 }
             }
         }
@@ -153,42 +153,42 @@ namespace Meltazo
             // Macpro
             if (MicID == MicrophoneID.Mic1)
             {
-                if (MalCtrl.GetParamDouble(MeltazoControlID.MicEQBand1, out temp))
+                if (MalCtrl.GetParamDouble(MalcolmControlID.MicEQBand1, out temp))
                     sldrMicEQ1.Value = temp;
-                if (MalCtrl.GetParamDouble(MeltazoControlID.MicEQBand2, out temp))
+                if (MalCtrl.GetParamDouble(MalcolmControlID.MicEQBand2, out temp))
                     sldrMicEQ2.Value = temp;
-                if (MalCtrl.GetParamDouble(MeltazoControlID.MicEQBand3, out temp))
+                if (MalCtrl.GetParamDouble(MalcolmControlID.MicEQBand3, out temp))
                     sldrMicEQ3.Value = temp;
-                if (MalCtrl.GetParamDouble(MeltazoControlID.MicEQBand4, out temp))
+                if (MalCtrl.GetParamDouble(MalcolmControlID.MicEQBand4, out temp))
                     sldrMicEQ4.Value = temp;
-                if (MalCtrl.GetParamDouble(MeltazoControlID.MicEQBand5, out temp))
+                if (MalCtrl.GetParamDouble(MalcolmControlID.MicEQBand5, out temp))
                     sldrMicEQ5.Value = temp;
-                if (MalCtrl.GetParamDouble(MeltazoControlID.MicEQBand6, out temp))
+                if (MalCtrl.GetParamDouble(MalcolmControlID.MicEQBand6, out temp))
                     sldrMicEQ6.Value = temp;
-                if (MalCtrl.GetParamDouble(MeltazoControlID.MicEQBand7, out temp))
+                if (MalCtrl.GetParamDouble(MalcolmControlID.MicEQBand7, out temp))
                     sldrMicEQ7.Value = temp;
-                if (MalCtrl.GetParamDouble(MeltazoControlID.MicEQBand8, out temp))
+                if (MalCtrl.GetParamDouble(MalcolmControlID.MicEQBand8, out temp))
                     sldrMicEQ8.Value = temp;
             }
 
             // Mac2
             else if (MicID == MicrophoneID.Mic2)
             {
-                if (MalCtrl.GetParamDouble(MeltazoControlID.Mic2EQBand1, out temp))
+                if (MalCtrl.GetParamDouble(MalcolmControlID.Mic2EQBand1, out temp))
                     sldrMicEQ1.Value = temp;
-                if (MalCtrl.GetParamDouble(MeltazoControlID.Mic2EQBand2, out temp))
+                if (MalCtrl.GetParamDouble(MalcolmControlID.Mic2EQBand2, out temp))
                     sldrMicEQ2.Value = temp;
-                if (MalCtrl.GetParamDouble(MeltazoControlID.Mic2EQBand3, out temp))
+                if (MalCtrl.GetParamDouble(MalcolmControlID.Mic2EQBand3, out temp))
                     sldrMicEQ3.Value = temp;
-                if (MalCtrl.GetParamDouble(MeltazoControlID.Mic2EQBand4, out temp))
+                if (MalCtrl.GetParamDouble(MalcolmControlID.Mic2EQBand4, out temp))
                     sldrMicEQ4.Value = temp;
-                if (MalCtrl.GetParamDouble(MeltazoControlID.Mic2EQBand5, out temp))
+                if (MalCtrl.GetParamDouble(MalcolmControlID.Mic2EQBand5, out temp))
                     sldrMicEQ5.Value = temp;
-                if (MalCtrl.GetParamDouble(MeltazoControlID.Mic2EQBand6, out temp))
+                if (MalCtrl.GetParamDouble(MalcolmControlID.Mic2EQBand6, out temp))
                     sldrMicEQ6.Value = temp;
-                if (MalCtrl.GetParamDouble(MeltazoControlID.Mic2EQBand7, out temp))
+                if (MalCtrl.GetParamDouble(MalcolmControlID.Mic2EQBand7, out temp))
                     sldrMicEQ7.Value = temp;
-                if (MalCtrl.GetParamDouble(MeltazoControlID.Mic2EQBand8, out temp))
+                if (MalCtrl.GetParamDouble(MalcolmControlID.Mic2EQBand8, out temp))
                     sldrMicEQ8.Value = temp;
             }
         }
@@ -201,17 +201,17 @@ namespace Meltazo
                 return;
             }
 
-            MeltazoControlID MalID;
+            MalcolmControlID MalID;
 
             // Macpro (mic 1)
             if (MicID == MicrophoneID.Mic1)
             {
-                MalID = MeltazoControlID.MicEQActivePreset;
+                MalID = MalcolmControlID.MicEQActivePreset;
             }
             // Mac2 (mic 2)
             else if (MicID == MicrophoneID.Mic2)
             {
-                MalID = MeltazoControlID.Mic2EQActivePreset;
+                MalID = MalcolmControlID.Mic2EQActivePreset;
             }
             // Else error
             else
@@ -248,7 +248,7 @@ namespace Meltazo
                 int nPresetIndex = (int)comboBoxItem.Tag;
 
                 if (MessageBox.Show(
-                        string.Format(MeltazoUtil.GetResourceString("resStrAreYouSure"),
+                        string.Format(MalcolmUtil.GetResourceString("resStrAreYouSure"),
                                       sPresetName), App.AppTitle, MessageBoxButton.YesNo) ==
                     MessageBoxResult.Yes)
                 {
@@ -266,17 +266,17 @@ namespace Meltazo
         // Delete microphone EQ preset
         private bool DeleteMicEQPresetIndex(int AIndex)
         {
-            MeltazoControlID MalID;
+            MalcolmControlID MalID;
 
             // Macpro (mic 1)
             if (MicID == MicrophoneID.Mic1)
             {
-                MalID = MeltazoControlID.MicEQRemovePreset;
+                MalID = MalcolmControlID.MicEQRemovePreset;
             }
             // Mac2 (mic 2)
             else if (MicID == MicrophoneID.Mic2)
             {
-                MalID = MeltazoControlID.Mic2EQRemovePreset;
+                MalID = MalcolmControlID.Mic2EQRemovePreset;
             }
             // Else error
             else
@@ -290,17 +290,17 @@ namespace Meltazo
         // Save Microphone EQ preset
         private void btnMicEQSave_Click(object sender, RoutedEventArgs e)
         {
-            MeltazoControlID MalID;
+            MalcolmControlID MalID;
 
             // Macpro (mic 1)
             if (MicID == MicrophoneID.Mic1)
             {
-                MalID = MeltazoControlID.MicEQSavePreset;
+                MalID = MalcolmControlID.MicEQSavePreset;
             }
             // Mac2 (mic 2)
             else if (MicID == MicrophoneID.Mic2)
             {
-                MalID = MeltazoControlID.Mic2EQSavePreset;
+                MalID = MalcolmControlID.Mic2EQSavePreset;
             }
             // Else error
             else
@@ -314,14 +314,14 @@ namespace Meltazo
 
             Point.X = Point.X + Application.Current.MainWindow.Left +
                       (gridMicEQBars.ActualWidth -
-                       MeltazoUtil.GetResourceDouble("SavePresetDialogWidth")) / 2.0;
+                       MalcolmUtil.GetResourceDouble("SavePresetDialogWidth")) / 2.0;
             Point.Y = Point.Y + Application.Current.MainWindow.Top +
                       (gridMicEQBars.ActualHeight -
-                       MeltazoUtil.GetResourceDouble("SavePresetDialogHeight")) / 2.0;
+                       MalcolmUtil.GetResourceDouble("SavePresetDialogHeight")) / 2.0;
 
-            if (MeltazoUtil.GetPresetSaveName(Point.X, Point.Y,
-                                              MeltazoControl.MaxPresetChars,
-                                              MeltazoUtil.InvalidNameChars, ref sPresetName))
+            if (MalcolmUtil.GetPresetSaveName(Point.X, Point.Y,
+                                              MalcolmControl.MaxPresetChars,
+                                              MalcolmUtil.InvalidNameChars, ref sPresetName))
             {
                 MalCtrl.SavePreset(MalID, sPresetName);
             }
@@ -339,42 +339,42 @@ namespace Meltazo
             if (MicID == MicrophoneID.Mic1)
             {
                 if (sender == sldrMicEQ1)
-                    MalCtrl.SetParamDouble(MeltazoControlID.MicEQBand1, sldrMicEQ1.Value);
+                    MalCtrl.SetParamDouble(MalcolmControlID.MicEQBand1, sldrMicEQ1.Value);
                 else if (sender == sldrMicEQ2)
-                    MalCtrl.SetParamDouble(MeltazoControlID.MicEQBand2, sldrMicEQ2.Value);
+                    MalCtrl.SetParamDouble(MalcolmControlID.MicEQBand2, sldrMicEQ2.Value);
                 else if (sender == sldrMicEQ3)
-                    MalCtrl.SetParamDouble(MeltazoControlID.MicEQBand3, sldrMicEQ3.Value);
+                    MalCtrl.SetParamDouble(MalcolmControlID.MicEQBand3, sldrMicEQ3.Value);
                 else if (sender == sldrMicEQ4)
-                    MalCtrl.SetParamDouble(MeltazoControlID.MicEQBand4, sldrMicEQ4.Value);
+                    MalCtrl.SetParamDouble(MalcolmControlID.MicEQBand4, sldrMicEQ4.Value);
                 else if (sender == sldrMicEQ5)
-                    MalCtrl.SetParamDouble(MeltazoControlID.MicEQBand5, sldrMicEQ5.Value);
+                    MalCtrl.SetParamDouble(MalcolmControlID.MicEQBand5, sldrMicEQ5.Value);
                 else if (sender == sldrMicEQ6)
-                    MalCtrl.SetParamDouble(MeltazoControlID.MicEQBand6, sldrMicEQ6.Value);
+                    MalCtrl.SetParamDouble(MalcolmControlID.MicEQBand6, sldrMicEQ6.Value);
                 else if (sender == sldrMicEQ7)
-                    MalCtrl.SetParamDouble(MeltazoControlID.MicEQBand7, sldrMicEQ7.Value);
+                    MalCtrl.SetParamDouble(MalcolmControlID.MicEQBand7, sldrMicEQ7.Value);
                 else if (sender == sldrMicEQ8)
-                    MalCtrl.SetParamDouble(MeltazoControlID.MicEQBand8, sldrMicEQ8.Value);
+                    MalCtrl.SetParamDouble(MalcolmControlID.MicEQBand8, sldrMicEQ8.Value);
             }
 
             // Mac2 (mic 2)
             else if (MicID == MicrophoneID.Mic2)
             {
                 if (sender == sldrMicEQ1)
-                    MalCtrl.SetParamDouble(MeltazoControlID.Mic2EQBand1, sldrMicEQ1.Value);
+                    MalCtrl.SetParamDouble(MalcolmControlID.Mic2EQBand1, sldrMicEQ1.Value);
                 else if (sender == sldrMicEQ2)
-                    MalCtrl.SetParamDouble(MeltazoControlID.Mic2EQBand2, sldrMicEQ2.Value);
+                    MalCtrl.SetParamDouble(MalcolmControlID.Mic2EQBand2, sldrMicEQ2.Value);
                 else if (sender == sldrMicEQ3)
-                    MalCtrl.SetParamDouble(MeltazoControlID.Mic2EQBand3, sldrMicEQ3.Value);
+                    MalCtrl.SetParamDouble(MalcolmControlID.Mic2EQBand3, sldrMicEQ3.Value);
                 else if (sender == sldrMicEQ4)
-                    MalCtrl.SetParamDouble(MeltazoControlID.Mic2EQBand4, sldrMicEQ4.Value);
+                    MalCtrl.SetParamDouble(MalcolmControlID.Mic2EQBand4, sldrMicEQ4.Value);
                 else if (sender == sldrMicEQ5)
-                    MalCtrl.SetParamDouble(MeltazoControlID.Mic2EQBand5, sldrMicEQ5.Value);
+                    MalCtrl.SetParamDouble(MalcolmControlID.Mic2EQBand5, sldrMicEQ5.Value);
                 else if (sender == sldrMicEQ6)
-                    MalCtrl.SetParamDouble(MeltazoControlID.Mic2EQBand6, sldrMicEQ6.Value);
+                    MalCtrl.SetParamDouble(MalcolmControlID.Mic2EQBand6, sldrMicEQ6.Value);
                 else if (sender == sldrMicEQ7)
-                    MalCtrl.SetParamDouble(MeltazoControlID.Mic2EQBand7, sldrMicEQ7.Value);
+                    MalCtrl.SetParamDouble(MalcolmControlID.Mic2EQBand7, sldrMicEQ7.Value);
                 else if (sender == sldrMicEQ8)
-                    MalCtrl.SetParamDouble(MeltazoControlID.Mic2EQBand8, sldrMicEQ8.Value);
+                    MalCtrl.SetParamDouble(MalcolmControlID.Mic2EQBand8, sldrMicEQ8.Value);
             }
         }
     }

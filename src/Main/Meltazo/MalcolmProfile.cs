@@ -10,9 +10,7 @@ using Microsoft.Win32;
 using System.Runtime.InteropServices;
 using System.Collections.Generic;
 
-using CTFileAttributes;
 using CTSoundCore;
-using Malcolm.MalcolmSoundUtil;
 
 namespace Meltazo
 {

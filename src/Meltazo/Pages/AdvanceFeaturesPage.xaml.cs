@@ -2,8 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using MalcolmLegacy;
+using static MalcolmLegacy;
 using CTSoundCore;
+using MalLgcyLib = MalcolmLegacy.MalcolmLegacyLibrary;
 
 namespace Meltazo
 {

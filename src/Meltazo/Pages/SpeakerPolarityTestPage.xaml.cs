@@ -4,9 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 
-// For Com library access
-using CTSndCr;
-
 // For CTSoundCore access
 using CTSoundCore;
 
@@ -15,10 +12,10 @@ namespace Meltazo
     /// <summary>
     /// Interaction logic for SpeakerPolarityTestPage.xaml
     /// </summary>
-    public partial class SpeakerPolarityTestPage : MeltazoPage
+    public partial class SpeakerPolarityTestPage : MalcolmPage
     {
         #region Data_Members
-        private MeltazoControl            MalCtrl;
+        private MalcolmControl            MalCtrl;
         private CTAudioLibrary          AudioLibrary;
         private SpeakerTestingFunction  SpeakerTestingStateChanged;
 
@@ -30,7 +27,7 @@ namespace Meltazo
         public struct SpeakerPolarityStruct
         {
             public uint                 uSpeaker;
-            public MeltazoControlID     mcidSpeakerPolarity;
+            public MalcolmControlID     mcidSpeakerPolarity;
             public bool                 bInvert;
             public bool                 bOldInvert;
         }
@@ -45,7 +42,7 @@ namespace Meltazo
         #endregion Data_Members
         
         #region Contructor_Destructor
-        public SpeakerPolarityTestPage(MeltazoControl ACtrl, CTAudioLibrary AudioLib, SpeakerTestingFunction AFunction)
+        public SpeakerPolarityTestPage(MalcolmControl ACtrl, CTAudioLibrary AudioLib, SpeakerTestingFunction AFunction)
         {
             InitializeComponent();
 
@@ -56,14 +53,14 @@ namespace Meltazo
 
             
             // Speaker Polarity
-            MeltazoControlID               []aSpkPolarityControls = 
+            MalcolmControlID               []aSpkPolarityControls = 
             {
-                MeltazoControlID.SpkCalibratorFrontLeftInvert,  
-                MeltazoControlID.SpkCalibratorFrontRightInvert,
-                MeltazoControlID.SpkCalibratorRearLeftInvert,   
-                MeltazoControlID.SpkCalibratorRearRightInvert,
-                MeltazoControlID.SpkCalibratorFrontCenterInvert,
-                MeltazoControlID.SpkCalibratorLFEInvert,
+                MalcolmControlID.SpkCalibratorFrontLeftInvert,  
+                MalcolmControlID.SpkCalibratorFrontRightInvert,
+                MalcolmControlID.SpkCalibratorRearLeftInvert,   
+                MalcolmControlID.SpkCalibratorRearRightInvert,
+                MalcolmControlID.SpkCalibratorFrontCenterInvert,
+                MalcolmControlID.SpkCalibratorLFEInvert,
             };
                 
             uint[] uSpeaker =
@@ -108,10 +105,10 @@ namespace Meltazo
             HandleSpeakerTestingStateChanged(false);
         }
 
-        public override void UpdateFeature( MeltazoGroupID AGroupID, MeltazoControlID AID, bool AUpdateNow )
+        public override void UpdateFeature( MalcolmGroupID AGroupID, MalcolmControlID AID, bool AUpdateNow )
         {
             // Ignore all messages not meant for this page
-            if (MeltazoGroupID.SpeakerHeadphone != AGroupID && MeltazoGroupID.SpeakerCalibrator != AGroupID)
+            if (MalcolmGroupID.SpeakerHeadphone != AGroupID && MalcolmGroupID.SpeakerCalibrator != AGroupID)
                 return;
                 
             // Do not update page if not visible and flag not to update the feature
@@ -123,25 +120,25 @@ namespace Meltazo
 
             switch (AID)
             {
-                case MeltazoControlID.SpkConfig:
-                case MeltazoControlID.SpkPhysicalSpkConfig:
-                case MeltazoControlID.SpkSizeSpkConfig:
-                case MeltazoControlID.SpkEnumSpkConfig:
+                case MalcolmControlID.SpkConfig:
+                case MalcolmControlID.SpkPhysicalSpkConfig:
+                case MalcolmControlID.SpkSizeSpkConfig:
+                case MalcolmControlID.SpkEnumSpkConfig:
                     UpdateSpkConfig(AID);
                     break;
                     
-                case MeltazoControlID.SpkCalibratorFrontLeftInvert:
-                case MeltazoControlID.SpkCalibratorFrontRightInvert:
-                case MeltazoControlID.SpkCalibratorFrontCenterInvert:
-                case MeltazoControlID.SpkCalibratorLFEInvert:
-                case MeltazoControlID.SpkCalibratorRearLeftInvert:
-                case MeltazoControlID.SpkCalibratorRearRightInvert:
+                case MalcolmControlID.SpkCalibratorFrontLeftInvert:
+                case MalcolmControlID.SpkCalibratorFrontRightInvert:
+                case MalcolmControlID.SpkCalibratorFrontCenterInvert:
+                case MalcolmControlID.SpkCalibratorLFEInvert:
+                case MalcolmControlID.SpkCalibratorRearLeftInvert:
+                case MalcolmControlID.SpkCalibratorRearRightInvert:
                     UpdatePolarity(AID);
                     break;
                     
                 // For Headphone/Speaker multiplex
-                case MeltazoControlID.SpkEnumMultiplexOutputs:
-                case MeltazoControlID.SpkMultiplexOutput:
+                case MalcolmControlID.SpkEnumMultiplexOutputs:
+                case MalcolmControlID.SpkMultiplexOutput:
                     UpdateSpkHpMultiplex(AID);
                     break;
             }
@@ -174,12 +171,12 @@ namespace Meltazo
                     break;
 
                 case SpeakerTestStatusID.SpeakerTestStarted:
-                    btnSpkPTTest.Content = MeltazoUtil.GetResourceString( "resStrStop" );
+                    btnSpkPTTest.Content = MalcolmUtil.GetResourceString( "resStrStop" );
                     break;
 
                 case SpeakerTestStatusID.SpeakerTestEnded:
                     OnSpeakerTestingStateChanged(false);
-                    btnSpkPTTest.Content = MeltazoUtil.GetResourceString( "resStrTest" );
+                    btnSpkPTTest.Content = MalcolmUtil.GetResourceString( "resStrTest" );
                     break;
             }
         }
@@ -240,33 +237,33 @@ namespace Meltazo
         // Controls with in a group
         private void UpdateControls()
         {
-            UpdateSpkConfig(MeltazoControlID.SpkEnumSpkConfig);
-            UpdateSpkHpMultiplex(MeltazoControlID.SpkEnumMultiplexOutputs);
+            UpdateSpkConfig(MalcolmControlID.SpkEnumSpkConfig);
+            UpdateSpkHpMultiplex(MalcolmControlID.SpkEnumMultiplexOutputs);
         }
         #endregion Class_Functions
 
         #region SpkConfig
         private void InitializeSpkConfig()
         {
-            bSupportPhysicalSpkConfig = MalCtrl.HasMeltazoControlID(MeltazoControlID.SpkPhysicalSpkConfig);
-            bSupportSpkSizeConfig = MalCtrl.HasMeltazoControlID(MeltazoControlID.SpkSizeSpkConfig);
+            bSupportPhysicalSpkConfig = MalCtrl.HasMalcolmControlID(MalcolmControlID.SpkPhysicalSpkConfig);
+            bSupportSpkSizeConfig = MalCtrl.HasMalcolmControlID(MalcolmControlID.SpkSizeSpkConfig);
         }
         
-        private void UpdateSpkConfig(MeltazoControlID AID)
+        private void UpdateSpkConfig(MalcolmControlID AID)
         {
             switch (AID)
             {
-                case MeltazoControlID.SpkConfig:
-                case MeltazoControlID.SpkEnumSpkConfig:
+                case MalcolmControlID.SpkConfig:
+                case MalcolmControlID.SpkEnumSpkConfig:
                         StopActivities();
                         SetSpeakerConfig();
                         UpdatePhysicalSpeaker();
                         UpdateSpeakerSize();
                     break;
-                case MeltazoControlID.SpkPhysicalSpkConfig:
+                case MalcolmControlID.SpkPhysicalSpkConfig:
                     UpdatePhysicalSpeaker();
                     break;
-                case MeltazoControlID.SpkSizeSpkConfig:
+                case MalcolmControlID.SpkSizeSpkConfig:
                     UpdateSpeakerSize();
                     break;
             }
@@ -285,17 +282,17 @@ namespace Meltazo
         private void SetSpeakerConfig()
         {
             uint    dwSpkConfig;
-            if (MalCtrl.GetParamInt(MeltazoControlID.SpkConfig, out dwSpkConfig))
+            if (MalCtrl.GetParamInt(MalcolmControlID.SpkConfig, out dwSpkConfig))
             {
                 // MX Speaker config is a zero when speaker not connected
                 // Set to 0x3F03F if we are Ctuning test.
-                if (dwSpkConfig == 0 && MeltazoUtil.IsInternalTest())
+                if (dwSpkConfig == 0 && MalcolmUtil.IsInternalTest())
                 {
                     dwSpkConfig = 0x0003F03F;
                 }
 
                 uint    dwPhysicalSpkConfig;
-                if (MalCtrl.GetParamInt(MeltazoControlID.SpkPhysicalSpkConfig, out dwPhysicalSpkConfig))
+                if (MalCtrl.GetParamInt(MalcolmControlID.SpkPhysicalSpkConfig, out dwPhysicalSpkConfig))
                 {
                 }
 
@@ -319,7 +316,7 @@ namespace Meltazo
             if (bSupportPhysicalSpkConfig)
             {
                 uint    dwPhysicalSpkConfig;
-                if (MalCtrl.GetParamInt(MeltazoControlID.SpkPhysicalSpkConfig, out dwPhysicalSpkConfig))
+                if (MalCtrl.GetParamInt(MalcolmControlID.SpkPhysicalSpkConfig, out dwPhysicalSpkConfig))
                 {
                     SPSpeakersCtrl.UpdatePhysicalSpeakers(dwPhysicalSpkConfig);
                 }
@@ -331,7 +328,7 @@ namespace Meltazo
             if (bSupportSpkSizeConfig)
             {
                 uint    dwSpkSizeConfig;
-                if (MalCtrl.GetParamInt(MeltazoControlID.SpkSizeSpkConfig, out dwSpkSizeConfig))
+                if (MalCtrl.GetParamInt(MalcolmControlID.SpkSizeSpkConfig, out dwSpkSizeConfig))
                 {
                     if (!HasSpeakerConfig(dwSpkSizeConfig, 3) && HasSpeakerConfig(dwSpkSizeConfig, 48))
                     {
@@ -370,71 +367,71 @@ namespace Meltazo
             switch (APolarityTestModeID)
             {
                 case PolarityTestModeID.PolarityTestNone:
-                    tboxSpkPTTitle.Text      = MeltazoUtil.GetResourceString( "resStrPolarityTestTitle" );
-                    tboxSpkPTAction.Text     = MeltazoUtil.GetResourceString( "resStrClickStartTest" );
-                    btnSpkPTNext.Content     = MeltazoUtil.GetResourceString("resStrNext");
+                    tboxSpkPTTitle.Text      = MalcolmUtil.GetResourceString( "resStrPolarityTestTitle" );
+                    tboxSpkPTAction.Text     = MalcolmUtil.GetResourceString( "resStrClickStartTest" );
+                    btnSpkPTNext.Content     = MalcolmUtil.GetResourceString("resStrNext");
                     gridSpkPTStart.Visibility             = Visibility.Visible;
                     gridSpkPTTest.Visibility              = Visibility.Collapsed;
                     break;
                 case PolarityTestModeID.PolarityTestFrontPair:
                     if (IsStereoSpeakers())
                     {
-                        tboxSpkPTAction.Text     = MeltazoUtil.GetResourceString( "resStrClickApplySettings" );
-                        btnSpkPTNext.Content     = MeltazoUtil.GetResourceString("resStrApply");
+                        tboxSpkPTAction.Text     = MalcolmUtil.GetResourceString( "resStrClickApplySettings" );
+                        btnSpkPTNext.Content     = MalcolmUtil.GetResourceString("resStrApply");
                     }
                     else
                     {
-                        tboxSpkPTTitle.Text      = MeltazoUtil.GetResourceString( "resStrPolarityTestFrontPair" );
-                        tboxSpkPTAction.Text     = MeltazoUtil.GetResourceString( "resStrClickNextTest" );
+                        tboxSpkPTTitle.Text      = MalcolmUtil.GetResourceString( "resStrPolarityTestFrontPair" );
+                        tboxSpkPTAction.Text     = MalcolmUtil.GetResourceString( "resStrClickNextTest" );
                     }
                     gridSpkPTStart.Visibility             = Visibility.Collapsed;
                     gridSpkPTTest.Visibility              = Visibility.Visible;
                     btnSpkPTPrevious.IsEnabled    = false;
                     break;
                 case PolarityTestModeID.PolarityTestRearPair:
-                    tboxSpkPTTitle.Text      = MeltazoUtil.GetResourceString( "resStrPolarityTestRearPair" );
+                    tboxSpkPTTitle.Text      = MalcolmUtil.GetResourceString( "resStrPolarityTestRearPair" );
                     if (GetNextPolarityTestModeID(APolarityTestModeID) == PolarityTestModeID.PolarityTestNone)
                     {
-                        tboxSpkPTAction.Text     = MeltazoUtil.GetResourceString( "resStrClickApplySettings" );
-                        btnSpkPTNext.Content     = MeltazoUtil.GetResourceString("resStrApply");
+                        tboxSpkPTAction.Text     = MalcolmUtil.GetResourceString( "resStrClickApplySettings" );
+                        btnSpkPTNext.Content     = MalcolmUtil.GetResourceString("resStrApply");
                     }
                     else
                     {
-                        tboxSpkPTAction.Text     = MeltazoUtil.GetResourceString( "resStrClickNextTest" );
-                        btnSpkPTNext.Content     = MeltazoUtil.GetResourceString("resStrNext");
+                        tboxSpkPTAction.Text     = MalcolmUtil.GetResourceString( "resStrClickNextTest" );
+                        btnSpkPTNext.Content     = MalcolmUtil.GetResourceString("resStrNext");
                     }
                     btnSpkPTPrevious.IsEnabled    = true;
                     break;
                 case PolarityTestModeID.PolarityTestFrontRearPair:
-                    tboxSpkPTTitle.Text      = MeltazoUtil.GetResourceString( "resStrPolarityTestFrontRearPair" );
+                    tboxSpkPTTitle.Text      = MalcolmUtil.GetResourceString( "resStrPolarityTestFrontRearPair" );
                     if (GetNextPolarityTestModeID(APolarityTestModeID) == PolarityTestModeID.PolarityTestNone)
                     {
-                        tboxSpkPTAction.Text     = MeltazoUtil.GetResourceString( "resStrClickApplySettings" );
-                        btnSpkPTNext.Content     = MeltazoUtil.GetResourceString("resStrApply");
+                        tboxSpkPTAction.Text     = MalcolmUtil.GetResourceString( "resStrClickApplySettings" );
+                        btnSpkPTNext.Content     = MalcolmUtil.GetResourceString("resStrApply");
                     }
                     else
                     {
-                        tboxSpkPTAction.Text     = MeltazoUtil.GetResourceString( "resStrClickNextTest" );
-                        btnSpkPTNext.Content     = MeltazoUtil.GetResourceString("resStrNext");
+                        tboxSpkPTAction.Text     = MalcolmUtil.GetResourceString( "resStrClickNextTest" );
+                        btnSpkPTNext.Content     = MalcolmUtil.GetResourceString("resStrNext");
                     }
                     break;
                 case PolarityTestModeID.PolarityTestFrontCenter:
-                    tboxSpkPTTitle.Text      = MeltazoUtil.GetResourceString( "resStrPolarityTestFrontCenter" );
+                    tboxSpkPTTitle.Text      = MalcolmUtil.GetResourceString( "resStrPolarityTestFrontCenter" );
                     if (GetNextPolarityTestModeID(APolarityTestModeID) == PolarityTestModeID.PolarityTestNone)
                     {
-                        tboxSpkPTAction.Text     = MeltazoUtil.GetResourceString( "resStrClickApplySettings" );
-                        btnSpkPTNext.Content     = MeltazoUtil.GetResourceString("resStrApply");
+                        tboxSpkPTAction.Text     = MalcolmUtil.GetResourceString( "resStrClickApplySettings" );
+                        btnSpkPTNext.Content     = MalcolmUtil.GetResourceString("resStrApply");
                     }
                     else
                     {
-                        tboxSpkPTAction.Text     = MeltazoUtil.GetResourceString( "resStrClickNextTest" );
-                        btnSpkPTNext.Content     = MeltazoUtil.GetResourceString("resStrNext");
+                        tboxSpkPTAction.Text     = MalcolmUtil.GetResourceString( "resStrClickNextTest" );
+                        btnSpkPTNext.Content     = MalcolmUtil.GetResourceString("resStrNext");
                     }
                     break;
                 case PolarityTestModeID.PolarityTestSubwoofer:
-                    tboxSpkPTTitle.Text      = MeltazoUtil.GetResourceString( "resStrPolarityTestSubwoofer" );
-                    tboxSpkPTAction.Text     = MeltazoUtil.GetResourceString( "resStrClickApplySettings" );
-                    btnSpkPTNext.Content     = MeltazoUtil.GetResourceString("resStrApply");
+                    tboxSpkPTTitle.Text      = MalcolmUtil.GetResourceString( "resStrPolarityTestSubwoofer" );
+                    tboxSpkPTAction.Text     = MalcolmUtil.GetResourceString( "resStrClickApplySettings" );
+                    btnSpkPTNext.Content     = MalcolmUtil.GetResourceString("resStrApply");
                     break;
             }
         }
@@ -467,7 +464,7 @@ namespace Meltazo
                 if (bSupportPhysicalSpkConfig)
                 {
                     uint    dwSpkConfig;
-                    MalCtrl.GetParamInt(MeltazoControlID.SpkPhysicalSpkConfig, out dwSpkConfig);
+                    MalCtrl.GetParamInt(MalcolmControlID.SpkPhysicalSpkConfig, out dwSpkConfig);
 
                     if (APolarityTestModeID == PolarityTestModeID.PolarityTestFrontRearPair || 
                         APolarityTestModeID == PolarityTestModeID.PolarityTestRearPair)
@@ -621,7 +618,7 @@ namespace Meltazo
             bModified = true;
         }
         
-        private void UpdatePolarity(MeltazoControlID mcidSpeakerPolarity)
+        private void UpdatePolarity(MalcolmControlID mcidSpeakerPolarity)
         {
             for (int i = 0; i < SpkPolarity.Length; i++)
             {
@@ -693,11 +690,11 @@ namespace Meltazo
         private bool IsStereoSpeakers()
         {
             uint    dwSpkConfig;
-            if (MalCtrl.GetParamInt(MeltazoControlID.SpkConfig, out dwSpkConfig))
+            if (MalCtrl.GetParamInt(MalcolmControlID.SpkConfig, out dwSpkConfig))
             {
                 // MX Speaker config is a zero when speaker not connected
                 // Set to 0x3F03F if we are Ctuning test.
-                if (dwSpkConfig == 0 && MeltazoUtil.IsInternalTest())
+                if (dwSpkConfig == 0 && MalcolmUtil.IsInternalTest())
                 {
                     dwSpkConfig = 0x0003F03F;
                 }
@@ -720,19 +717,19 @@ namespace Meltazo
         /****************************************************************/
         private void btnSwitchToSpeaker_Click(object sender, RoutedEventArgs e)
         {
-            MalCtrl.SetParamInt(MeltazoControlID.SpkMultiplexOutput, 1u); // Speaker
+            MalCtrl.SetParamInt(MalcolmControlID.SpkMultiplexOutput, 1u); // Speaker
         }
         
-        private void UpdateSpkHpMultiplex(MeltazoControlID AID)
+        private void UpdateSpkHpMultiplex(MalcolmControlID AID)
         {
             switch (AID)
             {
-                case MeltazoControlID.SpkEnumMultiplexOutputs:
+                case MalcolmControlID.SpkEnumMultiplexOutputs:
                     UpdateMultiplexOutputs();
                     SelectCurrentMultiplexOutput();
                     break;
 
-                case MeltazoControlID.SpkMultiplexOutput:
+                case MalcolmControlID.SpkMultiplexOutput:
                     SelectCurrentMultiplexOutput();
                     break;
             }
@@ -750,7 +747,7 @@ namespace Meltazo
             tbtnSpkHpSwitch.IsEnabled           = false;
 
             List<_stEnumMultiplexOutputsItemsData> EnumMultiplexData = new List<_stEnumMultiplexOutputsItemsData>();
-            if (MalCtrl.GetMultiplexOutputsList(MeltazoControlID.SpkEnumMultiplexOutputs, EnumMultiplexData))
+            if (MalCtrl.GetMultiplexOutputsList(MalcolmControlID.SpkEnumMultiplexOutputs, EnumMultiplexData))
             {
                 // If the device don't have h/w capbility to support H/W mute or H/W switching the count will return zero.
                 if(0 == EnumMultiplexData.Count)
@@ -793,7 +790,7 @@ namespace Meltazo
         private void SelectCurrentMultiplexOutput()
         {
             uint    dwItem;
-            if (MalCtrl.GetParamInt(MeltazoControlID.SpkMultiplexOutput, out dwItem))
+            if (MalCtrl.GetParamInt(MalcolmControlID.SpkMultiplexOutput, out dwItem))
             {
                 if (dwItem == 1u) // Speaker
                 {

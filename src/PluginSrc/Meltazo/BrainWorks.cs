@@ -2,7 +2,7 @@ using System;
 using System.Dynamic;
 using System.Windows.Controls;
 using System.Xml.Serialization;
-using CTSndCr;
+using CTSoundCore;
 
 namespace Meltazo
 {

@@ -9,13 +9,13 @@ namespace Meltazo
     /// <summary>
     /// Interaction logic for EqualizerPage.xaml
     /// </summary>
-    public partial class EqualizerPage : MeltazoPage
+    public partial class EqualizerPage : MalcolmPage
     {
-        private MeltazoControl MalCtrl;
+        private MalcolmControl MalCtrl;
         private bool bUpdateUI = false;
         private bool bFirstLaunch = true;
 
-        public EqualizerPage(MeltazoControl ACtrl)
+        public EqualizerPage(MalcolmControl ACtrl)
         {
             InitializeComponent();
             MalCtrl = ACtrl;
@@ -32,9 +32,9 @@ namespace Meltazo
                 bFirstLaunch = true;
         }
 
-        public override void UpdateFeature(MeltazoGroupID AGroupID, MeltazoControlID AID, bool AUpdateNow)
+        public override void UpdateFeature(MalcolmGroupID AGroupID, MalcolmControlID AID, bool AUpdateNow)
         {
-            if (AGroupID != MeltazoGroupID.Equalizer)
+            if (AGroupID != MalcolmGroupID.Equalizer)
                 return;
             if (bFirstLaunch)
             {
@@ -46,65 +46,65 @@ namespace Meltazo
             double d;
             switch (AID)
             {
-                case MeltazoControlID.EqualizerEnable:
-                    MeltazoUtil.UpdateCheckboxValue(MeltazoControlID.EqualizerEnable, ckboxEqualizer);
+                case MalcolmControlID.EqualizerEnable:
+                    MalcolmUtil.UpdateCheckboxValue(MalcolmControlID.EqualizerEnable, ckboxEqualizer);
                     EnableEQSaveButton();
                     EnableEQDeleteButton();
                     break;
-                case MeltazoControlID.EqualizerActivePreset:
+                case MalcolmControlID.EqualizerActivePreset:
                     GetCurrentEqualizerPreset();
                     EnableEQSaveButton();
                     EnableEQDeleteButton();
                     break;
-                case MeltazoControlID.EqualizerEnumPreset:
-                case MeltazoControlID.EqualizerSavePreset:
-                case MeltazoControlID.EqualizerRemovePreset:
+                case MalcolmControlID.EqualizerEnumPreset:
+                case MalcolmControlID.EqualizerSavePreset:
+                case MalcolmControlID.EqualizerRemovePreset:
                     InitializeEqualizer();
                     EnableEQSaveButton();
                     EnableEQDeleteButton();
                     break;
-                case MeltazoControlID.EqualizerPreamp:
-                    if (MalCtrl.GetParamDouble(MeltazoControlID.EqualizerPreamp, out d))
+                case MalcolmControlID.EqualizerPreamp:
+                    if (MalCtrl.GetParamDouble(MalcolmControlID.EqualizerPreamp, out d))
                         sldrEqMaster.Value = d;
                     break;
-                case MeltazoControlID.EqualizerBand1:
-                    if (MalCtrl.GetParamDouble(MeltazoControlID.EqualizerBand1, out d))
+                case MalcolmControlID.EqualizerBand1:
+                    if (MalCtrl.GetParamDouble(MalcolmControlID.EqualizerBand1, out d))
                         sldrEq1.Value = d;
                     break;
-                case MeltazoControlID.EqualizerBand2:
-                    if (MalCtrl.GetParamDouble(MeltazoControlID.EqualizerBand2, out d))
+                case MalcolmControlID.EqualizerBand2:
+                    if (MalCtrl.GetParamDouble(MalcolmControlID.EqualizerBand2, out d))
                         sldrEq2.Value = d;
                     break;
-                case MeltazoControlID.EqualizerBand3:
-                    if (MalCtrl.GetParamDouble(MeltazoControlID.EqualizerBand3, out d))
+                case MalcolmControlID.EqualizerBand3:
+                    if (MalCtrl.GetParamDouble(MalcolmControlID.EqualizerBand3, out d))
                         sldrEq3.Value = d;
                     break;
-                case MeltazoControlID.EqualizerBand4:
-                    if (MalCtrl.GetParamDouble(MeltazoControlID.EqualizerBand4, out d))
+                case MalcolmControlID.EqualizerBand4:
+                    if (MalCtrl.GetParamDouble(MalcolmControlID.EqualizerBand4, out d))
                         sldrEq4.Value = d;
                     break;
-                case MeltazoControlID.EqualizerBand5:
-                    if (MalCtrl.GetParamDouble(MeltazoControlID.EqualizerBand5, out d))
+                case MalcolmControlID.EqualizerBand5:
+                    if (MalCtrl.GetParamDouble(MalcolmControlID.EqualizerBand5, out d))
                         sldrEq5.Value = d;
                     break;
-                case MeltazoControlID.EqualizerBand6:
-                    if (MalCtrl.GetParamDouble(MeltazoControlID.EqualizerBand6, out d))
+                case MalcolmControlID.EqualizerBand6:
+                    if (MalCtrl.GetParamDouble(MalcolmControlID.EqualizerBand6, out d))
                         sldrEq6.Value = d;
                     break;
-                case MeltazoControlID.EqualizerBand7:
-                    if (MalCtrl.GetParamDouble(MeltazoControlID.EqualizerBand7, out d))
+                case MalcolmControlID.EqualizerBand7:
+                    if (MalCtrl.GetParamDouble(MalcolmControlID.EqualizerBand7, out d))
                         sldrEq7.Value = d;
                     break;
-                case MeltazoControlID.EqualizerBand8:
-                    if (MalCtrl.GetParamDouble(MeltazoControlID.EqualizerBand8, out d))
+                case MalcolmControlID.EqualizerBand8:
+                    if (MalCtrl.GetParamDouble(MalcolmControlID.EqualizerBand8, out d))
                         sldrEq8.Value = d;
                     break;
-                case MeltazoControlID.EqualizerBand9:
-                    if (MalCtrl.GetParamDouble(MeltazoControlID.EqualizerBand9, out d))
+                case MalcolmControlID.EqualizerBand9:
+                    if (MalCtrl.GetParamDouble(MalcolmControlID.EqualizerBand9, out d))
                         sldrEq9.Value = d;
                     break;
-                case MeltazoControlID.EqualizerBand10:
-                    if (MalCtrl.GetParamDouble(MeltazoControlID.EqualizerBand10, out d))
+                case MalcolmControlID.EqualizerBand10:
+                    if (MalCtrl.GetParamDouble(MalcolmControlID.EqualizerBand10, out d))
                         sldrEq10.Value = d;
                     break;
             }
@@ -150,18 +150,18 @@ namespace Meltazo
         private void InitializeControls()
         {
             bUpdateUI = true;
-            MeltazoUtil.InitializeCheckbox(MeltazoControlID.EqualizerEnable, ckboxEqualizer);
-            MeltazoUtil.InitializeSlider(MeltazoControlID.EqualizerPreamp, sldrEqMaster);
-            MeltazoUtil.InitializeSlider(MeltazoControlID.EqualizerBand1, sldrEq1);
-            MeltazoUtil.InitializeSlider(MeltazoControlID.EqualizerBand2, sldrEq2);
-            MeltazoUtil.InitializeSlider(MeltazoControlID.EqualizerBand3, sldrEq3);
-            MeltazoUtil.InitializeSlider(MeltazoControlID.EqualizerBand4, sldrEq4);
-            MeltazoUtil.InitializeSlider(MeltazoControlID.EqualizerBand5, sldrEq5);
-            MeltazoUtil.InitializeSlider(MeltazoControlID.EqualizerBand6, sldrEq6);
-            MeltazoUtil.InitializeSlider(MeltazoControlID.EqualizerBand7, sldrEq7);
-            MeltazoUtil.InitializeSlider(MeltazoControlID.EqualizerBand8, sldrEq8);
-            MeltazoUtil.InitializeSlider(MeltazoControlID.EqualizerBand9, sldrEq9);
-            MeltazoUtil.InitializeSlider(MeltazoControlID.EqualizerBand10, sldrEq10);
+            MalcolmUtil.InitializeCheckbox(MalcolmControlID.EqualizerEnable, ckboxEqualizer);
+            MalcolmUtil.InitializeSlider(MalcolmControlID.EqualizerPreamp, sldrEqMaster);
+            MalcolmUtil.InitializeSlider(MalcolmControlID.EqualizerBand1, sldrEq1);
+            MalcolmUtil.InitializeSlider(MalcolmControlID.EqualizerBand2, sldrEq2);
+            MalcolmUtil.InitializeSlider(MalcolmControlID.EqualizerBand3, sldrEq3);
+            MalcolmUtil.InitializeSlider(MalcolmControlID.EqualizerBand4, sldrEq4);
+            MalcolmUtil.InitializeSlider(MalcolmControlID.EqualizerBand5, sldrEq5);
+            MalcolmUtil.InitializeSlider(MalcolmControlID.EqualizerBand6, sldrEq6);
+            MalcolmUtil.InitializeSlider(MalcolmControlID.EqualizerBand7, sldrEq7);
+            MalcolmUtil.InitializeSlider(MalcolmControlID.EqualizerBand8, sldrEq8);
+            MalcolmUtil.InitializeSlider(MalcolmControlID.EqualizerBand9, sldrEq9);
+            MalcolmUtil.InitializeSlider(MalcolmControlID.EqualizerBand10, sldrEq10);
 
             lblEqDBLT.Content = sldrEq1.MaxValue.ToString() + "dB";
 
@@ -180,7 +180,7 @@ namespace Meltazo
             bUpdateUI = true;
             if (ckboxEqualizer.Visibility == Visibility.Visible)
             {
-                MeltazoUtil.UpdateCheckboxValue(MeltazoControlID.EqualizerEnable, ckboxEqualizer);
+                MalcolmUtil.UpdateCheckboxValue(MalcolmControlID.EqualizerEnable, ckboxEqualizer);
                 if (ckboxEqualizer.IsEnabled)
                 {
                     InitializeEqualizer();
@@ -193,7 +193,7 @@ namespace Meltazo
 
         private void AddStandardEQComboBoxItem(List<ComboBoxItem> AComboBoxItemList, int APresetID)
         {
-            string sPresetName = MeltazoUtil.GetEqualizerFactoryPresetName(APresetID);
+            string sPresetName = MalcolmUtil.GetEqualizerFactoryPresetName(APresetID);
             if (sPresetName != "")
             {
                 ComboBoxItem cbi = new ComboBoxItem();
@@ -221,7 +221,7 @@ namespace Meltazo
             List<ComboBoxItem> cbiList = new List<ComboBoxItem>();
 
             List<stEnumPresetData> lEqPreset = new List<stEnumPresetData>();
-            if (MalCtrl.GetPresetList(MeltazoControlID.EqualizerEnumPreset, lEqPreset))
+            if (MalCtrl.GetPresetList(MalcolmControlID.EqualizerEnumPreset, lEqPreset))
             {
                 for (int ii = 0; ii < lEqPreset.Count; ++ii)
                 {
@@ -231,14 +231,14 @@ namespace Meltazo
                         AddCustomComboBoxItem(cbiList, lEqPreset[ii].presetInfo.presetId, Util.ConvertToUnicodeString(lEqPreset[ii].presetInfo.presetName));
                 }
             }
-            else if (MeltazoUtil.IsInternalTest())
+            else if (MalcolmUtil.IsInternalTest())
             {
                 GetEqualizerPresetDummy(cbiList);
             }
 
             if (cbiList.Count > 0)
             {
-                cbiList.Sort(new Comparison<ComboBoxItem>(MeltazoUtil.PresetComboBoxComparisonFunction));
+                cbiList.Sort(new Comparison<ComboBoxItem>(MalcolmUtil.PresetComboBoxComparisonFunction));
 
                 for (int ii = 0; ii < cbiList.Count; ++ii)
                 {
@@ -252,12 +252,12 @@ namespace Meltazo
 
         private void GetCurrentEqualizerPreset()
         {
-            if (MalCtrl.GetActivePreset(MeltazoControlID.EqualizerActivePreset, out uint AActivePresetId))
+            if (MalCtrl.GetActivePreset(MalcolmControlID.EqualizerActivePreset, out uint AActivePresetId))
             {
                 //select the current active preset
                 if (AActivePresetId == 0)
                 {
-                    cboxEqualizer.Text = MeltazoUtil.GetCustomPresetName();
+                    cboxEqualizer.Text = MalcolmUtil.GetCustomPresetName();
                 }
                 else
                 {
@@ -289,34 +289,34 @@ namespace Meltazo
             bool tmpUpdate = bUpdateUI;
             bUpdateUI = true;
             double d;
-            if (MalCtrl.GetParamDouble(MeltazoControlID.EqualizerPreamp, out d))
+            if (MalCtrl.GetParamDouble(MalcolmControlID.EqualizerPreamp, out d))
                 sldrEqMaster.Value = d;
-            if (MalCtrl.GetParamDouble(MeltazoControlID.EqualizerBand1, out d))
+            if (MalCtrl.GetParamDouble(MalcolmControlID.EqualizerBand1, out d))
                 sldrEq1.Value = d;
-            if (MalCtrl.GetParamDouble(MeltazoControlID.EqualizerBand2, out d))
+            if (MalCtrl.GetParamDouble(MalcolmControlID.EqualizerBand2, out d))
                 sldrEq2.Value = d;
-            if (MalCtrl.GetParamDouble(MeltazoControlID.EqualizerBand3, out d))
+            if (MalCtrl.GetParamDouble(MalcolmControlID.EqualizerBand3, out d))
                 sldrEq3.Value = d;
-            if (MalCtrl.GetParamDouble(MeltazoControlID.EqualizerBand4, out d))
+            if (MalCtrl.GetParamDouble(MalcolmControlID.EqualizerBand4, out d))
                 sldrEq4.Value = d;
-            if (MalCtrl.GetParamDouble(MeltazoControlID.EqualizerBand5, out d))
+            if (MalCtrl.GetParamDouble(MalcolmControlID.EqualizerBand5, out d))
                 sldrEq5.Value = d;
-            if (MalCtrl.GetParamDouble(MeltazoControlID.EqualizerBand6, out d))
+            if (MalCtrl.GetParamDouble(MalcolmControlID.EqualizerBand6, out d))
                 sldrEq6.Value = d;
-            if (MalCtrl.GetParamDouble(MeltazoControlID.EqualizerBand7, out d))
+            if (MalCtrl.GetParamDouble(MalcolmControlID.EqualizerBand7, out d))
                 sldrEq7.Value = d;
-            if (MalCtrl.GetParamDouble(MeltazoControlID.EqualizerBand8, out d))
+            if (MalCtrl.GetParamDouble(MalcolmControlID.EqualizerBand8, out d))
                 sldrEq8.Value = d;
-            if (MalCtrl.GetParamDouble(MeltazoControlID.EqualizerBand9, out d))
+            if (MalCtrl.GetParamDouble(MalcolmControlID.EqualizerBand9, out d))
                 sldrEq9.Value = d;
-            if (MalCtrl.GetParamDouble(MeltazoControlID.EqualizerBand10, out d))
+            if (MalCtrl.GetParamDouble(MalcolmControlID.EqualizerBand10, out d))
                 sldrEq10.Value = d;
             bUpdateUI = tmpUpdate;
         }
 
         private void ckboxEqualizer_Click(object sender, RoutedEventArgs e)
         {
-            MalCtrl.SetParamBool(MeltazoControlID.EqualizerEnable, ckboxEqualizer.IsChecked == true);
+            MalCtrl.SetParamBool(MalcolmControlID.EqualizerEnable, ckboxEqualizer.IsChecked == true);
             EnableEQSaveButton();
             EnableEQDeleteButton();
         }
@@ -327,27 +327,27 @@ namespace Meltazo
                 return;
 
             if (sender == sldrEq1)
-                MalCtrl.SetParamDouble(MeltazoControlID.EqualizerBand1, sldrEq1.Value);
+                MalCtrl.SetParamDouble(MalcolmControlID.EqualizerBand1, sldrEq1.Value);
             else if (sender == sldrEq2)
-                MalCtrl.SetParamDouble(MeltazoControlID.EqualizerBand2, sldrEq2.Value);
+                MalCtrl.SetParamDouble(MalcolmControlID.EqualizerBand2, sldrEq2.Value);
             else if (sender == sldrEq3)
-                MalCtrl.SetParamDouble(MeltazoControlID.EqualizerBand3, sldrEq3.Value);
+                MalCtrl.SetParamDouble(MalcolmControlID.EqualizerBand3, sldrEq3.Value);
             else if (sender == sldrEq4)
-                MalCtrl.SetParamDouble(MeltazoControlID.EqualizerBand4, sldrEq4.Value);
+                MalCtrl.SetParamDouble(MalcolmControlID.EqualizerBand4, sldrEq4.Value);
             else if (sender == sldrEq5)
-                MalCtrl.SetParamDouble(MeltazoControlID.EqualizerBand5, sldrEq5.Value);
+                MalCtrl.SetParamDouble(MalcolmControlID.EqualizerBand5, sldrEq5.Value);
             else if (sender == sldrEq6)
-                MalCtrl.SetParamDouble(MeltazoControlID.EqualizerBand6, sldrEq6.Value);
+                MalCtrl.SetParamDouble(MalcolmControlID.EqualizerBand6, sldrEq6.Value);
             else if (sender == sldrEq7)
-                MalCtrl.SetParamDouble(MeltazoControlID.EqualizerBand7, sldrEq7.Value);
+                MalCtrl.SetParamDouble(MalcolmControlID.EqualizerBand7, sldrEq7.Value);
             else if (sender == sldrEq8)
-                MalCtrl.SetParamDouble(MeltazoControlID.EqualizerBand8, sldrEq8.Value);
+                MalCtrl.SetParamDouble(MalcolmControlID.EqualizerBand8, sldrEq8.Value);
             else if (sender == sldrEq9)
-                MalCtrl.SetParamDouble(MeltazoControlID.EqualizerBand9, sldrEq9.Value);
+                MalCtrl.SetParamDouble(MalcolmControlID.EqualizerBand9, sldrEq9.Value);
             else if (sender == sldrEq10)
-                MalCtrl.SetParamDouble(MeltazoControlID.EqualizerBand10, sldrEq10.Value);
+                MalCtrl.SetParamDouble(MalcolmControlID.EqualizerBand10, sldrEq10.Value);
             else if (sender == sldrEqMaster)
-                MalCtrl.SetParamDouble(MeltazoControlID.EqualizerPreamp, sldrEqMaster.Value);
+                MalCtrl.SetParamDouble(MalcolmControlID.EqualizerPreamp, sldrEqMaster.Value);
         }
 
         private void cboxEqualizer_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -366,7 +366,7 @@ namespace Meltazo
                     if (cbi != null)
                     {
                         int nPresetIndex = ((CustomComboboxTag)cbi.Tag).ID;
-                        MalCtrl.SetActivePreset(MeltazoControlID.EqualizerActivePreset, (uint)nPresetIndex);
+                        MalCtrl.SetActivePreset(MalcolmControlID.EqualizerActivePreset, (uint)nPresetIndex);
                         UpdateEqualizerValue();
                     }
                 }
@@ -386,7 +386,7 @@ namespace Meltazo
                 ComboBoxItem cbi = (ComboBoxItem)cboxEqualizer.SelectedItem;
                 string sPreset = (string)cbi.Content;
                 int nPresetIndex = ((CustomComboboxTag)cbi.Tag).ID;
-                if (MessageBox.Show(String.Format(MeltazoUtil.GetResourceString("resStrAreYouSure"), sPreset),
+                if (MessageBox.Show(String.Format(MalcolmUtil.GetResourceString("resStrAreYouSure"), sPreset),
                     App.AppTitle, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
                     if (DeleteEQPresetIndex(nPresetIndex))
@@ -402,23 +402,23 @@ namespace Meltazo
 
         private bool DeleteEQPresetIndex(int AIndex)
         {
-            return MalCtrl.RemovePreset(MeltazoControlID.EqualizerRemovePreset, AIndex);
+            return MalCtrl.RemovePreset(MalcolmControlID.EqualizerRemovePreset, AIndex);
         }
 
         private void btnEqSave_Click(object sender, RoutedEventArgs e)
         {
             string newPresetName = "";
             Point pt = gridEqBars.TranslatePoint(new Point(), Application.Current.MainWindow);
-            pt.X += (Application.Current.MainWindow.Left + (gridEqBars.ActualWidth - MeltazoUtil.GetResourceDouble("SavePresetDialogWidth")) / 2);
-            pt.Y += (Application.Current.MainWindow.Top + (gridEqBars.ActualHeight - MeltazoUtil.GetResourceDouble("SavePresetDialogHeight")) / 2);
+            pt.X += (Application.Current.MainWindow.Left + (gridEqBars.ActualWidth - MalcolmUtil.GetResourceDouble("SavePresetDialogWidth")) / 2);
+            pt.Y += (Application.Current.MainWindow.Top + (gridEqBars.ActualHeight - MalcolmUtil.GetResourceDouble("SavePresetDialogHeight")) / 2);
             
-            bool isOk = MeltazoUtil.GetPresetSaveName(pt.X,
-                pt.Y, MeltazoControl.MaxPresetChars, MeltazoUtil.InvalidNameChars, ref newPresetName);
+            bool isOk = MalcolmUtil.GetPresetSaveName(pt.X,
+                pt.Y, MalcolmControl.MaxPresetChars, MalcolmUtil.InvalidNameChars, ref newPresetName);
             if (isOk)
             {
                 if (CheckDuplicatedEQPresetName(newPresetName))
                 {
-                    if (MalCtrl.SavePreset(MeltazoControlID.EqualizerSavePreset, newPresetName))
+                    if (MalCtrl.SavePreset(MalcolmControlID.EqualizerSavePreset, newPresetName))
                     {
                     }
                 }
@@ -447,7 +447,7 @@ namespace Meltazo
 
             if (nIndex >= 0)
             {
-                if (MessageBox.Show(MeltazoUtil.GetResourceString("resStrConfirmOverwritePreset"),
+                if (MessageBox.Show(MalcolmUtil.GetResourceString("resStrConfirmOverwritePreset"),
                     App.AppTitle, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
                     DeleteEQPresetIndex(nIndex);

@@ -10,8 +10,6 @@ namespace Meltazo
     /// Interaction logic for SpeakerCalibratorPage.xaml
     /// </summary>
     
-    public delegate void ActivePlaybackEndpointChangedNotify();
-    
     public partial class SpeakerCalibratorPage : MalcolmPage
     {
         const string RegKeySpeakerCalibratorUnit = "SpeakerCalibratorUnit";

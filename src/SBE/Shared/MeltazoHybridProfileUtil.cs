@@ -3,7 +3,7 @@ using System.Windows.Media;
 
 namespace Meltazo
 {
-    public class MeltazoHybridProfileUtil
+    public class MalcolmHybridProfileUtil
     {
         private const UInt32 SBX_MAIN_PROFILE_MOVIES = 1;
         private const UInt32 SBX_MAIN_PROFILE_MUSIC = 2;
@@ -52,31 +52,31 @@ namespace Meltazo
             switch (AGroupID)
             {
                 case SBX_MAIN_PROFILE_GAMING:
-                    tile = MeltazoUtil.GetResourceString("resStrProfileGroupGaming");
+                    tile = MalcolmUtil.GetResourceString("resStrProfileGroupGaming");
                     break;
                 case SBX_MAIN_PROFILE_MOVIES:
-                    tile = MeltazoUtil.GetResourceString("resStrProfileGroupMovies");
+                    tile = MalcolmUtil.GetResourceString("resStrProfileGroupMovies");
                     break;
                 case SBX_MAIN_PROFILE_MUSIC:
-                    tile = MeltazoUtil.GetResourceString("resStrProfileMusic");
+                    tile = MalcolmUtil.GetResourceString("resStrProfileMusic");
                     break;
                 case SBX_MAIN_PROFILE_COMMUNICATION:
-                    tile = MeltazoUtil.GetResourceString("resStrProfiles");
+                    tile = MalcolmUtil.GetResourceString("resStrProfiles");
                     break;
                 case SBX_MAIN_PROFILE_GENRE_ADVENTURE_AND_ACTION:
-                    tile = MeltazoUtil.GetResourceString("resStrProfileAdventureAndAction");
+                    tile = MalcolmUtil.GetResourceString("resStrProfileAdventureAndAction");
                     break;
                 case SBX_MAIN_PROFILE_GENRE_DRIVING_SIMULATION:
-                    tile = MeltazoUtil.GetResourceString("resStrProfileDrivingSimulation");
+                    tile = MalcolmUtil.GetResourceString("resStrProfileDrivingSimulation");
                     break;
                 case SBX_MAIN_PROFILE_GENRE_FIRST_PERSON_SHOOTER:
-                    tile = MeltazoUtil.GetResourceString("resStrProfileFirstPersonShooter");
+                    tile = MalcolmUtil.GetResourceString("resStrProfileFirstPersonShooter");
                     break;
                 case SBX_MAIN_PROFILE_GENRE_REAL_TIME_STRATEGY:
-                    tile = MeltazoUtil.GetResourceString("resStrProfileRealTimeStrategy");
+                    tile = MalcolmUtil.GetResourceString("resStrProfileRealTimeStrategy");
                     break;
                 default:
-                    tile = MeltazoUtil.GetResourceString("resStrCustom");
+                    tile = MalcolmUtil.GetResourceString("resStrCustom");
                     break;
             }
 
@@ -85,7 +85,7 @@ namespace Meltazo
 
         public static string GetHybridProfileName(UInt32 AMainIndex, UInt32 ASubIndex)
         {
-            string tile = MeltazoUtil.GetResourceString("resStrCustom");
+            string tile = MalcolmUtil.GetResourceString("resStrCustom");
 
             switch (AMainIndex)
             {
@@ -94,19 +94,19 @@ namespace Meltazo
                         switch (ASubIndex)
                         {
                             case SBX_GAMING_MODE_PROFILE_DEFAULT:
-                                tile = MeltazoUtil.GetResourceString("resStrProfileGroupGaming");
+                                tile = MalcolmUtil.GetResourceString("resStrProfileGroupGaming");
                                 break;
                             case SBX_GAMING_MODE_PROFILE_POSITIONAL_AUDIO:
-                                tile = MeltazoUtil.GetResourceString("resStrProfilePositionalAudio");
+                                tile = MalcolmUtil.GetResourceString("resStrProfilePositionalAudio");
                                 break;
                             case SBX_GAMING_MODE_PROFILE_CINEMATIC_ACTION:
-                                tile = MeltazoUtil.GetResourceString("resStrProfileCinematicAction");
+                                tile = MalcolmUtil.GetResourceString("resStrProfileCinematicAction");
                                 break;
                             case SBX_GAMING_MODE_PROFILE_STADIUM_SURROUND:
-                                tile = MeltazoUtil.GetResourceString("resStrProfileStadiumSurround");
+                                tile = MalcolmUtil.GetResourceString("resStrProfileStadiumSurround");
                                 break;
                             case SBX_GAMING_MODE_PROFILE_CLEAR_COMMS:
-                                tile = MeltazoUtil.GetResourceString("resStrProfileClearComms");
+                                tile = MalcolmUtil.GetResourceString("resStrProfileClearComms");
                                 break;
                             default:
                                 break;
@@ -119,19 +119,19 @@ namespace Meltazo
                         switch (ASubIndex)
                         {
                             case SBX_MOVIE_MODE_PROFILE_DEFAULT:
-                                tile = MeltazoUtil.GetResourceString("resStrProfileGroupMovies");
+                                tile = MalcolmUtil.GetResourceString("resStrProfileGroupMovies");
                                 break;
                             case SBX_MOVIE_MODE_PROFILE_DYNAMIC_BOOST:
-                                tile = MeltazoUtil.GetResourceString("resStrProfileDynamicBoost");
+                                tile = MalcolmUtil.GetResourceString("resStrProfileDynamicBoost");
                                 break;
                             case SBX_MOVIE_MODE_PROFILE_NIGHT_MODE:
-                                tile = MeltazoUtil.GetResourceString("resStrProfileNightMode");
+                                tile = MalcolmUtil.GetResourceString("resStrProfileNightMode");
                                 break;
                             case SBX_MOVIE_MODE_PROFILE_LOUD_MODE:
-                                tile = MeltazoUtil.GetResourceString("resStrProfileLoudMode");
+                                tile = MalcolmUtil.GetResourceString("resStrProfileLoudMode");
                                 break;
                             case SBX_MOVIE_MODE_PROFILE_CLEAR_DIALOG:
-                                tile = MeltazoUtil.GetResourceString("resStrProfileClearDialog");
+                                tile = MalcolmUtil.GetResourceString("resStrProfileClearDialog");
                                 break;
                             default:
                                 break;
@@ -144,19 +144,19 @@ namespace Meltazo
                         switch (ASubIndex)
                         {
                             case SBX_MUSIC_MODE_PROFILE_DEFAULT:
-                                tile = MeltazoUtil.GetResourceString("resStrProfileMusic");
+                                tile = MalcolmUtil.GetResourceString("resStrProfileMusic");
                                 break;
                             case SBX_MUSIC_MODE_PROFILE_WARM_SOUND:
-                                tile = MeltazoUtil.GetResourceString("resStrProfileWarmSound");
+                                tile = MalcolmUtil.GetResourceString("resStrProfileWarmSound");
                                 break;
                             case SBX_MUSIC_MODE_PROFILE_VOCAL_PURITY:
-                                tile = MeltazoUtil.GetResourceString("resStrProfileVocalPurity");
+                                tile = MalcolmUtil.GetResourceString("resStrProfileVocalPurity");
                                 break;
                             case SBX_MUSIC_MODE_PROFILE_SBX_DEFAULT:
-                                tile = MeltazoUtil.GetResourceString("resStrProfileSBXDefault");
+                                tile = MalcolmUtil.GetResourceString("resStrProfileSBXDefault");
                                 break;
                             case SBX_MUSIC_MODE_PROFILE_SMART_VOLUME:
-                                tile = MeltazoUtil.GetResourceString("resStrProfileSmartVolume");
+                                tile = MalcolmUtil.GetResourceString("resStrProfileSmartVolume");
                                 break;
                             default:
                                 break;
@@ -169,19 +169,19 @@ namespace Meltazo
                         switch (ASubIndex)
                         {
                             case SBX_COMMUNICATION_MODE_PROFILE_DEFAULT:
-                                tile = MeltazoUtil.GetResourceString("resStrProfileGroupCommunication");
+                                tile = MalcolmUtil.GetResourceString("resStrProfileGroupCommunication");
                                 break;
                             case SBX_COMMUNICATION_MODE_PROFILE_VOICE_CALL:
-                                tile = MeltazoUtil.GetResourceString("resStrProfileVoiceCall");
+                                tile = MalcolmUtil.GetResourceString("resStrProfileVoiceCall");
                                 break;
                             case SBX_COMMUNICATION_MODE_PROFILE_VOICE_FOCUS:
-                                tile = MeltazoUtil.GetResourceString("resStrProfileVoiceFocus");
+                                tile = MalcolmUtil.GetResourceString("resStrProfileVoiceFocus");
                                 break;
                             case SBX_COMMUNICATION_MODE_PROFILE_VOICE_RECOGNITION:
-                                tile = MeltazoUtil.GetResourceString("resStrProfileVoiceRecognition");
+                                tile = MalcolmUtil.GetResourceString("resStrProfileVoiceRecognition");
                                 break;
                             case SBX_COMMUNICATION_MODE_PROFILE_VOICE_FX:
-                                tile = MeltazoUtil.GetResourceString("resStrProfileVoiceFX");
+                                tile = MalcolmUtil.GetResourceString("resStrProfileVoiceFX");
                                 break;
                             default:
                                 break;
@@ -194,19 +194,19 @@ namespace Meltazo
                         switch (ASubIndex)
                         {
                             case SBX_KARAOKE_MODE_PROFILE_DEFAULT:
-                                tile = MeltazoUtil.GetResourceString("resStrProfileGroupKaraoke");
+                                tile = MalcolmUtil.GetResourceString("resStrProfileGroupKaraoke");
                                 break;
                             case SBX_KARAOKE_MODE_PROFILE_KARAOKE:
-                                tile = MeltazoUtil.GetResourceString("resStrProfileKaraoke");
+                                tile = MalcolmUtil.GetResourceString("resStrProfileKaraoke");
                                 break;
                             case SBX_KARAOKE_MODE_PROFILE_CHAT:
-                                tile = MeltazoUtil.GetResourceString("resStrProfileChat");
+                                tile = MalcolmUtil.GetResourceString("resStrProfileChat");
                                 break;
                             case SBX_KARAOKE_MODE_PROFILE_BROADCAST:
-                                tile = MeltazoUtil.GetResourceString("resStrProfileBroadcast");
+                                tile = MalcolmUtil.GetResourceString("resStrProfileBroadcast");
                                 break;
                             case SBX_KARAOKE_MODE_PROFILE_RECORDING:
-                                tile = MeltazoUtil.GetResourceString("resStrProfileRecording");
+                                tile = MalcolmUtil.GetResourceString("resStrProfileRecording");
                                 break;
                             default:
                                 break;
@@ -216,22 +216,22 @@ namespace Meltazo
                     }
                 case SBX_MAIN_PROFILE_GENRE_ADVENTURE_AND_ACTION:
                     {
-                        tile = MeltazoUtil.GetResourceString("resStrProfileAdventureAndAction");
+                        tile = MalcolmUtil.GetResourceString("resStrProfileAdventureAndAction");
                         break;
                     }
                 case SBX_MAIN_PROFILE_GENRE_DRIVING_SIMULATION:
                     {
-                        tile = MeltazoUtil.GetResourceString("resStrProfileDrivingSimulation");
+                        tile = MalcolmUtil.GetResourceString("resStrProfileDrivingSimulation");
                         break;
                     }
                 case SBX_MAIN_PROFILE_GENRE_FIRST_PERSON_SHOOTER:
                     {
-                        tile = MeltazoUtil.GetResourceString("resStrProfileFirstPersonShooter");
+                        tile = MalcolmUtil.GetResourceString("resStrProfileFirstPersonShooter");
                         break;
                     }
                 case SBX_MAIN_PROFILE_GENRE_REAL_TIME_STRATEGY:
                     {
-                        tile = MeltazoUtil.GetResourceString("resStrProfileRealTimeStrategy");
+                        tile = MalcolmUtil.GetResourceString("resStrProfileRealTimeStrategy");
                         break;
                     }
                 default:
@@ -409,65 +409,65 @@ namespace Meltazo
             switch (AAvatarID)
             {
                 case (int)etProfileAvatarID.AvatarIDUndefined:
-                    return MeltazoUtil.GetResourceImageBrush("ImageAvatarCustom");
+                    return MalcolmUtil.GetResourceImageBrush("ImageAvatarCustom");
 
                 // Movies
                 case (int)etProfileAvatarID.AvatarIDMovieDynamicBoost:
-                    return MeltazoUtil.GetResourceImageBrush("ImageAvatarDynamicBoost");
+                    return MalcolmUtil.GetResourceImageBrush("ImageAvatarDynamicBoost");
                 case (int)etProfileAvatarID.AvatarIDMovieNightMode:
-                    return MeltazoUtil.GetResourceImageBrush("ImageAvatarVolumeEqualizer");
+                    return MalcolmUtil.GetResourceImageBrush("ImageAvatarVolumeEqualizer");
                 case (int)etProfileAvatarID.AvatarIDMovieLoudMode:
-                    return MeltazoUtil.GetResourceImageBrush("ImageAvatarVolumeAmplifier");
+                    return MalcolmUtil.GetResourceImageBrush("ImageAvatarVolumeAmplifier");
                 case (int)etProfileAvatarID.AvatarIDMovieClearDialog:
-                    return MeltazoUtil.GetResourceImageBrush("ImageAvatarClearDialog");
+                    return MalcolmUtil.GetResourceImageBrush("ImageAvatarClearDialog");
 
                 // Music
                 case (int)etProfileAvatarID.AvatarIDMusicWarmSound:
-                    return MeltazoUtil.GetResourceImageBrush("ImageAvatarWarmSound");
+                    return MalcolmUtil.GetResourceImageBrush("ImageAvatarWarmSound");
                 case (int)etProfileAvatarID.AvatarIDMusicVocalPurity:
-                    return MeltazoUtil.GetResourceImageBrush("ImageAvatarVocalPurity");
+                    return MalcolmUtil.GetResourceImageBrush("ImageAvatarVocalPurity");
                 case (int)etProfileAvatarID.AvatarIDMusicExplosiveBass:
-                    return MeltazoUtil.GetResourceImageBrush("ImageAvatarBoomingBass");
+                    return MalcolmUtil.GetResourceImageBrush("ImageAvatarBoomingBass");
                 case (int)etProfileAvatarID.AvatarIDMusicSmartVolume:
-                    return MeltazoUtil.GetResourceImageBrush("ImageAvatarAdaptiveVolume");
+                    return MalcolmUtil.GetResourceImageBrush("ImageAvatarAdaptiveVolume");
 
                 // Gaming
                 case (int)etProfileAvatarID.AvatarIDGamingScoutMode:
-                    return MeltazoUtil.GetResourceImageBrush("ImageAvatarPositionalAudio");
+                    return MalcolmUtil.GetResourceImageBrush("ImageAvatarPositionalAudio");
                 case (int)etProfileAvatarID.AvatarIDGamingCinematicAction:
-                    return MeltazoUtil.GetResourceImageBrush("ImageAvatarCinematicAction");
+                    return MalcolmUtil.GetResourceImageBrush("ImageAvatarCinematicAction");
                 case (int)etProfileAvatarID.AvatarIDGamingStadiumSurround:
-                    return MeltazoUtil.GetResourceImageBrush("ImageAvatarStadiumSurround");
+                    return MalcolmUtil.GetResourceImageBrush("ImageAvatarStadiumSurround");
                 case (int)etProfileAvatarID.AvatarIDGamingClearComms:
-                    return MeltazoUtil.GetResourceImageBrush("ImageAvatarClearComms");
+                    return MalcolmUtil.GetResourceImageBrush("ImageAvatarClearComms");
 
                 // Communication
                 case (int)etProfileAvatarID.AvatarIDCommunicationGroupChat:
-                    return MeltazoUtil.GetResourceImageBrush("ImageAvatarVoiceCall");
+                    return MalcolmUtil.GetResourceImageBrush("ImageAvatarVoiceCall");
                 case (int)etProfileAvatarID.AvatarIDCommunicationVoiceFocus:
-                    return MeltazoUtil.GetResourceImageBrush("ImageAvatarNoiseElimination");
+                    return MalcolmUtil.GetResourceImageBrush("ImageAvatarNoiseElimination");
                 case (int)etProfileAvatarID.AvatarIDCommunicationVoiceRecognition:
-                    return MeltazoUtil.GetResourceImageBrush("ImageAvatarSpeechToText");
+                    return MalcolmUtil.GetResourceImageBrush("ImageAvatarSpeechToText");
                 case (int)etProfileAvatarID.AvatarIDCommunicationVoiceFX:
-                    return MeltazoUtil.GetResourceImageBrush("ImageAvatarVoiceMorph");
+                    return MalcolmUtil.GetResourceImageBrush("ImageAvatarVoiceMorph");
 
                 // Game Genre
                 case (int)etProfileAvatarID.AvatarIDDeviceProfileActionAndAdventure:
-                    return MeltazoUtil.GetResourceImageBrush("ImageAvatarSword");
+                    return MalcolmUtil.GetResourceImageBrush("ImageAvatarSword");
                 case (int)etProfileAvatarID.AvatarIDDeviceProfileDrivingSimulation:
-                    return MeltazoUtil.GetResourceImageBrush("ImageAvatarWheel");
+                    return MalcolmUtil.GetResourceImageBrush("ImageAvatarWheel");
                 case (int)etProfileAvatarID.AvatarIDDeviceProfileFirstPersonShooter:
-                    return MeltazoUtil.GetResourceImageBrush("ImageAvatarSniper");
+                    return MalcolmUtil.GetResourceImageBrush("ImageAvatarSniper");
                 case (int)etProfileAvatarID.AvatarIDDeviceProfileRealTimeStrategy:
-                    return MeltazoUtil.GetResourceImageBrush("ImageAvatarMap");
+                    return MalcolmUtil.GetResourceImageBrush("ImageAvatarMap");
                 default:
-                    return MeltazoUtil.GetResourceImageBrush("ImageAvatarBkgnd");
+                    return MalcolmUtil.GetResourceImageBrush("ImageAvatarBkgnd");
             }
         }
 
         public static string GetHybridProfileDescription(UInt32 AMainIndex, UInt32 ASubIndex)
         {
-            string tile = MeltazoUtil.GetResourceString("resStrCustom");
+            string tile = MalcolmUtil.GetResourceString("resStrCustom");
 
             switch (AMainIndex)
             {
@@ -478,16 +478,16 @@ namespace Meltazo
                             case SBX_GAMING_MODE_PROFILE_DEFAULT:
                                 break;
                             case SBX_GAMING_MODE_PROFILE_POSITIONAL_AUDIO:
-                                tile = MeltazoUtil.GetResourceString("resStrDescriptionPositionalAudio");
+                                tile = MalcolmUtil.GetResourceString("resStrDescriptionPositionalAudio");
                                 break;
                             case SBX_GAMING_MODE_PROFILE_CINEMATIC_ACTION:
-                                tile = MeltazoUtil.GetResourceString("resStrDescriptionCinematicAction");
+                                tile = MalcolmUtil.GetResourceString("resStrDescriptionCinematicAction");
                                 break;
                             case SBX_GAMING_MODE_PROFILE_STADIUM_SURROUND:
-                                tile = MeltazoUtil.GetResourceString("resStrDescriptionStadiumSurround");
+                                tile = MalcolmUtil.GetResourceString("resStrDescriptionStadiumSurround");
                                 break;
                             case SBX_GAMING_MODE_PROFILE_CLEAR_COMMS:
-                                tile = MeltazoUtil.GetResourceString("resStrDescriptionClearComms");
+                                tile = MalcolmUtil.GetResourceString("resStrDescriptionClearComms");
                                 break;
                             default:
                                 break;
@@ -502,16 +502,16 @@ namespace Meltazo
                             case SBX_MOVIE_MODE_PROFILE_DEFAULT:
                                 break;
                             case SBX_MOVIE_MODE_PROFILE_DYNAMIC_BOOST:
-                                tile = MeltazoUtil.GetResourceString("resStrDescriptionDynamicBoost");
+                                tile = MalcolmUtil.GetResourceString("resStrDescriptionDynamicBoost");
                                 break;
                             case SBX_MOVIE_MODE_PROFILE_NIGHT_MODE:
-                                tile = MeltazoUtil.GetResourceString("resStrDescriptionNightMode");
+                                tile = MalcolmUtil.GetResourceString("resStrDescriptionNightMode");
                                 break;
                             case SBX_MOVIE_MODE_PROFILE_LOUD_MODE:
-                                tile = MeltazoUtil.GetResourceString("resStrDescriptionLoudMode");
+                                tile = MalcolmUtil.GetResourceString("resStrDescriptionLoudMode");
                                 break;
                             case SBX_MOVIE_MODE_PROFILE_CLEAR_DIALOG:
-                                tile = MeltazoUtil.GetResourceString("resStrDescriptionClearDialog");
+                                tile = MalcolmUtil.GetResourceString("resStrDescriptionClearDialog");
                                 break;
                             default:
                                 break;
@@ -526,16 +526,16 @@ namespace Meltazo
                             case SBX_MUSIC_MODE_PROFILE_DEFAULT:
                                 break;
                             case SBX_MUSIC_MODE_PROFILE_WARM_SOUND:
-                                tile = MeltazoUtil.GetResourceString("resStrDescriptionWarmSound");
+                                tile = MalcolmUtil.GetResourceString("resStrDescriptionWarmSound");
                                 break;
                             case SBX_MUSIC_MODE_PROFILE_VOCAL_PURITY:
-                                tile = MeltazoUtil.GetResourceString("resStrDescriptionVocalPurity");
+                                tile = MalcolmUtil.GetResourceString("resStrDescriptionVocalPurity");
                                 break;
                             case SBX_MUSIC_MODE_PROFILE_SBX_DEFAULT:
-                                tile = MeltazoUtil.GetResourceString("resStrDescriptionSBXDefault");
+                                tile = MalcolmUtil.GetResourceString("resStrDescriptionSBXDefault");
                                 break;
                             case SBX_MUSIC_MODE_PROFILE_SMART_VOLUME:
-                                tile = MeltazoUtil.GetResourceString("resStrDescriptionSmartVolume");
+                                tile = MalcolmUtil.GetResourceString("resStrDescriptionSmartVolume");
                                 break;
                             default:
                                 break;
@@ -550,16 +550,16 @@ namespace Meltazo
                             case SBX_COMMUNICATION_MODE_PROFILE_DEFAULT:
                                 break;
                             case SBX_COMMUNICATION_MODE_PROFILE_VOICE_CALL:
-                                tile = MeltazoUtil.GetResourceString("resStrDescriptionVoiceCall");
+                                tile = MalcolmUtil.GetResourceString("resStrDescriptionVoiceCall");
                                 break;
                             case SBX_COMMUNICATION_MODE_PROFILE_VOICE_FOCUS:
-                                tile = MeltazoUtil.GetResourceString("resStrDescriptionVoiceFocus");
+                                tile = MalcolmUtil.GetResourceString("resStrDescriptionVoiceFocus");
                                 break;
                             case SBX_COMMUNICATION_MODE_PROFILE_VOICE_RECOGNITION:
-                                tile = MeltazoUtil.GetResourceString("resStrDescriptionVoiceRecognition");
+                                tile = MalcolmUtil.GetResourceString("resStrDescriptionVoiceRecognition");
                                 break;
                             case SBX_COMMUNICATION_MODE_PROFILE_VOICE_FX:
-                                tile = MeltazoUtil.GetResourceString("resStrDescriptionVoiceFX");
+                                tile = MalcolmUtil.GetResourceString("resStrDescriptionVoiceFX");
                                 break;
                             default:
                                 break;

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 
-using InterfacesLibrary;
 
 namespace Meltazo
 {
@@ -128,8 +127,8 @@ namespace Meltazo
             {
                 try
                 {
-                ImageInfoOver.Source = MeltazoUtil.GetResourceImageBrush("ImageProfileSelectedIOver");
-                ImageInfoPress.Source = MeltazoUtil.GetResourceImageBrush("ImageProfileSelectedIPress");
+                ImageInfoOver.Source = MalcolmUtil.GetResourceImageBrush("ImageProfileSelectedIOver");
+                ImageInfoPress.Source = MalcolmUtil.GetResourceImageBrush("ImageProfileSelectedIPress");
                 }
 
                 catch { }
@@ -139,8 +138,8 @@ namespace Meltazo
             {
                 try
                 {
-                    ImageInfoOver.Source = MeltazoUtil.GetResourceImageBrush("ImageProfileNotSelectedIOver");
-                    ImageInfoPress.Source = MeltazoUtil.GetResourceImageBrush("ImageProfileNotSelectedIPress");
+                    ImageInfoOver.Source = MalcolmUtil.GetResourceImageBrush("ImageProfileNotSelectedIOver");
+                    ImageInfoPress.Source = MalcolmUtil.GetResourceImageBrush("ImageProfileNotSelectedIPress");
                 }
                 catch { }
             }
@@ -164,7 +163,7 @@ namespace Meltazo
             {
                 AvatarButton.Visibility = Visibility.Visible;
 
-                ProfileName = MeltazoHWProfileUtil.GetHWProfileName(HWProObject.MainIndex, HWProObject.SubIndex);
+                ProfileName = MalcolmHWProfileUtil.GetHWProfileName(HWProObject.MainIndex, HWProObject.SubIndex);
                 AvatarID = HWProObject.AvatarID;
             }
 

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using InterfacesLibrary;
 
 namespace Meltazo
 {
@@ -62,7 +61,7 @@ namespace Meltazo
         }
 
 
-        public MeltazoFeaturesID FeaturesID
+        public MalcolmFeaturesID FeaturesID
         {
             get { return _featuresid; }
             set { _featuresid = value; }
@@ -73,7 +72,7 @@ namespace Meltazo
         #region member variables
         private bool _settingsselected = false;
         private bool _currentselected = false;
-        private MeltazoFeaturesID _featuresid = MeltazoFeaturesID.THXTruStudioPro;
+        private MalcolmFeaturesID _featuresid = MalcolmFeaturesID.THXTruStudioPro;
         #endregion
 
 

@@ -181,7 +181,7 @@ namespace Meltazo
 
         private PolarityTestModeID CurrentPolarityTestModeID = PolarityTestModeID.PolarityTestNone;
 
-        private MeltazoControl MalCtrl;
+        private MalcolmControl MalCtrl;
         private bool IsBTAudioDevice = false;
         private DispatcherTimer WhiteNoisePlaybackTimer = new DispatcherTimer();
         private bool IsWhiteNoisePlaying = false;
@@ -193,7 +193,7 @@ namespace Meltazo
             InitializeComponent();
 
             //Get the dissolve level for virtual speaker.
-            VirtualSpeakerOpacityLevel = MeltazoUtil.GetResourceDouble("SpeakerCtrlVirtualOpacity");
+            VirtualSpeakerOpacityLevel = MalcolmUtil.GetResourceDouble("SpeakerCtrlVirtualOpacity");
 
             // Map the channel mask for the speakers
             btnSpkFL.Tag = (uint)SpeakerFlag.defaultFrontLeft;
@@ -667,7 +667,7 @@ namespace Meltazo
             }
             else
             {
-                MessageBox.Show(MeltazoUtil.GetResourceString("resStrErrMissingComp"), App.AppTitle);
+                MessageBox.Show(MalcolmUtil.GetResourceString("resStrErrMissingComp"), App.AppTitle);
 
                 SpeakerTestCompleted();
             }
@@ -955,7 +955,7 @@ namespace Meltazo
         }
         #endregion
 
-        public void SetMalCtrl(MeltazoControl ACtrl, bool bIsBTAudioDevice)
+        public void SetMalCtrl(MalcolmControl ACtrl, bool bIsBTAudioDevice)
         {
             MalCtrl = ACtrl;
             IsBTAudioDevice = bIsBTAudioDevice;

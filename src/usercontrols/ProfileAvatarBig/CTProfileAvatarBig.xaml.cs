@@ -86,16 +86,16 @@ namespace Meltazo
                 switch (_avatarposition)
                 {
                     case ProfileAvatarPosition.Top:
-                        ImageNormal.Source = MeltazoUtil.GetResourceImageBrush("ImageProfileBkgndNormal1");
-                        ImageChecked.Source = MeltazoUtil.GetResourceImageBrush("ImageProfileBkgndActive1");
+                        ImageNormal.Source = MalcolmUtil.GetResourceImageBrush("ImageProfileBkgndNormal1");
+                        ImageChecked.Source = MalcolmUtil.GetResourceImageBrush("ImageProfileBkgndActive1");
                         break;
                     case ProfileAvatarPosition.Middle:
-                        ImageNormal.Source = MeltazoUtil.GetResourceImageBrush("ImageProfileBkgndNormal2");
-                        ImageChecked.Source = MeltazoUtil.GetResourceImageBrush("ImageProfileBkgndActive2");
+                        ImageNormal.Source = MalcolmUtil.GetResourceImageBrush("ImageProfileBkgndNormal2");
+                        ImageChecked.Source = MalcolmUtil.GetResourceImageBrush("ImageProfileBkgndActive2");
                         break;
                     case ProfileAvatarPosition.Bottom:
-                        ImageNormal.Source = MeltazoUtil.GetResourceImageBrush("ImageProfileBkgndNormal3");
-                        ImageChecked.Source = MeltazoUtil.GetResourceImageBrush("ImageProfileBkgndActive3");
+                        ImageNormal.Source = MalcolmUtil.GetResourceImageBrush("ImageProfileBkgndNormal3");
+                        ImageChecked.Source = MalcolmUtil.GetResourceImageBrush("ImageProfileBkgndActive3");
                         break;
                 }
             }
@@ -117,7 +117,7 @@ namespace Meltazo
             if (HWProObject != null)
             {             
                 MainRadioButton.Visibility = Visibility.Visible;
-                ProfileName = MeltazoHWProfileUtil.GetHWProfileName(HWProObject.MainIndex, HWProObject.SubIndex).ToUpper();
+                ProfileName = MalcolmHWProfileUtil.GetHWProfileName(HWProObject.MainIndex, HWProObject.SubIndex).ToUpper();
                 AvatarType = GetProfileAvatarType(HWProObject.MainIndex);
             }
             else

@@ -9,11 +9,11 @@ namespace Meltazo
     /// <summary>
     /// Interaction logic for EAXReverbPage.xaml
     /// </summary>
-    public partial class EAXReverbPage : MeltazoPage
+    public partial class EAXReverbPage : MalcolmPage
     {
-        private MeltazoControl MalCtrl;
+        private MalcolmControl MalCtrl;
 
-        public EAXReverbPage(MeltazoControl ACtrl)
+        public EAXReverbPage(MalcolmControl ACtrl)
         {
             InitializeComponent();
 
@@ -31,9 +31,9 @@ namespace Meltazo
                 this.bFirstLaunch = true;
         }
 
-        public override void UpdateFeature(MeltazoGroupID AGroupID, MeltazoControlID AID, bool AUpdateNow)
+        public override void UpdateFeature(MalcolmGroupID AGroupID, MalcolmControlID AID, bool AUpdateNow)
         {
-            if (AGroupID != MeltazoGroupID.EAXReverb)
+            if (AGroupID != MalcolmGroupID.EAXReverb)
                 return;
 
             if (this.bFirstLaunch)
@@ -46,17 +46,17 @@ namespace Meltazo
 
             switch (AID)
             {
-                case MeltazoControlID.EAXEnvEnable:
-                case MeltazoControlID.EAXEnvValue:
+                case MalcolmControlID.EAXEnvEnable:
+                case MalcolmControlID.EAXEnvValue:
                     this.InitializeEAXEnviron();
                     this.UpdateEAXEnviron();
                     break;
 
-                case MeltazoControlID.EAX3ActivePreset:
+                case MalcolmControlID.EAX3ActivePreset:
                     this.GetCurrentEAXPreset();
                     break;
 
-                case MeltazoControlID.EAX3EnumPreset:
+                case MalcolmControlID.EAX3EnumPreset:
                     this.InitializeEAX3();
                     this.UpdateEAX3();
                     break;
@@ -107,11 +107,11 @@ namespace Meltazo
         #region Initialize
         private void InitializeEAXEnviron()
         {
-            MeltazoUtil.ValidateControl(MeltazoControlID.EAXEnvEnable, gridEAXControls);
+            MalcolmUtil.ValidateControl(MalcolmControlID.EAXEnvEnable, gridEAXControls);
 
             if (this.gridEAXControls.Visibility == Visibility.Visible)
             {
-                MeltazoUtil.InitializeSlider(MeltazoControlID.EAXEnvValue, this.sldrEAXEffects);
+                MalcolmUtil.InitializeSlider(MalcolmControlID.EAXEnvValue, this.sldrEAXEffects);
             }
         }
 
@@ -122,7 +122,7 @@ namespace Meltazo
 
             List<stEnumPresetData> PresetData = new List<stEnumPresetData>();
 
-            if (this.MalCtrl.GetPresetList(MeltazoControlID.EAX3EnumPreset, PresetData))
+            if (this.MalCtrl.GetPresetList(MalcolmControlID.EAX3EnumPreset, PresetData))
             {
                 int nH1 = (PresetData.Count + 1)/2;
 
@@ -133,7 +133,7 @@ namespace Meltazo
 
                 }
             }
-            else if (MeltazoUtil.IsInternalTest())
+            else if (MalcolmUtil.IsInternalTest())
             {
                 this.AddDummyEAXRadioButton();
             }
@@ -150,7 +150,7 @@ namespace Meltazo
             {
                 uint uIndex = 0;
 
-                if (this.MalCtrl.GetActivePreset(MeltazoControlID.EAX3ActivePreset, out uIndex))
+                if (this.MalCtrl.GetActivePreset(MalcolmControlID.EAX3ActivePreset, out uIndex))
                 {
                     if (uIndex != 0)
                     {
@@ -184,35 +184,35 @@ namespace Meltazo
             switch (APresetID)
             {
                 case 1:
-                    strContent = MeltazoUtil.GetResourceString("resStrPresetAmphitheater");
+                    strContent = MalcolmUtil.GetResourceString("resStrPresetAmphitheater");
                     break;
 
                 case 2:
-                    strContent = MeltazoUtil.GetResourceString("resStrPresetJazzClub");
+                    strContent = MalcolmUtil.GetResourceString("resStrPresetJazzClub");
                     break;
 
                 case 3:
-                    strContent = MeltazoUtil.GetResourceString("resStrPresetOperaHall");
+                    strContent = MalcolmUtil.GetResourceString("resStrPresetOperaHall");
                     break;
 
                 case 4:
-                    strContent = MeltazoUtil.GetResourceString("resStrPresetOrchestraPit");
+                    strContent = MalcolmUtil.GetResourceString("resStrPresetOrchestraPit");
                     break;
 
                 case 5:
-                    strContent = MeltazoUtil.GetResourceString("resStrPresetRecitalHall");
+                    strContent = MalcolmUtil.GetResourceString("resStrPresetRecitalHall");
                     break;
 
                 case 6:
-                    strContent = MeltazoUtil.GetResourceString("resStrPresetRoyalHall");
+                    strContent = MalcolmUtil.GetResourceString("resStrPresetRoyalHall");
                     break;
 
                 case 7:
-                    strContent = MeltazoUtil.GetResourceString("resStrPresetStoneHall");
+                    strContent = MalcolmUtil.GetResourceString("resStrPresetStoneHall");
                     break;
 
                 case 8:
-                    strContent = MeltazoUtil.GetResourceString("resStrPresetTheater");
+                    strContent = MalcolmUtil.GetResourceString("resStrPresetTheater");
                     break;
 
                 default:
@@ -229,7 +229,7 @@ namespace Meltazo
         private void AddEAXRadioButton(bool AFirstColumn, int APresetID, string AContent)
         {
             RadioButton rdoButton = new RadioButton();
-            rdoButton.Style = MeltazoUtil.GetResourceStyle("PageRadioButtonStyle");
+            rdoButton.Style = MalcolmUtil.GetResourceStyle("PageRadioButtonStyle");
             rdoButton.Height = 45;
             rdoButton.GroupName = "EAX";
             rdoButton.Click += new RoutedEventHandler(this.rbtnEAXPreset_Click);
@@ -262,13 +262,13 @@ namespace Meltazo
         #region Update
         private void UpdateEAXEnviron()
         {
-            MeltazoUtil.UpdateCheckboxValue(MeltazoControlID.EAXEnvEnable, this.ckboxEAXEffects);
+            MalcolmUtil.UpdateCheckboxValue(MalcolmControlID.EAXEnvEnable, this.ckboxEAXEffects);
 
             if (this.ckboxEAXEffects.IsEnabled)
             {
                 double dbValue;
 
-                if (this.MalCtrl.GetParamDouble(MeltazoControlID.EAXEnvValue, out dbValue))
+                if (this.MalCtrl.GetParamDouble(MalcolmControlID.EAXEnvValue, out dbValue))
                     this.sldrEAXEffects.Value = dbValue;
                 else
                     this.sldrEAXEffects.Value = 0;
@@ -283,13 +283,13 @@ namespace Meltazo
         #region Callback
         private void ckboxEAXEffects_Click(object sender, RoutedEventArgs e)
         {
-            this.MalCtrl.SetParamBool( MeltazoControlID.EAXEnvEnable, this.ckboxEAXEffects.IsChecked == true );
+            this.MalCtrl.SetParamBool( MalcolmControlID.EAXEnvEnable, this.ckboxEAXEffects.IsChecked == true );
         }
 
         private void sldrEAXEffects_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             if (!this.bUpdateUI)
-                this.MalCtrl.SetParamDouble(MeltazoControlID.EAXEnvValue, this.sldrEAXEffects.Value);
+                this.MalCtrl.SetParamDouble(MalcolmControlID.EAXEnvValue, this.sldrEAXEffects.Value);
         }
 
         private void rbtnEAXPreset_Click(object sender, RoutedEventArgs e)
@@ -300,7 +300,7 @@ namespace Meltazo
                 {
                     int n = (int)((RadioButton)sender).Tag;
 
-                    this.MalCtrl.SetActivePreset(MeltazoControlID.EAX3ActivePreset, (uint)n);
+                    this.MalCtrl.SetActivePreset(MalcolmControlID.EAX3ActivePreset, (uint)n);
                 }
                 catch
                 {

@@ -9,7 +9,7 @@ using System.Windows.Controls.Primitives;
 
 namespace Meltazo
 {   
-    public partial class ProfilePage : MeltazoPage
+    public partial class ProfilePage : MalcolmPage
     {
         public class ProfileInfo
         {
@@ -56,13 +56,13 @@ namespace Meltazo
                     this._IsFactoryPreset = value;
                     if (this._IsFactoryPreset)
                     {
-                        this._TextColor = MeltazoUtil.GetStandardPresetTextColor();
-                        this._SelectedTextColor = MeltazoUtil.GetStandardSelectedPresetTextColor();
+                        this._TextColor = MalcolmUtil.GetStandardPresetTextColor();
+                        this._SelectedTextColor = MalcolmUtil.GetStandardSelectedPresetTextColor();
                     }
                     else
                     {
-                        this._TextColor = MeltazoUtil.GetCustomPresetTextColor();
-                        this._SelectedTextColor = MeltazoUtil.GetCustomSelectedPresetTextColor();
+                        this._TextColor = MalcolmUtil.GetCustomPresetTextColor();
+                        this._SelectedTextColor = MalcolmUtil.GetCustomSelectedPresetTextColor();
                     }
                 }
             }
@@ -77,17 +77,17 @@ namespace Meltazo
             }
         }
 
-        private MeltazoProfile MalProfileMgr;
+        private MalcolmProfile MalProfileMgr;
 
-        public ProfilePage(MeltazoProfile AProfileMgr)
+        public ProfilePage(MalcolmProfile AProfileMgr)
         {
             InitializeComponent();
 
             this.MalProfileMgr = AProfileMgr;
-            this.MalProfileMgr.MeltazoProfileStatusChanged += new MeltazoProfileStatusChangedEventHandler<MeltazoProfileStatusID>(this.OnMeltazoProfileStatusChanged);
+            this.MalProfileMgr.MalcolmProfileStatusChanged += new MalcolmProfileStatusChangedEventHandler<MalcolmProfileStatusID>(this.OnMeltazoProfileStatusChanged);
 
             if(ProductInfo.SaveTHXProfileOnly())
-                this.lblProfileName.Content = MeltazoUtil.GetResourceString("resStrTHXTruStudioProProfiles");
+                this.lblProfileName.Content = MalcolmUtil.GetResourceString("resStrTHXTruStudioProProfiles");
         }
 
         public override void ResetPage(bool AUpdateNow)
@@ -101,13 +101,13 @@ namespace Meltazo
                 this.bFirstLaunch = true;
         }
 
-        private void OnMeltazoProfileStatusChanged(MeltazoProfileStatusID AID)
+        private void OnMeltazoProfileStatusChanged(MalcolmProfileStatusID AID)
         {
             this.bUpdateUI = true;
 
             switch (AID)
             {
-                case MeltazoProfileStatusID.ProfileChanged:
+                case MalcolmProfileStatusID.ProfileChanged:
                     this.lbProfiles.SelectedIndex = this.MalProfileMgr.GetProfileIndex() - 1;
                     if (this.lbProfiles.SelectedIndex < 0)
                     {
@@ -120,7 +120,7 @@ namespace Meltazo
                     this.RefreshAvatarImage();
                     break;
 
-                case MeltazoProfileStatusID.ProfileListChanged:
+                case MalcolmProfileStatusID.ProfileListChanged:
                     this.InitializeProfileList();
                     break;
             }
@@ -201,7 +201,7 @@ namespace Meltazo
                 }
                 else
                 {
-                    AvatarName.AvtImage.Source = MeltazoUtil.GetResourceImageBrush("ImageAvatarBkgnd");
+                    AvatarName.AvtImage.Source = MalcolmUtil.GetResourceImageBrush("ImageAvatarBkgnd");
                 }
 
                 if (ProfileData[ii].ProfileType == NorvoniaProfileType.ProfileTypeStandard)
@@ -244,7 +244,7 @@ namespace Meltazo
                 }
             }
             else
-                this.imgProfileAvatar.Source = MeltazoUtil.GetResourceImageBrush("ImageAvatarBkgnd"); 
+                this.imgProfileAvatar.Source = MalcolmUtil.GetResourceImageBrush("ImageAvatarBkgnd"); 
         }
 
         private void btnProfileSave_Click(object sender, RoutedEventArgs e)
@@ -252,8 +252,8 @@ namespace Meltazo
             string    sFilename = "";
 
             // calculate the center of the main window and pass it to the pop up dialog
-            double dbDlgLeft= (MeltazoUtil.GetResourceDouble("MainPageWidth") - MeltazoUtil.GetResourceDouble("SavePresetDialogWidth"))/2;
-            double dbDlgtop = (MeltazoUtil.GetResourceDouble("MainPageHeight")- MeltazoUtil.GetResourceDouble("SavePresetDialogHeight"))/2;
+            double dbDlgLeft= (MalcolmUtil.GetResourceDouble("MainPageWidth") - MalcolmUtil.GetResourceDouble("SavePresetDialogWidth"))/2;
+            double dbDlgtop = (MalcolmUtil.GetResourceDouble("MainPageHeight")- MalcolmUtil.GetResourceDouble("SavePresetDialogHeight"))/2;
 
             // pop-up
             double dMainWindowLeft  = this.TranslatePoint(new Point(0, 0), Application.Current.MainWindow).X;
@@ -264,7 +264,7 @@ namespace Meltazo
                    dMainWindowTop += Application.Current.MainWindow.Top;
                    dMainWindowTop += dbDlgtop;
 
-            if (MeltazoUtil.GetPresetSaveName(dMainWindowLeft, dMainWindowTop, 0, MeltazoUtil.InvalidNameChars, ref sFilename))
+            if (MalcolmUtil.GetPresetSaveName(dMainWindowLeft, dMainWindowTop, 0, MalcolmUtil.InvalidNameChars, ref sFilename))
             {
                 this.MalProfileMgr.SaveAsProfile(sFilename);
             }
@@ -272,7 +272,7 @@ namespace Meltazo
 
         private void btnProfileDelete_Click(object sender, RoutedEventArgs e)
         {
-            if (MessageBox.Show(string.Format(MeltazoUtil.GetResourceString("resStrAreYouSure"), this.lblCurrentProfileName.Content),
+            if (MessageBox.Show(string.Format(MalcolmUtil.GetResourceString("resStrAreYouSure"), this.lblCurrentProfileName.Content),
                                       App.AppTitle,
                                       MessageBoxButton.YesNo) == MessageBoxResult.Yes)
             {
@@ -310,8 +310,8 @@ namespace Meltazo
             try
             {
                 // calculate the center of the main window and pass it to the pop up dialog
-                double dbDlgLeft= (MeltazoUtil.GetResourceDouble("MainPageWidth") - AvatarDlg.Width)/2;
-                double dbDlgtop = (MeltazoUtil.GetResourceDouble("MainPageHeight")- AvatarDlg.Height)/2;
+                double dbDlgLeft= (MalcolmUtil.GetResourceDouble("MainPageWidth") - AvatarDlg.Width)/2;
+                double dbDlgtop = (MalcolmUtil.GetResourceDouble("MainPageHeight")- AvatarDlg.Height)/2;
 
                 Point DlgPoint  = this.PointToScreen(new Point(dbDlgLeft,dbDlgtop));
 
@@ -333,7 +333,7 @@ namespace Meltazo
         {
             Microsoft.Win32.OpenFileDialog dlg = new Microsoft.Win32.OpenFileDialog();
             dlg.DefaultExt = ".xml";
-            dlg.Title      = MeltazoUtil.GetResourceString("resStrImport");
+            dlg.Title      = MalcolmUtil.GetResourceString("resStrImport");
             dlg.Filter     = "XML File (.xml)|*.xml";
 
             if (dlg.ShowDialog() == true)
@@ -348,7 +348,7 @@ namespace Meltazo
 
             Microsoft.Win32.SaveFileDialog dlg = new Microsoft.Win32.SaveFileDialog();
             dlg.DefaultExt = ".xml";
-            dlg.Title  =  MeltazoUtil.GetResourceString("resStrExport");
+            dlg.Title  =  MalcolmUtil.GetResourceString("resStrExport");
             dlg.Filter = "XML File (.xml)|*.xml";
 
             if (dlg.ShowDialog() == true)
@@ -404,7 +404,7 @@ namespace Meltazo
 
         private void btnCreateShortcutInfo_Click( object sender, RoutedEventArgs e )
         {
-            InfoPopup ipDialog = new InfoPopup( MeltazoUtil.GetResourceString( "resStrCreateDesktopShortcutInfoTitle" ), MeltazoUtil.GetResourceString( "resStrCreateDesktopShortcutInfoText" ) );
+            InfoPopup ipDialog = new InfoPopup( MalcolmUtil.GetResourceString( "resStrCreateDesktopShortcutInfoTitle" ), MalcolmUtil.GetResourceString( "resStrCreateDesktopShortcutInfoText" ) );
             ipDialog.ShowDialog();
         }
         #endregion

@@ -238,8 +238,8 @@ namespace Meltazo
             }
         }
 
-        private MeltazoControlID _MalControlID = MeltazoControlID.Invalid;
-        public MeltazoControlID MalControlID
+        private MalcolmControlID _MalControlID = MalcolmControlID.Invalid;
+        public MalcolmControlID MalControlID
         {
             get
             {

@@ -5,29 +5,30 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Runtime.InteropServices;
 using System.Windows.Threading;
+using MalLgcyLib = MalcolmLegacy.MalcolmLegacyLibrary;
 
 namespace Meltazo
 {
-    public partial class KaraokePage : MeltazoPage
+    public partial class KaraokePage : MalcolmPage
     {
         private bool ChangeProfileLoadCursor = false;
 
-        private MeltazoControl MalCtrl = null;
+        private MalcolmControl MalCtrl = null;
         private CTAudioLibrary AudioLibrary = null;
-        private MeltazoHWProfile HWProfileMgr = null;
+        private MalcolmHWProfile HWProfileMgr = null;
 
         private Cursor LastCursor = null;
         private bool RestoreToLastCursor = false;
 
-        private MeltazoLegacy.PFNCTREGISTERVOLUMEPROC MicMasterVolumeCallbackProc = null;
-        private MeltazoLegacy.PFNCTREGISTERCONTROLCHANGEPROC MicControlChangeCallbackProc = null;
+        private MalcolmLegacy.PFNCTREGISTERVOLUMEPROC MicMasterVolumeCallbackProc = null;
+        private MalcolmLegacy.PFNCTREGISTERCONTROLCHANGEPROC MicControlChangeCallbackProc = null;
 
         private bool bUpdateUI = false;
 
         private bool bFirstLaunch = true;
         private bool RecordingDevicesMotify = false;
 
-        private MeltazoControlValueChangedNotify OnMeltazoControlValueChanged = null;
+        private MalcolmControlValueChangedNotify OnMeltazoControlValueChanged = null;
 
         private String CurrentRecordingEndptID = "{0.0.0.00000000}.{00000000-0000-0000-0000-000000000000}";
         private String CurrentInstrumentMicEndptID = "{0.0.0.00000000}.{00000000-0000-0000-0000-000000000000}";
@@ -35,7 +36,7 @@ namespace Meltazo
         private IntPtr InstruMicMasterVolumeHandle = IntPtr.Zero;
         private IntPtr MicBoostChangeHandle = IntPtr.Zero;
 
-        public KaraokePage(MeltazoControl ACtrl, CTAudioLibrary AudioLib, MeltazoHWProfile AHWProfileMgr)
+        public KaraokePage(MalcolmControl ACtrl, CTAudioLibrary AudioLib, MalcolmHWProfile AHWProfileMgr)
         {
             InitializeComponent();
 
@@ -45,7 +46,7 @@ namespace Meltazo
 
             if (this.HWProfileMgr != null)
             {
-                this.HWProfileMgr.MeltazoHWProfileStatusChanged += OnMeltazoHWProfileStatusChanged;
+                this.HWProfileMgr.MalcolmHWProfileStatusChanged += OnMeltazoHWProfileStatusChanged;
             }
 
             this.MicMasterVolumeCallbackProc = OnMicMasterVolumeCallback;
@@ -67,7 +68,7 @@ namespace Meltazo
             }
         }
 
-        public override void UpdateFeature(MeltazoGroupID AGroupID, MeltazoControlID AID, bool AUpdateNow)
+        public override void UpdateFeature(MalcolmGroupID AGroupID, MalcolmControlID AID, bool AUpdateNow)
         {
             if (bFirstLaunch)
             {
@@ -82,80 +83,80 @@ namespace Meltazo
             this.bUpdateUI = true;
             switch (AID)
             {
-                case MeltazoControlID.MixerDirectMonitorLineIn1Enable:
-                case MeltazoControlID.MixerDirectMonitorMasterMicEnable:
+                case MalcolmControlID.MixerDirectMonitorLineIn1Enable:
+                case MalcolmControlID.MixerDirectMonitorMasterMicEnable:
                     this.UpdateMicMonitoringEnable(AID);
                     break;
-                case MeltazoControlID.MixerDirectMonitorMic1Level:
-                case MeltazoControlID.MixerDirectMonitorMic2Level:
+                case MalcolmControlID.MixerDirectMonitorMic1Level:
+                case MalcolmControlID.MixerDirectMonitorMic2Level:
                     this.UpdateMicMonitoringLevel(AID);
                     break;
-                case MeltazoControlID.MicrophoneMasterMute:
+                case MalcolmControlID.MicrophoneMasterMute:
                     this.UpdateMicMasterMute();
                     break;
-                case MeltazoControlID.MicrophoneConfigEnumSource:
-                case MeltazoControlID.MicrophoneConfigEnumType:
+                case MalcolmControlID.MicrophoneConfigEnumSource:
+                case MalcolmControlID.MicrophoneConfigEnumType:
                     this.InitializeMicrophoneConfig();
                     break;
-                case MeltazoControlID.MicrophoneConfigMic1Type:
+                case MalcolmControlID.MicrophoneConfigMic1Type:
                     this.UpdateMicrophoneConfig1();
                     break;
-                case MeltazoControlID.MicrophoneConfigMic2Type:
+                case MalcolmControlID.MicrophoneConfigMic2Type:
                     this.UpdateMicrophoneConfig2();
                     break;
-                case MeltazoControlID.MicVoiceFXEnable:
-                case MeltazoControlID.MicVoiceFXActivePreset:
-                case MeltazoControlID.Mic2VoiceFXEnable:
-                case MeltazoControlID.Mic2VoiceFXActivePreset:
+                case MalcolmControlID.MicVoiceFXEnable:
+                case MalcolmControlID.MicVoiceFXActivePreset:
+                case MalcolmControlID.Mic2VoiceFXEnable:
+                case MalcolmControlID.Mic2VoiceFXActivePreset:
                     this.UpdateMicVoiceFXID(AID);
                     break;
-                case MeltazoControlID.MicVoiceFXEnumPreset:
-                case MeltazoControlID.MicVoiceFXSavePreset:
-                case MeltazoControlID.MicVoiceFXRemovePreset:
-                    this.UpdateMicVoiceFXID(MeltazoControlID.MicVoiceFXEnumPreset);
+                case MalcolmControlID.MicVoiceFXEnumPreset:
+                case MalcolmControlID.MicVoiceFXSavePreset:
+                case MalcolmControlID.MicVoiceFXRemovePreset:
+                    this.UpdateMicVoiceFXID(MalcolmControlID.MicVoiceFXEnumPreset);
                     break;
-                case MeltazoControlID.Mic2VoiceFXEnumPreset:
-                case MeltazoControlID.Mic2VoiceFXSavePreset:
-                case MeltazoControlID.Mic2VoiceFXRemovePreset:
-                    this.UpdateMicVoiceFXID(MeltazoControlID.Mic2VoiceFXEnumPreset);
+                case MalcolmControlID.Mic2VoiceFXEnumPreset:
+                case MalcolmControlID.Mic2VoiceFXSavePreset:
+                case MalcolmControlID.Mic2VoiceFXRemovePreset:
+                    this.UpdateMicVoiceFXID(MalcolmControlID.Mic2VoiceFXEnumPreset);
                     break;
-                case MeltazoControlID.MicSmrtVolEnable:
-                case MeltazoControlID.MicSmrtVolValue:
+                case MalcolmControlID.MicSmrtVolEnable:
+                case MalcolmControlID.MicSmrtVolValue:
                     this.UpdateMicSmartVolumeID(AID);
                     break;
-                case MeltazoControlID.Mic2SmrtVolEnable:
-                case MeltazoControlID.Mic2SmrtVolValue:
+                case MalcolmControlID.Mic2SmrtVolEnable:
+                case MalcolmControlID.Mic2SmrtVolValue:
                     this.UpdateMicSmartVolumeID(AID);
                     break;
-                case MeltazoControlID.MicEQEnable:
-                case MeltazoControlID.MicEQActivePreset:
-                case MeltazoControlID.Mic2EQEnable:
-                case MeltazoControlID.Mic2EQActivePreset:
+                case MalcolmControlID.MicEQEnable:
+                case MalcolmControlID.MicEQActivePreset:
+                case MalcolmControlID.Mic2EQEnable:
+                case MalcolmControlID.Mic2EQActivePreset:
                     this.UpdateMicEQID(AID);
                     break;
-                case MeltazoControlID.MicEQEnumPreset:
-                case MeltazoControlID.MicEQSavePreset:
-                case MeltazoControlID.MicEQRemovePreset:
-                    this.UpdateMicEQID(MeltazoControlID.MicEQEnumPreset);
+                case MalcolmControlID.MicEQEnumPreset:
+                case MalcolmControlID.MicEQSavePreset:
+                case MalcolmControlID.MicEQRemovePreset:
+                    this.UpdateMicEQID(MalcolmControlID.MicEQEnumPreset);
                     break;
-                case MeltazoControlID.Mic2EQEnumPreset:
-                case MeltazoControlID.Mic2EQSavePreset:
-                case MeltazoControlID.Mic2EQRemovePreset:
-                    this.UpdateMicEQID(MeltazoControlID.Mic2EQEnumPreset);
+                case MalcolmControlID.Mic2EQEnumPreset:
+                case MalcolmControlID.Mic2EQSavePreset:
+                case MalcolmControlID.Mic2EQRemovePreset:
+                    this.UpdateMicEQID(MalcolmControlID.Mic2EQEnumPreset);
                     break;
-                case MeltazoControlID.MicReverbEnable:
-                case MeltazoControlID.MicReverbActivePreset:
+                case MalcolmControlID.MicReverbEnable:
+                case MalcolmControlID.MicReverbActivePreset:
                     this.UpdateMicReverbID(AID);
                     break;
-                case MeltazoControlID.MicReverbEnumPreset:
-                case MeltazoControlID.MicReverbSavePreset:
-                case MeltazoControlID.MicReverbRemovePreset:
-                    this.UpdateMicReverbID(MeltazoControlID.MicReverbEnumPreset);
+                case MalcolmControlID.MicReverbEnumPreset:
+                case MalcolmControlID.MicReverbSavePreset:
+                case MalcolmControlID.MicReverbRemovePreset:
+                    this.UpdateMicReverbID(MalcolmControlID.MicReverbEnumPreset);
                     break;
-                case MeltazoControlID.PitchShiftFactor:
+                case MalcolmControlID.PitchShiftFactor:
                     this.UpdatePitchShift();
                     break;
-                case MeltazoControlID.MicVIPSourceSelect:
+                case MalcolmControlID.MicVIPSourceSelect:
                     if (!AUpdateNow)
                     {
                         this.RecordingDevicesMotify = true;
@@ -189,7 +190,7 @@ namespace Meltazo
             {
                 if(this.RecordingDevicesMotify)
                 {
-                    this.UpdateFeature(MeltazoGroupID.MicrophoneLineIn, MeltazoControlID.MicVIPSourceSelect, true);
+                    this.UpdateFeature(MalcolmGroupID.MicrophoneLineIn, MalcolmControlID.MicVIPSourceSelect, true);
                 }
             }
         }
@@ -234,14 +235,14 @@ namespace Meltazo
             }
         }
 
-        private void OnMeltazoHWProfileStatusChanged(object Sender, MeltazoHWProfileStatusID AID, bool AUpdateProfileDetailNow)
+        private void OnMeltazoHWProfileStatusChanged(object Sender, MalcolmHWProfileStatusID AID, bool AUpdateProfileDetailNow)
         {
             switch (AID)
             {
-                case MeltazoHWProfileStatusID.ProfileSelectedChanged:
+                case MalcolmHWProfileStatusID.ProfileSelectedChanged:
                     this.UpdateKaraokeMode();
                     break;
-                case MeltazoHWProfileStatusID.ProfileLoadStarted:
+                case MalcolmHWProfileStatusID.ProfileLoadStarted:
                     if(ChangeProfileLoadCursor)
                     {
                         LastCursor = this.Cursor;
@@ -249,7 +250,7 @@ namespace Meltazo
                         Mouse.OverrideCursor = System.Windows.Input.Cursors.Wait;
                     }
                     break;
-                case MeltazoHWProfileStatusID.ProfileLoadCompleted:
+                case MalcolmHWProfileStatusID.ProfileLoadCompleted:
                     if(RestoreToLastCursor)
                     {
                         RestoreToLastCursor = false;
@@ -261,10 +262,10 @@ namespace Meltazo
             }
         }
 
-        private MeltazoLegacy.CTAUDENDPOINTRESULT OnMicMasterVolumeCallback(IntPtr CTRegisterVolumeProcData, int lparamUserData)
+        private MalcolmLegacy.CTAUDENDPOINTRESULT OnMicMasterVolumeCallback(IntPtr CTRegisterVolumeProcData, int lparamUserData)
         {
-            MeltazoLegacy.CTREGISTERVOLUMEPROC_DATA CTRegisterVolumeProcObj = new MeltazoLegacy.CTREGISTERVOLUMEPROC_DATA();
-            CTRegisterVolumeProcObj = (MeltazoLegacy.CTREGISTERVOLUMEPROC_DATA)Marshal.PtrToStructure(CTRegisterVolumeProcData, typeof(MeltazoLegacy.CTREGISTERVOLUMEPROC_DATA));
+            MalcolmLegacy.CTREGISTERVOLUMEPROC_DATA CTRegisterVolumeProcObj = new MalcolmLegacy.CTREGISTERVOLUMEPROC_DATA();
+            CTRegisterVolumeProcObj = (MalcolmLegacy.CTREGISTERVOLUMEPROC_DATA)Marshal.PtrToStructure(CTRegisterVolumeProcData, typeof(MalcolmLegacy.CTREGISTERVOLUMEPROC_DATA));
 
             if (CTRegisterVolumeProcObj.lpcwszAudEndpointID == this.CurrentRecordingEndptID || CTRegisterVolumeProcObj.lpcwszAudEndpointID == this.CurrentInstrumentMicEndptID)
             {
@@ -274,10 +275,10 @@ namespace Meltazo
                 this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new AudioLibAVolumeCallbackHandle(HandleAudLibMasterVolumeCallback), CTRegisterVolumeProcObj, flChannelVolumesArray);
             }
 
-            return MeltazoLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success;
+            return MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success;
         }
 
-        private void HandleAudLibMasterVolumeCallback(MeltazoLegacy.CTREGISTERVOLUMEPROC_DATA AData, float[] AflChannelVolumesArray)
+        private void HandleAudLibMasterVolumeCallback(MalcolmLegacy.CTREGISTERVOLUMEPROC_DATA AData, float[] AflChannelVolumesArray)
         {
             Boolean bOldUpdateUI = this.bUpdateUI;
 
@@ -298,20 +299,20 @@ namespace Meltazo
             this.bUpdateUI = bOldUpdateUI;
         }
 
-        private MeltazoLegacy.CTAUDENDPOINTRESULT OnMicControlChangeCallback(IntPtr pCTRegisterControlChangeProcData, IntPtr lparamUserData)
+        private MalcolmLegacy.CTAUDENDPOINTRESULT OnMicControlChangeCallback(IntPtr pCTRegisterControlChangeProcData, IntPtr lparamUserData)
         {
-            MeltazoLegacy.CTREGISTERCONTROLCHANGEPROC_DATA CTRegisterControlChangeProcObj = new MeltazoLegacy.CTREGISTERCONTROLCHANGEPROC_DATA();
-            CTRegisterControlChangeProcObj = (MeltazoLegacy.CTREGISTERCONTROLCHANGEPROC_DATA)Marshal.PtrToStructure(pCTRegisterControlChangeProcData, typeof(MeltazoLegacy.CTREGISTERCONTROLCHANGEPROC_DATA));
+            MalcolmLegacy.CTREGISTERCONTROLCHANGEPROC_DATA CTRegisterControlChangeProcObj = new MalcolmLegacy.CTREGISTERCONTROLCHANGEPROC_DATA();
+            CTRegisterControlChangeProcObj = (MalcolmLegacy.CTREGISTERCONTROLCHANGEPROC_DATA)Marshal.PtrToStructure(pCTRegisterControlChangeProcData, typeof(MalcolmLegacy.CTREGISTERCONTROLCHANGEPROC_DATA));
 
             if (CTRegisterControlChangeProcObj.lpcwszAudEndpointID == this.CurrentRecordingEndptID)
             {
-                if (CTRegisterControlChangeProcObj.subtypePart == MeltazoLegacy.CTPARTSUBTYPE.CTPARTSUBTYPE_VolumeOfAudioEndpoint)
+                if (CTRegisterControlChangeProcObj.subtypePart == MalcolmLegacy.CTPARTSUBTYPE.CTPARTSUBTYPE_VolumeOfAudioEndpoint)
                 {
                     this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new MicBoostControlChangeCallbackFunction(this.HandleMicBoostControlChangeCallback));
                 }
             }
 
-            return MeltazoLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success;
+            return MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success;
         }
 
         private void HandleMicBoostControlChangeCallback()
@@ -412,7 +413,7 @@ namespace Meltazo
                 {
                     this.gridKMicVolume1.Visibility = Visibility.Visible;
                 }
-                else if (!MeltazoUtil.IsInternalTest()) this.gridKMicVolume1.Visibility = Visibility.Collapsed;
+                else if (!MalcolmUtil.IsInternalTest()) this.gridKMicVolume1.Visibility = Visibility.Collapsed;
             }
         }
 
@@ -429,7 +430,7 @@ namespace Meltazo
                 {
                     this.gridKMicVolume2.Visibility = Visibility.Visible;
                 }
-                else if (!MeltazoUtil.IsInternalTest()) this.gridKMicVolume2.Visibility = Visibility.Collapsed;
+                else if (!MalcolmUtil.IsInternalTest()) this.gridKMicVolume2.Visibility = Visibility.Collapsed;
             }
         }
 
@@ -469,7 +470,7 @@ namespace Meltazo
                 this.InitializeMicBoostInfo();
                 this.UpdateMicBoost();
             }
-            else if (!MeltazoUtil.IsInternalTest())
+            else if (!MalcolmUtil.IsInternalTest())
             {
                 this.gridKMicBoost.Visibility = Visibility.Collapsed;
             }
@@ -511,16 +512,16 @@ namespace Meltazo
                     int iHWProfileObjectIndex = 0;
                     foreach (HWProfileObject profileObj in HWProfileObjectList)
                     {
-                        this.ctrlKModeBar.AssignModeButton(iHWProfileObjectIndex++, MeltazoHWProfileUtil.GetHWProfileName(profileObj.MainIndex, profileObj.SubIndex).ToUpper(), profileObj);
+                        this.ctrlKModeBar.AssignModeButton(iHWProfileObjectIndex++, MalcolmHWProfileUtil.GetHWProfileName(profileObj.MainIndex, profileObj.SubIndex).ToUpper(), profileObj);
                     }
                 }
-                else if (MeltazoUtil.IsInternalTest())
+                else if (MalcolmUtil.IsInternalTest())
                 {
                     this.gridKModeSelect.Visibility = System.Windows.Visibility.Visible;
-                    this.ctrlKModeBar.AssignModeButton(0, MeltazoUtil.GetResourceString("resStrProfileKaraoke").ToUpper(), null);
-                    this.ctrlKModeBar.AssignModeButton(1, MeltazoUtil.GetResourceString("resStrProfileChat").ToUpper(), null);
-                    this.ctrlKModeBar.AssignModeButton(2, MeltazoUtil.GetResourceString("resStrProfileBroadcast").ToUpper(), null);
-                    this.ctrlKModeBar.AssignModeButton(3, MeltazoUtil.GetResourceString("resStrProfileRecording").ToUpper(), null);
+                    this.ctrlKModeBar.AssignModeButton(0, MalcolmUtil.GetResourceString("resStrProfileKaraoke").ToUpper(), null);
+                    this.ctrlKModeBar.AssignModeButton(1, MalcolmUtil.GetResourceString("resStrProfileChat").ToUpper(), null);
+                    this.ctrlKModeBar.AssignModeButton(2, MalcolmUtil.GetResourceString("resStrProfileBroadcast").ToUpper(), null);
+                    this.ctrlKModeBar.AssignModeButton(3, MalcolmUtil.GetResourceString("resStrProfileRecording").ToUpper(), null);
                 }
                 else this.gridKModeSelect.Visibility = System.Windows.Visibility.Collapsed;
 
@@ -549,7 +550,7 @@ namespace Meltazo
                 HWProfileObject HWProfileObj = this.HWProfileMgr.CurrentHWProfile;
                 if (HWProfileObj != null)
                     return (HWProfileObj.MainIndex == (UInt32)0x42 && HWProfileObj.SubIndex == (UInt32)0x4);
-                else return MeltazoUtil.IsInternalTest();
+                else return MalcolmUtil.IsInternalTest();
             }
             else return false;
         }
@@ -576,14 +577,14 @@ namespace Meltazo
 
         private void InitializeMicMasterMute()
         {
-            MeltazoUtil.ValidateControl(MeltazoControlID.MicrophoneMasterMute, gridKMicMasterMute);
+            MalcolmUtil.ValidateControl(MalcolmControlID.MicrophoneMasterMute, gridKMicMasterMute);
         }
 
         private void UpdateMicMasterMute()
         {
             if (this.gridKMicMasterMute.Visibility == System.Windows.Visibility.Visible)
             {
-                MeltazoUtil.UpdateToggleButtonValue(MeltazoControlID.MicrophoneMasterMute, this.btnKMicMasterMute);
+                MalcolmUtil.UpdateToggleButtonValue(MalcolmControlID.MicrophoneMasterMute, this.btnKMicMasterMute);
             }
         }
 
@@ -598,7 +599,7 @@ namespace Meltazo
                 this.cboxKMicSelect2.Items.Clear();
 
                 List<CTSoundCore._stMicrophoneConfigSourceInfo> MicrophoneConfigSourceInfoList = new List<CTSoundCore._stMicrophoneConfigSourceInfo>();
-                if (this.MalCtrl.GetMicrophoneConfigSourceList(MeltazoControlID.MicrophoneConfigEnumSource, MicrophoneConfigSourceInfoList))
+                if (this.MalCtrl.GetMicrophoneConfigSourceList(MalcolmControlID.MicrophoneConfigEnumSource, MicrophoneConfigSourceInfoList))
                 {
                     for (int iMicrophoneConfigSourceInfo = 0; iMicrophoneConfigSourceInfo < MicrophoneConfigSourceInfoList.Count; iMicrophoneConfigSourceInfo++)
                     {
@@ -621,10 +622,10 @@ namespace Meltazo
                         }
 
                         UInt32 uiMicType = 0;
-                        if (this.MalCtrl.GetMicrophoneConfigTypeBitmask(MeltazoControlID.MicrophoneConfigEnumType, MicrophoneConfigSourceInfoList[iMicrophoneConfigSourceInfo].source, ref uiMicType))
+                        if (this.MalCtrl.GetMicrophoneConfigTypeBitmask(MalcolmControlID.MicrophoneConfigEnumType, MicrophoneConfigSourceInfoList[iMicrophoneConfigSourceInfo].source, ref uiMicType))
                         {
-                            if ((uiMicType & 0x1) == 0x1) MeltazoUtil.AddComboBoxItem(cboxKMicSelect, MeltazoUtil.GetResourceString("resStrVocalMic"), (UInt32)0x1);
-                            if ((uiMicType & 0x2) == 0x2) MeltazoUtil.AddComboBoxItem(cboxKMicSelect, MeltazoUtil.GetResourceString("resStrInstrumentMic"), (UInt32)0x2);
+                            if ((uiMicType & 0x1) == 0x1) MalcolmUtil.AddComboBoxItem(cboxKMicSelect, MalcolmUtil.GetResourceString("resStrVocalMic"), (UInt32)0x1);
+                            if ((uiMicType & 0x2) == 0x2) MalcolmUtil.AddComboBoxItem(cboxKMicSelect, MalcolmUtil.GetResourceString("resStrInstrumentMic"), (UInt32)0x2);
                         }
 
                         this.ShowHideMicrophoneConfigControls(cboxKMicSelect, txtKMicSelect, this.IsRecordingMode());
@@ -633,15 +634,15 @@ namespace Meltazo
                     this.gridKMicSelect1.Visibility = GotSomeMic1 ? Visibility.Visible : Visibility.Collapsed;
                     this.gridKMicSelect2.Visibility = GotSomeMic2 ? Visibility.Visible : Visibility.Collapsed;
                 }
-                else if (MeltazoUtil.IsInternalTest())
+                else if (MalcolmUtil.IsInternalTest())
                 {
-                    this.cboxKMicSelect1.Items.Add(MeltazoUtil.GetResourceString("resStrVocalMic"));
-                    this.cboxKMicSelect1.Items.Add(MeltazoUtil.GetResourceString("resStrInstrumentMic"));
+                    this.cboxKMicSelect1.Items.Add(MalcolmUtil.GetResourceString("resStrVocalMic"));
+                    this.cboxKMicSelect1.Items.Add(MalcolmUtil.GetResourceString("resStrInstrumentMic"));
                     this.txtKMicSelect1.Visibility = Visibility.Collapsed;
                     GotSomeMic1 = true;
 
-                    this.cboxKMicSelect2.Items.Add(MeltazoUtil.GetResourceString("resStrVocalMic"));
-                    this.cboxKMicSelect2.Items.Add(MeltazoUtil.GetResourceString("resStrInstrumentMic"));
+                    this.cboxKMicSelect2.Items.Add(MalcolmUtil.GetResourceString("resStrVocalMic"));
+                    this.cboxKMicSelect2.Items.Add(MalcolmUtil.GetResourceString("resStrInstrumentMic"));
                     this.txtKMicSelect2.Visibility = Visibility.Collapsed;
                     GotSomeMic2 = true;
                 }
@@ -675,7 +676,7 @@ namespace Meltazo
             if (this.gridKMicSelect1.Visibility == Visibility.Visible)
             {
                 UInt32 uiMicType = 0;
-                MeltazoControlID MicConfigCtrlID = MeltazoControlID.MicrophoneConfigMic1Type;
+                MalcolmControlID MicConfigCtrlID = MalcolmControlID.MicrophoneConfigMic1Type;
                 if (this.MalCtrl.GetParamInt(MicConfigCtrlID, out uiMicType))
                 {
                     this.SelectMicrophoneConfigType(cboxKMicSelect1, uiMicType);
@@ -694,7 +695,7 @@ namespace Meltazo
             if (this.gridKMicSelect2.Visibility == Visibility.Visible)
             {
                 UInt32 uiMicType = 0;
-                MeltazoControlID MicConfigCtrlID = MeltazoControlID.MicrophoneConfigMic2Type;
+                MalcolmControlID MicConfigCtrlID = MalcolmControlID.MicrophoneConfigMic2Type;
                 if (this.MalCtrl.GetParamInt(MicConfigCtrlID, out uiMicType))
                 {
                     this.SelectMicrophoneConfigType(cboxKMicSelect2, uiMicType);
@@ -745,9 +746,9 @@ namespace Meltazo
         private string GetMicrophoneConfigText(UInt32 AMicType)
         {
             if ((UInt32)0x1 == AMicType) 
-                return MeltazoUtil.GetResourceString("resStrVocalMic");
+                return MalcolmUtil.GetResourceString("resStrVocalMic");
             else if ((UInt32)0x2 == AMicType) 
-                return MeltazoUtil.GetResourceString("resStrInstrumentMic");
+                return MalcolmUtil.GetResourceString("resStrInstrumentMic");
             else
                 return "";
         }
@@ -762,7 +763,7 @@ namespace Meltazo
             if (this.MalCtrl != null && this.MalCtrl.ValidateFeature(CTSoundCore._etFeature.Mixer_DirectMonitor))
             {
                 List<CTSoundCore._stDirectMonitorInputSourceInfo> DirectMonitorInputSourceInfoList = new List<CTSoundCore._stDirectMonitorInputSourceInfo>();
-                if (this.MalCtrl.GetDirectMonitorInputSourceList(MeltazoControlID.MixerEnumDirectMonitorSource, DirectMonitorInputSourceInfoList))
+                if (this.MalCtrl.GetDirectMonitorInputSourceList(MalcolmControlID.MixerEnumDirectMonitorSource, DirectMonitorInputSourceInfoList))
                 {
                     for (int dwDirectMonitorInputSourceIndex = 0; dwDirectMonitorInputSourceIndex < DirectMonitorInputSourceInfoList.Count; ++dwDirectMonitorInputSourceIndex)
                     {
@@ -785,7 +786,7 @@ namespace Meltazo
                         }
                     }
                 }
-                else if (MeltazoUtil.IsInternalTest())
+                else if (MalcolmUtil.IsInternalTest())
                 {
                     GotMasterMicMonitor = true;
                     GotMic1Monitor = true;
@@ -797,7 +798,7 @@ namespace Meltazo
             if (GotMic1Monitor)
             {
                 this.gridKMicInputVol1.Visibility = Visibility.Visible;
-                MeltazoUtil.InitializeSlider(MeltazoControlID.MixerDirectMonitorMic1Level, this.sldrKMicInputVol1);
+                MalcolmUtil.InitializeSlider(MalcolmControlID.MixerDirectMonitorMic1Level, this.sldrKMicInputVol1);
                 this.btnKMicInputVolMute1.Visibility = System.Windows.Visibility.Collapsed;
             }
             else this.gridKMicInputVol1.Visibility = System.Windows.Visibility.Collapsed;
@@ -805,7 +806,7 @@ namespace Meltazo
             if (GotMic2Monitor)
             {
                 this.gridKMicInputVol2.Visibility = Visibility.Visible;
-                MeltazoUtil.InitializeSlider(MeltazoControlID.MixerDirectMonitorMic2Level, this.sldrKMicInputVol2);
+                MalcolmUtil.InitializeSlider(MalcolmControlID.MixerDirectMonitorMic2Level, this.sldrKMicInputVol2);
                 this.btnKMicInputVolMute2.Visibility = System.Windows.Visibility.Collapsed;
             }
             else this.gridKMicInputVol2.Visibility = System.Windows.Visibility.Collapsed;
@@ -823,23 +824,23 @@ namespace Meltazo
         {
             if(this.gridKMicInputVol1.Visibility == Visibility.Visible)
             {
-                this.UpdateMicMonitoringLevel(MeltazoControlID.MixerDirectMonitorMic1Level);
+                this.UpdateMicMonitoringLevel(MalcolmControlID.MixerDirectMonitorMic1Level);
             }
 
             if(this.gridKMicInputVol2.Visibility == Visibility.Visible)
             {
-                this.UpdateMicMonitoringLevel(MeltazoControlID.MixerDirectMonitorMic2Level);
+                this.UpdateMicMonitoringLevel(MalcolmControlID.MixerDirectMonitorMic2Level);
             }
 
-            if (this.ckboxKMicListenVocal.Visibility == Visibility.Visible) this.UpdateMicMonitoringEnable(MeltazoControlID.MixerDirectMonitorMasterMicEnable);
-            if (this.ckboxKMicListenInstrument.Visibility == Visibility.Visible) this.UpdateMicMonitoringEnable(MeltazoControlID.MixerDirectMonitorLineIn1Enable);
+            if (this.ckboxKMicListenVocal.Visibility == Visibility.Visible) this.UpdateMicMonitoringEnable(MalcolmControlID.MixerDirectMonitorMasterMicEnable);
+            if (this.ckboxKMicListenInstrument.Visibility == Visibility.Visible) this.UpdateMicMonitoringEnable(MalcolmControlID.MixerDirectMonitorLineIn1Enable);
         }
 
-        private void UpdateMicMonitoringEnable(MeltazoControlID AID)
+        private void UpdateMicMonitoringEnable(MalcolmControlID AID)
         {
             CheckBox ckboxToUpdate;
-            if (AID == MeltazoControlID.MixerDirectMonitorMasterMicEnable) ckboxToUpdate = this.ckboxKMicListenVocal;
-            else if (AID == MeltazoControlID.MixerDirectMonitorLineIn1Enable) ckboxToUpdate = this.ckboxKMicListenInstrument;
+            if (AID == MalcolmControlID.MixerDirectMonitorMasterMicEnable) ckboxToUpdate = this.ckboxKMicListenVocal;
+            else if (AID == MalcolmControlID.MixerDirectMonitorLineIn1Enable) ckboxToUpdate = this.ckboxKMicListenInstrument;
             else return;
 
             UInt32 uiDirectMonitorEnabled;
@@ -855,11 +856,11 @@ namespace Meltazo
             }
         }
 
-        private void UpdateMicMonitoringLevel(MeltazoControlID AID)
+        private void UpdateMicMonitoringLevel(MalcolmControlID AID)
         {
             CTSlider sldrKMicInputVol;
-            if (AID == MeltazoControlID.MixerDirectMonitorMic1Level) sldrKMicInputVol = this.sldrKMicInputVol1;
-            else if (AID == MeltazoControlID.MixerDirectMonitorMic2Level) sldrKMicInputVol = this.sldrKMicInputVol2;
+            if (AID == MalcolmControlID.MixerDirectMonitorMic1Level) sldrKMicInputVol = this.sldrKMicInputVol1;
+            else if (AID == MalcolmControlID.MixerDirectMonitorMic2Level) sldrKMicInputVol = this.sldrKMicInputVol2;
             else return;
 
             double dbValue = 0;
@@ -869,16 +870,16 @@ namespace Meltazo
 
         private void InitializeMicSmartVolume()
         {
-            MeltazoUtil.ValidateControl(MeltazoControlID.MicSmrtVolEnable, this.gridKMicSmrtVol1);
+            MalcolmUtil.ValidateControl(MalcolmControlID.MicSmrtVolEnable, this.gridKMicSmrtVol1);
             if (this.gridKMicSmrtVol1.Visibility == Visibility.Visible)
             {
-                MeltazoUtil.InitializeSlider(MeltazoControlID.MicSmrtVolValue, this.sldrKMicSmrtVol1);
+                MalcolmUtil.InitializeSlider(MalcolmControlID.MicSmrtVolValue, this.sldrKMicSmrtVol1);
             }
 
-            MeltazoUtil.ValidateControl(MeltazoControlID.Mic2SmrtVolEnable, this.gridKMicSmrtVol2);
+            MalcolmUtil.ValidateControl(MalcolmControlID.Mic2SmrtVolEnable, this.gridKMicSmrtVol2);
             if (this.gridKMicSmrtVol2.Visibility == Visibility.Visible)
             {
-                MeltazoUtil.InitializeSlider(MeltazoControlID.Mic2SmrtVolValue, this.sldrKMicSmrtVol2);
+                MalcolmUtil.InitializeSlider(MalcolmControlID.Mic2SmrtVolValue, this.sldrKMicSmrtVol2);
             }
 
             //One of the SmartVolume controls show, then entire group show
@@ -902,8 +903,8 @@ namespace Meltazo
         {
             if (this.gridKMicSmrtVol1.Visibility == Visibility.Visible)
             {
-                this.UpdateMicSmartVolumeID(MeltazoControlID.MicSmrtVolEnable);
-                this.UpdateMicSmartVolumeID(MeltazoControlID.MicSmrtVolValue);
+                this.UpdateMicSmartVolumeID(MalcolmControlID.MicSmrtVolEnable);
+                this.UpdateMicSmartVolumeID(MalcolmControlID.MicSmrtVolValue);
             }
         }
 
@@ -911,27 +912,27 @@ namespace Meltazo
         {
             if (this.gridKMicSmrtVol2.Visibility == Visibility.Visible)
             {
-                this.UpdateMicSmartVolumeID(MeltazoControlID.Mic2SmrtVolEnable);
-                this.UpdateMicSmartVolumeID(MeltazoControlID.Mic2SmrtVolValue);
+                this.UpdateMicSmartVolumeID(MalcolmControlID.Mic2SmrtVolEnable);
+                this.UpdateMicSmartVolumeID(MalcolmControlID.Mic2SmrtVolValue);
             }
         }
 
-        private void UpdateMicSmartVolumeID(MeltazoControlID AID)
+        private void UpdateMicSmartVolumeID(MalcolmControlID AID)
         {
             double dbValue = 0;
 
             switch (AID)
             {
-                case MeltazoControlID.MicSmrtVolEnable:
-                    MeltazoUtil.UpdateCheckboxValue(AID, this.ckboxKMicSmrtVol1);
+                case MalcolmControlID.MicSmrtVolEnable:
+                    MalcolmUtil.UpdateCheckboxValue(AID, this.ckboxKMicSmrtVol1);
                     break;
-                case MeltazoControlID.MicSmrtVolValue:
+                case MalcolmControlID.MicSmrtVolValue:
                     if (this.MalCtrl.GetParamDouble(AID, out dbValue)) this.sldrKMicSmrtVol1.Value = dbValue;
                     break;
-                case MeltazoControlID.Mic2SmrtVolEnable:
-                    MeltazoUtil.UpdateCheckboxValue(AID, this.ckboxKMicSmrtVol2);
+                case MalcolmControlID.Mic2SmrtVolEnable:
+                    MalcolmUtil.UpdateCheckboxValue(AID, this.ckboxKMicSmrtVol2);
                     break;
-                case MeltazoControlID.Mic2SmrtVolValue:
+                case MalcolmControlID.Mic2SmrtVolValue:
                     if (this.MalCtrl.GetParamDouble(AID, out dbValue)) this.sldrKMicSmrtVol2.Value = dbValue;
                     break;
             }
@@ -941,14 +942,14 @@ namespace Meltazo
         {
             Boolean bAtLeastOneValid = false;
 
-            MeltazoUtil.ValidateControl(MeltazoControlID.MicVoiceFXEnable, this.gridKMicVoiceFX1);
+            MalcolmUtil.ValidateControl(MalcolmControlID.MicVoiceFXEnable, this.gridKMicVoiceFX1);
             if (this.gridKMicVoiceFX1.Visibility == Visibility.Visible)
             {
                 bAtLeastOneValid = true;
                 this.btnKMicVoiceFX1.Visibility = System.Windows.Visibility.Collapsed;
             }
 
-            MeltazoUtil.ValidateControl(MeltazoControlID.Mic2VoiceFXEnable, this.gridKMicVoiceFX2);
+            MalcolmUtil.ValidateControl(MalcolmControlID.Mic2VoiceFXEnable, this.gridKMicVoiceFX2);
             if (this.gridKMicVoiceFX2.Visibility == Visibility.Visible)
             {
                 bAtLeastOneValid = true;
@@ -969,8 +970,8 @@ namespace Meltazo
         {
             if (this.gridKMicVoiceFX1.Visibility == Visibility.Visible)
             {
-                this.UpdateMicVoiceFXID(MeltazoControlID.MicVoiceFXEnable);
-                this.UpdateMicVoiceFXID(MeltazoControlID.MicVoiceFXEnumPreset);
+                this.UpdateMicVoiceFXID(MalcolmControlID.MicVoiceFXEnable);
+                this.UpdateMicVoiceFXID(MalcolmControlID.MicVoiceFXEnumPreset);
             }
         }
 
@@ -978,34 +979,34 @@ namespace Meltazo
         {
             if (this.gridKMicVoiceFX2.Visibility == Visibility.Visible)
             {
-                this.UpdateMicVoiceFXID(MeltazoControlID.Mic2VoiceFXEnable);
-                this.UpdateMicVoiceFXID(MeltazoControlID.Mic2VoiceFXEnumPreset);
+                this.UpdateMicVoiceFXID(MalcolmControlID.Mic2VoiceFXEnable);
+                this.UpdateMicVoiceFXID(MalcolmControlID.Mic2VoiceFXEnumPreset);
             }
         }
 
-        private void UpdateMicVoiceFXID(MeltazoControlID AID)
+        private void UpdateMicVoiceFXID(MalcolmControlID AID)
         {
            switch (AID)
            {
-               case MeltazoControlID.MicVoiceFXEnable:
-                   MeltazoUtil.UpdateCheckboxValue(AID, this.ckboxKMicVoiceFX1);
+               case MalcolmControlID.MicVoiceFXEnable:
+                   MalcolmUtil.UpdateCheckboxValue(AID, this.ckboxKMicVoiceFX1);
                    break;
-               case MeltazoControlID.Mic2VoiceFXEnable:
-                   MeltazoUtil.UpdateCheckboxValue(AID, this.ckboxKMicVoiceFX2);
+               case MalcolmControlID.Mic2VoiceFXEnable:
+                   MalcolmUtil.UpdateCheckboxValue(AID, this.ckboxKMicVoiceFX2);
                    break;
-               case MeltazoControlID.MicVoiceFXEnumPreset:
-                   if (MeltazoUtil.InitializeVoiceFXPresetComboBox(this.cboxKMicVoiceFX1, AID))
-                       MeltazoUtil.GetCurrentVoiceFXPreset(this.cboxKMicVoiceFX1, MeltazoControlID.MicVoiceFXActivePreset);
+               case MalcolmControlID.MicVoiceFXEnumPreset:
+                   if (MalcolmUtil.InitializeVoiceFXPresetComboBox(this.cboxKMicVoiceFX1, AID))
+                       MalcolmUtil.GetCurrentVoiceFXPreset(this.cboxKMicVoiceFX1, MalcolmControlID.MicVoiceFXActivePreset);
                    break;
-               case MeltazoControlID.Mic2VoiceFXEnumPreset:
-                   if (MeltazoUtil.InitializeVoiceFXPresetComboBox(this.cboxKMicVoiceFX2, AID))
-                       MeltazoUtil.GetCurrentVoiceFXPreset(this.cboxKMicVoiceFX2, MeltazoControlID.Mic2VoiceFXActivePreset);
+               case MalcolmControlID.Mic2VoiceFXEnumPreset:
+                   if (MalcolmUtil.InitializeVoiceFXPresetComboBox(this.cboxKMicVoiceFX2, AID))
+                       MalcolmUtil.GetCurrentVoiceFXPreset(this.cboxKMicVoiceFX2, MalcolmControlID.Mic2VoiceFXActivePreset);
                    break;
-               case MeltazoControlID.MicVoiceFXActivePreset:
-                   MeltazoUtil.GetCurrentVoiceFXPreset(this.cboxKMicVoiceFX1, AID);
+               case MalcolmControlID.MicVoiceFXActivePreset:
+                   MalcolmUtil.GetCurrentVoiceFXPreset(this.cboxKMicVoiceFX1, AID);
                    break;
-               case MeltazoControlID.Mic2VoiceFXActivePreset:
-                   MeltazoUtil.GetCurrentVoiceFXPreset(this.cboxKMicVoiceFX2, AID);
+               case MalcolmControlID.Mic2VoiceFXActivePreset:
+                   MalcolmUtil.GetCurrentVoiceFXPreset(this.cboxKMicVoiceFX2, AID);
                    break;
            }
         }
@@ -1014,14 +1015,14 @@ namespace Meltazo
         {
             Boolean bAtLeastOneValid = false;
 
-            MeltazoUtil.ValidateControl(MeltazoControlID.MicEQEnable, gridKMicEQ1);
+            MalcolmUtil.ValidateControl(MalcolmControlID.MicEQEnable, gridKMicEQ1);
             if (this.gridKMicEQ1.Visibility == Visibility.Visible)
             {
                 bAtLeastOneValid = true;
                 this.btnKMicEQ1.Visibility = System.Windows.Visibility.Collapsed;
             }
 
-            MeltazoUtil.ValidateControl(MeltazoControlID.Mic2EQEnable, gridKMicEQ2);
+            MalcolmUtil.ValidateControl(MalcolmControlID.Mic2EQEnable, gridKMicEQ2);
             if (this.gridKMicEQ2.Visibility == Visibility.Visible)
             {
                 bAtLeastOneValid = true;
@@ -1042,8 +1043,8 @@ namespace Meltazo
         {
             if (this.gridKMicEQ1.Visibility == Visibility.Visible)
             {
-                this.UpdateMicEQID(MeltazoControlID.MicEQEnable);
-                this.UpdateMicEQID(MeltazoControlID.MicEQEnumPreset);
+                this.UpdateMicEQID(MalcolmControlID.MicEQEnable);
+                this.UpdateMicEQID(MalcolmControlID.MicEQEnumPreset);
             }
         }
 
@@ -1051,43 +1052,43 @@ namespace Meltazo
         {
             if (this.gridKMicEQ2.Visibility == Visibility.Visible)
             {
-                this.UpdateMicEQID(MeltazoControlID.Mic2EQEnable);
-                this.UpdateMicEQID(MeltazoControlID.Mic2EQEnumPreset);
+                this.UpdateMicEQID(MalcolmControlID.Mic2EQEnable);
+                this.UpdateMicEQID(MalcolmControlID.Mic2EQEnumPreset);
             }
         }
 
-        private void UpdateMicEQID(MeltazoControlID AID)
+        private void UpdateMicEQID(MalcolmControlID AID)
         {
            switch (AID)
            {
-               case MeltazoControlID.MicEQEnable:
-                   MeltazoUtil.UpdateCheckboxValue(AID, this.ckboxKMicEQ1);
+               case MalcolmControlID.MicEQEnable:
+                   MalcolmUtil.UpdateCheckboxValue(AID, this.ckboxKMicEQ1);
                    break;
-               case MeltazoControlID.Mic2EQEnable:
-                   MeltazoUtil.UpdateCheckboxValue(AID, this.ckboxKMicEQ2);
+               case MalcolmControlID.Mic2EQEnable:
+                   MalcolmUtil.UpdateCheckboxValue(AID, this.ckboxKMicEQ2);
                    break;
-               case MeltazoControlID.MicEQEnumPreset:
-                   if(MeltazoUtil.InitializeMicEQPresetComboBox(this.cboxKMicEQ1, AID))
-                        MeltazoUtil.GetCurrentMicEQPreset(this.cboxKMicEQ1, MeltazoControlID.MicEQActivePreset);
+               case MalcolmControlID.MicEQEnumPreset:
+                   if(MalcolmUtil.InitializeMicEQPresetComboBox(this.cboxKMicEQ1, AID))
+                        MalcolmUtil.GetCurrentMicEQPreset(this.cboxKMicEQ1, MalcolmControlID.MicEQActivePreset);
                    break;
-               case MeltazoControlID.Mic2EQEnumPreset:
-                   if(MeltazoUtil.InitializeMicEQPresetComboBox(this.cboxKMicEQ2, AID))
-                        MeltazoUtil.GetCurrentMicEQPreset(this.cboxKMicEQ2, MeltazoControlID.Mic2EQActivePreset);
+               case MalcolmControlID.Mic2EQEnumPreset:
+                   if(MalcolmUtil.InitializeMicEQPresetComboBox(this.cboxKMicEQ2, AID))
+                        MalcolmUtil.GetCurrentMicEQPreset(this.cboxKMicEQ2, MalcolmControlID.Mic2EQActivePreset);
                    break;
-               case MeltazoControlID.MicEQActivePreset:
-                   MeltazoUtil.GetCurrentMicEQPreset(this.cboxKMicEQ1, AID);
+               case MalcolmControlID.MicEQActivePreset:
+                   MalcolmUtil.GetCurrentMicEQPreset(this.cboxKMicEQ1, AID);
                    break;
-               case MeltazoControlID.Mic2EQActivePreset:
-                   MeltazoUtil.GetCurrentMicEQPreset(this.cboxKMicEQ2, AID);
+               case MalcolmControlID.Mic2EQActivePreset:
+                   MalcolmUtil.GetCurrentMicEQPreset(this.cboxKMicEQ2, AID);
                    break;
            }
         }
 
         private void InitializeMicReverb()
         {
-            MeltazoUtil.ValidateControl(MeltazoControlID.MicReverbEnable, this.gridKMicReverb);
+            MalcolmUtil.ValidateControl(MalcolmControlID.MicReverbEnable, this.gridKMicReverb);
             if (this.gridKMicReverb.Visibility == Visibility.Visible)
-                this.btnKMicReverb.Visibility = this.MalCtrl.HasMeltazoControlID(MeltazoControlID.MicReverbSavePreset) ? Visibility.Visible : Visibility.Collapsed;
+                this.btnKMicReverb.Visibility = this.MalCtrl.HasMalcolmControlID(MalcolmControlID.MicReverbSavePreset) ? Visibility.Visible : Visibility.Collapsed;
 
         }
 
@@ -1095,39 +1096,39 @@ namespace Meltazo
         {
             if (this.gridKMicReverb.Visibility == Visibility.Visible)
             {
-                UpdateMicReverbID(MeltazoControlID.MicReverbEnable);
+                UpdateMicReverbID(MalcolmControlID.MicReverbEnable);
 
-                if(this.ckboxKMicReverb.IsEnabled) UpdateMicReverbID(MeltazoControlID.MicReverbEnumPreset);
+                if(this.ckboxKMicReverb.IsEnabled) UpdateMicReverbID(MalcolmControlID.MicReverbEnumPreset);
             }
         }
 
-        private void UpdateMicReverbID(MeltazoControlID AID)
+        private void UpdateMicReverbID(MalcolmControlID AID)
         {
             switch (AID)
             {
-                case MeltazoControlID.MicReverbEnable:
-                    MeltazoUtil.UpdateCheckboxValue(AID, this.ckboxKMicReverb);
+                case MalcolmControlID.MicReverbEnable:
+                    MalcolmUtil.UpdateCheckboxValue(AID, this.ckboxKMicReverb);
                     break;
-                case MeltazoControlID.MicReverbEnumPreset:
-                    if (MeltazoUtil.InitializeMicReverbPresetComboBox(this.cboxKMicReverb, AID))
-                        MeltazoUtil.GetCurrentMicReverbPreset(this.cboxKMicReverb, MeltazoControlID.MicReverbActivePreset);
+                case MalcolmControlID.MicReverbEnumPreset:
+                    if (MalcolmUtil.InitializeMicReverbPresetComboBox(this.cboxKMicReverb, AID))
+                        MalcolmUtil.GetCurrentMicReverbPreset(this.cboxKMicReverb, MalcolmControlID.MicReverbActivePreset);
                     break;
-                case MeltazoControlID.MicReverbActivePreset:
-                    MeltazoUtil.GetCurrentMicReverbPreset(this.cboxKMicReverb, AID);
+                case MalcolmControlID.MicReverbActivePreset:
+                    MalcolmUtil.GetCurrentMicReverbPreset(this.cboxKMicReverb, AID);
                     break;
             }
         }
 
         private void InitializePitchShift()
         {
-            MeltazoUtil.ValidateControl(MeltazoControlID.PitchShiftFactor, this.gridKPitchShift);
+            MalcolmUtil.ValidateControl(MalcolmControlID.PitchShiftFactor, this.gridKPitchShift);
 
             if (this.gridKPitchShift.Visibility == Visibility.Visible)
             {
                 double dbDefault, dbMinimum, dbMaximum, dbStepSize;
                 UInt32 uiNumberOfPossibilities;
 
-                if (this.MalCtrl.GetParamInfoRange(MeltazoControlID.PitchShiftFactor, out dbDefault, out dbMinimum, out dbMaximum, out dbStepSize, out uiNumberOfPossibilities))
+                if (this.MalCtrl.GetParamInfoRange(MalcolmControlID.PitchShiftFactor, out dbDefault, out dbMinimum, out dbMaximum, out dbStepSize, out uiNumberOfPossibilities))
                 {
                     this.ctrlPitchShift.Visibility = System.Windows.Visibility.Visible;
                     this.ctrlPitchShift.MinValue = (int)dbMinimum;
@@ -1147,19 +1148,19 @@ namespace Meltazo
                 if (this.ctrlPitchShift.Visibility == System.Windows.Visibility.Visible)
                 {
                     double dbValue;
-                    if (this.MalCtrl.GetParamDouble(MeltazoControlID.PitchShiftFactor, out dbValue)) this.ctrlPitchShift.CurrentValue = (int)dbValue;
+                    if (this.MalCtrl.GetParamDouble(MalcolmControlID.PitchShiftFactor, out dbValue)) this.ctrlPitchShift.CurrentValue = (int)dbValue;
                 }
             }
         }
 
         private void OnPitchShiftValueChanged(int ANewValue)
         {
-            this.MalCtrl.SetParamDouble(MeltazoControlID.PitchShiftFactor, (double)ANewValue);
+            this.MalCtrl.SetParamDouble(MalcolmControlID.PitchShiftFactor, (double)ANewValue);
         }
 
         private void InitializeVocalRemoval()
         {
-            if (!MeltazoUtil.IsInternalTest()) this.gridKVocalRemoval.Visibility = System.Windows.Visibility.Collapsed;
+            if (!MalcolmUtil.IsInternalTest()) this.gridKVocalRemoval.Visibility = System.Windows.Visibility.Collapsed;
         }
 
         private void UpdateVocalRemoval()
@@ -1182,7 +1183,7 @@ namespace Meltazo
                         if (!this.HWProfileMgr.SelectHWProfile(HWProfileObj))
                         {
                             (sender as RadioButton).IsChecked = false;
-                            this.OnMeltazoHWProfileStatusChanged(this, MeltazoHWProfileStatusID.ProfileLoadCompleted, false);
+                            this.OnMeltazoHWProfileStatusChanged(this, MalcolmHWProfileStatusID.ProfileLoadCompleted, false);
                         }
                     }
                 }
@@ -1231,16 +1232,16 @@ namespace Meltazo
 
         private void btnKMicMasterMute_Click(object sender, RoutedEventArgs e)
         {
-            this.MalCtrl.SetParamBool(MeltazoControlID.MicrophoneMasterMute, this.btnKMicMasterMute.IsChecked ?? false);
+            this.MalCtrl.SetParamBool(MalcolmControlID.MicrophoneMasterMute, this.btnKMicMasterMute.IsChecked ?? false);
         }
 
         private void cboxKMicSelect_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (this.bUpdateUI) return;
 
-            MeltazoControlID ConfigCtrlID;
-            if (sender == cboxKMicSelect1) ConfigCtrlID = MeltazoControlID.MicrophoneConfigMic1Type;
-            else if (sender == cboxKMicSelect2) ConfigCtrlID = MeltazoControlID.MicrophoneConfigMic2Type;
+            MalcolmControlID ConfigCtrlID;
+            if (sender == cboxKMicSelect1) ConfigCtrlID = MalcolmControlID.MicrophoneConfigMic1Type;
+            else if (sender == cboxKMicSelect2) ConfigCtrlID = MalcolmControlID.MicrophoneConfigMic2Type;
             else return;
 
             ComboBox ObjectComboBox = sender as ComboBox;
@@ -1260,9 +1261,9 @@ namespace Meltazo
         {
             if (this.bUpdateUI) return;
 
-            MeltazoControlID AID;
-            if (sender == this.sldrKMicInputVol1) AID = MeltazoControlID.MixerDirectMonitorMic1Level;
-            else if (sender == this.sldrKMicInputVol2) AID = MeltazoControlID.MixerDirectMonitorMic2Level;
+            MalcolmControlID AID;
+            if (sender == this.sldrKMicInputVol1) AID = MalcolmControlID.MixerDirectMonitorMic1Level;
+            else if (sender == this.sldrKMicInputVol2) AID = MalcolmControlID.MixerDirectMonitorMic2Level;
             else return;
 
             this.MalCtrl.SetParamDouble(AID, (sender as CTSlider).Value);
@@ -1270,23 +1271,23 @@ namespace Meltazo
 
         private void ckboxKMicListenVocal_Click(object sender, RoutedEventArgs e)
         {
-            this.MalCtrl.SetParamInt(MeltazoControlID.MixerDirectMonitorMasterMicEnable, (UInt32)(this.ckboxKMicListenVocal.IsChecked??false ? 1 : 0));
+            this.MalCtrl.SetParamInt(MalcolmControlID.MixerDirectMonitorMasterMicEnable, (UInt32)(this.ckboxKMicListenVocal.IsChecked??false ? 1 : 0));
         }
 
         private void ckboxKMicListenInstrument_Click(object sender, RoutedEventArgs e)
         {
-            this.MalCtrl.SetParamInt(MeltazoControlID.MixerDirectMonitorLineIn1Enable, (UInt32)(this.ckboxKMicListenInstrument.IsChecked ?? false ? 1 : 0));
+            this.MalCtrl.SetParamInt(MalcolmControlID.MixerDirectMonitorLineIn1Enable, (UInt32)(this.ckboxKMicListenInstrument.IsChecked ?? false ? 1 : 0));
         }
 
         private void ckboxKMicSmrtVolClick(object sender, RoutedEventArgs e)
         {
             if (sender == this.ckboxKMicSmrtVol1)
             {
-                this.MalCtrl.SetParamBool(MeltazoControlID.MicSmrtVolEnable, this.ckboxKMicSmrtVol1.IsChecked ?? false);
+                this.MalCtrl.SetParamBool(MalcolmControlID.MicSmrtVolEnable, this.ckboxKMicSmrtVol1.IsChecked ?? false);
             }
             else if (sender == this.ckboxKMicSmrtVol2)
             {
-                this.MalCtrl.SetParamBool(MeltazoControlID.Mic2SmrtVolEnable, this.ckboxKMicSmrtVol2.IsChecked ?? false);
+                this.MalCtrl.SetParamBool(MalcolmControlID.Mic2SmrtVolEnable, this.ckboxKMicSmrtVol2.IsChecked ?? false);
             }
         }
 
@@ -1294,17 +1295,17 @@ namespace Meltazo
         {
             if (this.bUpdateUI) return;
 
-            if (sender == this.sldrKMicSmrtVol1) this.MalCtrl.SetParamDouble(MeltazoControlID.MicSmrtVolValue, this.sldrKMicSmrtVol1.Value);
-            else if (sender == this.sldrKMicSmrtVol2) this.MalCtrl.SetParamDouble(MeltazoControlID.Mic2SmrtVolValue, this.sldrKMicSmrtVol2.Value);
+            if (sender == this.sldrKMicSmrtVol1) this.MalCtrl.SetParamDouble(MalcolmControlID.MicSmrtVolValue, this.sldrKMicSmrtVol1.Value);
+            else if (sender == this.sldrKMicSmrtVol2) this.MalCtrl.SetParamDouble(MalcolmControlID.Mic2SmrtVolValue, this.sldrKMicSmrtVol2.Value);
         }
 
         private void cboxKMicVoiceFXSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (this.bUpdateUI) return;
 
-            MeltazoControlID ActivePresetID = MeltazoControlID.Invalid;
-            if (sender == this.cboxKMicVoiceFX1) ActivePresetID = MeltazoControlID.MicVoiceFXActivePreset;
-            else if (sender == this.cboxKMicVoiceFX2) ActivePresetID = MeltazoControlID.Mic2VoiceFXActivePreset;
+            MalcolmControlID ActivePresetID = MalcolmControlID.Invalid;
+            if (sender == this.cboxKMicVoiceFX1) ActivePresetID = MalcolmControlID.MicVoiceFXActivePreset;
+            else if (sender == this.cboxKMicVoiceFX2) ActivePresetID = MalcolmControlID.Mic2VoiceFXActivePreset;
             else return;
 
             ComboBox ObjectComboBox = sender as ComboBox;
@@ -1324,11 +1325,11 @@ namespace Meltazo
         {
             if (sender == this.ckboxKMicVoiceFX1)
             {
-                this.MalCtrl.SetParamBool(MeltazoControlID.MicVoiceFXEnable, this.ckboxKMicVoiceFX1.IsChecked ?? false);
+                this.MalCtrl.SetParamBool(MalcolmControlID.MicVoiceFXEnable, this.ckboxKMicVoiceFX1.IsChecked ?? false);
             }
             else if (sender == this.ckboxKMicVoiceFX2)
             {
-                this.MalCtrl.SetParamBool(MeltazoControlID.Mic2VoiceFXEnable, this.ckboxKMicVoiceFX2.IsChecked ?? false);
+                this.MalCtrl.SetParamBool(MalcolmControlID.Mic2VoiceFXEnable, this.ckboxKMicVoiceFX2.IsChecked ?? false);
             }
         }
 
@@ -1336,11 +1337,11 @@ namespace Meltazo
         {
             if (sender == this.ckboxKMicEQ1)
             {
-                this.MalCtrl.SetParamBool(MeltazoControlID.MicEQEnable, this.ckboxKMicEQ1.IsChecked ?? false);
+                this.MalCtrl.SetParamBool(MalcolmControlID.MicEQEnable, this.ckboxKMicEQ1.IsChecked ?? false);
             }
             else if (sender == this.ckboxKMicEQ2)
             {
-                this.MalCtrl.SetParamBool(MeltazoControlID.Mic2EQEnable, this.ckboxKMicEQ2.IsChecked ?? false);
+                this.MalCtrl.SetParamBool(MalcolmControlID.Mic2EQEnable, this.ckboxKMicEQ2.IsChecked ?? false);
             }
         }
 
@@ -1348,9 +1349,9 @@ namespace Meltazo
         {
             if (this.bUpdateUI) return;
 
-            MeltazoControlID ActivePresetID = MeltazoControlID.Invalid;
-            if (sender == this.cboxKMicEQ1) ActivePresetID = MeltazoControlID.MicEQActivePreset;
-            else if (sender == this.cboxKMicEQ2) ActivePresetID = MeltazoControlID.Mic2EQActivePreset;
+            MalcolmControlID ActivePresetID = MalcolmControlID.Invalid;
+            if (sender == this.cboxKMicEQ1) ActivePresetID = MalcolmControlID.MicEQActivePreset;
+            else if (sender == this.cboxKMicEQ2) ActivePresetID = MalcolmControlID.Mic2EQActivePreset;
             else return;
 
             ComboBox ObjectComboBox = sender as ComboBox;
@@ -1368,7 +1369,7 @@ namespace Meltazo
 
         private void ckboxKMicReverbClick(object sender, RoutedEventArgs e)
         {
-            this.MalCtrl.SetParamBool(MeltazoControlID.MicReverbEnable, this.ckboxKMicReverb.IsChecked ?? false);
+            this.MalCtrl.SetParamBool(MalcolmControlID.MicReverbEnable, this.ckboxKMicReverb.IsChecked ?? false);
         }
 
         private void cboxKMicReverb_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
@@ -1379,7 +1380,7 @@ namespace Meltazo
             {
                 ComboBoxItem CurrentPresetItem = (ComboBoxItem)this.cboxKMicReverb.SelectedItem;
                 int ulPresetIndex = (int)CurrentPresetItem.Tag;
-                this.MalCtrl.SetActivePreset(MeltazoControlID.MicReverbActivePreset, (UInt32)ulPresetIndex);
+                this.MalCtrl.SetActivePreset(MalcolmControlID.MicReverbActivePreset, (UInt32)ulPresetIndex);
             }
             catch
             {
@@ -1396,8 +1397,8 @@ namespace Meltazo
             MicEQDialog ObjectMicEQDialog = new MicEQDialog();
             try
             {
-                double dbDlgLeft = (MeltazoUtil.GetResourceDouble("MainPageWidth") - ObjectMicEQDialog.Width) / 2;
-                double dbDlgTop = (MeltazoUtil.GetResourceDouble("MainPageHeight") - ObjectMicEQDialog.Height) / 2;
+                double dbDlgLeft = (MalcolmUtil.GetResourceDouble("MainPageWidth") - ObjectMicEQDialog.Width) / 2;
+                double dbDlgTop = (MalcolmUtil.GetResourceDouble("MainPageHeight") - ObjectMicEQDialog.Height) / 2;
                 Point ptDlg = this.PointToScreen(new Point(dbDlgLeft, dbDlgTop));
 
                 ObjectMicEQDialog.Owner = System.Windows.Application.Current.MainWindow;

@@ -5,22 +5,23 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
+using MalLgcyLib = MalcolmLegacy.MalcolmLegacyLibrary;
 
 namespace Meltazo
 {
     /// <summary>
     /// Interaction logic for MicLineInPage.xaml
     /// </summary>
-    public partial class MicLineInPage : MeltazoPage
+    public partial class MicLineInPage : MalcolmPage
     {
-        private MeltazoControl MalCtrl;
+        private MalcolmControl MalCtrl;
         private CTAudioLibrary AudioLibrary;
-        private MeltazoHWProfile HWProfileMgr;
-        private MeltazoPageChangedNotify HWProfilePageChangeHandler;
+        private MalcolmHWProfile HWProfileMgr;
+        private MalcolmPageChangedNotify HWProfilePageChangeHandler;
         private RecordingEndpointChangedNotify RecordingEndpointChanged;
 
         private bool bUpdateUI = false;
-        private MeltazoLegacy.PFNCTREGISTERCONTROLCHANGEPROC OutputVolumeOfAudioInputEndpointControlChangeCallbackProc;
+        private MalcolmLegacy.PFNCTREGISTERCONTROLCHANGEPROC OutputVolumeOfAudioInputEndpointControlChangeCallbackProc;
         private bool bFirstLaunch = true;
         private bool IsSBXEnable = false;
         private bool IsAECEnable = false;
@@ -34,7 +35,7 @@ namespace Meltazo
         private IntPtr OutputVolumeOfAudioInputEndpointChangeHandle = IntPtr.Zero;
         private IntPtr OutputMuteOfAudioInputEndpointChangeHandle = IntPtr.Zero;
         private string SWInputMonitoringEncoderGuidStr = "";
-        private MeltazoControlID ProprietryInputMonitorID = MeltazoControlID.Invalid;
+        private MalcolmControlID ProprietryInputMonitorID = MalcolmControlID.Invalid;
 
         private bool bUpdateHWProfileUI = false;
 
@@ -42,7 +43,7 @@ namespace Meltazo
 
         private bool bIsInputMonitoring = false;
 
-        public MicLineInPage(MeltazoControl ACtrl, CTAudioLibrary AudioLib, MeltazoHWProfile AHWProfileMgr, RecordingEndpointChangedNotify AEndpointChangedNotifyProc, MeltazoPageChangedNotify APageChangedNotifyProc)
+        public MicLineInPage(MalcolmControl ACtrl, CTAudioLibrary AudioLib, MalcolmHWProfile AHWProfileMgr, RecordingEndpointChangedNotify AEndpointChangedNotifyProc, MalcolmPageChangedNotify APageChangedNotifyProc)
         {
             InitializeComponent();
 
@@ -62,7 +63,7 @@ namespace Meltazo
 
             if (HWProfileMgr != null)
             {
-                HWProfileMgr.MeltazoHWProfileStatusChanged += OnMeltazoHWProfileStatusChanged;
+                HWProfileMgr.MalcolmHWProfileStatusChanged += OnMeltazoHWProfileStatusChanged;
                 HWProfilePageChangeHandler += APageChangedNotifyProc;
 
                 if (HWProfileMgr.HasHWProfile)
@@ -101,9 +102,9 @@ namespace Meltazo
                 bFirstLaunch = true;
         }
 
-        public override void UpdateFeature(MeltazoGroupID AGroupID, MeltazoControlID AID, bool AUpdateNow)
+        public override void UpdateFeature(MalcolmGroupID AGroupID, MalcolmControlID AID, bool AUpdateNow)
         {
-            if (AGroupID != MeltazoGroupID.MicrophoneLineIn && AGroupID != MeltazoGroupID.DeviceFeature)
+            if (AGroupID != MalcolmGroupID.MicrophoneLineIn && AGroupID != MalcolmGroupID.DeviceFeature)
                 return;
             if (bFirstLaunch)
             {
@@ -114,60 +115,60 @@ namespace Meltazo
             bUpdateUI = true;
             switch (AID)
             {
-                case MeltazoControlID.MicMasterOnOff:
+                case MalcolmControlID.MicMasterOnOff:
                     UpdateMicMasterOnOff();
                     break;
 
-                case MeltazoControlID.MicrophoneBoost:
+                case MalcolmControlID.MicrophoneBoost:
                     UpdateSoundCoreMicBoost();
                     break;
 
-                case MeltazoControlID.MicVoiceFXEnable:
-                case MeltazoControlID.MicVoiceFXActivePreset:
-                case MeltazoControlID.MicVoiceFXEnumPreset:
-                case MeltazoControlID.MicVoiceFXSavePreset:
-                case MeltazoControlID.MicVoiceFXRemovePreset:
+                case MalcolmControlID.MicVoiceFXEnable:
+                case MalcolmControlID.MicVoiceFXActivePreset:
+                case MalcolmControlID.MicVoiceFXEnumPreset:
+                case MalcolmControlID.MicVoiceFXSavePreset:
+                case MalcolmControlID.MicVoiceFXRemovePreset:
                     UpdateVoiceFX();
                     break;
 
-                case MeltazoControlID.MicSmrtVolEnable:
-                case MeltazoControlID.MicSmrtVolValue:
+                case MalcolmControlID.MicSmrtVolEnable:
+                case MalcolmControlID.MicSmrtVolValue:
                     UpdateMicSmartVolume();
                     break;
 
-                case MeltazoControlID.MicEQEnable:
-                case MeltazoControlID.MicEQActivePreset:
-                case MeltazoControlID.MicEQEnumPreset:
-                case MeltazoControlID.MicEQSavePreset:
-                case MeltazoControlID.MicEQRemovePreset:
+                case MalcolmControlID.MicEQEnable:
+                case MalcolmControlID.MicEQActivePreset:
+                case MalcolmControlID.MicEQEnumPreset:
+                case MalcolmControlID.MicEQSavePreset:
+                case MalcolmControlID.MicEQRemovePreset:
                     UpdateMicEQ();
                     break;
-                case MeltazoControlID.MicEQBand1:
-                case MeltazoControlID.MicEQBand2:
-                case MeltazoControlID.MicEQBand3:
-                case MeltazoControlID.MicEQBand4:
-                case MeltazoControlID.MicEQBand5:
-                case MeltazoControlID.MicEQBand6:
-                case MeltazoControlID.MicEQBand7:
-                case MeltazoControlID.MicEQBand8:
+                case MalcolmControlID.MicEQBand1:
+                case MalcolmControlID.MicEQBand2:
+                case MalcolmControlID.MicEQBand3:
+                case MalcolmControlID.MicEQBand4:
+                case MalcolmControlID.MicEQBand5:
+                case MalcolmControlID.MicEQBand6:
+                case MalcolmControlID.MicEQBand7:
+                case MalcolmControlID.MicEQBand8:
                     break;
 
-                case MeltazoControlID.MicNoiseEnable:
-                case MeltazoControlID.MicNoiseLevel:
+                case MalcolmControlID.MicNoiseEnable:
+                case MalcolmControlID.MicNoiseLevel:
                     UpdateNoiseReduction();
                     break;
 
-                case MeltazoControlID.MicEchoEnable:
+                case MalcolmControlID.MicEchoEnable:
                     UpdateEchoCancellation();
                     break;
 
-                case MeltazoControlID.MicVoiceFcsEnable:
-                case MeltazoControlID.MicVoiceFcsValue:
+                case MalcolmControlID.MicVoiceFcsEnable:
+                case MalcolmControlID.MicVoiceFcsValue:
                     UpdateVoiceFocus();
                     break;
 
-                case MeltazoControlID.MicEnumVIPSource:
-                case MeltazoControlID.MicVIPSourceSelect:
+                case MalcolmControlID.MicEnumVIPSource:
+                case MalcolmControlID.MicVIPSourceSelect:
                     if (!AUpdateNow)
                         RecordingDevicesMotify = true;
                     else
@@ -177,51 +178,51 @@ namespace Meltazo
                     }
                     break;
 
-                case MeltazoControlID.MicWindowsDefault:
+                case MalcolmControlID.MicWindowsDefault:
                     UpdateWindowsDefaultButton();
                     break;
 
-                case MeltazoControlID.ANCEnable:
+                case MalcolmControlID.ANCEnable:
                     UpdateANC();
                     break;
 
-                case MeltazoControlID.MicEQPreampGain:
+                case MalcolmControlID.MicEQPreampGain:
 
                     break;
-                case MeltazoControlID.MicReverbEnable:
+                case MalcolmControlID.MicReverbEnable:
 
                     break;
-                case MeltazoControlID.MicReverbActivePreset:
+                case MalcolmControlID.MicReverbActivePreset:
 
                     break;
-                case MeltazoControlID.MicReverbEnumPreset:
+                case MalcolmControlID.MicReverbEnumPreset:
 
                     break;
-                case MeltazoControlID.MicReverbSavePreset:
+                case MalcolmControlID.MicReverbSavePreset:
 
                     break;
-                case MeltazoControlID.MicReverbRemovePreset:
+                case MalcolmControlID.MicReverbRemovePreset:
 
                     break;
-                case MeltazoControlID.MicrophoneMasterMute:
+                case MalcolmControlID.MicrophoneMasterMute:
 
                     break;
-                case MeltazoControlID.MicrophoneConfigEnumSource:
+                case MalcolmControlID.MicrophoneConfigEnumSource:
 
                     break;
-                case MeltazoControlID.MicrophoneConfigEnumType:
+                case MalcolmControlID.MicrophoneConfigEnumType:
 
                     break;
-                case MeltazoControlID.MicrophoneConfigMic1Type:
+                case MalcolmControlID.MicrophoneConfigMic1Type:
 
                     break;
-                case MeltazoControlID.MicrophoneConfigMic2Type:
+                case MalcolmControlID.MicrophoneConfigMic2Type:
 
                     break;
-                case MeltazoControlID.MicLineMic1Config:
+                case MalcolmControlID.MicLineMic1Config:
 
                     break;
-                case MeltazoControlID.MicLineMic2Config:
+                case MalcolmControlID.MicLineMic2Config:
 
                     break;
 
@@ -240,7 +241,7 @@ namespace Meltazo
             else
             {
                 if (RecordingDevicesMotify)
-                    UpdateFeature(MeltazoGroupID.MicrophoneLineIn, MeltazoControlID.MicVIPSourceSelect, true);
+                    UpdateFeature(MalcolmGroupID.MicrophoneLineIn, MalcolmControlID.MicVIPSourceSelect, true);
                 if (bUpdateHWProfileUI)
                     UpdateHWProfileControls();
             }
@@ -350,16 +351,16 @@ namespace Meltazo
         /// </summary>
         private void InitializeInputDeviceMultiplex()
         {
-            MeltazoUtil.ValidateControl(MeltazoControlID.MixerMultiplexInput, btnMicInputDevice);
+            MalcolmUtil.ValidateControl(MalcolmControlID.MixerMultiplexInput, btnMicInputDevice);
         }
 
         private bool bUseSoundCoreMicBoost = false;
         private bool InitializeSoundCoreMicBoost()
         {
-            if (MeltazoUtil.ValidateFeature(MeltazoControlID.MicrophoneBoost))
+            if (MalcolmUtil.ValidateFeature(MalcolmControlID.MicrophoneBoost))
             {
                 gridMicBoost.Visibility = Visibility.Visible;
-                MeltazoUtil.InitializeSlider(MeltazoControlID.MicrophoneBoost, sldrMicBoost);
+                MalcolmUtil.InitializeSlider(MalcolmControlID.MicrophoneBoost, sldrMicBoost);
                 bUseSoundCoreMicBoost = true;
                 Util.PrintDebug("SoundCore Mic Boost is available");
             }
@@ -370,7 +371,7 @@ namespace Meltazo
 
         private void InitializeMicMasterOnOff()
         {
-            MeltazoUtil.ValidateControl(MeltazoControlID.MicMasterOnOff, btnMicPower);
+            MalcolmUtil.ValidateControl(MalcolmControlID.MicMasterOnOff, btnMicPower);
         }
 
         /// <summary>
@@ -378,7 +379,7 @@ namespace Meltazo
         /// </summary>
         private void InitializeVoiceFX()
         {
-            MeltazoUtil.ValidateControl(MeltazoControlID.MicVoiceFXEnable, gridMicVoiceFX);
+            MalcolmUtil.ValidateControl(MalcolmControlID.MicVoiceFXEnable, gridMicVoiceFX);
             if (gridMicVoiceFX.Visibility == System.Windows.Visibility.Visible)
             {
                 btnMicVoiceFXAdv.Visibility = Visibility.Collapsed;//do not update UI control: not available in this app
@@ -392,10 +393,10 @@ namespace Meltazo
         /// </summary>
         private void InitializeMicSmartVolume()
         {
-            MeltazoUtil.ValidateControl(MeltazoControlID.MicSmrtVolEnable, gridMicSmrtVol);
+            MalcolmUtil.ValidateControl(MalcolmControlID.MicSmrtVolEnable, gridMicSmrtVol);
             if (gridMicSmrtVol.Visibility == System.Windows.Visibility.Visible)
             {
-                MeltazoUtil.InitializeSlider(MeltazoControlID.MicSmrtVolValue, sldrMicSmrtVol);
+                MalcolmUtil.InitializeSlider(MalcolmControlID.MicSmrtVolValue, sldrMicSmrtVol);
             }
         }
 
@@ -404,12 +405,12 @@ namespace Meltazo
         /// </summary>
         private void InitializeMicEQ()
         {
-            MeltazoUtil.ValidateControl(MeltazoControlID.MicEQEnable, gridMicEQ);
+            MalcolmUtil.ValidateControl(MalcolmControlID.MicEQEnable, gridMicEQ);
             if (gridMicEQ.Visibility == System.Windows.Visibility.Visible)
             {
-                MeltazoUtil.ValidateControl(MeltazoControlID.MicEQSavePreset, btnMicEQAdv);
+                MalcolmUtil.ValidateControl(MalcolmControlID.MicEQSavePreset, btnMicEQAdv);
 
-                MeltazoUtil.ValidateControl(MeltazoControlID.MicEQRemovePreset, btnMicEQDelete);
+                MalcolmUtil.ValidateControl(MalcolmControlID.MicEQRemovePreset, btnMicEQDelete);
             }
         }
 
@@ -418,12 +419,12 @@ namespace Meltazo
         /// </summary>
         private void InitializeNoiseReduction()
         {
-            MeltazoUtil.ValidateControl(MeltazoControlID.MicNoiseEnable, gridMicNoiseReduct);
+            MalcolmUtil.ValidateControl(MalcolmControlID.MicNoiseEnable, gridMicNoiseReduct);
             sldrMicNoiseReduct.Visibility = Visibility.Collapsed;   //do not update UI control: not available in this app
 
             if (gridMicNoiseReduct.Visibility == System.Windows.Visibility.Visible)
             {
-                MeltazoUtil.InitializeSlider(MeltazoControlID.MicNoiseLevel, sldrMicNoiseReduct);
+                MalcolmUtil.InitializeSlider(MalcolmControlID.MicNoiseLevel, sldrMicNoiseReduct);
             }
         }
 
@@ -432,13 +433,13 @@ namespace Meltazo
         /// </summary>
         private void InitializeEchoCancellation()
         {
-            MeltazoUtil.ValidateControl(MeltazoControlID.MicEchoEnable, gridMicEchoCancel);
+            MalcolmUtil.ValidateControl(MalcolmControlID.MicEchoEnable, gridMicEchoCancel);
             if (gridMicEchoCancel.Visibility == System.Windows.Visibility.Visible)
             {
                 gridMicFeatureAEC.Visibility = Visibility.Collapsed;
             }
             else
-                MeltazoUtil.ValidateDisplayOnlyControl(CTSoundCore._etFeature.etFeatureEcho, gridMicFeatureAEC);
+                MalcolmUtil.ValidateDisplayOnlyControl(CTSoundCore._etFeature.etFeatureEcho, gridMicFeatureAEC);
         }
 
         /// <summary>
@@ -446,27 +447,27 @@ namespace Meltazo
         /// </summary>
         private void InitializeVoiceFocus()
         {
-            MeltazoUtil.ValidateControl(MeltazoControlID.MicVoiceFcsEnable, gridMicFocus);
+            MalcolmUtil.ValidateControl(MalcolmControlID.MicVoiceFcsEnable, gridMicFocus);
             if (gridMicFocus.Visibility == System.Windows.Visibility.Visible)
             {
-                MeltazoUtil.InitializeSlider(MeltazoControlID.MicVoiceFcsValue, sldrMicVFWedgeAngle);
+                MalcolmUtil.InitializeSlider(MalcolmControlID.MicVoiceFcsValue, sldrMicVFWedgeAngle);
                 gridMicFeatureFocus.Visibility = Visibility.Collapsed;
             }
             else
             {
-                MeltazoUtil.ValidateDisplayOnlyControl(CTSoundCore._etFeature.etFeatureFocus, gridMicFeatureFocus);
+                MalcolmUtil.ValidateDisplayOnlyControl(CTSoundCore._etFeature.etFeatureFocus, gridMicFeatureFocus);
             }
         }
 
         private void InitializeLineNoiseReduction()
         {
-            MeltazoUtil.ValidateDisplayOnlyControl(CTSoundCore._etFeature.etFeatureNoiseReduction, gridMicFeatureLineNoiseReduction);
+            MalcolmUtil.ValidateDisplayOnlyControl(CTSoundCore._etFeature.etFeatureNoiseReduction, gridMicFeatureLineNoiseReduction);
         }
 
         private void InitializeANC()
         {
             uint uiAttrib = 0;
-            if (MeltazoUtil.CheckControlAttribute(MeltazoControlID.ANCEnable, ref uiAttrib))
+            if (MalcolmUtil.CheckControlAttribute(MalcolmControlID.ANCEnable, ref uiAttrib))
                 gridMicFeatureANC.Visibility = ((uiAttrib == 1) ? Visibility.Visible : Visibility.Collapsed);
             else
                 gridMicFeatureANC.Visibility = Visibility.Collapsed;
@@ -553,29 +554,29 @@ namespace Meltazo
             }
         }
 
-        private void OnMeltazoHWProfileStatusChanged(object Sender, MeltazoHWProfileStatusID AID, bool AUpdateProfileDetailNow)
+        private void OnMeltazoHWProfileStatusChanged(object Sender, MalcolmHWProfileStatusID AID, bool AUpdateProfileDetailNow)
         {
             switch (AID)
             {
-                case MeltazoHWProfileStatusID.ProfileNameChanged:
-                case MeltazoHWProfileStatusID.ProfileAvatarChanged:
+                case MalcolmHWProfileStatusID.ProfileNameChanged:
+                case MalcolmHWProfileStatusID.ProfileAvatarChanged:
 
                     break;
 
-                case MeltazoHWProfileStatusID.ProfileDetailChanged:
+                case MalcolmHWProfileStatusID.ProfileDetailChanged:
                     UpdateHWProfileControlsFromProfileDetail();
                     break;
-                case MeltazoHWProfileStatusID.ProfileInfoChanged:
+                case MalcolmHWProfileStatusID.ProfileInfoChanged:
 
                     break;
-                case MeltazoHWProfileStatusID.ProfileSelectedChanged:
+                case MalcolmHWProfileStatusID.ProfileSelectedChanged:
                     if (AUpdateProfileDetailNow)
                         UpdateHWProfileControls();
                     else
                         bUpdateHWProfileUI = true;
                     break;
 
-                case MeltazoHWProfileStatusID.MeltazoFeatureChanged:
+                case MalcolmHWProfileStatusID.MalcolmFeatureChanged:
                     if (AUpdateProfileDetailNow)
                         UpdateHWProfileControlsFromProfileDetail();
                     else
@@ -629,7 +630,7 @@ namespace Meltazo
             }
             else
             {
-                if (!MeltazoUtil.IsInternalTest())
+                if (!MalcolmUtil.IsInternalTest())
                     gridMicVolume.Visibility = Visibility.Collapsed;
             }
         }
@@ -658,10 +659,10 @@ namespace Meltazo
         /// <param name="CTRegisterVolumeProcData"></param>
         /// <param name="lparamUserData"></param>
         /// <returns></returns>
-        private MeltazoLegacy.CTAUDENDPOINTRESULT OnMicMasterVolumeCallback(IntPtr CTRegisterVolumeProcData, int lparamUserData)
+        private MalcolmLegacy.CTAUDENDPOINTRESULT OnMicMasterVolumeCallback(IntPtr CTRegisterVolumeProcData, int lparamUserData)
         {
-            MeltazoLegacy.CTREGISTERVOLUMEPROC_DATA tmpVolInfo = new MeltazoLegacy.CTREGISTERVOLUMEPROC_DATA();
-            tmpVolInfo = (MeltazoLegacy.CTREGISTERVOLUMEPROC_DATA)System.Runtime.InteropServices.Marshal.PtrToStructure(CTRegisterVolumeProcData, typeof(MeltazoLegacy.CTREGISTERVOLUMEPROC_DATA));
+            MalcolmLegacy.CTREGISTERVOLUMEPROC_DATA tmpVolInfo = new MalcolmLegacy.CTREGISTERVOLUMEPROC_DATA();
+            tmpVolInfo = (MalcolmLegacy.CTREGISTERVOLUMEPROC_DATA)System.Runtime.InteropServices.Marshal.PtrToStructure(CTRegisterVolumeProcData, typeof(MalcolmLegacy.CTREGISTERVOLUMEPROC_DATA));
 
             if (tmpVolInfo.lpcwszAudEndpointID == CurrentRecordingEndptID)
             {
@@ -669,7 +670,7 @@ namespace Meltazo
                 this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new MicMasterVolumeCallbackFunction(HandleAudLibMasterVolumeCallback), tmpVolInfo.flMasterVolume, tmpVolInfo.fMuted);
             }
 
-            return MeltazoLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success;
+            return MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success;
         }
 
 
@@ -695,38 +696,38 @@ namespace Meltazo
         /// <param name="pCTRegisterControlChangeProcData"></param>
         /// <param name="lparamUserData"></param>
         /// <returns></returns>
-        private MeltazoLegacy.CTAUDENDPOINTRESULT OnOutputVolumeOfAudioInputEndpointControlChangeCallback(IntPtr pCTRegisterControlChangeProcData, IntPtr lparamUserData)
+        private MalcolmLegacy.CTAUDENDPOINTRESULT OnOutputVolumeOfAudioInputEndpointControlChangeCallback(IntPtr pCTRegisterControlChangeProcData, IntPtr lparamUserData)
         {
-            MeltazoLegacy.CTREGISTERCONTROLCHANGEPROC_DATA volOfCaptureOutDataInfo = new MeltazoLegacy.CTREGISTERCONTROLCHANGEPROC_DATA();
-            volOfCaptureOutDataInfo = (MeltazoLegacy.CTREGISTERCONTROLCHANGEPROC_DATA)System.Runtime.InteropServices.Marshal.PtrToStructure(pCTRegisterControlChangeProcData, typeof(MeltazoLegacy.CTREGISTERCONTROLCHANGEPROC_DATA));
+            MalcolmLegacy.CTREGISTERCONTROLCHANGEPROC_DATA volOfCaptureOutDataInfo = new MalcolmLegacy.CTREGISTERCONTROLCHANGEPROC_DATA();
+            volOfCaptureOutDataInfo = (MalcolmLegacy.CTREGISTERCONTROLCHANGEPROC_DATA)System.Runtime.InteropServices.Marshal.PtrToStructure(pCTRegisterControlChangeProcData, typeof(MalcolmLegacy.CTREGISTERCONTROLCHANGEPROC_DATA));
 
             if (volOfCaptureOutDataInfo.guidEventContext != guidHWInputMonitoring)
             {
-                if ((volOfCaptureOutDataInfo.subtypePart == MeltazoLegacy.CTPARTSUBTYPE.CTPARTSUBTYPE_OutputVolumeOfAudioInputEndpoint) ||
-                    (volOfCaptureOutDataInfo.subtypePart == MeltazoLegacy.CTPARTSUBTYPE.CTPARTSUBTYPE_OutputMuteOfAudioInputEndpoint))
+                if ((volOfCaptureOutDataInfo.subtypePart == MalcolmLegacy.CTPARTSUBTYPE.CTPARTSUBTYPE_OutputVolumeOfAudioInputEndpoint) ||
+                    (volOfCaptureOutDataInfo.subtypePart == MalcolmLegacy.CTPARTSUBTYPE.CTPARTSUBTYPE_OutputMuteOfAudioInputEndpoint))
                 {
                     //GetMasterVolumeCallback needs to be called on the App_GUI thread the audio library is designed as a legacy non thread safe base component.
                     this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new OutputVolumeOfAudioInputEndpointControlChangeCallbackFunction(HandleOutputVolumeOfAudioInputEndpointControlChangeCallback), volOfCaptureOutDataInfo.subtypePart);
                 }
             }
-            return MeltazoLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success;
+            return MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success;
         }
 
         /// <summary>
         /// a delegate that is called to handle update UI
         /// </summary>
         /// <param name="APARTSUBTYPE"></param>
-        private delegate void OutputVolumeOfAudioInputEndpointControlChangeCallbackFunction(MeltazoLegacy.CTPARTSUBTYPE APARTSUBTYPE);
+        private delegate void OutputVolumeOfAudioInputEndpointControlChangeCallbackFunction(MalcolmLegacy.CTPARTSUBTYPE APARTSUBTYPE);
         /// <summary>
         /// a method to update UI when a control change call back is received
         /// </summary>
         /// <param name="APARTSUBTYPE"></param>
-        private void HandleOutputVolumeOfAudioInputEndpointControlChangeCallback(MeltazoLegacy.CTPARTSUBTYPE APARTSUBTYPE)
+        private void HandleOutputVolumeOfAudioInputEndpointControlChangeCallback(MalcolmLegacy.CTPARTSUBTYPE APARTSUBTYPE)
         {
             bUpdateUI = true;
-            if (APARTSUBTYPE == MeltazoLegacy.CTPARTSUBTYPE.CTPARTSUBTYPE_OutputVolumeOfAudioInputEndpoint)
+            if (APARTSUBTYPE == MalcolmLegacy.CTPARTSUBTYPE.CTPARTSUBTYPE_OutputVolumeOfAudioInputEndpoint)
                 UpdateMasterVolumeForTheOutputVolumeOfAudioInputEndpoint();
-            else if (APARTSUBTYPE == MeltazoLegacy.CTPARTSUBTYPE.CTPARTSUBTYPE_OutputMuteOfAudioInputEndpoint)
+            else if (APARTSUBTYPE == MalcolmLegacy.CTPARTSUBTYPE.CTPARTSUBTYPE_OutputMuteOfAudioInputEndpoint)
                 UpdateMuteForTheOutputVolumeOfAudioInputEndpoint();
             bUpdateUI = false;
         }
@@ -739,7 +740,7 @@ namespace Meltazo
             if (HWInputMonitoringVolumeHandle != IntPtr.Zero)
             {
                 float flVolume = 0.0f;
-                if (MeltazoLegacy.CSCTGetMasterVolumeForTheOutputVolumeOfAudioInputEndpoint(HWInputMonitoringVolumeHandle, true, ref flVolume) == MeltazoLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
+                if (MalcolmLegacy.CSCTGetMasterVolumeForTheOutputVolumeOfAudioInputEndpoint(HWInputMonitoringVolumeHandle, true, ref flVolume) == MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
                 {
                     sldrMicMonitoring.Value = flVolume;
                 }
@@ -754,7 +755,7 @@ namespace Meltazo
             if (HWInputMonitoringMuteHandle != IntPtr.Zero)
             {
                 bool Mute = false;
-                if (MeltazoLegacy.CSCTGetMuteForTheOutputVolumeOfAudioInputEndpoint(HWInputMonitoringMuteHandle, ref Mute) == MeltazoLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
+                if (MalcolmLegacy.CSCTGetMuteForTheOutputVolumeOfAudioInputEndpoint(HWInputMonitoringMuteHandle, ref Mute) == MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
                 {
                     btnMicMonitoringMute.IsChecked = Mute;
                 }
@@ -769,7 +770,7 @@ namespace Meltazo
         {
             if (btnMicPower.Visibility == Visibility.Visible)
             {
-                MeltazoUtil.UpdateToggleButtonValue(MeltazoControlID.MicMasterOnOff, btnMicPower);
+                MalcolmUtil.UpdateToggleButtonValue(MalcolmControlID.MicMasterOnOff, btnMicPower);
             }
         }
 
@@ -779,14 +780,14 @@ namespace Meltazo
             bool bVolRegistered = false;
             bool bMuteRegistered = false;
 
-            if (MeltazoLegacy.CSCTOpenMasterVolumeForTheOutputVolumeOfAudioInputEndpoint(CurrentRecordingEndptID, ref HWInputMonitoringVolumeHandle) == MeltazoLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
+            if (MalcolmLegacy.CSCTOpenMasterVolumeForTheOutputVolumeOfAudioInputEndpoint(CurrentRecordingEndptID, ref HWInputMonitoringVolumeHandle) == MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
             {
-                if (MeltazoLegacy.CSCTRegisterControlChangeCallback(
+                if (MalcolmLegacy.CSCTRegisterControlChangeCallback(
                     CurrentRecordingEndptID,
-                    MeltazoLegacy.CTPARTSUBTYPE.CTPARTSUBTYPE_OutputVolumeOfAudioInputEndpoint,
+                    MalcolmLegacy.CTPARTSUBTYPE.CTPARTSUBTYPE_OutputVolumeOfAudioInputEndpoint,
                     OutputVolumeOfAudioInputEndpointControlChangeCallbackProc,
                     0,
-                    ref OutputVolumeOfAudioInputEndpointChangeHandle) == MeltazoLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
+                    ref OutputVolumeOfAudioInputEndpointChangeHandle) == MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
                 {
                     UpdateMasterVolumeForTheOutputVolumeOfAudioInputEndpoint();
                     bVolRegistered = true;
@@ -794,14 +795,14 @@ namespace Meltazo
 
             }
 
-            if (MeltazoLegacy.CSCTOpenMuteForTheOutputVolumeOfAudioInputEndpoint(CurrentRecordingEndptID, ref HWInputMonitoringMuteHandle) == MeltazoLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
+            if (MalcolmLegacy.CSCTOpenMuteForTheOutputVolumeOfAudioInputEndpoint(CurrentRecordingEndptID, ref HWInputMonitoringMuteHandle) == MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
             {
-                if (MeltazoLegacy.CSCTRegisterControlChangeCallback(
+                if (MalcolmLegacy.CSCTRegisterControlChangeCallback(
                     CurrentRecordingEndptID,
-                    MeltazoLegacy.CTPARTSUBTYPE.CTPARTSUBTYPE_OutputMuteOfAudioInputEndpoint,
+                    MalcolmLegacy.CTPARTSUBTYPE.CTPARTSUBTYPE_OutputMuteOfAudioInputEndpoint,
                     OutputVolumeOfAudioInputEndpointControlChangeCallbackProc,
                     0,
-                    ref OutputMuteOfAudioInputEndpointChangeHandle) == MeltazoLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
+                    ref OutputMuteOfAudioInputEndpointChangeHandle) == MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
                 {
                     UpdateMuteForTheOutputVolumeOfAudioInputEndpoint();
                     bMuteRegistered = true;
@@ -821,13 +822,13 @@ namespace Meltazo
         {
             if (HWInputMonitoringVolumeHandle != IntPtr.Zero)
             {
-                if (MeltazoLegacy.CSCTCloseMasterVolumeForTheOutputVolumeOfAudioInputEndpoint(HWInputMonitoringVolumeHandle) == MeltazoLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
+                if (MalcolmLegacy.CSCTCloseMasterVolumeForTheOutputVolumeOfAudioInputEndpoint(HWInputMonitoringVolumeHandle) == MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
                     HWInputMonitoringVolumeHandle = IntPtr.Zero;
             }
 
             if (HWInputMonitoringMuteHandle != IntPtr.Zero)
             {
-                if (MeltazoLegacy.CSCTCloseMuteForTheOutputVolumeOfAudioInputEndpoint(HWInputMonitoringMuteHandle) == MeltazoLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
+                if (MalcolmLegacy.CSCTCloseMuteForTheOutputVolumeOfAudioInputEndpoint(HWInputMonitoringMuteHandle) == MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
                     HWInputMonitoringMuteHandle = IntPtr.Zero;
             }
         }
@@ -835,13 +836,13 @@ namespace Meltazo
         {
             if (OutputVolumeOfAudioInputEndpointChangeHandle != IntPtr.Zero)
             {
-                if (MeltazoLegacy.CSCTUnregisterControlChangeCallback(OutputVolumeOfAudioInputEndpointChangeHandle) == MeltazoLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
+                if (MalcolmLegacy.CSCTUnregisterControlChangeCallback(OutputVolumeOfAudioInputEndpointChangeHandle) == MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
                     OutputVolumeOfAudioInputEndpointChangeHandle = IntPtr.Zero;
             }
 
             if (OutputMuteOfAudioInputEndpointChangeHandle != IntPtr.Zero)
             {
-                if (MeltazoLegacy.CSCTUnregisterControlChangeCallback(OutputMuteOfAudioInputEndpointChangeHandle) == MeltazoLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
+                if (MalcolmLegacy.CSCTUnregisterControlChangeCallback(OutputMuteOfAudioInputEndpointChangeHandle) == MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
                     OutputMuteOfAudioInputEndpointChangeHandle = IntPtr.Zero;
             }
         }
@@ -851,7 +852,7 @@ namespace Meltazo
             if (bUseSoundCoreMicBoost)
             {
                 double dblData;
-                if (MalCtrl.GetParamDouble(MeltazoControlID.MicrophoneBoost, out dblData))
+                if (MalCtrl.GetParamDouble(MalcolmControlID.MicrophoneBoost, out dblData))
                 {
                     sldrMicBoost.Value = dblData;
                     sldrMicBoost.IsEnabled = true;
@@ -871,14 +872,14 @@ namespace Meltazo
         {
             if (gridMicVoiceFX.Visibility == System.Windows.Visibility.Visible)
             {
-                MeltazoUtil.UpdateCheckboxValue(MeltazoControlID.MicVoiceFXEnable, ckboxMicVoiceFX);
+                MalcolmUtil.UpdateCheckboxValue(MalcolmControlID.MicVoiceFXEnable, ckboxMicVoiceFX);
                 if (ckboxMicVoiceFX.IsEnabled)
                 {
                     btnMicVoiceFXDelete.IsEnabled = false;
                     // always initialize presets because user could have added or deleted presets
-                    if (MeltazoUtil.InitializeVoiceFXPresetComboBox(cboxMicVoiceFX, MeltazoControlID.MicVoiceFXEnumPreset))
+                    if (MalcolmUtil.InitializeVoiceFXPresetComboBox(cboxMicVoiceFX, MalcolmControlID.MicVoiceFXEnumPreset))
                     {
-                        MeltazoUtil.GetCurrentVoiceFXPreset(cboxMicVoiceFX, MeltazoControlID.MicVoiceFXActivePreset);
+                        MalcolmUtil.GetCurrentVoiceFXPreset(cboxMicVoiceFX, MalcolmControlID.MicVoiceFXActivePreset);
                     }
                 }
             }
@@ -891,10 +892,10 @@ namespace Meltazo
         {
             if (gridMicSmrtVol.Visibility == System.Windows.Visibility.Visible)
             {
-                MeltazoUtil.UpdateCheckboxValue(MeltazoControlID.MicSmrtVolEnable, ckboxMicSmrtVol);
+                MalcolmUtil.UpdateCheckboxValue(MalcolmControlID.MicSmrtVolEnable, ckboxMicSmrtVol);
 
                 double dblData;
-                if (MalCtrl.GetParamDouble(MeltazoControlID.MicSmrtVolValue, out dblData))
+                if (MalCtrl.GetParamDouble(MalcolmControlID.MicSmrtVolValue, out dblData))
                     sldrMicSmrtVol.Value = dblData;
             }
         }
@@ -906,14 +907,14 @@ namespace Meltazo
         {
             if (gridMicEQ.Visibility == System.Windows.Visibility.Visible)
             {
-                MeltazoUtil.UpdateCheckboxValue(MeltazoControlID.MicEQEnable, ckboxMicEQ);
+                MalcolmUtil.UpdateCheckboxValue(MalcolmControlID.MicEQEnable, ckboxMicEQ);
                 if (ckboxMicEQ.IsEnabled)
                 {
                     btnMicEQDelete.IsEnabled = false;
                     // always initialize presets because user could have added or deleted presets
-                    if (MeltazoUtil.InitializeMicEQPresetComboBox(cboxMicEQ, MeltazoControlID.MicEQEnumPreset))
+                    if (MalcolmUtil.InitializeMicEQPresetComboBox(cboxMicEQ, MalcolmControlID.MicEQEnumPreset))
                     {
-                        MeltazoUtil.GetCurrentMicEQPreset(cboxMicEQ, MeltazoControlID.MicEQActivePreset);
+                        MalcolmUtil.GetCurrentMicEQPreset(cboxMicEQ, MalcolmControlID.MicEQActivePreset);
                     }
                     btnMicEQAdv.IsEnabled = ((cboxMicEQ.SelectedIndex == -1) && (bool)(ckboxMicEQ.IsChecked));
                 }
@@ -927,12 +928,12 @@ namespace Meltazo
         {
             if (gridMicNoiseReduct.Visibility == System.Windows.Visibility.Visible)
             {
-                MeltazoUtil.UpdateCheckboxValue(MeltazoControlID.MicNoiseEnable, ckboxMicNoiseReduct);
+                MalcolmUtil.UpdateCheckboxValue(MalcolmControlID.MicNoiseEnable, ckboxMicNoiseReduct);
 
                 if (sldrMicNoiseReduct.Visibility == System.Windows.Visibility.Visible)
                 {
                     double dblData;
-                    if (MalCtrl.GetParamDouble(MeltazoControlID.MicNoiseLevel, out dblData))
+                    if (MalCtrl.GetParamDouble(MalcolmControlID.MicNoiseLevel, out dblData))
                         sldrMicNoiseReduct.Value = dblData;
                 }
             }
@@ -944,7 +945,7 @@ namespace Meltazo
         private void UpdateEchoCancellation()
         {
             if (gridMicEchoCancel.Visibility == System.Windows.Visibility.Visible)
-                MeltazoUtil.UpdateCheckboxValue(MeltazoControlID.MicEchoEnable, ckboxMicEchoCancel);
+                MalcolmUtil.UpdateCheckboxValue(MalcolmControlID.MicEchoEnable, ckboxMicEchoCancel);
         }
 
         /// <summary>
@@ -954,10 +955,10 @@ namespace Meltazo
         {
             if (gridMicFocus.Visibility == System.Windows.Visibility.Visible)
             {
-                MeltazoUtil.UpdateCheckboxValue(MeltazoControlID.MicVoiceFcsEnable, ckboxMicVoiceFcs);
+                MalcolmUtil.UpdateCheckboxValue(MalcolmControlID.MicVoiceFcsEnable, ckboxMicVoiceFcs);
 
                 double dblData;
-                if (MalCtrl.GetParamDouble(MeltazoControlID.MicVoiceFcsValue, out dblData))
+                if (MalCtrl.GetParamDouble(MalcolmControlID.MicVoiceFcsValue, out dblData))
                     sldrMicVFWedgeAngle.Value = dblData;
             }
         }
@@ -967,12 +968,12 @@ namespace Meltazo
             if (gridMicFeatureANC.Visibility == System.Windows.Visibility.Visible)
             {
                 bool isAudio;
-                if (MalCtrl.GetParamBool(MeltazoControlID.ANCEnable, out isAudio))
+                if (MalCtrl.GetParamBool(MalcolmControlID.ANCEnable, out isAudio))
                 {
                     if (isAudio)
-                        lblMicFeatureANC.Content = string.Format(MeltazoUtil.GetResourceString("resStrTextMicANCOn"), AudioLibrary.AdapterName);
+                        lblMicFeatureANC.Content = string.Format(MalcolmUtil.GetResourceString("resStrTextMicANCOn"), AudioLibrary.AdapterName);
                     else
-                        lblMicFeatureANC.Content = string.Format(MeltazoUtil.GetResourceString("resStrTextMicANCOff"), AudioLibrary.AdapterName);
+                        lblMicFeatureANC.Content = string.Format(MalcolmUtil.GetResourceString("resStrTextMicANCOff"), AudioLibrary.AdapterName);
                 }
                 else
                     lblMicFeatureANC.Content = "";
@@ -992,7 +993,7 @@ namespace Meltazo
         private void InitializeRecordingDevice()
         {
             CurrentRecordingEndptID = "";
-            if (MalCtrl.HasMeltazoControlID(MeltazoControlID.MicEnumVIPSource))
+            if (MalCtrl.HasMalcolmControlID(MalcolmControlID.MicEnumVIPSource))
             {
                 gridMicSelect.Visibility = Visibility.Visible;
                 gridMicCurrent.Visibility = Visibility.Collapsed;
@@ -1000,7 +1001,7 @@ namespace Meltazo
                 cboxMicSelect.SelectedIndex = -1;
                 cboxMicSelect.Items.Clear();
                 List<stVIPInputSourceInfo> CTVipInfoList = new List<stVIPInputSourceInfo>();
-                if (MalCtrl.GetVIPSourceList(MeltazoControlID.MicEnumVIPSource, CTVipInfoList))
+                if (MalCtrl.GetVIPSourceList(MalcolmControlID.MicEnumVIPSource, CTVipInfoList))
                 {
                     cboxMicSelect.IsEnabled = true;
                     for (int i = 0; i < CTVipInfoList.Count; i++)
@@ -1011,7 +1012,7 @@ namespace Meltazo
                     }
 
                     uint uiSelectedVIPSource;
-                    if (MalCtrl.GetParamInt(MeltazoControlID.MicVIPSourceSelect, out uiSelectedVIPSource))
+                    if (MalCtrl.GetParamInt(MalcolmControlID.MicVIPSourceSelect, out uiSelectedVIPSource))
                     {
                         for (int i = 0; i < CTVipInfoList.Count; i++)
                         {
@@ -1032,7 +1033,7 @@ namespace Meltazo
                 }
                 else
                 {
-                    if (!MeltazoUtil.IsInternalTest())
+                    if (!MalcolmUtil.IsInternalTest())
                         cboxMicSelect.IsEnabled = false;
 
                 }
@@ -1057,8 +1058,8 @@ namespace Meltazo
 
         private void ShowCurrentRecordingDeviceInfo(string ARecordingEndpointID)
         {
-            List<MeltazoLegacy.CTAUDENDPOINT> EndpointList = new List<MeltazoLegacy.CTAUDENDPOINT>();
-            MalLgcyLib.GetSupportedMicrophoneList(AudioLibrary.AdapterName, MeltazoLegacy.CTAUDMANUFACTURER.CTAUDMANUFACTURER_All, EndpointList);
+            List<MalcolmLegacy.CTAUDENDPOINT> EndpointList = new List<MalcolmLegacy.CTAUDENDPOINT>();
+            MalLgcyLib.GetSupportedMicrophoneList(AudioLibrary.AdapterName, MalcolmLegacy.CTAUDMANUFACTURER.CTAUDMANUFACTURER_All, EndpointList);
             if (EndpointList.Count > 1)
             {
                 gridMicSelect.Visibility = Visibility.Visible;
@@ -1107,7 +1108,7 @@ namespace Meltazo
             {
                 if ((cboxMicSelect.Items[iIndex] as ComboBoxItem).Tag is UInt32)
                 {
-                    MalCtrl.SetParamInt(MeltazoControlID.MicVIPSourceSelect, (UInt32)(cboxMicSelect.Items[iIndex] as ComboBoxItem).Tag);
+                    MalCtrl.SetParamInt(MalcolmControlID.MicVIPSourceSelect, (UInt32)(cboxMicSelect.Items[iIndex] as ComboBoxItem).Tag);
                 }
                 else if ((cboxMicSelect.Items[iIndex] as ComboBoxItem).Tag is string)
                 {
@@ -1140,7 +1141,7 @@ namespace Meltazo
             if (cboxMicVoiceFX.SelectedIndex >= 0
                 && (cboxMicVoiceFX.SelectedItem is ComboBoxItem))
             {
-                btnMicVoiceFXDelete.IsEnabled = ((cboxMicVoiceFX.SelectedItem as ComboBoxItem).Foreground == MeltazoUtil.GetCustomPresetTextColor());
+                btnMicVoiceFXDelete.IsEnabled = ((cboxMicVoiceFX.SelectedItem as ComboBoxItem).Foreground == MalcolmUtil.GetCustomPresetTextColor());
             }
             else
                 btnMicVoiceFXDelete.IsEnabled = false;
@@ -1153,7 +1154,7 @@ namespace Meltazo
             {
                 ComboBoxItem item = (ComboBoxItem)cboxMicVoiceFX.SelectedItem;
                 int index = (int)item.Tag;
-                MalCtrl.SetActivePreset(MeltazoControlID.MicVoiceFXActivePreset, (UInt32)index);
+                MalCtrl.SetActivePreset(MalcolmControlID.MicVoiceFXActivePreset, (UInt32)index);
             }
             catch
             {
@@ -1172,7 +1173,7 @@ namespace Meltazo
             if (cboxMicEQ.SelectedIndex >= 0
                 && (cboxMicEQ.SelectedItem is ComboBoxItem))
             {
-                btnMicEQDelete.IsEnabled = ((cboxMicEQ.SelectedItem as ComboBoxItem).Foreground == MeltazoUtil.GetCustomPresetTextColor());
+                btnMicEQDelete.IsEnabled = ((cboxMicEQ.SelectedItem as ComboBoxItem).Foreground == MalcolmUtil.GetCustomPresetTextColor());
             }
             else
                 btnMicEQDelete.IsEnabled = false;
@@ -1185,7 +1186,7 @@ namespace Meltazo
             {
                 ComboBoxItem item = (ComboBoxItem)cboxMicEQ.SelectedItem;
                 int index = (int)item.Tag;
-                MalCtrl.SetActivePreset(MeltazoControlID.MicEQActivePreset, (UInt32)index);
+                MalCtrl.SetActivePreset(MalcolmControlID.MicEQActivePreset, (UInt32)index);
             }
             catch
             {
@@ -1199,7 +1200,7 @@ namespace Meltazo
         /// <param name="e"></param>
         private void ckboxMicNoiseReduct_CheckBoxClick(object sender, RoutedEventArgs e)
         {
-            MalCtrl.SetParamBool(MeltazoControlID.MicNoiseEnable, (bool)ckboxMicNoiseReduct.IsChecked);
+            MalCtrl.SetParamBool(MalcolmControlID.MicNoiseEnable, (bool)ckboxMicNoiseReduct.IsChecked);
         }
 
         /// <summary>
@@ -1211,7 +1212,7 @@ namespace Meltazo
         {
             if (bUpdateUI)
                 return;
-            MalCtrl.SetParamDouble(MeltazoControlID.MicNoiseLevel, sldrMicNoiseReduct.Value);
+            MalCtrl.SetParamDouble(MalcolmControlID.MicNoiseLevel, sldrMicNoiseReduct.Value);
         }
 
         /// <summary>
@@ -1221,7 +1222,7 @@ namespace Meltazo
         /// <param name="e"></param>
         private void ckboxMicEchoCancel_Click(object sender, RoutedEventArgs e)
         {
-            MalCtrl.SetParamBool(MeltazoControlID.MicEchoEnable, (bool)ckboxMicEchoCancel.IsChecked);
+            MalCtrl.SetParamBool(MalcolmControlID.MicEchoEnable, (bool)ckboxMicEchoCancel.IsChecked);
         }
 
         /// <summary>
@@ -1231,7 +1232,7 @@ namespace Meltazo
         /// <param name="e"></param>
         private void ckboxMicVoiceFcs_Click(object sender, RoutedEventArgs e)
         {
-            MalCtrl.SetParamBool(MeltazoControlID.MicVoiceFcsEnable, (bool)ckboxMicVoiceFcs.IsChecked);
+            MalCtrl.SetParamBool(MalcolmControlID.MicVoiceFcsEnable, (bool)ckboxMicVoiceFcs.IsChecked);
         }
 
         /// <summary>
@@ -1241,7 +1242,7 @@ namespace Meltazo
         /// <param name="e"></param>
         private void ckboxMicSmrtVol_Click(object sender, RoutedEventArgs e)
         {
-            MalCtrl.SetParamBool(MeltazoControlID.MicSmrtVolEnable, (bool)ckboxMicSmrtVol.IsChecked);
+            MalCtrl.SetParamBool(MalcolmControlID.MicSmrtVolEnable, (bool)ckboxMicSmrtVol.IsChecked);
         }
 
         /// <summary>
@@ -1253,7 +1254,7 @@ namespace Meltazo
         {
             if (bUpdateUI)
                 return;
-            MalCtrl.SetParamDouble(MeltazoControlID.MicSmrtVolValue, sldrMicSmrtVol.Value);
+            MalCtrl.SetParamDouble(MalcolmControlID.MicSmrtVolValue, sldrMicSmrtVol.Value);
         }
 
         /// <summary>
@@ -1263,7 +1264,7 @@ namespace Meltazo
         /// <param name="e"></param>
         private void ckboxMicVoiceFX_Click(object sender, RoutedEventArgs e)
         {
-            MalCtrl.SetParamBool(MeltazoControlID.MicVoiceFXEnable, (bool)ckboxMicVoiceFX.IsChecked);
+            MalCtrl.SetParamBool(MalcolmControlID.MicVoiceFXEnable, (bool)ckboxMicVoiceFX.IsChecked);
         }
 
         /// <summary>
@@ -1273,7 +1274,7 @@ namespace Meltazo
         /// <param name="e"></param>
         private void ckboxMicEQ_Click(object sender, RoutedEventArgs e)
         {
-            MalCtrl.SetParamBool(MeltazoControlID.MicEQEnable, (bool)ckboxMicEQ.IsChecked);
+            MalCtrl.SetParamBool(MalcolmControlID.MicEQEnable, (bool)ckboxMicEQ.IsChecked);
             btnMicEQAdv.IsEnabled = ((cboxMicEQ.SelectedIndex == -1) && (bool)(ckboxMicEQ.IsChecked));
         }
 
@@ -1309,7 +1310,7 @@ namespace Meltazo
                 if (AudioLibrary.StartMonitorAudioInputEndpoint(sPlaybackDeviceID, CurrentRecordingEndptID, ProductInfo.IsHeadsetProduct() ? 0.5f : 1.0f))
                 {
                     bIsInputMonitoring = true;
-                    btnMicTest.Content = MeltazoUtil.GetResourceString("resStrStop");
+                    btnMicTest.Content = MalcolmUtil.GetResourceString("resStrStop");
                 }
                 else
                 {//restore to the original state if StartMonitorAudioInputEndpoint failed
@@ -1320,7 +1321,7 @@ namespace Meltazo
             {
                 bIsInputMonitoring = false;
                 AudioLibrary.StopMonitorAudioInputEndpoint();
-                btnMicTest.Content = MeltazoUtil.GetResourceString("resStrTest");
+                btnMicTest.Content = MalcolmUtil.GetResourceString("resStrTest");
                 TurnOffEffectForMicrophoneTest(false);
             }
         }
@@ -1349,19 +1350,19 @@ namespace Meltazo
         {
             if (!ProductInfo.CheckMicTestTurnOffSBX())
                 return;
-            if (!MalCtrl.HasMeltazoControlID(MeltazoControlID.SBXMasterOnOff))
+            if (!MalCtrl.HasMalcolmControlID(MalcolmControlID.SBXMasterOnOff))
                 return;
             if (AMicTestStart)
             {
                 try
                 {
                     bool bIsSBX;
-                    if (MalCtrl.GetParamBool(MeltazoControlID.SBXMasterOnOff, out bIsSBX))
+                    if (MalCtrl.GetParamBool(MalcolmControlID.SBXMasterOnOff, out bIsSBX))
                     {
                         IsSBXEnable = bIsSBX;
                         if (IsSBXEnable)
                         {
-                            MalCtrl.SetParamBool(MeltazoControlID.SBXMasterOnOff, false);
+                            MalCtrl.SetParamBool(MalcolmControlID.SBXMasterOnOff, false);
                         }
                     }
                     else
@@ -1379,7 +1380,7 @@ namespace Meltazo
                     IsSBXEnable = false;
                     try
                     {
-                        MalCtrl.SetParamBool(MeltazoControlID.SBXMasterOnOff, true);
+                        MalCtrl.SetParamBool(MalcolmControlID.SBXMasterOnOff, true);
                     }
                     catch
                     {
@@ -1401,12 +1402,12 @@ namespace Meltazo
                 try
                 {
                     bool bIsAECEnable;
-                    if (MalCtrl.GetParamBool(MeltazoControlID.MicEchoEnable, out bIsAECEnable))
+                    if (MalCtrl.GetParamBool(MalcolmControlID.MicEchoEnable, out bIsAECEnable))
                     {
                         IsAECEnable = bIsAECEnable;
                         if (IsAECEnable)
                         {
-                            MalCtrl.SetParamBool(MeltazoControlID.MicEchoEnable, false);
+                            MalCtrl.SetParamBool(MalcolmControlID.MicEchoEnable, false);
                         }
                     }
                     else
@@ -1424,7 +1425,7 @@ namespace Meltazo
                     IsAECEnable = false;
                     try
                     {
-                        MalCtrl.SetParamBool(MeltazoControlID.MicEchoEnable, true);
+                        MalCtrl.SetParamBool(MalcolmControlID.MicEchoEnable, true);
                     }
                     catch
                     {
@@ -1458,11 +1459,11 @@ namespace Meltazo
                 {
                     Util.PrintDebug("Check hardware input monitoring");
                     bool bMute = false;
-                    if (MeltazoLegacy.CSCTGetMuteForTheOutputVolumeOfAudioInputEndpoint(HWInputMonitoringMuteHandle, ref bMute) == MeltazoLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
+                    if (MalcolmLegacy.CSCTGetMuteForTheOutputVolumeOfAudioInputEndpoint(HWInputMonitoringMuteHandle, ref bMute) == MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
                     {
                         IsHWInputMonitoringEnable = !bMute;
                         if (IsHWInputMonitoringEnable)
-                            MeltazoLegacy.CSCTSetMuteForTheOutputVolumeOfAudioInputEndpoint(HWInputMonitoringMuteHandle, true, ref guidMuteNotification);
+                            MalcolmLegacy.CSCTSetMuteForTheOutputVolumeOfAudioInputEndpoint(HWInputMonitoringMuteHandle, true, ref guidMuteNotification);
                     }
                     else
                         IsHWInputMonitoringEnable = false;
@@ -1477,7 +1478,7 @@ namespace Meltazo
                     if (IsHWInputMonitoringEnable)
                     {
                         IsHWInputMonitoringEnable = false;
-                        MeltazoLegacy.CSCTSetMuteForTheOutputVolumeOfAudioInputEndpoint(HWInputMonitoringMuteHandle, false, ref guidMuteNotification);
+                        MalcolmLegacy.CSCTSetMuteForTheOutputVolumeOfAudioInputEndpoint(HWInputMonitoringMuteHandle, false, ref guidMuteNotification);
                     }
                 }
             }
@@ -1510,7 +1511,7 @@ namespace Meltazo
                 if (IsSWInputMonitoringEnable)
                 {
                     IsSWInputMonitoringEnable = false;
-                    MalLgcyLib.StartGlobalMonitorAudioInputEndpoint(CurrentRecordingEndptID, AudioLibrary.PlaybackEndpointID, SWInputMonitoringEncoderGuidStr, MeltazoLegacy.CTAUDOUTPUTMONITORINGFLAG.CTAUDOUTPUTMONITORINGFLAG_Default);
+                    MalLgcyLib.StartGlobalMonitorAudioInputEndpoint(CurrentRecordingEndptID, AudioLibrary.PlaybackEndpointID, SWInputMonitoringEncoderGuidStr, MalcolmLegacy.CTAUDOUTPUTMONITORINGFLAG.CTAUDOUTPUTMONITORINGFLAG_Default);
                 }
             }
         }
@@ -1524,7 +1525,7 @@ namespace Meltazo
         {
             if (AMicTestStart)
             {
-                if (MeltazoUtil.CheckIfSoundcoreProprietryInputMonitoringSupported(CurrentRecordingEndptID, ref ProprietryInputMonitorID))
+                if (MalcolmUtil.CheckIfSoundcoreProprietryInputMonitoringSupported(CurrentRecordingEndptID, ref ProprietryInputMonitorID))
                 {
                     Util.PrintDebug("Check proprietry input monitoring");
                     uint uiData;
@@ -1547,7 +1548,7 @@ namespace Meltazo
                 if (IsProprietryInputMonitoringEnable)
                 {
                     IsProprietryInputMonitoringEnable = false;
-                    if (ProprietryInputMonitorID != MeltazoControlID.Invalid)
+                    if (ProprietryInputMonitorID != MalcolmControlID.Invalid)
                         MalCtrl.SetParamInt(ProprietryInputMonitorID, 1);
                 }
             }
@@ -1555,15 +1556,15 @@ namespace Meltazo
 
         private void btnMicEQDelete_Click(object sender, RoutedEventArgs e)
         {
-            if (MessageBox.Show(string.Format(MeltazoUtil.GetResourceString("resStrAreYouSure"), cboxMicEQ.Text), App.AppTitle, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+            if (MessageBox.Show(string.Format(MalcolmUtil.GetResourceString("resStrAreYouSure"), cboxMicEQ.Text), App.AppTitle, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
             {
-                bool bRemovePreset = MalCtrl.RemovePreset(MeltazoControlID.MicEQRemovePreset, cboxMicEQ.SelectedIndex + 1); //cboxMicEQ includes the default entry which is not part of the deletable presets list
+                bool bRemovePreset = MalCtrl.RemovePreset(MalcolmControlID.MicEQRemovePreset, cboxMicEQ.SelectedIndex + 1); //cboxMicEQ includes the default entry which is not part of the deletable presets list
                 if (bRemovePreset)
                 {
                     // always initialize presets because user could have added or deleted presets
-                    if (MeltazoUtil.InitializeMicEQPresetComboBox(cboxMicEQ, MeltazoControlID.MicEQEnumPreset))
+                    if (MalcolmUtil.InitializeMicEQPresetComboBox(cboxMicEQ, MalcolmControlID.MicEQEnumPreset))
                     {
-                        MeltazoUtil.GetCurrentMicEQPreset(cboxMicEQ, MeltazoControlID.MicEQActivePreset);
+                        MalcolmUtil.GetCurrentMicEQPreset(cboxMicEQ, MalcolmControlID.MicEQActivePreset);
                     }
                 }
             }
@@ -1578,7 +1579,7 @@ namespace Meltazo
         {
             if (bUpdateUI)
                 return;
-            MalCtrl.SetParamDouble(MeltazoControlID.MicVoiceFcsValue, sldrMicVFWedgeAngle.Value);
+            MalCtrl.SetParamDouble(MalcolmControlID.MicVoiceFcsValue, sldrMicVFWedgeAngle.Value);
         }
 
         /// <summary>
@@ -1592,7 +1593,7 @@ namespace Meltazo
 
         private void btnMicPower_Click(object sender, RoutedEventArgs e)
         {
-            MalCtrl.SetParamBool(MeltazoControlID.MicMasterOnOff, (bool)btnMicPower.IsChecked);
+            MalCtrl.SetParamBool(MalcolmControlID.MicMasterOnOff, (bool)btnMicPower.IsChecked);
         }
 
         #region Microphone Level Control
@@ -1600,8 +1601,8 @@ namespace Meltazo
         private IntPtr MicMasterVolumeHandle = IntPtr.Zero;
         private IntPtr MicBoostChangeHandle = IntPtr.Zero;
         private IntPtr MicAGCChangeHandle = IntPtr.Zero;
-        private MeltazoLegacy.PFNCTREGISTERVOLUMEPROC MicMasterVolumeCallbackProc;
-        private MeltazoLegacy.PFNCTREGISTERCONTROLCHANGEPROC MicControlChangeCallbackProc;
+        private MalcolmLegacy.PFNCTREGISTERVOLUMEPROC MicMasterVolumeCallbackProc;
+        private MalcolmLegacy.PFNCTREGISTERCONTROLCHANGEPROC MicControlChangeCallbackProc;
 
         /// <summary>
         /// event sldrMicVolume Value Changed
@@ -1633,7 +1634,7 @@ namespace Meltazo
         private void btnMicMonitoringMute_Click(object sender, RoutedEventArgs e)
         {
             if (HWInputMonitoringMuteHandle != IntPtr.Zero)
-                MeltazoLegacy.CSCTSetMuteForTheOutputVolumeOfAudioInputEndpoint(HWInputMonitoringMuteHandle, (bool)btnMicMonitoringMute.IsChecked, ref guidHWInputMonitoring);
+                MalcolmLegacy.CSCTSetMuteForTheOutputVolumeOfAudioInputEndpoint(HWInputMonitoringMuteHandle, (bool)btnMicMonitoringMute.IsChecked, ref guidHWInputMonitoring);
         }
 
         /// <summary>
@@ -1647,7 +1648,7 @@ namespace Meltazo
                 return;
             if (HWInputMonitoringVolumeHandle != IntPtr.Zero)
             {
-                MeltazoLegacy.CSCTSetMasterVolumeForTheOutputVolumeOfAudioInputEndpoint(HWInputMonitoringVolumeHandle, true, (float)sldrMicMonitoring.Value, ref guidHWInputMonitoring);
+                MalcolmLegacy.CSCTSetMasterVolumeForTheOutputVolumeOfAudioInputEndpoint(HWInputMonitoringVolumeHandle, true, (float)sldrMicMonitoring.Value, ref guidHWInputMonitoring);
             }
         }
 
@@ -1675,7 +1676,7 @@ namespace Meltazo
             if (bUpdateUI)
                 return;
             if (bUseSoundCoreMicBoost)
-                MalCtrl.SetParamDouble(MeltazoControlID.MicrophoneBoost, sldrMicBoost.Value);
+                MalCtrl.SetParamDouble(MalcolmControlID.MicrophoneBoost, sldrMicBoost.Value);
             else
                 AudioLibrary.SetMicBoostValue(MicBoostChangeHandle, (float)sldrMicBoost.Value);
         }
@@ -1696,7 +1697,7 @@ namespace Meltazo
                     UpdateMicBoostInfo();
                     UpdateMicBoostValue();
                 }
-                else if (!MeltazoUtil.IsInternalTest())
+                else if (!MalcolmUtil.IsInternalTest())
                 {
                     gridMicBoost.Visibility = Visibility.Collapsed;
                 }
@@ -1752,19 +1753,19 @@ namespace Meltazo
         /// <param name="pCTRegisterControlChangeProcData"></param>
         /// <param name="lparamUserData"></param>
         /// <returns></returns>
-        private MeltazoLegacy.CTAUDENDPOINTRESULT OnMicControlChangeCallback(IntPtr pCTRegisterControlChangeProcData, IntPtr lparamUserData)
+        private MalcolmLegacy.CTAUDENDPOINTRESULT OnMicControlChangeCallback(IntPtr pCTRegisterControlChangeProcData, IntPtr lparamUserData)
         {
-            MeltazoLegacy.CTREGISTERCONTROLCHANGEPROC_DATA micCtrlDataInfo = new MeltazoLegacy.CTREGISTERCONTROLCHANGEPROC_DATA();
-            micCtrlDataInfo = (MeltazoLegacy.CTREGISTERCONTROLCHANGEPROC_DATA)System.Runtime.InteropServices.Marshal.PtrToStructure(pCTRegisterControlChangeProcData, typeof(MeltazoLegacy.CTREGISTERCONTROLCHANGEPROC_DATA));
+            MalcolmLegacy.CTREGISTERCONTROLCHANGEPROC_DATA micCtrlDataInfo = new MalcolmLegacy.CTREGISTERCONTROLCHANGEPROC_DATA();
+            micCtrlDataInfo = (MalcolmLegacy.CTREGISTERCONTROLCHANGEPROC_DATA)System.Runtime.InteropServices.Marshal.PtrToStructure(pCTRegisterControlChangeProcData, typeof(MalcolmLegacy.CTREGISTERCONTROLCHANGEPROC_DATA));
 
             if (micCtrlDataInfo.lpcwszAudEndpointID == CurrentRecordingEndptID)
             {
-                if (micCtrlDataInfo.subtypePart == MeltazoLegacy.CTPARTSUBTYPE.CTPARTSUBTYPE_VolumeOfAudioEndpoint)
+                if (micCtrlDataInfo.subtypePart == MalcolmLegacy.CTPARTSUBTYPE.CTPARTSUBTYPE_VolumeOfAudioEndpoint)
                     this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new MicBoostControlChangeCallbackFunction(HandleMicBoostControlChangeCallback));
-                else if (micCtrlDataInfo.subtypePart == MeltazoLegacy.CTPARTSUBTYPE.CTPARTSUBTYPE_AutoGainControlOfAudioEndpoint)
+                else if (micCtrlDataInfo.subtypePart == MalcolmLegacy.CTPARTSUBTYPE.CTPARTSUBTYPE_AutoGainControlOfAudioEndpoint)
                     this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new MicAGCControlChangeCallbackFunction(HandleMicAGCControlChangeCallback));
             }
-            return MeltazoLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success;
+            return MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success;
         }
 
         /// <summary>
@@ -1865,7 +1866,7 @@ namespace Meltazo
                     wnd.Owner = System.Windows.Application.Current.MainWindow;
                     if (wnd.ShowGetRestaskID(MalCtrl, out uiIndex))
                     {
-                        MalCtrl.SetParamInt(MeltazoControlID.MixerMultiplexInput, uiIndex);
+                        MalCtrl.SetParamInt(MalcolmControlID.MixerMultiplexInput, uiIndex);
                     }
             }
             catch

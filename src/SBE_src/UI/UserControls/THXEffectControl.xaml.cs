@@ -1,5 +1,4 @@
 // For THX APO
-using CTSndCrLib;
 using System.Windows;
 using System.Windows.Controls;
 using System.Timers;

@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Collections.Generic;
+using MalLgcyLib = MalcolmLegacy.MalcolmLegacyLibrary;
 
 namespace Meltazo
 {
@@ -195,7 +196,7 @@ namespace Meltazo
             MalcolmLegacy.CTAUDENDPOINTRESULT hr;
             UInt32 dwStateMask = 0;  //0 (ignores the end-user mute-state flag) MAL_NOISE_SUPPRESSION_DISABLE
             MalcolmLegacy.CTHANDLECOLLECTION stHandleCollection = new MalcolmLegacy.CTHANDLECOLLECTION();
-            hr = MalcolmLegacy.CSCTOpenMonitoringControl(AEndpointID, (UInt32)dwStateMask, out stHandleCollection);
+            hr = MalcolmLegacy.CSCTOpenMonitoringControl(AEndpointID, (UInt32)dwStateMask, ref stHandleCollection);
             if (hr == MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
             {
                 IntPtr[] stHandleArray = new IntPtr[stHandleCollection.dwCount];
@@ -241,7 +242,7 @@ namespace Meltazo
             MalcolmLegacy.CTAUDENDPOINTRESULT hr;
             string StrName = "";
 
-            hr = MalcolmLegacy.CSCTGetNameOfConnectorOfMonitoringControl(AMonitoringHandle, out StrName);
+            hr = MalcolmLegacy.CSCTGetNameOfConnectorOfMonitoringControl(AMonitoringHandle, ref StrName);
             if (hr == MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
             {
                 Util.PrintDebug("Audio monitoring for :" + StrName);
@@ -258,21 +259,21 @@ namespace Meltazo
                 MixerCtrlData.MixerSlider.MuteButtonClick += HandleMuteButtonClick;
 
                 float flLevel = 0.0f;
-                hr = MalcolmLegacy.CSCTGetHighestVolumeLevelOfMonitoringControl(AMonitoringHandle, true, out flLevel);
+                hr = MalcolmLegacy.CSCTGetHighestVolumeLevelOfMonitoringControl(AMonitoringHandle, true, ref flLevel);
                 if (hr == MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
                 {
                     MixerCtrlData.MixerSlider.MasterVolume = flLevel;
                 }
 
                 bool bMute = false;
-                hr = MalcolmLegacy.CSCTGetMuteOfMonitoringControl(AMonitoringHandle, out bMute);
+                hr = MalcolmLegacy.CSCTGetMuteOfMonitoringControl(AMonitoringHandle, ref bMute);
                 if (hr == MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
                 {
                     MixerCtrlData.MixerSlider.IsMute = bMute;
                 }
 
                 IntPtr PTRAudEndpointVolumeChangeHandle = IntPtr.Zero;
-                hr = MalcolmLegacy.CSCTRegisterMonitoringControlChangeCallback(AMonitoringHandle, MalcolmLegacy.CTPARTSUBTYPE.CTPARTSUBTYPE_MonitoringVolume, MonitoringControlChangeCallbackProc, AMonitoringHandle, out PTRAudEndpointVolumeChangeHandle);
+                hr = MalcolmLegacy.CSCTRegisterMonitoringControlChangeCallback(AMonitoringHandle, MalcolmLegacy.CTPARTSUBTYPE.CTPARTSUBTYPE_MonitoringVolume, MonitoringControlChangeCallbackProc, AMonitoringHandle, ref PTRAudEndpointVolumeChangeHandle);
                 if (hr == MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success){
                     MixerCtrlData.VolumeChangeHandle = PTRAudEndpointVolumeChangeHandle;
                 }
@@ -280,7 +281,7 @@ namespace Meltazo
                     MixerCtrlData.VolumeChangeHandle = IntPtr.Zero;
 
                 IntPtr PTRAudEndpointMuteChangeHandle = IntPtr.Zero;
-                hr = MalcolmLegacy.CSCTRegisterMonitoringControlChangeCallback(AMonitoringHandle, MalcolmLegacy.CTPARTSUBTYPE.CTPARTSUBTYPE_MonitoringMute, MonitoringControlChangeCallbackProc, AMonitoringHandle, out PTRAudEndpointMuteChangeHandle);
+                hr = MalcolmLegacy.CSCTRegisterMonitoringControlChangeCallback(AMonitoringHandle, MalcolmLegacy.CTPARTSUBTYPE.CTPARTSUBTYPE_MonitoringMute, MonitoringControlChangeCallbackProc, AMonitoringHandle, ref PTRAudEndpointMuteChangeHandle);
                 if (hr == MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
                 {
                     MixerCtrlData.MuteChangeHandle = PTRAudEndpointMuteChangeHandle;
@@ -306,7 +307,7 @@ namespace Meltazo
             AMixerControl.MixerDeviceRetask = CTMixerControl.CTMixerSupportFlag.CTMixerNotSupported;
             uint uiChannels = 0;
 
-            if (MalcolmLegacy.CSCTGetVolumeChannelCountOfMonitoringControl(AMonitoringHandle, out uiChannels) == MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
+            if (MalcolmLegacy.CSCTGetVolumeChannelCountOfMonitoringControl(AMonitoringHandle, ref uiChannels) == MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
             {
                 AMixerControl.MixerBalance = (uiChannels > 1) ? CTMixerControl.CTMixerSupportFlag.CTMixerSupported : CTMixerControl.CTMixerSupportFlag.CTMixerNotSupported;
             }
@@ -330,7 +331,7 @@ namespace Meltazo
                     if (APARTSUBTYPE == MalcolmLegacy.CTPARTSUBTYPE.CTPARTSUBTYPE_MonitoringVolume)
                     {
                         float flLevel = 0.0f;
-                        MalcolmLegacy.CTAUDENDPOINTRESULT hr = MalcolmLegacy.CSCTGetHighestVolumeLevelOfMonitoringControl(MixerCtrlData.MonitoringHandle, true, out flLevel);
+                        MalcolmLegacy.CTAUDENDPOINTRESULT hr = MalcolmLegacy.CSCTGetHighestVolumeLevelOfMonitoringControl(MixerCtrlData.MonitoringHandle, true, ref flLevel);
                         if (hr == MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
                         {
                             MixerCtrlData.MixerSlider.MasterVolume = flLevel;
@@ -339,7 +340,7 @@ namespace Meltazo
                     else if (APARTSUBTYPE == MalcolmLegacy.CTPARTSUBTYPE.CTPARTSUBTYPE_MonitoringMute)
                     {
                         bool bMute = false;
-                        MalcolmLegacy.CTAUDENDPOINTRESULT hr = MalcolmLegacy.CSCTGetMuteOfMonitoringControl(MixerCtrlData.MonitoringHandle, out bMute);
+                        MalcolmLegacy.CTAUDENDPOINTRESULT hr = MalcolmLegacy.CSCTGetMuteOfMonitoringControl(MixerCtrlData.MonitoringHandle, ref bMute);
                         if (hr == MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
                         {
                             MixerCtrlData.MixerSlider.IsMute = bMute;
@@ -416,7 +417,7 @@ namespace Meltazo
             MixerCtrlData.EndpointID = AudEndpoint.lpwszID;
             
             IntPtr PTRAudEndpointVolumeCallbackHandle = IntPtr.Zero;
-            hr = MalcolmLegacy.CSCTRegisterVolumeCallback(AudEndpoint.lpwszID, MixerVolumeCallbackProc, 0, out PTRAudEndpointVolumeCallbackHandle);
+            hr = MalcolmLegacy.CSCTRegisterVolumeCallback(AudEndpoint.lpwszID, MixerVolumeCallbackProc, 0, ref PTRAudEndpointVolumeCallbackHandle);
             if (hr == MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
             {
                 MixerCtrlData.CtrlDataType = MixerCtrlDataType.MasterVolumeCtrl;
@@ -439,12 +440,12 @@ namespace Meltazo
                     MixerCtrlData.MixerSlider.ShowMuteButton = false;
 
                 float flLevel = 0.0f;
-                hr = MalcolmLegacy.CSCTGetMasterVolume(AudEndpoint.lpwszID, true, out flLevel);
+                hr = MalcolmLegacy.CSCTGetMasterVolume(AudEndpoint.lpwszID, true, ref flLevel);
                 if (hr == MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
                     MixerCtrlData.MixerSlider.MasterVolume = flLevel;
 
                 bool bMute = false;
-                hr = MalcolmLegacy.CSCTGetMute(AudEndpoint.lpwszID, out bMute);
+                hr = MalcolmLegacy.CSCTGetMute(AudEndpoint.lpwszID, ref bMute);
                 if (hr == MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
                     MixerCtrlData.MixerSlider.IsMute = bMute;
 
@@ -486,7 +487,7 @@ namespace Meltazo
             if (AMixerControl.MixerBalance != CTMixerControl.CTMixerSupportFlag.CTMixerNotSupported)
             {
                 int iChannels = 0;
-                if (MalcolmLegacy.CSCTGetChannelCount(AudEndpoint.lpwszID, out iChannels) == MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
+                if (MalcolmLegacy.CSCTGetChannelCount(AudEndpoint.lpwszID, ref iChannels) == MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
                 {
                     if (iChannels > 1)
                     {
@@ -530,7 +531,7 @@ namespace Meltazo
                     AMixerControl.MixerListenToDevice = CTMixerControl.CTMixerListenToDeviceFlag.CTMixerHardwareMonitoring;
                     return true;                    
                 }
-                else if (MalcolmUtil.CheckIfSoundcoreProprietryInputMonitoringSupported(AudEndpoint.lpwszID, out malcolmControlId))
+                else if (MalcolmUtil.CheckIfSoundcoreProprietryInputMonitoringSupported(AudEndpoint.lpwszID, ref malcolmControlId))
                 {
                     AMixerControl.MixerListenToDevice = CTMixerControl.CTMixerListenToDeviceFlag.CTMixerSoundcoreMonitoring;
                     AMixerControl.MalControlID = malcolmControlId;
@@ -623,7 +624,7 @@ namespace Meltazo
         bool CheckIfMicBoostSupported(string AEndpointID)
         {
             IntPtr MicBoostHandle = IntPtr.Zero;
-            if (AudioLibrary.RegisterMicBoostCallback(AEndpointID, null, out MicBoostHandle))
+            if (AudioLibrary.RegisterMicBoostCallback(AEndpointID, null, ref MicBoostHandle))
             {
                 AudioLibrary.UnregisterMicBoostCallback(MicBoostHandle);
                 return true;
@@ -635,7 +636,7 @@ namespace Meltazo
         bool CheckIfMicAGCSupported(string AEndpointID)
         {
             IntPtr MicAGCHandle = IntPtr.Zero;
-            if (AudioLibrary.RegisterMicAGCCallback(AEndpointID, null, out MicAGCHandle))
+            if (AudioLibrary.RegisterMicAGCCallback(AEndpointID, null, ref MicAGCHandle))
             {
                 AudioLibrary.UnregisterMicAGCCallback(MicAGCHandle);
                 return true;

@@ -60,51 +60,51 @@ namespace Meltazo
 				switch (_jackcolor)
 				{
 					case CTJackColor.CTJackBlue:
-						this.JackButton.Style = MeltazoUtil.GetResourceStyle("JackToggleButtonBlueStyle");
+						this.JackButton.Style = MalcolmUtil.GetResourceStyle("JackToggleButtonBlueStyle");
 						break;
 
 					case CTJackColor.CTJackBlack:
-						this.JackButton.Style = MeltazoUtil.GetResourceStyle("JackToggleButtonBlackStyle");
+						this.JackButton.Style = MalcolmUtil.GetResourceStyle("JackToggleButtonBlackStyle");
 						break;
 
 					case CTJackColor.CTJackGreen:
-						this.JackButton.Style = MeltazoUtil.GetResourceStyle("JackToggleButtonGreenStyle");
+						this.JackButton.Style = MalcolmUtil.GetResourceStyle("JackToggleButtonGreenStyle");
 						break;
 
 					case CTJackColor.CTJackOrange:
-						this.JackButton.Style = MeltazoUtil.GetResourceStyle("JackToggleButtonOrangeStyle");
+						this.JackButton.Style = MalcolmUtil.GetResourceStyle("JackToggleButtonOrangeStyle");
 						break;
 
 					case CTJackColor.CTJackPink:
-						this.JackButton.Style = MeltazoUtil.GetResourceStyle("JackToggleButtonPinkStyle");
+						this.JackButton.Style = MalcolmUtil.GetResourceStyle("JackToggleButtonPinkStyle");
 						break;
 
 					case CTJackColor.CTJackGrey:
-						this.JackButton.Style = MeltazoUtil.GetResourceStyle("JackToggleButtonGreyStyle");
+						this.JackButton.Style = MalcolmUtil.GetResourceStyle("JackToggleButtonGreyStyle");
 						break;
 
 					case CTJackColor.CTJackRed:
-						this.JackButton.Style = MeltazoUtil.GetResourceStyle("JackToggleButtonRedStyle");
+						this.JackButton.Style = MalcolmUtil.GetResourceStyle("JackToggleButtonRedStyle");
 						break;
 
 					case CTJackColor.CTJackYellow:
-						this.JackButton.Style = MeltazoUtil.GetResourceStyle("JackToggleButtonYellowStyle");
+						this.JackButton.Style = MalcolmUtil.GetResourceStyle("JackToggleButtonYellowStyle");
 						break;
 
 					case CTJackColor.CTJackPurple:
-						this.JackButton.Style = MeltazoUtil.GetResourceStyle("JackToggleButtonPurpleStyle");
+						this.JackButton.Style = MalcolmUtil.GetResourceStyle("JackToggleButtonPurpleStyle");
 						break;
 
 					case CTJackColor.CTJackWhite:
-						this.JackButton.Style = MeltazoUtil.GetResourceStyle("JackToggleButtonWhiteStyle");
+						this.JackButton.Style = MalcolmUtil.GetResourceStyle("JackToggleButtonWhiteStyle");
 						break;
 
 					case CTJackColor.CTJackGold:
-						this.JackButton.Style = MeltazoUtil.GetResourceStyle("JackToggleButtonGoldStyle");
+						this.JackButton.Style = MalcolmUtil.GetResourceStyle("JackToggleButtonGoldStyle");
 						break;
 
 					default:
-						this.JackButton.Style = MeltazoUtil.GetResourceStyle("JackToggleButtonGreenStyle");
+						this.JackButton.Style = MalcolmUtil.GetResourceStyle("JackToggleButtonGreenStyle");
 						break;
 				}
 				SetJackText();
@@ -160,57 +160,57 @@ namespace Meltazo
 			switch (_jackconnect)
 			{
 				case CTJackConnect.CTJackFrontPanelHp:
-					this.JackText.Text = MeltazoUtil.GetResourceString("resStrFrontPanelHp");
+					this.JackText.Text = MalcolmUtil.GetResourceString("resStrFrontPanelHp");
 					break;
 				case CTJackConnect.CTJackFrontPanelMic:
-					this.JackText.Text = MeltazoUtil.GetResourceString("resStrFrontPanelMic");
+					this.JackText.Text = MalcolmUtil.GetResourceString("resStrFrontPanelMic");
 					break;
 				case CTJackConnect.CTJackFrontPanelLineIn:
-					this.JackText.Text = MeltazoUtil.GetResourceString("resStrFrontPanelLineIn");
+					this.JackText.Text = MalcolmUtil.GetResourceString("resStrFrontPanelLineIn");
 					break;
 				case CTJackConnect.CTJackFrontSpk:
-					this.JackText.Text = MeltazoUtil.GetResourceString("resStrFrontSpks");
+					this.JackText.Text = MalcolmUtil.GetResourceString("resStrFrontSpks");
 					break;
 				case CTJackConnect.CTJackCenterSub:
-					this.JackText.Text = MeltazoUtil.GetResourceString("resStrCenterSub");
+					this.JackText.Text = MalcolmUtil.GetResourceString("resStrCenterSub");
 					break;
 				case CTJackConnect.CTJackSideSpk:
-					this.JackText.Text = MeltazoUtil.GetResourceString("resStrSideSpks");
+					this.JackText.Text = MalcolmUtil.GetResourceString("resStrSideSpks");
 					break;
 				case CTJackConnect.CTJackRearSpk:
-					this.JackText.Text = MeltazoUtil.GetResourceString("resStrRearSpks");
+					this.JackText.Text = MalcolmUtil.GetResourceString("resStrRearSpks");
 					break;
 				case CTJackConnect.CTJackLineIn:
-					this.JackText.Text = MeltazoUtil.GetResourceString("resStrLineIn");
+					this.JackText.Text = MalcolmUtil.GetResourceString("resStrLineIn");
 					break;
 				case CTJackConnect.CTJackMic:
-					this.JackText.Text = MeltazoUtil.GetResourceString("resStrMic");
+					this.JackText.Text = MalcolmUtil.GetResourceString("resStrMic");
 					break;
 				case CTJackConnect.CTJackSpeaker:
-					this.JackText.Text = MeltazoUtil.GetResourceString("resStrSpeakers");
+					this.JackText.Text = MalcolmUtil.GetResourceString("resStrSpeakers");
 					break;
 				case CTJackConnect.CTJackHp:
-					this.JackText.Text = MeltazoUtil.GetResourceString("resStrHeadphones");
+					this.JackText.Text = MalcolmUtil.GetResourceString("resStrHeadphones");
 					break;
 				case CTJackConnect.CTJackRearPanelHp:
-					this.JackText.Text = MeltazoUtil.GetResourceString("resStrRearPanelHp");
+					this.JackText.Text = MalcolmUtil.GetResourceString("resStrRearPanelHp");
 					break;
 				case CTJackConnect.CTJackiPhone:
-					this.JackText.Text = MeltazoUtil.GetResourceString("resStriPhone");
+					this.JackText.Text = MalcolmUtil.GetResourceString("resStriPhone");
 					break;
 				case CTJackConnect.CTJackPhone:
-					this.JackText.Text = MeltazoUtil.GetResourceString("resStrPhone");
+					this.JackText.Text = MalcolmUtil.GetResourceString("resStrPhone");
 					break;
 				case CTJackConnect.CTJackFrontRearPanelMic:
-					this.JackText.Text = MeltazoUtil.GetResourceString("resStrFrontRearPanelMic");
+					this.JackText.Text = MalcolmUtil.GetResourceString("resStrFrontRearPanelMic");
 					break;
 				case CTJackConnect.CTJackNone:
 				default:
-					this.JackText.Text = MeltazoUtil.GetResourceString("resStrNotInUse");
+					this.JackText.Text = MalcolmUtil.GetResourceString("resStrNotInUse");
 					break;
 			}
 			if (JackColor == CTJackColor.CTJackGold)
-				this.JackText.Text = JackText.Text + " " + MeltazoUtil.GetResourceString("resStrHiFiDAC");
+				this.JackText.Text = JackText.Text + " " + MalcolmUtil.GetResourceString("resStrHiFiDAC");
 		}
 
 		public CTJackButton()

@@ -7,35 +7,35 @@ using System.Collections;
 
 namespace Meltazo
 {
-    public class MeltazoHWProfile
+    public class MalcolmHWProfile
     {
         //
         //Event
         //
 
-        private MeltazoHWProfileStatusChangedEventHandler _statusChangedHandler;
+        private MalcolmHWProfileStatusChangedEventHandler _statusChangedHandler;
 
-        public event MeltazoHWProfileStatusChangedEventHandler MeltazoHWProfileStatusChanged
+        public event MalcolmHWProfileStatusChangedEventHandler MalcolmHWProfileStatusChanged
         {
              add
              {
-                  MeltazoHWProfileStatusChangedEventHandler prevHandler;
-                  MeltazoHWProfileStatusChangedEventHandler newHandler = this._statusChangedHandler;
+                  MalcolmHWProfileStatusChangedEventHandler prevHandler;
+                  MalcolmHWProfileStatusChangedEventHandler newHandler = this._statusChangedHandler;
                   do
                   {
                        prevHandler = newHandler;
-                       newHandler = System.Threading.Interlocked.CompareExchange<MeltazoHWProfileStatusChangedEventHandler>(ref this._statusChangedHandler, prevHandler + value, prevHandler);
+                       newHandler = System.Threading.Interlocked.CompareExchange<MalcolmHWProfileStatusChangedEventHandler>(ref this._statusChangedHandler, prevHandler + value, prevHandler);
 
                   } while (newHandler != prevHandler);
              }
              remove
              {
-                  MeltazoHWProfileStatusChangedEventHandler prevHandler;
-                  MeltazoHWProfileStatusChangedEventHandler newHandler = this._statusChangedHandler;
+                  MalcolmHWProfileStatusChangedEventHandler prevHandler;
+                  MalcolmHWProfileStatusChangedEventHandler newHandler = this._statusChangedHandler;
                   do
                   {
                        prevHandler = newHandler;
-                       newHandler = System.Threading.Interlocked.CompareExchange<MeltazoHWProfileStatusChangedEventHandler>(ref this._statusChangedHandler, prevHandler - value, prevHandler);
+                       newHandler = System.Threading.Interlocked.CompareExchange<MalcolmHWProfileStatusChangedEventHandler>(ref this._statusChangedHandler, prevHandler - value, prevHandler);
 
                   } while (newHandler != prevHandler);
              }
@@ -57,7 +57,7 @@ namespace Meltazo
                 {
                     uint mainIndex = HWProfileList[CurrentHWProfileIndex].MainIndex;
                     uint subIndex = HWProfileList[CurrentHWProfileIndex].SubIndex;
-                    return MeltazoHWProfileUtil.GetHWProfileName(mainIndex, subIndex);
+                    return MalcolmHWProfileUtil.GetHWProfileName(mainIndex, subIndex);
                 }
                 return "";
             }
@@ -80,7 +80,7 @@ namespace Meltazo
                 if (_currenthwprofileindex != value)
                 {
                     _currenthwprofileindex = value;
-                    CallMeltazoHWProfileStatusChanged(MeltazoHWProfileStatusID.ProfileSelectedChanged, false);
+                    CallMeltazoHWProfileStatusChanged(MalcolmHWProfileStatusID.ProfileSelectedChanged, false);
                 }
             }
         }
@@ -118,7 +118,7 @@ namespace Meltazo
 
         #region Methods
 
-        public MeltazoHWProfile()
+        public MalcolmHWProfile()
         {
             HWProfileList = new List<HWProfileObject>();
         }
@@ -138,9 +138,9 @@ namespace Meltazo
                 //Get Count
                 uint profileCount;
 
-                if (SndCoreObject.GetParamInt(MeltazoControlID.ProfileNum, out profileCount))
+                if (SndCoreObject.GetParamInt(MalcolmControlID.ProfileNum, out profileCount))
                 {
-                    bool AllowAvatarIDQuery = SndCoreObject.ValidateParamInfo(MeltazoControlID.ProfileAvatarID);
+                    bool AllowAvatarIDQuery = SndCoreObject.ValidateParamInfo(MalcolmControlID.ProfileAvatarID);
 
                     for (int i = 0; i < profileCount; i++)
                     {
@@ -148,7 +148,7 @@ namespace Meltazo
                         stProfileInfo curProfileInfo = new stProfileInfo();
                         curProfileInfo.ProfileIndex = (uint)i;
 
-                        if (SndCoreObject.GetProfileInfo(MeltazoControlID.ProfileInfo, ref curProfileInfo))
+                        if (SndCoreObject.GetProfileInfo(MalcolmControlID.ProfileInfo, ref curProfileInfo))
                         {
                             HWProfileObject curProfile = new HWProfileObject();
                             curProfile.ProfileIndex = curProfileInfo.ProfileIndex;
@@ -161,7 +161,7 @@ namespace Meltazo
                             stProfileAvatarID curProfileAvatarID = new stProfileAvatarID();
                             curProfileAvatarID.index = (uint)i;
 
-                            if (AllowAvatarIDQuery && SndCoreObject.GetProfileAvatarID(MeltazoControlID.ProfileAvatarID, ref curProfileAvatarID))
+                            if (AllowAvatarIDQuery && SndCoreObject.GetProfileAvatarID(MalcolmControlID.ProfileAvatarID, ref curProfileAvatarID))
                             {
                                 curProfile.AvatarID = curProfileAvatarID.AvatarID;
                             }
@@ -192,7 +192,7 @@ namespace Meltazo
             {
                 stActiveProfile activeProfile = new stActiveProfile();
 
-                if (SndCoreObject.GetActiveProfile(MeltazoControlID.ProfileActive, ref activeProfile))
+                if (SndCoreObject.GetActiveProfile(MalcolmControlID.ProfileActive, ref activeProfile))
                 {
                     _currenthwprofileindex = (int)(activeProfile.ProfileIndex);
                 }
@@ -202,7 +202,7 @@ namespace Meltazo
             else
                 _currenthwprofileindex = -1;
 
-            CallMeltazoHWProfileStatusChanged(MeltazoHWProfileStatusID.ProfileSelectedChanged, AUpdateProfileDetailNow);
+            CallMeltazoHWProfileStatusChanged(MalcolmHWProfileStatusID.ProfileSelectedChanged, AUpdateProfileDetailNow);
         }
 
         //Call it when the "active profile's parameters have been modified"
@@ -215,10 +215,10 @@ namespace Meltazo
                     stProfileInfo curProfileInfo = new stProfileInfo();
                     curProfileInfo.ProfileIndex = (uint)AProfileIndex;
 
-                    if (SndCoreObject.GetProfileInfo(MeltazoControlID.ProfileInfo, ref curProfileInfo))
+                    if (SndCoreObject.GetProfileInfo(MalcolmControlID.ProfileInfo, ref curProfileInfo))
                     {
                         HWProfileList[AProfileIndex].IsFactoryDefault = curProfileInfo.IsDefault;
-                        CallMeltazoHWProfileStatusChanged(MeltazoHWProfileStatusID.ProfileInfoChanged, AUpdateProfileDetailNow);
+                        CallMeltazoHWProfileStatusChanged(MalcolmHWProfileStatusID.ProfileInfoChanged, AUpdateProfileDetailNow);
                     }
                 }
             }
@@ -230,7 +230,7 @@ namespace Meltazo
             if ((AProfileIndex >= 0) && (AProfileIndex < HWProfileList.Count))
             {
                 HWProfileList[AProfileIndex].HasInitialized = false;
-                CallMeltazoHWProfileStatusChanged(MeltazoHWProfileStatusID.ProfileDetailChanged, AUpdateProfileDetailNow);
+                CallMeltazoHWProfileStatusChanged(MalcolmHWProfileStatusID.ProfileDetailChanged, AUpdateProfileDetailNow);
             }
         }
 
@@ -240,7 +240,7 @@ namespace Meltazo
         }
 
         #region Event handler
-        private void CallMeltazoHWProfileStatusChanged(MeltazoHWProfileStatusID AID, bool AUpdateProfileDetailNow)
+        private void CallMeltazoHWProfileStatusChanged(MalcolmHWProfileStatusID AID, bool AUpdateProfileDetailNow)
         {
           if (_statusChangedHandler != null)
             _statusChangedHandler(this, AID, AUpdateProfileDetailNow);
@@ -263,16 +263,16 @@ namespace Meltazo
                 if (SndCoreObject != null)
                 {
                     List<stEffectsParamDetail> curList = new List<stEffectsParamDetail>();
-                    SndCoreObject.GetProfileEffectList(MeltazoControlID.ProfileDetail, AHWProfile.ProfileIndex, curList);
+                    SndCoreObject.GetProfileEffectList(MalcolmControlID.ProfileDetail, AHWProfile.ProfileIndex, curList);
 
                     //Try to add all of the effects and parameters...
                     for (int i = 0; i < curList.Count; i++)
                     {
-                        //Get the correct MeltazoControlID ...
-                        MeltazoControlID curMalCtrlID = GetEffectMeltazoID(curList[i].ProfileEffectID, curList[i].ProfileEffectParamID);
+                        //Get the correct MalcolmControlID ...
+                        MalcolmControlID curMalCtrlID = GetEffectMeltazoID(curList[i].ProfileEffectID, curList[i].ProfileEffectParamID);
 
-                        //If it is a valid MeltazoControlID, then, add it... Note that some features do not show up in the Hardware Profile...
-                        if (curMalCtrlID != MeltazoControlID.Invalid)
+                        //If it is a valid MalcolmControlID, then, add it... Note that some features do not show up in the Hardware Profile...
+                        if (curMalCtrlID != MalcolmControlID.Invalid)
                             AHWProfile.AddHWProfileEffect(curMalCtrlID, curList[i]);
 
                     }//for (int i = 0; i < curList.Count; i++)
@@ -292,7 +292,7 @@ namespace Meltazo
                 InitializeProfileList(SndCoreObject);
             }
         }
-        public void UpdateHWProfile(MeltazoControlID AID, UInt32 AProfileIndex, string AEndpointID, bool AUpdateProfileDetailNow)
+        public void UpdateHWProfile(MalcolmControlID AID, UInt32 AProfileIndex, string AEndpointID, bool AUpdateProfileDetailNow)
         {
             if (SndCoreObject != null)
             {
@@ -301,39 +301,39 @@ namespace Meltazo
 
                 switch (AID)
                 {
-                    case MeltazoControlID.SBXMasterOnOff:
+                    case MalcolmControlID.SBXMasterOnOff:
                         UpdateCurrentAvatarMasterOnOff(AUpdateProfileDetailNow);
                         break;
 
-                    case MeltazoControlID.EqualizerRemovePreset:
+                    case MalcolmControlID.EqualizerRemovePreset:
                         UpdateHWProfileForEqualizerRemovePreset();
                         break;
 
-                    case MeltazoControlID.EqualizerSavePreset:
+                    case MalcolmControlID.EqualizerSavePreset:
                         UpdateHWProfileForEqualizerSavePreset();
                         break;
 
-                    case MeltazoControlID.ProfileActive:
+                    case MalcolmControlID.ProfileActive:
                         UpdateCurrentHWProfileIndex(AUpdateProfileDetailNow);
                         break;
 
-                    case MeltazoControlID.ProfileInfo:
+                    case MalcolmControlID.ProfileInfo:
                         UpdateHWProfileInfo((int)AProfileIndex, AUpdateProfileDetailNow);
                         break;
 
-                    case MeltazoControlID.ProfileDetail:
-                    case MeltazoControlID.ProfileRestore:
+                    case MalcolmControlID.ProfileDetail:
+                    case MalcolmControlID.ProfileRestore:
                         ResetHWProfileIndex((int)AProfileIndex, AUpdateProfileDetailNow);
                         break;
 
-                    case MeltazoControlID.ProfileLoadComplete:
-                        CallMeltazoHWProfileStatusChanged(MeltazoHWProfileStatusID.ProfileLoadCompleted, false);
+                    case MalcolmControlID.ProfileLoadComplete:
+                        CallMeltazoHWProfileStatusChanged(MalcolmHWProfileStatusID.ProfileLoadCompleted, false);
                         break;
 
                     default:
                         if (UpdateCurrentValue(AID))
                         {
-                            CallMeltazoHWProfileStatusChanged(MeltazoHWProfileStatusID.MeltazoFeatureChanged, AUpdateProfileDetailNow);
+                            CallMeltazoHWProfileStatusChanged(MalcolmHWProfileStatusID.MalcolmFeatureChanged, AUpdateProfileDetailNow);
                         }
                         break;
                 }
@@ -348,7 +348,7 @@ namespace Meltazo
                 {
                     string sPresetIndex = "";
 
-                    if (HWProfileList[i].GetHWProfileEffectValueAsString(MeltazoControlID.EqualizerActivePreset, ref sPresetIndex))
+                    if (HWProfileList[i].GetHWProfileEffectValueAsString(MalcolmControlID.EqualizerActivePreset, ref sPresetIndex))
                     {
                         int iPresetIndex = Util.ConvertStringToInt(sPresetIndex);
 
@@ -369,7 +369,7 @@ namespace Meltazo
                 {
                     string sPresetIndex = "";
 
-                    if (HWProfileList[i].GetHWProfileEffectValueAsString(MeltazoControlID.EqualizerActivePreset, ref sPresetIndex))
+                    if (HWProfileList[i].GetHWProfileEffectValueAsString(MalcolmControlID.EqualizerActivePreset, ref sPresetIndex))
                     {
                         int iPresetIndex = Util.ConvertStringToInt(sPresetIndex);
 
@@ -384,7 +384,7 @@ namespace Meltazo
 
         private void UpdateCurrentAvatarMasterOnOff(bool AUpdateProfileDetailNow)
         {            
-            CallMeltazoHWProfileStatusChanged(MeltazoHWProfileStatusID.ProfileAvatarChanged, AUpdateProfileDetailNow);
+            CallMeltazoHWProfileStatusChanged(MalcolmHWProfileStatusID.ProfileAvatarChanged, AUpdateProfileDetailNow);
         }
 
         public bool SelectHWProfile(HWProfileObject AHWProfile)
@@ -394,8 +394,8 @@ namespace Meltazo
 
             if (SndCoreObject != null)
             {
-                CallMeltazoHWProfileStatusChanged(MeltazoHWProfileStatusID.ProfileLoadStarted, false);
-                return SndCoreObject.SetParamInt(MeltazoControlID.ProfileLoad, AHWProfile.ProfileIndex);
+                CallMeltazoHWProfileStatusChanged(MalcolmHWProfileStatusID.ProfileLoadStarted, false);
+                return SndCoreObject.SetParamInt(MalcolmControlID.ProfileLoad, AHWProfile.ProfileIndex);
 
             }
 
@@ -406,7 +406,7 @@ namespace Meltazo
         {
             if (SndCoreObject != null)
             {
-                return SndCoreObject.ValidateParamInfo(MeltazoControlID.ProfileLoadComplete);
+                return SndCoreObject.ValidateParamInfo(MalcolmControlID.ProfileLoadComplete);
             }
 
             return false;
@@ -424,7 +424,7 @@ namespace Meltazo
 
             if (SndCoreObject != null)
             {
-                return SndCoreObject.SetParamInt(MeltazoControlID.ProfileSave, AHWProfile.ProfileIndex);
+                return SndCoreObject.SetParamInt(MalcolmControlID.ProfileSave, AHWProfile.ProfileIndex);
             }
 
             return false;
@@ -437,7 +437,7 @@ namespace Meltazo
 
             if (SndCoreObject != null)
             {
-                return SndCoreObject.SetParamInt(MeltazoControlID.ProfileRestore, AHWProfile.ProfileIndex);
+                return SndCoreObject.SetParamInt(MalcolmControlID.ProfileRestore, AHWProfile.ProfileIndex);
             }
 
             return false;
@@ -457,9 +457,9 @@ namespace Meltazo
                 if (curHWProfile.IsAutoSave)
                 {
                     if (HWProfileCount == 1 && curHWProfile.MainIndex >= (uint)CTSoundCore._etHWPMainID.HWPMainID_CVProfileTypeMin)
-                        sMsg = MeltazoUtil.GetResourceString("resStrConfirmToRestoreCVProfile");
+                        sMsg = MalcolmUtil.GetResourceString("resStrConfirmToRestoreCVProfile");
                     else
-                        sMsg = string.Format(MeltazoUtil.GetResourceString("resStrConfirmToRestoreProfile"), MeltazoHWProfileUtil.GetHWProfileName(curHWProfile.MainIndex, curHWProfile.SubIndex)); ;
+                        sMsg = string.Format(MalcolmUtil.GetResourceString("resStrConfirmToRestoreProfile"), MalcolmHWProfileUtil.GetHWProfileName(curHWProfile.MainIndex, curHWProfile.SubIndex)); ;
 
                     //
                     //Reset HW Profile: when the profile is showing "<profile name>(Modified)"
@@ -478,9 +478,9 @@ namespace Meltazo
                         curBox.Owner = Application.Current.MainWindow;
 
                         if (HWProfileCount == 1 && curHWProfile.MainIndex >= (uint)CTSoundCore._etHWPMainID.HWPMainID_CVProfileTypeMin)
-                            sMsg = MeltazoUtil.GetResourceString("resStrResetCVProfile");
+                            sMsg = MalcolmUtil.GetResourceString("resStrResetCVProfile");
                         else
-                            sMsg = string.Format(MeltazoUtil.GetResourceString("resStrResetProfile"), MeltazoHWProfileUtil.GetHWProfileName(curHWProfile.MainIndex, curHWProfile.SubIndex)); ;
+                            sMsg = string.Format(MalcolmUtil.GetResourceString("resStrResetProfile"), MalcolmHWProfileUtil.GetHWProfileName(curHWProfile.MainIndex, curHWProfile.SubIndex)); ;
 
 
                         iMsgBoxResult = curBox.ShowAs(sMsg, !(curHWProfile.IsFactoryDefault) && IsProfileModified); //If it is FactoryDefault, it is always "Reset" instead of "Restore"...
@@ -510,95 +510,95 @@ namespace Meltazo
             return IsSucceed;
         }
 
-        private MeltazoControlID GetEffectMeltazoID(UInt32 AGroupID, UInt32 AEffectID)
+        private MalcolmControlID GetEffectMeltazoID(UInt32 AGroupID, UInt32 AEffectID)
         {
             if (AGroupID == 150)
             {
                 switch ((CTSoundCore._etSBeamFeature)AEffectID)
                 {
                     case CTSoundCore._etSBeamFeature.SBF_ToggleState:
-                        return MeltazoControlID.THXSurroundEnable;
+                        return MalcolmControlID.THXSurroundEnable;
 
                     case CTSoundCore._etSBeamFeature.SBF_WidthControl:
-                        return MeltazoControlID.THXSurroundValue;
+                        return MalcolmControlID.THXSurroundValue;
 
                     case CTSoundCore._etSBeamFeature.SBF_DialogControlWB_toggleRear:
-                        return MeltazoControlID.THXDlgPlusEnable;
+                        return MalcolmControlID.THXDlgPlusEnable;
 
                     case CTSoundCore._etSBeamFeature.SBF_DialogControlWB_sliderGainRear:
-                        return MeltazoControlID.THXDlgPlusValue;
+                        return MalcolmControlID.THXDlgPlusValue;
 
                     case CTSoundCore._etSBeamFeature.SBF_Smartvolume:
-                        return MeltazoControlID.THXSmrtVolEnable;
+                        return MalcolmControlID.THXSmrtVolEnable;
 
                     case CTSoundCore._etSBeamFeature.SBF_Smartvolume_Slider:
-                        return MeltazoControlID.THXSmrtVolValue;
+                        return MalcolmControlID.THXSmrtVolValue;
 
                     case CTSoundCore._etSBeamFeature.SBF_Smartvolume_Calibration:
-                        return MeltazoControlID.THXSmrtVolMode;
+                        return MalcolmControlID.THXSmrtVolMode;
 
                     case CTSoundCore._etSBeamFeature.SBF_TruVolumeControl:
-                        return MeltazoControlID.THXCrystalEnable;
+                        return MalcolmControlID.THXCrystalEnable;
 
                     case CTSoundCore._etSBeamFeature.SBF_TruVolumeControl_SWB_Slider:
-                        return MeltazoControlID.THXCrystalValue;
+                        return MalcolmControlID.THXCrystalValue;
 
                     case CTSoundCore._etSBeamFeature.SBF_Equalizer:
-                        return MeltazoControlID.EqualizerEnable;
+                        return MalcolmControlID.EqualizerEnable;
 
                     case CTSoundCore._etSBeamFeature.SBF_Equalizer_Preamp:
-                        return MeltazoControlID.EqualizerPreamp;
+                        return MalcolmControlID.EqualizerPreamp;
 
                     case CTSoundCore._etSBeamFeature.SBF_Equalizer_Band1:
-                        return MeltazoControlID.EqualizerBand1;
+                        return MalcolmControlID.EqualizerBand1;
 
                     case CTSoundCore._etSBeamFeature.SBF_Equalizer_Band2:
-                        return MeltazoControlID.EqualizerBand2;
+                        return MalcolmControlID.EqualizerBand2;
 
                     case CTSoundCore._etSBeamFeature.SBF_Equalizer_Band3:
-                        return MeltazoControlID.EqualizerBand3;
+                        return MalcolmControlID.EqualizerBand3;
 
                     case CTSoundCore._etSBeamFeature.SBF_Equalizer_Band4:
-                        return MeltazoControlID.EqualizerBand4;
+                        return MalcolmControlID.EqualizerBand4;
 
                     case CTSoundCore._etSBeamFeature.SBF_Equalizer_Band5:
-                        return MeltazoControlID.EqualizerBand5;
+                        return MalcolmControlID.EqualizerBand5;
 
                     case CTSoundCore._etSBeamFeature.SBF_Equalizer_Band6:
-                        return MeltazoControlID.EqualizerBand6;
+                        return MalcolmControlID.EqualizerBand6;
 
                     case CTSoundCore._etSBeamFeature.SBF_Equalizer_Band7:
-                        return MeltazoControlID.EqualizerBand7;
+                        return MalcolmControlID.EqualizerBand7;
 
                     case CTSoundCore._etSBeamFeature.SBF_Equalizer_Band8:
-                        return MeltazoControlID.EqualizerBand8;
+                        return MalcolmControlID.EqualizerBand8;
 
                     case CTSoundCore._etSBeamFeature.SBF_Equalizer_Band9:
-                        return MeltazoControlID.EqualizerBand9;
+                        return MalcolmControlID.EqualizerBand9;
 
                     case CTSoundCore._etSBeamFeature.SBF_Equalizer_Band10:
-                        return MeltazoControlID.EqualizerBand10;
+                        return MalcolmControlID.EqualizerBand10;
 
                     case CTSoundCore._etSBeamFeature.SBF_SpeakerSWFcutoffFreq_Toggle:
-                        return MeltazoControlID.SpkSwfMgtEnable;
+                        return MalcolmControlID.SpkSwfMgtEnable;
 
                     case CTSoundCore._etSBeamFeature.SBF_SpeakerSWFcutoffFreq_Slider:
-                        return MeltazoControlID.SpkSwfMgtFreqValue;
+                        return MalcolmControlID.SpkSwfMgtFreqValue;
 
                     case CTSoundCore._etSBeamFeature.SBF_WDDRC_FreqControl_LFcross:
-                        return MeltazoControlID.THXBassFreqValue;
+                        return MalcolmControlID.THXBassFreqValue;
 
                     case CTSoundCore._etSBeamFeature.SBF_WDDRC_ArmControl_toggle:
-                        return MeltazoControlID.THXBassEnable;
+                        return MalcolmControlID.THXBassEnable;
 
                     case CTSoundCore._etSBeamFeature.SBF_WDDRC_ArmControl_value:
-                        return MeltazoControlID.THXBassValue;
+                        return MalcolmControlID.THXBassValue;
 
                     case CTSoundCore._etSBeamFeature.SBF_Equalizer_PresetActiveIndex:
-                        return MeltazoControlID.EqualizerActivePreset;
+                        return MalcolmControlID.EqualizerActivePreset;
 
                     default:
-                        return MeltazoControlID.Invalid;
+                        return MalcolmControlID.Invalid;
                 }
             }
             else if (AGroupID == 149)
@@ -606,38 +606,38 @@ namespace Meltazo
                 switch ((CTSoundCore._etMicInputEffectFeature)AEffectID)
                 {
                     case CTSoundCore._etMicInputEffectFeature.FMID_EchoCancellation_ToggleState:
-                        return MeltazoControlID.MicEchoEnable;
+                        return MalcolmControlID.MicEchoEnable;
 
                     case CTSoundCore._etMicInputEffectFeature.FMID_NoiseSuppression_ToggleState:
-                        return MeltazoControlID.MicNoiseEnable;
+                        return MalcolmControlID.MicNoiseEnable;
 
                     case CTSoundCore._etMicInputEffectFeature.FMID_NoiseSuppression_Slider:
-                        return MeltazoControlID.MicNoiseLevel;
+                        return MalcolmControlID.MicNoiseLevel;
 
                     case CTSoundCore._etMicInputEffectFeature.FMID_ClarityEnhancement_Toggle:
-                        return MeltazoControlID.MicVoiceFcsEnable;
+                        return MalcolmControlID.MicVoiceFcsEnable;
 
                     case CTSoundCore._etMicInputEffectFeature.FMID_ClarityEnhancement_Slider:
-                        return MeltazoControlID.MicVoiceFcsValue;
+                        return MalcolmControlID.MicVoiceFcsValue;
 
                     case CTSoundCore._etMicInputEffectFeature.FMID_VoiceFX_Enable:
-                        return MeltazoControlID.MicVoiceFXEnable;
+                        return MalcolmControlID.MicVoiceFXEnable;
 
                     case CTSoundCore._etMicInputEffectFeature.FMID_SmartVolumeControl_Toggle:
-                        return MeltazoControlID.MicSmrtVolEnable;
+                        return MalcolmControlID.MicSmrtVolEnable;
 
                     case CTSoundCore._etMicInputEffectFeature.FMID_SmartVolumeControl_Slider:
-                        return MeltazoControlID.MicSmrtVolValue;
+                        return MalcolmControlID.MicSmrtVolValue;
 
                     case CTSoundCore._etMicInputEffectFeature.FMID_VoiceFX_PresetActiveIndex:
-                        return MeltazoControlID.MicVoiceFXActivePreset;
+                        return MalcolmControlID.MicVoiceFXActivePreset;
 
                     default:
-                        return MeltazoControlID.Invalid;
+                        return MalcolmControlID.Invalid;
                 }
             }
 
-            return MeltazoControlID.Invalid;
+            return MalcolmControlID.Invalid;
         }
 
         private bool IsSBXMasterOn()
@@ -646,11 +646,11 @@ namespace Meltazo
 
             if (SndCoreObject != null)
             {
-                if (SndCoreObject.ValidateParamInfo(MeltazoControlID.SBXMasterOnOff))
+                if (SndCoreObject.ValidateParamInfo(MalcolmControlID.SBXMasterOnOff))
                 {
                     bool bMasterResult;
 
-                    if (SndCoreObject.GetParamBool(MeltazoControlID.SBXMasterOnOff, out bMasterResult))
+                    if (SndCoreObject.GetParamBool(MalcolmControlID.SBXMasterOnOff, out bMasterResult))
                     {
                         isOn = bMasterResult;
                     }
@@ -681,7 +681,7 @@ namespace Meltazo
 
                 for (int i = 0; i < curHWProfile.EffectItemList.Count; i++)
                 {
-                    MeltazoControlID curID = curHWProfile.EffectItemList[i].MalCtrlID;
+                    MalcolmControlID curID = curHWProfile.EffectItemList[i].MalCtrlID;
 
                     string sCurrentValue = GetCurrentValueAsString(curID);
 
@@ -704,7 +704,7 @@ namespace Meltazo
             return false;
         }
 
-        private string GetCurrentValueAsString(MeltazoControlID AID)
+        private string GetCurrentValueAsString(MalcolmControlID AID)
         {
             if (CurrentValueList.ContainsKey(AID))
                 return (string)CurrentValueList[AID];
@@ -721,113 +721,113 @@ namespace Meltazo
                 {
                     if (curSndCore.HasFeatureID(CTSoundCore._etFeature.SCF_SBeamSurround))
                     {
-                        AddCurrentValueListWithString(curSndCore, MeltazoControlID.THXSurroundEnable);
+                        AddCurrentValueListWithString(curSndCore, MalcolmControlID.THXSurroundEnable);
 
-                        AddCurrentValueListWithString(curSndCore, MeltazoControlID.THXSurroundValue);
+                        AddCurrentValueListWithString(curSndCore, MalcolmControlID.THXSurroundValue);
                     }
 
                     if (curSndCore.HasFeatureID(CTSoundCore._etFeature.SCF_SBeamCrystal))
                     {
-                        AddCurrentValueListWithString(curSndCore, MeltazoControlID.THXCrystalEnable);
+                        AddCurrentValueListWithString(curSndCore, MalcolmControlID.THXCrystalEnable);
 
-                        AddCurrentValueListWithString(curSndCore, MeltazoControlID.THXCrystalValue);
+                        AddCurrentValueListWithString(curSndCore, MalcolmControlID.THXCrystalValue);
                     }
 
                     if (curSndCore.HasFeatureID(CTSoundCore._etFeature.SCF_SBeamBass))
                     {
-                        AddCurrentValueListWithString(curSndCore, MeltazoControlID.THXBassEnable);
+                        AddCurrentValueListWithString(curSndCore, MalcolmControlID.THXBassEnable);
 
-                        AddCurrentValueListWithString(curSndCore, MeltazoControlID.THXBassValue);
+                        AddCurrentValueListWithString(curSndCore, MalcolmControlID.THXBassValue);
 
-                        AddCurrentValueListWithString(curSndCore, MeltazoControlID.THXBassFreqValue);
+                        AddCurrentValueListWithString(curSndCore, MalcolmControlID.THXBassFreqValue);
                     }
 
 
                     if (curSndCore.HasFeatureID(CTSoundCore._etFeature.SCF_SBeamSmartVolume))
                     {
-                        AddCurrentValueListWithString(curSndCore, MeltazoControlID.THXSmrtVolEnable);
+                        AddCurrentValueListWithString(curSndCore, MalcolmControlID.THXSmrtVolEnable);
 
-                        AddCurrentValueListWithString(curSndCore, MeltazoControlID.THXSmrtVolValue);
+                        AddCurrentValueListWithString(curSndCore, MalcolmControlID.THXSmrtVolValue);
 
-                        AddCurrentValueListWithString(curSndCore, MeltazoControlID.THXSmrtVolMode);
+                        AddCurrentValueListWithString(curSndCore, MalcolmControlID.THXSmrtVolMode);
                     }
 
                     if (curSndCore.HasFeatureID(CTSoundCore._etFeature.SCF_SBeamDialogPlus))
                     {
-                        AddCurrentValueListWithString(curSndCore, MeltazoControlID.THXDlgPlusEnable);
+                        AddCurrentValueListWithString(curSndCore, MalcolmControlID.THXDlgPlusEnable);
 
-                        AddCurrentValueListWithString(curSndCore, MeltazoControlID.THXDlgPlusValue);
+                        AddCurrentValueListWithString(curSndCore, MalcolmControlID.THXDlgPlusValue);
                     }
 
                     if (curSndCore.HasFeatureID(CTSoundCore._etFeature.SCF_SBeamEqualizer))
                     {
-                        AddCurrentValueListWithString(curSndCore, MeltazoControlID.EqualizerEnable);
+                        AddCurrentValueListWithString(curSndCore, MalcolmControlID.EqualizerEnable);
 
-                        AddCurrentValueListWithPresetString(curSndCore, MeltazoControlID.EqualizerActivePreset);
+                        AddCurrentValueListWithPresetString(curSndCore, MalcolmControlID.EqualizerActivePreset);
 
-                        AddCurrentValueListWithString(curSndCore, MeltazoControlID.EqualizerPreamp);
+                        AddCurrentValueListWithString(curSndCore, MalcolmControlID.EqualizerPreamp);
 
-                        AddCurrentValueListWithString(curSndCore, MeltazoControlID.EqualizerBand1);
+                        AddCurrentValueListWithString(curSndCore, MalcolmControlID.EqualizerBand1);
 
-                        AddCurrentValueListWithString(curSndCore, MeltazoControlID.EqualizerBand2);
+                        AddCurrentValueListWithString(curSndCore, MalcolmControlID.EqualizerBand2);
 
-                        AddCurrentValueListWithString(curSndCore, MeltazoControlID.EqualizerBand3);
+                        AddCurrentValueListWithString(curSndCore, MalcolmControlID.EqualizerBand3);
 
-                        AddCurrentValueListWithString(curSndCore, MeltazoControlID.EqualizerBand4);
+                        AddCurrentValueListWithString(curSndCore, MalcolmControlID.EqualizerBand4);
 
-                        AddCurrentValueListWithString(curSndCore, MeltazoControlID.EqualizerBand5);
+                        AddCurrentValueListWithString(curSndCore, MalcolmControlID.EqualizerBand5);
 
-                        AddCurrentValueListWithString(curSndCore, MeltazoControlID.EqualizerBand6);
+                        AddCurrentValueListWithString(curSndCore, MalcolmControlID.EqualizerBand6);
 
-                        AddCurrentValueListWithString(curSndCore, MeltazoControlID.EqualizerBand7);
+                        AddCurrentValueListWithString(curSndCore, MalcolmControlID.EqualizerBand7);
 
-                        AddCurrentValueListWithString(curSndCore, MeltazoControlID.EqualizerBand8);
+                        AddCurrentValueListWithString(curSndCore, MalcolmControlID.EqualizerBand8);
 
-                        AddCurrentValueListWithString(curSndCore, MeltazoControlID.EqualizerBand9);
+                        AddCurrentValueListWithString(curSndCore, MalcolmControlID.EqualizerBand9);
 
-                        AddCurrentValueListWithString(curSndCore, MeltazoControlID.EqualizerBand10);
+                        AddCurrentValueListWithString(curSndCore, MalcolmControlID.EqualizerBand10);
                     }
 
 
                     //Microphone Effect
                     if (curSndCore.HasFeatureID(CTSoundCore._etFeature.SCF_MicInputEffect))
                     {
-                        AddCurrentValueListWithString(curSndCore, MeltazoControlID.MicVoiceFXEnable);
+                        AddCurrentValueListWithString(curSndCore, MalcolmControlID.MicVoiceFXEnable);
 
-                        AddCurrentValueListWithPresetString(curSndCore, MeltazoControlID.MicVoiceFXActivePreset);
+                        AddCurrentValueListWithPresetString(curSndCore, MalcolmControlID.MicVoiceFXActivePreset);
                     }
 
                     if (curSndCore.HasFeatureID(CTSoundCore._etFeature.SCF_MicInputEffect_SmartVolumeControl)) 
                     { 
-                        AddCurrentValueListWithString(curSndCore, MeltazoControlID.MicSmrtVolEnable);
+                        AddCurrentValueListWithString(curSndCore, MalcolmControlID.MicSmrtVolEnable);
 
-                        AddCurrentValueListWithString(curSndCore, MeltazoControlID.MicSmrtVolValue); 
+                        AddCurrentValueListWithString(curSndCore, MalcolmControlID.MicSmrtVolValue); 
                     }
 
                     if (curSndCore.HasFeatureID(CTSoundCore._etFeature.SCF_MicInputEffect_NoiseSuppression))
                     {
-                        AddCurrentValueListWithString(curSndCore, MeltazoControlID.MicNoiseEnable);
+                        AddCurrentValueListWithString(curSndCore, MalcolmControlID.MicNoiseEnable);
 
-                        if (curSndCore.HasMeltazoControlID(MeltazoControlID.MicNoiseLevel))
-                            AddCurrentValueListWithString(curSndCore, MeltazoControlID.MicNoiseLevel);
+                        if (curSndCore.HasMalcolmControlID(MalcolmControlID.MicNoiseLevel))
+                            AddCurrentValueListWithString(curSndCore, MalcolmControlID.MicNoiseLevel);
                     }
 
                     if (curSndCore.HasFeatureID(CTSoundCore._etFeature.SCF_MicInputEffect_EchoCancellation))
                     {
-                        AddCurrentValueListWithString(curSndCore, MeltazoControlID.MicEchoEnable);
+                        AddCurrentValueListWithString(curSndCore, MalcolmControlID.MicEchoEnable);
                     }
 
                     if (curSndCore.HasFeatureID(CTSoundCore._etFeature.SCF_MicInputEffect_ClarityEnhancement))
                     {
-                        AddCurrentValueListWithString(curSndCore, MeltazoControlID.MicVoiceFcsEnable);
+                        AddCurrentValueListWithString(curSndCore, MalcolmControlID.MicVoiceFcsEnable);
 
-                        AddCurrentValueListWithString(curSndCore, MeltazoControlID.MicVoiceFcsValue);
+                        AddCurrentValueListWithString(curSndCore, MalcolmControlID.MicVoiceFcsValue);
                     }
                 }
             }
         }
 
-        private void AddCurrentValueListWithString(SoundCoreObject AScObject, MeltazoControlID AID)
+        private void AddCurrentValueListWithString(SoundCoreObject AScObject, MalcolmControlID AID)
         {
             string sValue;
 
@@ -837,7 +837,7 @@ namespace Meltazo
                 CurrentValueList.Add(AID, "0");
         }
 
-        private void AddCurrentValueListWithPresetString(SoundCoreObject AScObject, MeltazoControlID AID)
+        private void AddCurrentValueListWithPresetString(SoundCoreObject AScObject, MalcolmControlID AID)
         {
             string sValue;
 
@@ -847,7 +847,7 @@ namespace Meltazo
                 CurrentValueList.Add(AID, "0");
         }
 
-        private bool UpdateCurrentValue(MeltazoControlID AID)
+        private bool UpdateCurrentValue(MalcolmControlID AID)
         {
             if (CurrentValueList.ContainsKey(AID))
             {
@@ -857,7 +857,7 @@ namespace Meltazo
                 {
                     string sValue;
 
-                    if ((AID == MeltazoControlID.EqualizerActivePreset) || (AID == MeltazoControlID.MicVoiceFXActivePreset))
+                    if ((AID == MalcolmControlID.EqualizerActivePreset) || (AID == MalcolmControlID.MicVoiceFXActivePreset))
                     {
                         if (curSndCoreObj.GetActivePresetAsString(AID, out sValue))
                         {

@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Threading;
 using System.Runtime.InteropServices;
+using MalLgcyLib = MalcolmLegacy.MalcolmLegacyLibrary;
 
 namespace Meltazo
 {

@@ -5,15 +5,16 @@ using System.Runtime.InteropServices;
 
 
 using Meltazo;
+using MalLgcyLib = MalcolmLegacy.MalcolmLegacyLibrary;
 
 namespace Meltazo
 {
     /// <summary>
     /// Interaction logic for CinematicPage.xaml
     /// </summary>
-    public partial class CinematicPage : MeltazoPage
+    public partial class CinematicPage : MalcolmPage
     {
-        private MeltazoControl MalCtrl;
+        private MalcolmControl MalCtrl;
         private CTAudioLibrary AudioLibrary;
         private EncoderManager EncMgr;
 
@@ -24,9 +25,9 @@ namespace Meltazo
         // Windows 7/ 8 XAudio workaround for CR 604332
         private bool bWASAPILoopbackSupportAPOEffects = false;
         private IntPtr MonitoringChangeCallbackHandle = IntPtr.Zero;
-        private MeltazoLegacy.PFNCTREGISTERAUDIOENDPOINTMONITORINGCHANGEPROC AudioEndpointMonitoringChangeCallbackProc;
+        private MalcolmLegacy.PFNCTREGISTERAUDIOENDPOINTMONITORINGCHANGEPROC AudioEndpointMonitoringChangeCallbackProc;
 
-        public CinematicPage(MeltazoControl ACtrl, CTAudioLibrary AudioLib, EncoderManager AEncoderMgr)
+        public CinematicPage(MalcolmControl ACtrl, CTAudioLibrary AudioLib, EncoderManager AEncoderMgr)
         {
             InitializeComponent();
 
@@ -37,7 +38,7 @@ namespace Meltazo
             EncMgr.EncoderStatusChanged += new EncoderStatusChangedEventHandle(this.OnEncoderStatusChangeCallback);
 
             // Windows 7/ 8 XAudio workaround for CR 604332
-            AudioEndpointMonitoringChangeCallbackProc = new MeltazoLegacy.PFNCTREGISTERAUDIOENDPOINTMONITORINGCHANGEPROC(OnAudioEndpointMonitoringChangeCallback);
+            AudioEndpointMonitoringChangeCallbackProc = new MalcolmLegacy.PFNCTREGISTERAUDIOENDPOINTMONITORINGCHANGEPROC(OnAudioEndpointMonitoringChangeCallback);
         }
 
         public override void ResetPage(bool AUpdateNow)
@@ -56,9 +57,9 @@ namespace Meltazo
             UnregisterAudioEndpointMonitoringChangeCallback(); // Windows 7/ 8 XAudio workaround for CR 604332
         }
 
-        public override void UpdateFeature(MeltazoGroupID AGroupID, MeltazoControlID AID, bool AUpdateNow)
+        public override void UpdateFeature(MalcolmGroupID AGroupID, MalcolmControlID AID, bool AUpdateNow)
         {
-            if (AGroupID != MeltazoGroupID.Cinematic)
+            if (AGroupID != MalcolmGroupID.Cinematic)
                 return;
 
             if (bFirstLaunch)
@@ -71,20 +72,20 @@ namespace Meltazo
 
             switch (AID)
             {
-                case MeltazoControlID.CineEncDDLEnable:
+                case MalcolmControlID.CineEncDDLEnable:
                     UpdateSoundCoreEncoderSelection();
                     break;
 
-                case MeltazoControlID.CineEncDTSNeoPCEnable:
-                case MeltazoControlID.CineEncDTSNeoPCMode:
-                case MeltazoControlID.CineEncDTSNeoPCLevel:
+                case MalcolmControlID.CineEncDTSNeoPCEnable:
+                case MalcolmControlID.CineEncDTSNeoPCMode:
+                case MalcolmControlID.CineEncDTSNeoPCLevel:
                     InitializeEncoderDTSNeoPC();
                     UpdateEncoderDTSNeoPC();
                     break;
 
-                case MeltazoControlID.CineDecDRCMode:
-                case MeltazoControlID.CineDecDPLMode:
-                case MeltazoControlID.CineDecDDExMode:
+                case MalcolmControlID.CineDecDRCMode:
+                case MalcolmControlID.CineDecDPLMode:
+                case MalcolmControlID.CineDecDDExMode:
                     InitializeDecoder();
                     UpdateDecoder();
                     break;
@@ -196,11 +197,11 @@ namespace Meltazo
                 InitializeTextMessages(false, false);
 
                 // Encoder
-                MeltazoUtil.ValidateControl(MeltazoControlID.CineEncDDLEnable, gridCineEncDDLive);
+                MalcolmUtil.ValidateControl(MalcolmControlID.CineEncDDLEnable, gridCineEncDDLive);
 
                 gridCineEncDTS.Visibility = Visibility.Hidden;
             }
-            else if (!MeltazoUtil.IsInternalTest())
+            else if (!MalcolmUtil.IsInternalTest())
                 gridCineEncoder.Visibility = Visibility.Hidden;
 
             InitializeXAudioWorkaround();
@@ -210,11 +211,11 @@ namespace Meltazo
         {
             if (gridCineEncDTS.Visibility == Visibility.Visible)
             {
-                MeltazoUtil.ValidateControl(MeltazoControlID.CineEncDTSNeoPCEnable, gridCineEncDTSNeoPC);
-                MeltazoUtil.ValidateControl(MeltazoControlID.CineEncDTSNeoPCMode, gridCineDTSNeoPCMode);
+                MalcolmUtil.ValidateControl(MalcolmControlID.CineEncDTSNeoPCEnable, gridCineEncDTSNeoPC);
+                MalcolmUtil.ValidateControl(MalcolmControlID.CineEncDTSNeoPCMode, gridCineDTSNeoPCMode);
 
                 if(gridCineDTSNeoPCMode.Visibility==Visibility.Visible)
-                    MeltazoUtil.InitializeSlider(MeltazoControlID.CineEncDTSNeoPCLevel, sldrCineEncDTSMusic);
+                    MalcolmUtil.InitializeSlider(MalcolmControlID.CineEncDTSNeoPCLevel, sldrCineEncDTSMusic);
             }
         }
 
@@ -230,20 +231,20 @@ namespace Meltazo
 
                 if (ADDLSupported && ADTSSupported)
                 {
-                    strSpdifOutNote = MeltazoUtil.GetResourceString("resStrDDLDTSSpdifOutNote");
-                    strSpeakersNote = MeltazoUtil.GetResourceString("resStrDDLDTSSpeakersNote");
+                    strSpdifOutNote = MalcolmUtil.GetResourceString("resStrDDLDTSSpdifOutNote");
+                    strSpeakersNote = MalcolmUtil.GetResourceString("resStrDDLDTSSpeakersNote");
                 }
                 else if (ADDLSupported)
                 {
-                    strSpdifOutNote = MeltazoUtil.GetResourceString("resStrDDLSpdifOutNote");
-                    strSpeakersNote = MeltazoUtil.GetResourceString("resStrDDLSpeakersNote");
+                    strSpdifOutNote = MalcolmUtil.GetResourceString("resStrDDLSpdifOutNote");
+                    strSpeakersNote = MalcolmUtil.GetResourceString("resStrDDLSpeakersNote");
 
                     margin.Left = 30;
                 }
                 else if (ADTSSupported)
                 {
-                    strSpdifOutNote = MeltazoUtil.GetResourceString("resStrDTSSpdifOutNote");
-                    strSpeakersNote = MeltazoUtil.GetResourceString("resStrDTSSpeakersNote");
+                    strSpdifOutNote = MalcolmUtil.GetResourceString("resStrDTSSpdifOutNote");
+                    strSpeakersNote = MalcolmUtil.GetResourceString("resStrDTSSpeakersNote");
 
                     margin.Left = 30;
                 }
@@ -269,10 +270,10 @@ namespace Meltazo
             if((gridCineEncDDLive.Visibility == Visibility.Visible) && XAudioMonitorAOEMgr.HasInitialized())
             {
                 gridCineEncXAudio.Visibility = Visibility.Visible;
-                tboxCineEncXAudio.Text = string.Format(MeltazoUtil.GetResourceString("resStrXAudioDDL"), MalLgcyLib.GetEndpointFullName(MalCtrl.GetCurrentPlaybackEndpointID()));
+                tboxCineEncXAudio.Text = string.Format(MalcolmUtil.GetResourceString("resStrXAudioDDL"), MalLgcyLib.GetEndpointFullName(MalCtrl.GetCurrentPlaybackEndpointID()));
 
                 // Windows 7/ 8 XAudio workaround for CR 604332
-                if (MeltazoLegacy.CSCTCheckWhetherWASAPILoopbackRecordingSupportAPOEffects(ref bWASAPILoopbackSupportAPOEffects) != MeltazoLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
+                if (MalcolmLegacy.CSCTCheckWhetherWASAPILoopbackRecordingSupportAPOEffects(ref bWASAPILoopbackSupportAPOEffects) != MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
                     bWASAPILoopbackSupportAPOEffects = false;
                 tboxCineEncXAudioNote.Visibility = bWASAPILoopbackSupportAPOEffects ? Visibility.Visible : Visibility.Collapsed;
 
@@ -286,11 +287,11 @@ namespace Meltazo
             }
         }
 
-        private bool RegisterAudioEndpointMonitoringChangeCallback(MeltazoLegacy.PFNCTREGISTERAUDIOENDPOINTMONITORINGCHANGEPROC AEncoderChangeCallbackProc)
+        private bool RegisterAudioEndpointMonitoringChangeCallback(MalcolmLegacy.PFNCTREGISTERAUDIOENDPOINTMONITORINGCHANGEPROC AEncoderChangeCallbackProc)
         {
 	        //Register XAudioChangeCallbackProc to listen the default endpoint
             if(MonitoringChangeCallbackHandle==IntPtr.Zero)
-                return (MeltazoLegacy.CSCTRegisterAudioEndpointMonitoringChangeCallback(null, null, AEncoderChangeCallbackProc, 0, ref MonitoringChangeCallbackHandle) == MeltazoLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success);
+                return (MalcolmLegacy.CSCTRegisterAudioEndpointMonitoringChangeCallback(null, null, AEncoderChangeCallbackProc, 0, ref MonitoringChangeCallbackHandle) == MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success);
             else
                 return true;
         }
@@ -300,15 +301,15 @@ namespace Meltazo
 	        //Unregister XAudioChangeCallbackProc
             if (MonitoringChangeCallbackHandle != IntPtr.Zero)
             {
-                MeltazoLegacy.CSCTUnregisterAudioEndpointMonitoringChangeCallback(MonitoringChangeCallbackHandle);
+                MalcolmLegacy.CSCTUnregisterAudioEndpointMonitoringChangeCallback(MonitoringChangeCallbackHandle);
                 MonitoringChangeCallbackHandle = IntPtr.Zero;
             }
         }
 
-        private MeltazoLegacy.CTAUDENDPOINTRESULT OnAudioEndpointMonitoringChangeCallback(IntPtr pCTRegisterAudioEndpointMonitoringChangeProcData, Int32 lparamUserData)
+        private MalcolmLegacy.CTAUDENDPOINTRESULT OnAudioEndpointMonitoringChangeCallback(IntPtr pCTRegisterAudioEndpointMonitoringChangeProcData, Int32 lparamUserData)
         {
-            MeltazoLegacy.CTREGISTERAUDIOENDPOINTMONITORINGCHANGEPROC_DATA MonitoringChangeProcData = new MeltazoLegacy.CTREGISTERAUDIOENDPOINTMONITORINGCHANGEPROC_DATA();
-            MonitoringChangeProcData = (MeltazoLegacy.CTREGISTERAUDIOENDPOINTMONITORINGCHANGEPROC_DATA)(Marshal.PtrToStructure(pCTRegisterAudioEndpointMonitoringChangeProcData, typeof(MeltazoLegacy.CTREGISTERAUDIOENDPOINTMONITORINGCHANGEPROC_DATA)));
+            MalcolmLegacy.CTREGISTERAUDIOENDPOINTMONITORINGCHANGEPROC_DATA MonitoringChangeProcData = new MalcolmLegacy.CTREGISTERAUDIOENDPOINTMONITORINGCHANGEPROC_DATA();
+            MonitoringChangeProcData = (MalcolmLegacy.CTREGISTERAUDIOENDPOINTMONITORINGCHANGEPROC_DATA)(Marshal.PtrToStructure(pCTRegisterAudioEndpointMonitoringChangeProcData, typeof(MalcolmLegacy.CTREGISTERAUDIOENDPOINTMONITORINGCHANGEPROC_DATA)));
 
             if (MonitoringChangeProcData.fOutput)
             {
@@ -316,7 +317,7 @@ namespace Meltazo
                 this.UpdateXAudioWorkaround();
             }
 
-            return MeltazoLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success;
+            return MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success;
         }
 
         private void UpdateXAudioWorkaround()
@@ -326,9 +327,9 @@ namespace Meltazo
                 string strAuidoEncoding;
 
                 if (bWASAPILoopbackSupportAPOEffects)
-                    strAuidoEncoding = MeltazoLegacy.CTAUDENCODING_DolbyDigitalLive;
+                    strAuidoEncoding = MalcolmLegacy.CTAUDENCODING_DolbyDigitalLive;
                 else
-                    strAuidoEncoding = MeltazoLegacy.CTAUDENCODING_Default;
+                    strAuidoEncoding = MalcolmLegacy.CTAUDENCODING_Default;
 
                 ckboxCineEncXAudio.IsChecked = XAudioMonitorAOEMgr.GetGlobalMonitorAudioOutputEndpointStatus(strAuidoEncoding);
                 if (bWASAPILoopbackSupportAPOEffects)
@@ -346,17 +347,17 @@ namespace Meltazo
 
         private void InitializeDecoder()
         {
-            if (MalCtrl.ValidateParamInfo(MeltazoControlID.CineDecDRCMode))
+            if (MalCtrl.ValidateParamInfo(MalcolmControlID.CineDecDRCMode))
                 gridCineDecDRC.Visibility = Visibility.Visible;
             else
                 gridCineDecDRC.Visibility = Visibility.Hidden;
 
-            if (MalCtrl.ValidateParamInfo(MeltazoControlID.CineDecDPLMode))
+            if (MalCtrl.ValidateParamInfo(MalcolmControlID.CineDecDPLMode))
                 gridCineDecDPL.Visibility = Visibility.Visible;
             else
                 gridCineDecDPL.Visibility = Visibility.Hidden;
 
-            if (MalCtrl.ValidateParamInfo(MeltazoControlID.CineDecDDExMode))
+            if (MalCtrl.ValidateParamInfo(MalcolmControlID.CineDecDDExMode))
                 gridCineDecDDEx.Visibility = Visibility.Visible;
             else
                 gridCineDecDDEx.Visibility = Visibility.Hidden;
@@ -398,10 +399,10 @@ namespace Meltazo
         {
             if ((gridCineEncDTS.Visibility == Visibility.Visible) && (gridCineEncDTSNeoPC.Visibility==Visibility.Visible))
             {
-                MeltazoUtil.UpdateCheckboxValue(MeltazoControlID.CineEncDTSNeoPCEnable, ckboxCineEncDTSNeoPC);
+                MalcolmUtil.UpdateCheckboxValue(MalcolmControlID.CineEncDTSNeoPCEnable, ckboxCineEncDTSNeoPC);
 
                 UInt32 nValue;
-                if (MalCtrl.GetParamInt(MeltazoControlID.CineEncDTSNeoPCMode, out nValue))
+                if (MalCtrl.GetParamInt(MalcolmControlID.CineEncDTSNeoPCMode, out nValue))
                 {
                     rbtnCineEncDTSCine.IsEnabled = true;
                     rbtnCineEncDTSMusic.IsEnabled = true;
@@ -412,7 +413,7 @@ namespace Meltazo
                         rbtnCineEncDTSMusic.IsChecked = true;
 
                     double fValue;
-                    if (MalCtrl.GetParamDouble(MeltazoControlID.CineEncDTSNeoPCLevel, out fValue))
+                    if (MalCtrl.GetParamDouble(MalcolmControlID.CineEncDTSNeoPCLevel, out fValue))
                         sldrCineEncDTSMusic.Value = fValue;
                 }
                 else
@@ -457,7 +458,7 @@ namespace Meltazo
             if (gridCineEncDDLive.Visibility == Visibility.Visible)
             {
                 bool bEnable;
-                if (MalCtrl.GetParamBool(MeltazoControlID.CineEncDDLEnable, out bEnable))
+                if (MalCtrl.GetParamBool(MalcolmControlID.CineEncDDLEnable, out bEnable))
                 {
                     if (bEnable)
                         rbtnCineEncDDLive.IsChecked = true;
@@ -476,7 +477,7 @@ namespace Meltazo
 
             // DRC
             UInt32 nValue;
-            if (MalCtrl.GetParamInt(MeltazoControlID.CineDecDRCMode, out nValue))
+            if (MalCtrl.GetParamInt(MalcolmControlID.CineDecDRCMode, out nValue))
             {
                 // update decoder
                 gridCineDecDRC.IsEnabled = true;
@@ -498,11 +499,11 @@ namespace Meltazo
                 }
             }
             else
-                gridCineDecDRC.IsEnabled = MeltazoUtil.IsInternalTest();
+                gridCineDecDRC.IsEnabled = MalcolmUtil.IsInternalTest();
 
 
             // DPL
-            if (MalCtrl.GetParamInt(MeltazoControlID.CineDecDPLMode, out nValue))
+            if (MalCtrl.GetParamInt(MalcolmControlID.CineDecDPLMode, out nValue))
             {
                 // update decoder
                 gridCineDecDPL.IsEnabled = true;
@@ -524,11 +525,11 @@ namespace Meltazo
                 }
             }
             else
-                gridCineDecDPL.IsEnabled = MeltazoUtil.IsInternalTest();
+                gridCineDecDPL.IsEnabled = MalcolmUtil.IsInternalTest();
 
 
             // DDEx
-            if (MalCtrl.GetParamInt(MeltazoControlID.CineDecDDExMode, out nValue))
+            if (MalCtrl.GetParamInt(MalcolmControlID.CineDecDDExMode, out nValue))
             {
                 // update decoder
                 gridCineDecDDEx.IsEnabled = true;
@@ -550,12 +551,12 @@ namespace Meltazo
                 }
             }
             else
-                gridCineDecDDEx.IsEnabled = MeltazoUtil.IsInternalTest();
+                gridCineDecDDEx.IsEnabled = MalcolmUtil.IsInternalTest();
         }
 
         private bool CheckAndStopPlayStereoMix(String AEncoder)
         {
-            String strText = string.Format(MeltazoUtil.GetResourceString("resStrTurnOffStereoMixByEncoder"), AEncoder);
+            String strText = string.Format(MalcolmUtil.GetResourceString("resStrTurnOffStereoMixByEncoder"), AEncoder);
             MessageBoxResult rt = MessageBox.Show(strText, App.AppTitle, MessageBoxButton.OKCancel);
 
             if (rt == MessageBoxResult.OK)
@@ -573,17 +574,17 @@ namespace Meltazo
                 bool bEnable=false;
 
                 if (rbtnCineEncDDLive.Visibility == Visibility.Visible)
-                    MalCtrl.GetParamBool(MeltazoControlID.CineEncDDLEnable, out bEnable);
+                    MalCtrl.GetParamBool(MalcolmControlID.CineEncDDLEnable, out bEnable);
 
                 if (rbtnCineEncDDLive.IsChecked ?? false)
                 {
                     if (!bEnable)
-                        MalCtrl.SetParamBool(MeltazoControlID.CineEncDDLEnable, true);
+                        MalCtrl.SetParamBool(MalcolmControlID.CineEncDDLEnable, true);
                 }
                 else if (rbtnCineEncOff.IsChecked ?? false)
                 {
                     if (bEnable)
-                        MalCtrl.SetParamBool(MeltazoControlID.CineEncDDLEnable, false);
+                        MalCtrl.SetParamBool(MalcolmControlID.CineEncDDLEnable, false);
                 }
             }
             else
@@ -596,7 +597,7 @@ namespace Meltazo
                     {
                         if (CurrentEncState == EncoderManager.EncoderState.Encoder_Default)
                         {
-                            if (!CheckAndStopPlayStereoMix(MeltazoUtil.GetResourceString("resStrDolbyDigitalLive")))
+                            if (!CheckAndStopPlayStereoMix(MalcolmUtil.GetResourceString("resStrDolbyDigitalLive")))
                             {
                                 UpdateEncoderSelection(CurrentEncState);
                                 return;
@@ -614,7 +615,7 @@ namespace Meltazo
                     {
                         if (CurrentEncState == EncoderManager.EncoderState.Encoder_Default)
                         {
-                            if (!CheckAndStopPlayStereoMix(MeltazoUtil.GetResourceString("resStrDTSConnect")))
+                            if (!CheckAndStopPlayStereoMix(MalcolmUtil.GetResourceString("resStrDTSConnect")))
                             {
                                 UpdateEncoderSelection(CurrentEncState);
                                 return;
@@ -644,13 +645,13 @@ namespace Meltazo
 
         private void rbtnCineEncDTSCineMode_Click(object sender, RoutedEventArgs e)
         {
-            MalCtrl.SetParamInt(MeltazoControlID.CineEncDTSNeoPCMode, (uint)((rbtnCineEncDTSCine.IsChecked ?? false) ? 0 : 1)); /*CineEncDTSNeoPCMode_cine : CineEncDTSNeoPCMode_music*/
+            MalCtrl.SetParamInt(MalcolmControlID.CineEncDTSNeoPCMode, (uint)((rbtnCineEncDTSCine.IsChecked ?? false) ? 0 : 1)); /*CineEncDTSNeoPCMode_cine : CineEncDTSNeoPCMode_music*/
         }
 
         private void sldrCineEncDTSMusic_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             if (!bUpdateUI)
-                MalCtrl.SetParamDouble(MeltazoControlID.CineEncDTSNeoPCLevel, sldrCineEncDTSMusic.Value);
+                MalCtrl.SetParamDouble(MalcolmControlID.CineEncDTSNeoPCLevel, sldrCineEncDTSMusic.Value);
         }
 
         private void rbtnCineDecDRCMode_Click(object sender, RoutedEventArgs e)
@@ -664,7 +665,7 @@ namespace Meltazo
             else
                 nDecDRCMode = 3; // Night
 
-            MalCtrl.SetParamInt(MeltazoControlID.CineDecDRCMode, nDecDRCMode);
+            MalCtrl.SetParamInt(MalcolmControlID.CineDecDRCMode, nDecDRCMode);
         }
 
         private void rbtnCineDecDPLMode_Click(object sender, RoutedEventArgs e)
@@ -678,7 +679,7 @@ namespace Meltazo
             else
                 nDecDPLMode = 2; // Auto
 
-            MalCtrl.SetParamInt(MeltazoControlID.CineDecDPLMode, nDecDPLMode);
+            MalCtrl.SetParamInt(MalcolmControlID.CineDecDPLMode, nDecDPLMode);
         }
 
         private void rbtnCineDecDDExMode_Click(object sender, RoutedEventArgs e)
@@ -692,25 +693,25 @@ namespace Meltazo
             else
                 nDecDDExMode = 2; // Auto 
 
-            MalCtrl.SetParamInt(MeltazoControlID.CineDecDDExMode, nDecDDExMode);
+            MalCtrl.SetParamInt(MalcolmControlID.CineDecDDExMode, nDecDDExMode);
         }
 
         bool StartDolbyDigitalLiveEncoder()
         {
-            MeltazoLegacy.CTAUDENDPOINTRESULT CtrlRtn = EncMgr.StartDolbyDigitalLiveEncoder(MalCtrl);
-            if (CtrlRtn != MeltazoLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
-                MalLgcyLib.ShowEncoderErrMessage(CtrlRtn, EncMgr.DestEndpointID, MeltazoLegacy.CTAUDENCODING_DolbyDigitalLive);
+            MalcolmLegacy.CTAUDENDPOINTRESULT CtrlRtn = EncMgr.StartDolbyDigitalLiveEncoder(MalCtrl);
+            if (CtrlRtn != MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
+                MalLgcyLib.ShowEncoderErrMessage(CtrlRtn, EncMgr.DestEndpointID, MalcolmLegacy.CTAUDENCODING_DolbyDigitalLive);
 
-            return CtrlRtn == MeltazoLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success;
+            return CtrlRtn == MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success;
         }
 
         bool StartDTSInteractiveEncoder()
         {
-            MeltazoLegacy.CTAUDENDPOINTRESULT CtrlRtn = EncMgr.StartDTSInteractiveEncoder(MalCtrl);
-            if (CtrlRtn != MeltazoLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
-                MalLgcyLib.ShowEncoderErrMessage(CtrlRtn, EncMgr.DestEndpointID, MeltazoLegacy.CTAUDENCODING_DTSInteractive);
+            MalcolmLegacy.CTAUDENDPOINTRESULT CtrlRtn = EncMgr.StartDTSInteractiveEncoder(MalCtrl);
+            if (CtrlRtn != MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
+                MalLgcyLib.ShowEncoderErrMessage(CtrlRtn, EncMgr.DestEndpointID, MalcolmLegacy.CTAUDENCODING_DTSInteractive);
 
-            return CtrlRtn == MeltazoLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success;
+            return CtrlRtn == MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success;
         }
 
         void StopEncoder()
@@ -737,17 +738,17 @@ namespace Meltazo
         bool ConfirmEnableXAudioWorkaround()
         {
             string strPlaybackEndpointName = MalLgcyLib.GetEndpointFullName(MalCtrl.GetCurrentPlaybackEndpointID());
-            string strMsg = string.Format(MeltazoUtil.GetResourceString("resStrXAudioDDLNote"), strPlaybackEndpointName);
+            string strMsg = string.Format(MalcolmUtil.GetResourceString("resStrXAudioDDLNote"), strPlaybackEndpointName);
             if(bWASAPILoopbackSupportAPOEffects)
             {
-                strMsg += Environment.NewLine + Environment.NewLine + string.Format(MeltazoUtil.GetResourceString("resStrXAudioDDLNoteWin8A"), strPlaybackEndpointName) +
-                    Environment.NewLine + Environment.NewLine + MeltazoUtil.GetResourceString("resStrXAudioDDLNoteWin8B");
+                strMsg += Environment.NewLine + Environment.NewLine + string.Format(MalcolmUtil.GetResourceString("resStrXAudioDDLNoteWin8A"), strPlaybackEndpointName) +
+                    Environment.NewLine + Environment.NewLine + MalcolmUtil.GetResourceString("resStrXAudioDDLNoteWin8B");
             }
             else
             {
-                strMsg += Environment.NewLine + Environment.NewLine + string.Format(MeltazoUtil.GetResourceString("resStrXAudioDDLNoteWin7"), strPlaybackEndpointName);
+                strMsg += Environment.NewLine + Environment.NewLine + string.Format(MalcolmUtil.GetResourceString("resStrXAudioDDLNoteWin7"), strPlaybackEndpointName);
             }
-            strMsg +=  Environment.NewLine + Environment.NewLine + MeltazoUtil.GetResourceString("resStrAreYouSureToEnableOption");
+            strMsg +=  Environment.NewLine + Environment.NewLine + MalcolmUtil.GetResourceString("resStrAreYouSureToEnableOption");
 
             MessageBoxResult Result = MessageBox.Show(strMsg, App.AppTitle, MessageBoxButton.YesNo);
 
@@ -763,9 +764,9 @@ namespace Meltazo
                     string strAuidoEncoding;
 
                     if (bWASAPILoopbackSupportAPOEffects)
-                        strAuidoEncoding = MeltazoLegacy.CTAUDENCODING_DolbyDigitalLive;
+                        strAuidoEncoding = MalcolmLegacy.CTAUDENCODING_DolbyDigitalLive;
                     else
-                        strAuidoEncoding = MeltazoLegacy.CTAUDENCODING_Default;
+                        strAuidoEncoding = MalcolmLegacy.CTAUDENCODING_Default;
 
                     if (!XAudioMonitorAOEMgr.StartGlobalMonitorAudioOutputEndpoint(MalCtrl, strAuidoEncoding))
                         Util.PrintDebug("Fail to start global Monitor audio output endpoint");

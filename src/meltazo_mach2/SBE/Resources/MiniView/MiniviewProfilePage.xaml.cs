@@ -12,17 +12,17 @@ namespace Meltazo
 	/// </summary>
 	public partial class MiniviewProfilePage : System.Windows.Controls.Page
 	{
-		private MeltazoProfile MalProfileMgr;
+		private MalcolmProfile MalProfileMgr;
 		private Boolean bUpdateUI = false;
 		private Boolean bFirstLaunch = true;
 
 		public static DependencyProperty ProfileActiveProperty = DependencyProperty.Register("ProfileActive", typeof(Boolean), typeof(MiniviewProfilePage), new PropertyMetadata(false));
 
-		public MiniviewProfilePage(MeltazoProfile profileMng)
+		public MiniviewProfilePage(MalcolmProfile profileMng)
 		{
 			this.InitializeComponent();
 			MalProfileMgr = profileMng;
-			MalProfileMgr.MeltazoProfileStatusChanged += new MeltazoProfileStatusChangedEventHandler<MeltazoProfileStatusID>(OnMeltazoProfileStatusChanged);
+			MalProfileMgr.MalcolmProfileStatusChanged += new MalcolmProfileStatusChangedEventHandler<MalcolmProfileStatusID>(OnMeltazoProfileStatusChanged);
 		}
 
 		//******************************************************************************
@@ -94,16 +94,16 @@ namespace Meltazo
 		//** Returns: Nothing.
 		//** 
 		//******************************************************************************
-		private void OnMeltazoProfileStatusChanged(MeltazoProfileStatusID AID)
+		private void OnMeltazoProfileStatusChanged(MalcolmProfileStatusID AID)
 		{
 			bUpdateUI = true;
 			switch (AID)
 			{
-				case MeltazoProfileStatusID.ProfileChanged:
+				case MalcolmProfileStatusID.ProfileChanged:
 					this.CmbBxProfileList.SelectedIndex = MalProfileMgr.GetProfileIndex()-1;
 					this.CmbBxProfileList.Text  = MalProfileMgr.GetProfileDisplayName();
 					break;
-				case MeltazoProfileStatusID.ProfileListChanged:
+				case MalcolmProfileStatusID.ProfileListChanged:
 					this.InitializeProfileList();
 					break;
 			}
@@ -114,8 +114,8 @@ namespace Meltazo
 		//** Created: 1/27/10
 		//** Modified: 1/27/10
 		//** 
-		//** Description: Updates the profile list using the MeltazoProfile manager.
-		//** Called by the MeltazoProfile object when the profile tokens change and the
+		//** Description: Updates the profile list using the MalcolmProfile manager.
+		//** Called by the MalcolmProfile object when the profile tokens change and the
 		//** profile list needs updating. It should only be called when bUpdateUI is true.
 		//** 
 		//** Parameters: None.
@@ -139,9 +139,9 @@ namespace Meltazo
 				cbitem.Content = MalProfileList[cnt].DisplayName;
 
 				if (MalProfileList[cnt].ProfileType == NorvoniaProfileType.ProfileTypeStandard)
-					cbitem.Foreground = MeltazoUtil.GetStandardPresetTextColor();
+					cbitem.Foreground = MalcolmUtil.GetStandardPresetTextColor();
 				else
-					cbitem.Foreground = MeltazoUtil.GetCustomPresetTextColor();
+					cbitem.Foreground = MalcolmUtil.GetCustomPresetTextColor();
 
 				this.CmbBxProfileList.Items.Add(cbitem);
 			}
@@ -164,7 +164,7 @@ namespace Meltazo
 		//******************************************************************************
 		private void BtnProfileDelete_Click(object sender, RoutedEventArgs e)
 		{
-			if (MessageBox.Show(String.Format(MeltazoUtil.GetResourceString("resStrAreYouSure"), this.CmbBxProfileList.Text), App.AppTitle, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+			if (MessageBox.Show(String.Format(MalcolmUtil.GetResourceString("resStrAreYouSure"), this.CmbBxProfileList.Text), App.AppTitle, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
 			{
 				MalProfileMgr.DeleteProfileIndex(this.CmbBxProfileList.SelectedIndex + 1);
 			}
@@ -187,10 +187,10 @@ namespace Meltazo
 		{
 			String tempName = "";
 			Double xPos = 0;
-			Double yPos = (MeltazoUtil.GetResourceDouble("MiniPageHeight") - 150) / 2;
+			Double yPos = (MalcolmUtil.GetResourceDouble("MiniPageHeight") - 150) / 2;
 
 			System.Windows.Point pt = this.PointToScreen(new System.Windows.Point(xPos, yPos));
-			if (MeltazoUtil.GetPresetSaveName(pt.X, pt.Y, 0, MeltazoUtil.InvalidNameChars, ref tempName))
+			if (MalcolmUtil.GetPresetSaveName(pt.X, pt.Y, 0, MalcolmUtil.InvalidNameChars, ref tempName))
 			{
 				MalProfileMgr.SaveAsProfile(tempName);
 			}
@@ -213,7 +213,7 @@ namespace Meltazo
 		{
 			if (this.CmbBxProfileList.SelectedIndex >= 0 && this.CmbBxProfileList.SelectedItem is ComboBoxItem)
 			{
-				this.BtnProfileDelete.IsEnabled = (this.CmbBxProfileList.SelectedItem as ComboBoxItem).Foreground == MeltazoUtil.GetCustomPresetTextColor();
+				this.BtnProfileDelete.IsEnabled = (this.CmbBxProfileList.SelectedItem as ComboBoxItem).Foreground == MalcolmUtil.GetCustomPresetTextColor();
 			}
 			else
 				this.BtnProfileDelete.IsEnabled = false;

@@ -1,0 +1,9 @@
+using System;
+using System.Windows;
+
+namespace Meltazo
+{
+    public partial class App : Application
+    {
+    }
+}
