@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
+using CTSoundCore;
 
 namespace Meltazo
 {
@@ -190,6 +191,9 @@ namespace Meltazo
                 GuidConverter gc = new GuidConverter();
                 Guid ID = (Guid)gc.ConvertFromString(AGUID);
                 System.Type objType = System.Type.GetTypeFromCLSID(ID);
+                if (objType == null)    // No COM here: take the loaded class with this CLSID
+                    foreach (System.Reflection.Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
+                        try { objType = objType ?? Array.Find(asm.GetTypes(), t => t.IsClass && t.GUID == ID); } catch { }
                 scMgr = System.Activator.CreateInstance(objType);
                 scCtrl = (CTSoundCore.ISoundCore)scMgr;
 
@@ -215,7 +219,7 @@ namespace Meltazo
             if (scMgr != null)
             {
                 if (scIEventNotify != null) scIEventNotify.UnregisterEventCallback();
-                Marshal.ReleaseComObject(scMgr);
+                if (Marshal.IsComObject(scMgr)) Marshal.ReleaseComObject(scMgr);
             }
         }
 
@@ -3330,6 +3334,18 @@ namespace Meltazo
                 Marshal.FreeHGlobal(ParamData.paramData);
             }
             return bResult;
+        }
+    }
+
+    class EventMonitor : ICallback
+    {
+        public event EventCallbackHandler CallbackHandler;
+        public void EventCallback(_stEventInfo eventInfo)
+        {
+            Util.PrintDebug("EventMonitor Receive: " + eventInfo.eventData.callbackParam.featureId + " + " + eventInfo.eventData.callbackParam.paramId.ToString("X"));
+            if (CallbackHandler != null)
+                CallbackHandler(eventInfo);
+            Util.PrintDebug("EventMonitor finish: " + eventInfo.eventData.callbackParam.featureId + " + " + eventInfo.eventData.callbackParam.paramId.ToString("X"));
         }
     }
 }

@@ -279,16 +279,4 @@ namespace Meltazo
                 SettingsButtonClick(this, e);
         }
     }
-
-    class EventMonitor : ICallback
-    {
-        public event EventCallbackHandler CallbackHandler;
-        public void EventCallback(_stEventInfo eventInfo)
-        {
-            Util.PrintDebug("EventMonitor Receive: " + eventInfo.eventData.callbackParam.featureId + " + " + eventInfo.eventData.callbackParam.paramId.ToString("X"));
-            if (CallbackHandler != null)
-                CallbackHandler(eventInfo);
-            Util.PrintDebug("EventMonitor finish: " + eventInfo.eventData.callbackParam.featureId + " + " + eventInfo.eventData.callbackParam.paramId.ToString("X"));
-        }
-    }
 }
