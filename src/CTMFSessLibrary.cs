@@ -257,5 +257,14 @@ namespace Meltazo
 			int HasVideo(
 					ref bool pfHasVideo);
 		};
+
+		/// <summary>
+		/// The COM class that implements ICTMFSession.
+		/// Its real CLSID is not known: this GUID is our own.
+		/// </summary>
+		[ComImport, Guid("D3CC607C-C9A5-47AC-B926-E02D63E2332E")]
+		public class CTMFSessMgr
+		{
+		}
 	}
 }
