@@ -69,7 +69,7 @@ namespace Meltazo
                 HotKeyObjectList.Add(new HotKeyObject(HotKeyObjectList.Count, new HotKeyInfo { TaskID = hkList[i].TaskID, IsEnabled = hkList[i].IsEnabled, ModifierKey = hkList[i].ModifierKey, VirtualKey = hkList[i].VirtualKey, IsRegistered = hkList[i].IsRegistered, EndpointID = hkList[i].EndpointID }));
             }
             else
-                HotKeyObjectList.Add(new HotKeyObject(HotKeyObjectList.Count, new HotKeyInfo { TaskID = HotKeyTask.ScoutModeOn, IsEnabled = true, IsRegistered = (uint)Meltazo.MalcolmLegacy.S_FALSE, EndpointID = HotKeyEndpointID }));
+                HotKeyObjectList.Add(new HotKeyObject(HotKeyObjectList.Count, new HotKeyInfo { TaskID = HotKeyTask.ScoutModeOn, IsEnabled = true, IsRegistered = (uint)MalcolmLegacy.S_FALSE, EndpointID = HotKeyEndpointID }));
 
             i = GetHotKeyListIndex(HotKeyTask.ScoutModeOff, hkList);
             if (i >= 0)
@@ -78,7 +78,7 @@ namespace Meltazo
                 HotKeyObjectList.Add(new HotKeyObject(HotKeyObjectList.Count, new HotKeyInfo { TaskID = hkList[i].TaskID, IsEnabled = hkList[i].IsEnabled, ModifierKey = hkList[i].ModifierKey, VirtualKey = hkList[i].VirtualKey, IsRegistered = hkList[i].IsRegistered, EndpointID = hkList[i].EndpointID }));
             }
             else
-                HotKeyObjectList.Add(new HotKeyObject(HotKeyObjectList.Count, new HotKeyInfo { TaskID = HotKeyTask.ScoutModeOff, IsEnabled = true, IsRegistered = (uint)Meltazo.MalcolmLegacy.S_FALSE, EndpointID = HotKeyEndpointID }));
+                HotKeyObjectList.Add(new HotKeyObject(HotKeyObjectList.Count, new HotKeyInfo { TaskID = HotKeyTask.ScoutModeOff, IsEnabled = true, IsRegistered = (uint)MalcolmLegacy.S_FALSE, EndpointID = HotKeyEndpointID }));
 
             bool b = bListAMD ? true : bListAAD;
             if (b)

@@ -142,7 +142,7 @@ namespace Meltazo
             switch (device)
             {
                 case PinDefaultDevice.HPOut:
-                    switch (AJackStatus.ConfigExCustomJack)
+                    switch ((uint)AJackStatus.ConfigExCustomJack)
                     {
                         case (uint)MalcolmUtil.CustomJackType.Headphone:
                             if (location1 == PinLocation03.Front)
@@ -297,13 +297,14 @@ namespace Meltazo
             if (MalCtrl.GetJackInfoList(aJackStatusList))
             {
                 List<List<JackStatus>> aJackColumnList = new List<List<JackStatus>>();
+                List<JackStatus> aSublist;
 
                 for (int i = 0; i < aJackStatusList.Count; i++)
                 {
                     if (aJackStatusList[i].Config.Connectivity == PinConnectivity.FixedIntegrated)
                         continue;
 
-                    List<JackStatus> aSublist = null;
+                    aSublist = null;
 
                     for (int j = 0; j < aJackColumnList.Count; j++)
                     {
@@ -342,7 +343,6 @@ namespace Meltazo
 
                 bool bOneLocation = (aJackColumnList.Count == 1);
                 spnlJackCtrlCol1.Visibility = aJackColumnList.Count > 0 ? Visibility.Visible : Visibility.Collapsed;
-                List<JackStatus> aSublist;
                 
                 CTJackButton aButton;
                 

@@ -13,7 +13,7 @@ namespace Meltazo
     /// <summary> 
     /// Interaction logic for SpeakerHeadphonePage.xaml 
     /// </summary>
-    public partial class SpeakerHeadphonePage : MalcolmPage
+    public partial class HeadphonePage : MalcolmPage
     {
         private MalcolmControl MalCtrl;
         private CTAudioLibrary AudioLibrary;
@@ -31,7 +31,7 @@ namespace Meltazo
         
         //
         //---------------------Methods from MalcolmPage------------------------//
-        public SpeakerHeadphonePage(MalcolmControl ACtrl, CTAudioLibrary AudioLib, SpeakerTestingFunction AFunction)
+        public HeadphonePage(MalcolmControl ACtrl, CTAudioLibrary AudioLib, SpeakerTestingFunction AFunction)
         {
             InitializeComponent();
             if (ProductInfo.IsHeadsetProduct())

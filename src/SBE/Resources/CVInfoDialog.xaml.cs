@@ -20,6 +20,17 @@ namespace Meltazo
             CVInfoIndex_ANC = 0x40,
         };
 
+        public enum CVInfoStatus
+        {
+            CVInfoStatus_FX = 0x1,
+            CVInfoStatus_SmrtVol = 0x2,
+            CVInfoStatus_NoiseReduct = 0x4,
+            CVInfoStatus_IncomingCall = 0x8,
+            CVInfoStatus_AEC = 0x10,
+            CVInfoStatus_Focus = 0x20,
+            CVInfoStatus_ANC = 0x40,
+        };
+
         public CVInfoDialog()
         {
             InitializeComponent();

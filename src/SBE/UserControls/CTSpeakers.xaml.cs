@@ -28,6 +28,16 @@ namespace Meltazo
             defaultSideRight = 0x00000400,
             LoudspeakerOrHeadphones = 0x80000000
         }
+
+        public enum SPKINDEX
+        {
+            SPK_FL = (int)SpeakerFlag.defaultFrontLeft,
+            SPK_FR = (int)SpeakerFlag.defaultFrontRight,
+            SPK_RL = (int)SpeakerFlag.defaultBackLeft,
+            SPK_RR = (int)SpeakerFlag.defaultBackRight,
+            SPK_FC = (int)SpeakerFlag.defaultFrontCenter,
+            SPK_LFE = (int)SpeakerFlag.defaultLowFrequency
+        }
         #endregion
 
         #region Delegate And Event Definition

@@ -572,6 +572,9 @@ namespace Meltazo
         eMultiplexOutput_BackPanel_CenterLFE,
         eMultiplexOutput_Headphone,
         eMultiplexOutput_MicIn,
+        eMultiplexOutput_FrontPanel_Speakers = 1,
+        eMultiplexOutput_FrontPanel_Speaker = 1,
+        eMultiplexOutput_HFSpeaker = 2,
     };
 
     public enum etMultiplexInputs
@@ -583,6 +586,7 @@ namespace Meltazo
         eMultiplexInputs_MicIn,
         eMultiplexInputs_LineIn,
         eMultiplexInputs_Aux,
+        eMultiplexInputs_INVALID,
     };
 
     public enum etVIPInputSource

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 
 using System.Windows;
 using System.Windows.Controls.Primitives;
+using System.Windows.Threading;
 
 namespace Meltazo
 {   
