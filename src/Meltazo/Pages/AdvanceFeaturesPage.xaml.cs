@@ -409,7 +409,7 @@ namespace Meltazo
                         {
                             ckboxAdvSpdifOutSrc.IsChecked = false;
                             // Show message to warn user that another process has already occupy the encoder.
-                            MalLgcyLib.ShowEncoderErrMessage(result, EncMgr.DestEndpointID, (uint)CTSoundCore._CTAudioEncoding.CTAUDENCODING_Default);
+                            MalLgcyLib.ShowEncoderErrMessage(result, EncMgr.DestEndpointID, CTAUDENCODING_Default);
                         }
                     }
                     else

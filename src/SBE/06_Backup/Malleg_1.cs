@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-public class MalcolmLegacy
+public partial class MalcolmLegacy
 {
 	public static int S_OK = 0;
 	public static int S_FALSE = 1;
