@@ -2925,7 +2925,7 @@ namespace Meltazo
         private void btnToggleView_Click(object sender, RoutedEventArgs e)
         {
             Storyboard NormalToMini = (Storyboard)FindResource("MainToMiniview");
-            if (ProductInfo.GetMalcolmProductID() != MalcolmProductID.Apollo8)
+            if (MiniSelectionPage != null)
             {
                 MiniSelectionPage.ResetPage();
             }
@@ -2937,7 +2937,7 @@ namespace Meltazo
         {
             Storyboard MiniToNormal = (Storyboard)FindResource("MiniviewToMain");
             MiniToNormal.Completed += OnAnimationToMainViewCompleted;
-            if (ProductInfo.GetMalcolmProductID() != MalcolmProductID.Apollo8)
+            if (MiniSelectionPage != null)
             {
                 MiniviewSelectionPage.SetBackToMainProperty(MiniSelectionPage, true);
                 MiniviewSelectionPage.SetFirstTimeProperty(MiniSelectionPage, false);
