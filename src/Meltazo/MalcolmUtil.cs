@@ -49,7 +49,7 @@ namespace Meltazo
 
         public static readonly char[] InvalidNameChars = { '\\', '/', ':', '*', '?', '"', '<', '>', '|' };
 
-        private const string AppRegistryKey = @"Software\Creative Tech\";
+        private const string AppRegistryKey = @"Software\Creative\";
         private const string RegKeyShowJackConfigDlg = "ShowJackConfigDlg";
         private const uint ParamAttribReadOnly = 1;
 
