@@ -264,11 +264,16 @@ namespace Meltazo
 
         #region Parameters
 
+        // the profiles keep these levels as a share of their range
         public bool GetParamAsString(MalcolmControlID AID, out string AStrValue)
         {
             AStrValue = "";
             SoundCoreObject SndCoreObject = GetSoundCoreObject(AID);
-            return (SndCoreObject != null) && SndCoreObject.GetParamAsString(AID, out AStrValue);
+            if (SndCoreObject == null)
+                return false;
+            if (AID == MalcolmControlID.THXBassValue || AID == MalcolmControlID.MicNoiseLevel)
+                return SndCoreObject.GetParamAsPercentageString(AID, out AStrValue);
+            return SndCoreObject.GetParamAsString(AID, out AStrValue);
         }
 
         public bool GetParamBool(MalcolmControlID AID, out bool AEnable)

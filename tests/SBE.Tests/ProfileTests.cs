@@ -119,6 +119,25 @@ namespace SBE.Tests
             Assert.Equal(NorvoniaProfileType.ProfileTypeStandard, ProfileMgr.GetProfileList()[0].ProfileType);
             Assert.True(File.Exists(ProfileMgr.GetProfileList()[0].ProfileFileName));
         }
+
+        [Fact]
+        public void LoadedProfileReadsModifiedOnlyOnceAValueInItChanges()
+        {
+            MalCtrl.SetParamBool(MalcolmControlID.THXCrystalEnable, true);
+            Assert.True(ProfileMgr.SaveAsProfile("Evening"));
+            int saved = ProfileMgr.GetProfileIndex();
+            ProfileMgr.SetProfileIndex(1);
+            List<MalcolmControlID> changed = new List<MalcolmControlID>();
+            MalCtrl.MalcolmCallback += (mask, id, param, endpoint) => changed.Add(id);
+
+            ProfileMgr.SetProfileIndex(saved);
+            changed.ForEach(ProfileMgr.CheckModified);
+            Assert.Equal(saved, ProfileMgr.GetProfileIndex());
+
+            MalCtrl.SetParamFloat(MalcolmControlID.THXCrystalValue, 20);
+            ProfileMgr.CheckModified(MalcolmControlID.THXCrystalValue);
+            Assert.Equal(0, ProfileMgr.GetProfileIndex());
+        }
     }
 
     // Hardware and hybrid profiles: kept on the device, selected and saved through the sound core
