@@ -1,10 +1,11 @@
 /* Stand-in for MalLgcy.dll, the sound card driver's native audio-endpoint library (P/Invoke class
    MalcolmLegacy, src/SBE/06_Backup/Malleg_1.cs), with only the entry points the program calls.
-   One adapter "Sound Blaster Stand-in" (USB VID 041E PID 3EB0) with a playback endpoint (Speakers) and a
-   recording endpoint (Microphone), held in memory: states, Windows default endpoints, last selections per
-   application, volumes, mutes, channel volumes, KS-node volume (boost) and AGC, the listen-to-device and
-   monitoring controls, audio-engine formats, encoders and global monitoring. A value that is set is what is
-   read back, and the callbacks registered for it are called. The selection "dialogs" take the first device
+   One adapter "Sound Blaster Stand-in" (USB VID 041E PID 3EB0) with a playback endpoint (Speakers), a recording
+   endpoint (Microphone), an S/PDIF output and the card's "What U Hear" recording endpoint (the mix being played,
+   the encoders' source; disabled, as Windows installs it), held in memory: states, Windows default endpoints,
+   last selections per application, volumes, mutes, channel volumes, KS-node volume (boost) and AGC, the
+   listen-to-device and monitoring controls, audio-engine formats, encoders and global monitoring. A value that
+   is set is what is read back, and the callbacks registered for it are called. The selection "dialogs" take the first device
    that fits, as if the user pressed OK. Strings are UTF-16, handed out malloc'ed (the marshaller frees them
    with CoTaskMemFree); BOOL is 4 bytes. */
 #include <stdint.h>
@@ -17,7 +18,7 @@ typedef uint16_t W;
 typedef uint32_t R;
 typedef struct { uint32_t d1; uint16_t d2, d3; uint8_t d4[8]; } GUID;
 enum { OK = 0, OPFAILED = 2, BADPARAM = 3, NOTFOUND = 7, INUSE = 100, BADFORMAT = 101 };
-enum { RENDER = 1, CAPTURE = 2, ACTIVE = 1, DISABLED = 2, SPEAKER = 2, MICROPHONE = 0x10 };
+enum { RENDER = 1, CAPTURE = 2, ACTIVE = 1, DISABLED = 2, UNKNOWNTYPE = 1, SPEAKER = 2, SPDIF = 8, MICROPHONE = 0x10 };
 enum { NOTIFY = 1, VOLUME, CONTROL, KSVOL, KSAGC, MONCTRL, MONCHANGE, MONITOR, GLOBALIN, GLOBALOUT };
 
 typedef struct { uint32_t dwSize; W *id, *manuf, *friendly, *desc, *adapter; uint32_t flow, type; W *dsguid, *friendlymkt, *adaptermkt;
@@ -49,14 +50,19 @@ static struct {
 	const char *id, *desc, *dsguid; uint32_t flow, type, state, channels, geoloc, colour;
 	float vol, chvol[8], ksvol[2], outvol, monvol[2]; int32_t mute, agc, outmute, monmute;
 	uint32_t rate, chmask; uint16_t bits, ch; GUID subformat;
-} eps[2] = {
+} eps[4] = {
 	{"{0.0.0.00000000}.{5be0a001-0000-4000-8000-0000000003eb}", "Speakers", "{5be0a001-0000-4000-8000-000000000001}", RENDER, SPEAKER, ACTIVE, 2, 1, 0x00ff00,
 	 0.5f, {1, 1, 1, 1, 1, 1, 1, 1}, {0, 0}, 0, {0.5f, 0.5f}, 0, 0, 0, 1, 48000, 3, 16, 2,
 	 {0x00000001, 0x0000, 0x0010, {0x80, 0x00, 0x00, 0xaa, 0x00, 0x38, 0x9b, 0x71}} /* PCM */},
 	{"{0.0.1.00000000}.{5be0a002-0000-4000-8000-0000000003eb}", "Microphone", "{5be0a002-0000-4000-8000-000000000002}", CAPTURE, MICROPHONE, ACTIVE, 2, 2, 0xff8080,
 	 0.75f, {1, 1, 1, 1, 1, 1, 1, 1}, {0, 10}, 0.5f, {0, 0}, 0, 0, 1, 0, 44100, 3, 16, 2, {0}},
+	{"{0.0.0.00000000}.{5be0a003-0000-4000-8000-0000000003eb}", "SPDIF Out", "{5be0a003-0000-4000-8000-000000000003}", RENDER, SPDIF, ACTIVE, 2, 1, 0,
+	 0.5f, {1, 1, 1, 1, 1, 1, 1, 1}, {0, 0}, 0, {0.5f, 0.5f}, 0, 0, 0, 1, 48000, 3, 16, 2,
+	 {0x00000001, 0x0000, 0x0010, {0x80, 0x00, 0x00, 0xaa, 0x00, 0x38, 0x9b, 0x71}} /* PCM */},
+	{"{0.0.1.00000000}.{5be0a004-0000-4000-8000-0000000003eb}", "What U Hear", "{5be0a004-0000-4000-8000-000000000004}", CAPTURE, UNKNOWNTYPE, DISABLED, 2, 0, 0,
+	 1.0f, {1, 1, 1, 1, 1, 1, 1, 1}, {0, 0}, 0.5f, {0, 0}, 0, 0, 1, 0, 48000, 3, 16, 2, {0}},
 };
-#define NEP 2
+#define NEP 4
 static const float KSMIN[2] = {-34.5f, 0}, KSMAX[2] = {12, 30}, KSSTEP[2] = {1.5f, 10};
 static int defaults[2] = {0, 1}; /* default endpoint per data flow, all roles */
 static struct { W *app; int ep[2]; } apps[16];
@@ -92,7 +98,7 @@ static int match(int i, uint32_t flow, uint32_t type, uint32_t state, const ADAP
 {
 	return (eps[i].flow & flow) && (eps[i].type & type) && (eps[i].state & state) && (!a || !a->name || weq(a->name, ADAPTERNAME));
 }
-static int adapter_present(uint32_t state) { return match(0, 3, 0xFFFFFFFF, state, NULL) || match(1, 3, 0xFFFFFFFF, state, NULL); }
+static int adapter_present(uint32_t state) { for (int i = 0; i < NEP; i++) if (match(i, 3, 0xFFFFFFFF, state, NULL)) return 1; return 0; }
 static R list_eps(uint32_t flow, uint32_t type, uint32_t state, const ADAPTER *a, COLLECTION *c)
 {
 	ENDPOINT *arr = calloc(NEP, sizeof(ENDPOINT));
@@ -305,11 +311,11 @@ R CSCTSetChannelVolume(const W *id, int32_t fscalar, uint32_t ch, float lvl, con
 	eps[i].chvol[ch] = scalar(lvl, fscalar, -96, 0); volume_changed(i, ctx); return OK;
 }
 
-/* ---- KS nodes of the recording endpoint: volume nodes 0 (volume) and 1 (boost), AGC node 0 ---- */
+/* ---- KS nodes of the microphone: volume nodes 0 (volume) and 1 (boost), AGC node 0 ---- */
 R CSCTOpenKsNodeTypeVolumeOfAudioEndpoint(const W *id, uint32_t index, DATAPROC fn, int32_t user, void **h)
 {
 	int i = find(id); if (i < 0) return NOTFOUND;
-	if (eps[i].flow != CAPTURE || index > 1) return NOTFOUND;
+	if (eps[i].type != MICROPHONE || index > 1) return NOTFOUND;
 	*h = add(KSVOL, fn, user, i, index); return *h ? OK : OPFAILED;
 }
 R CSCTCloseKsNodeTypeVolumeOfAudioEndpoint(void *h) { return del(h, KSVOL); }
@@ -334,7 +340,7 @@ R CSCTSetLevelOfKsNodeTypeVolumeOfAudioEndpoint(void *h, int32_t fscalar, float 
 R CSCTOpenKsNodeTypeAutoGainControlOfAudioEndpoint(const W *id, uint32_t index, DATAPROC fn, int32_t user, void **h)
 {
 	int i = find(id); if (i < 0) return NOTFOUND;
-	if (eps[i].flow != CAPTURE || index > 0) return NOTFOUND;
+	if (eps[i].type != MICROPHONE || index > 0) return NOTFOUND;
 	*h = add(KSAGC, fn, user, i, 0); return *h ? OK : OPFAILED;
 }
 R CSCTCloseKsNodeTypeAutoGainControlOfAudioEndpoint(void *h) { return del(h, KSAGC); }
