@@ -14,6 +14,7 @@ namespace SBE.Tests
         private readonly string PlaybackID = StandIn.NewEndpointID();
         private readonly MalcolmControl MalCtrl = new MalcolmControl();
         private readonly MalcolmProfile ProfileMgr;
+        private readonly CTAudioLibrary CTAudLib = new CTAudioLibrary();
         private readonly string DataHome = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
         private readonly string OldDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
 
@@ -25,7 +26,6 @@ namespace SBE.Tests
             Assert.Equal(MalCtrlInitResult.Success, MalCtrl.BindPlaybackEndpoint(StandIn.SoundCoreCLSID, PlaybackID));
             MalCtrl.SelectPlaybackEndpoint(PlaybackID);
 
-            CTAudioLibrary CTAudLib = new CTAudioLibrary();
             CTAudLib.HardwareID = MalLgcyLib.GetHardwareID(StandIn.PlaybackEndpointID);
             CTAudLib.PlaybackEndpointID = PlaybackID;
             ProfileMgr = new MalcolmProfile(MalCtrl, CTAudLib, new EncoderManager());
@@ -34,6 +34,7 @@ namespace SBE.Tests
 
         public void Dispose()
         {
+            CTAudLib.ShutDown();
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", OldDataHome);
             Directory.Delete(DataHome, true);
         }
