@@ -184,6 +184,7 @@ namespace SBE.Tests
                 audioLib.UnregisterMicBoostCallback(boost);
                 audioLib.UnregisterMicAGCCallback(agc);
                 audioLib.ShutDown();
+                GC.KeepAlive(onChange);
             }
         }
 
