@@ -335,8 +335,6 @@ namespace CTSoundCore
 
     public enum _etMicrophoneConfigSource { MicrophoneConfigSource_Microphone1, MicrophoneConfigSource_Microphone2 }
 
-    public enum _CTAudioEncoding { CTAUDENCODING_Default = 0 }
-
     public enum etMultiplexOutputs { eMultiplexOutput_MicIn = 3, eMultiplexOutput_HFSpeaker = 4 }
 
     public enum Speaker : uint

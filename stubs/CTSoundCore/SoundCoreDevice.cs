@@ -470,7 +470,6 @@ namespace CTSoundCore
     // a preset holds the feature's FLOAT parameters
     class PresetGroup
     {
-        public F Feature;
         public int Enum, Active, Save = -1, Remove = -1;
         public string[] Names;
 
@@ -478,7 +477,7 @@ namespace CTSoundCore
 
         static void Add(F AFeature, Enum AEnum, Enum AActive, Enum ASave, Enum ARemove, string ANames)
         {
-            Of[AFeature] = new PresetGroup { Feature = AFeature, Enum = Convert.ToInt32(AEnum), Active = Convert.ToInt32(AActive),
+            Of[AFeature] = new PresetGroup { Enum = Convert.ToInt32(AEnum), Active = Convert.ToInt32(AActive),
                 Save = ASave == null ? -1 : Convert.ToInt32(ASave), Remove = ARemove == null ? -1 : Convert.ToInt32(ARemove), Names = ANames.Split(',') };
         }
 
@@ -530,11 +529,6 @@ namespace CTSoundCore
     {
         public readonly string EndpointID;
         public _etContext Context;
-        public uint BluetoothVendorID, BluetoothProductID;
-        public string BluetoothName;
-        public bool WhiteNoisePlaying;
-        public uint WhiteNoiseChannelMask;
-        public ushort WhiteNoiseSeconds;
 
         internal static readonly uint[] SpeakerConfigs = { 0x3, 0x33, 0x3F, 0x63F };
         internal static readonly string[] SpeakerEQNames = { "None", "Stereo Headphones" };
@@ -572,13 +566,7 @@ namespace CTSoundCore
             lock (this)
             {
                 Context = _etContext.ETCONTEXT_STEREO;
-                BluetoothVendorID = BluetoothProductID = 0;
-                BluetoothName = "";
-                WhiteNoisePlaying = false;
-                WhiteNoiseChannelMask = WhiteNoiseSeconds = 0;
-                Values = new Dictionary<ParamDef, _stParamValue>();
-                foreach (ParamDef def in ParamDef.All)
-                    if (def.Type != _etParamType.ETPARAM_TYPE_DATA) Values[def] = def.Value(def.Def);
+                Values = Factory(def => def.Type != _etParamType.ETPARAM_TYPE_DATA);
                 Presets = new Dictionary<F, PresetState>();
                 foreach (F feature in PresetGroup.Of.Keys) Presets[feature] = new PresetState();
                 SpeakerEQ = new Dictionary<uint, uint>();
@@ -664,15 +652,15 @@ namespace CTSoundCore
         {
             PresetGroup g;
             PresetGroup.Of.TryGetValue(ADef.Feature, out g);
-            if (IsActivePreset(ADef))
+            if (g != null && g.Active == ADef.Id)
                 Presets[ADef.Feature].Active = AValue.paramVal.dwordVal;
             else
             {
                 Values[ADef] = AValue;
-                if (g != null && ADef.Type == _etParamType.ETPARAM_TYPE_FLOAT && Presets[g.Feature].Active != 0)
+                if (g != null && ADef.Type == _etParamType.ETPARAM_TYPE_FLOAT && Presets[ADef.Feature].Active != 0)
                 {
-                    Presets[g.Feature].Active = 0;
-                    Fire(g.Feature, g.Active);
+                    Presets[ADef.Feature].Active = 0;
+                    Fire(ADef.Feature, g.Active);
                 }
             }
             if (ADef.Efx >= 0 && !Loading) ProfileDirty = true;
@@ -701,7 +689,6 @@ namespace CTSoundCore
             if (ADef.Type == _etParamType.ETPARAM_TYPE_DATA || AValue.paramType != ADef.Type) throw SoundCoreDevice.Error(SoundCoreDevice.E_INVALIDARG);
             if (ADef.Type == _etParamType.ETPARAM_TYPE_FLOAT) AValue = ADef.Value(AValue.paramVal.floatVal);
             uint index = AValue.paramVal.dwordVal;
-            uint slots = Values[ParamDef.Of(F.ETFEATURE_SPKHP_HW_PROFILE_CONTROL, (int)_etParamHWProfileControl.ETPARAM_NUM_HW_PROFILE)].paramVal.dwordVal;
             switch (ADef.Name)
             {
                 case nameof(_etParamEffectsProfile.ETPARAM_EFFECTS_PROFILE_SAVE):
@@ -711,6 +698,7 @@ namespace CTSoundCore
                     break;
                 case nameof(_etParamHWProfileControl.ETPARAM_SAVE_HW_PROFILE):
                 case nameof(_etParamHWProfileControl.ETPARAM_LOAD_HW_PROFILE):
+                    uint slots = Values[ParamDef.Of(F.ETFEATURE_SPKHP_HW_PROFILE_CONTROL, (int)_etParamHWProfileControl.ETPARAM_NUM_HW_PROFILE)].paramVal.dwordVal;
                     if (index < 1 || index > slots) throw SoundCoreDevice.Error(SoundCoreDevice.E_INVALIDARG);
                     break;
             }
@@ -792,7 +780,7 @@ namespace CTSoundCore
             if (PresetGroup.Of.TryGetValue(ADef.Feature, out g) && ADef.Id == g.Enum)
             {
                 // stEnumPresetData: index, presetInfo { presetType, presetId, presetName[64] }
-                PresetState presets = Presets[g.Feature];
+                PresetState presets = Presets[ADef.Feature];
                 i = Item(ref AData, 76, g.Names.Length + presets.User.Count);
                 bool factory = (i < g.Names.Length);
                 Marshal.WriteInt32(p, 4, factory ? 0 : 1);
@@ -804,7 +792,7 @@ namespace CTSoundCore
             if (g != null && ADef.Id == g.Active)
             {
                 Need(ref AData, 4);
-                Marshal.WriteInt32(p, (int)Presets[g.Feature].Active);
+                Marshal.WriteInt32(p, (int)Presets[ADef.Feature].Active);
                 return;
             }
             switch (ADef.Name)
@@ -882,11 +870,11 @@ namespace CTSoundCore
                     Marshal.WriteInt32(p, 76, i);
                     break;
                 case nameof(_etParamMalcolmDeviceControl.ETPARAM_BT_DEVICE_INFO):
-                    // stBluetoothDeviceInfo: VendorID, ProductID, BluetoothBroadcastName[257] (UTF-16)
+                    // stBluetoothDeviceInfo: VendorID, ProductID, BluetoothBroadcastName[257] (UTF-16); no Bluetooth device is connected
                     Need(ref AData, 524);
-                    Marshal.WriteInt32(p, 0, (int)BluetoothVendorID);
-                    Marshal.WriteInt32(p, 4, (int)BluetoothProductID);
-                    PutText(p, 8, BluetoothName, 257, true);
+                    Marshal.WriteInt32(p, 0, 0);
+                    Marshal.WriteInt32(p, 4, 0);
+                    PutText(p, 8, "", 257, true);
                     break;
                 case nameof(_etParamBattery.ETPARAM_BATTERY_DEVICE_INFO):
                     // stBatteryInfo: MaxLevel, MinLevel, StepSize
@@ -956,11 +944,11 @@ namespace CTSoundCore
             PresetGroup.Of.TryGetValue(ADef.Feature, out g);
             if (g != null && (ADef.Id == g.Active || ADef.Id == g.Save || ADef.Id == g.Remove))
             {
-                PresetState presets = Presets[g.Feature];
+                PresetState presets = Presets[ADef.Feature];
                 Need(ref AData, (ADef.Id == g.Save) ? 64 : 4);
                 uint id = (uint)Marshal.ReadInt32(p);
                 UserPreset user = presets.User.Find(u => u.Id == id);
-                Predicate<ParamDef> members = def => def.Feature == g.Feature && def.Type == _etParamType.ETPARAM_TYPE_FLOAT;
+                Predicate<ParamDef> members = def => def.Feature == ADef.Feature && def.Type == _etParamType.ETPARAM_TYPE_FLOAT;
                 if (ADef.Id == g.Save)
                 {
                     // stSavePresetData: presetName[64] (UTF-16); the new preset becomes the active one
@@ -982,7 +970,7 @@ namespace CTSoundCore
                     if (id != 0) Apply(user != null ? user.Values : Factory(members));
                     presets.Active = id;
                 }
-                if (ADef.Id != g.Active) Fire(g.Feature, g.Active);
+                if (ADef.Id != g.Active) Fire(ADef.Feature, g.Active);
             }
             else switch (ADef.Name)
             {
@@ -1003,11 +991,8 @@ namespace CTSoundCore
                         Command(command);
                     break;
                 case nameof(_etParamWaveTest.ETPARAM_WAVETEST_WHITENOISE):
-                    // stSpeakerWhiteNoiseTestControls: bControl (byte), dwChannelMask, usDurationInSeconds
+                    // stSpeakerWhiteNoiseTestControls: bControl (byte), dwChannelMask, usDurationInSeconds; nothing plays here
                     Need(ref AData, 12);
-                    WhiteNoisePlaying = (Marshal.ReadByte(p, 0) != 0);
-                    WhiteNoiseChannelMask = (uint)Marshal.ReadInt32(p, 4);
-                    WhiteNoiseSeconds = (ushort)Marshal.ReadInt16(p, 8);
                     break;
                 default:
                     throw SoundCoreDevice.Error(SoundCoreDevice.E_INVALIDARG);

@@ -72,16 +72,22 @@ static void RemoveAt(uint32_t i)
 	Hotkeys[i] = Hotkeys[--HotkeyCount];
 }
 
+/* The registered hotkey that holds the key combination, or -1 */
+static int Holder(uint32_t nModifiers, uint32_t nVirtKey)
+{
+	uint32_t i;
+	for (i = 0; i < HotkeyCount; i++)
+		if (Hotkeys[i].nRegisterResult == S_OK && Hotkeys[i].nModifiers == nModifiers && Hotkeys[i].nVirtKey == nVirtKey)
+			return (int)i;
+	return -1;
+}
+
 /* S_FALSE for a disabled hotkey, an error when an enabled one already holds the key */
 static uint32_t RegisterResult(const CTHOTKEY *hk)
 {
-	uint32_t i;
 	if (!hk->nEnableKey)
 		return S_FALSE;
-	for (i = 0; i < HotkeyCount; i++)
-		if (Hotkeys[i].nRegisterResult == S_OK && Hotkeys[i].nModifiers == hk->nModifiers && Hotkeys[i].nVirtKey == hk->nVirtKey)
-			return (uint32_t)E_HOTKEY_ALREADY_REGISTERED;
-	return S_OK;
+	return Holder(hk->nModifiers, hk->nVirtKey) >= 0 ? (uint32_t)E_HOTKEY_ALREADY_REGISTERED : S_OK;
 }
 
 int CTInitHotkey(uint64_t ddwAppFlag, CTHotkeyCallback lpfnHKCallback, int lpClientData)
@@ -182,15 +188,11 @@ int CTUnbindHotkey(const uint16_t *lpwszEndpointId, uint32_t nTaskID)
 /* Stand-in only: the user presses a key combination (Win32 modifiers and virtual key) */
 int CTStubPressHotkey(uint32_t nModifiers, uint32_t nVirtKey)
 {
-	uint32_t i;
-	for (i = 0; i < HotkeyCount; i++)
-		if (Hotkeys[i].nRegisterResult == S_OK && Hotkeys[i].nModifiers == nModifiers && Hotkeys[i].nVirtKey == nVirtKey)
-		{
-			CTHOTKEY hk = Hotkeys[i];
-			if (!Callback)
-				return S_FALSE;
-			Callback(CTHK_CALLBACKEVENT_HKPRESSED, &hk, ClientData);
-			return S_OK;
-		}
-	return S_FALSE;
+	int i = Holder(nModifiers, nVirtKey);
+	CTHOTKEY hk;
+	if (i < 0 || !Callback)
+		return S_FALSE;
+	hk = Hotkeys[i];
+	Callback(CTHK_CALLBACKEVENT_HKPRESSED, &hk, ClientData);
+	return S_OK;
 }

@@ -484,8 +484,9 @@ static R stop_global(int kind, const W *src, const W *dest)
 }
 static R status_global(int kind, const W *src, const W *dest, int32_t *on, ENCODING *enc)
 {
-	if (find(src) < 0 || find(dest) < 0) return NOTFOUND;
-	int i = monitor(kind, find(src), find(dest));
+	int in = find(src), out = find(dest);
+	if (in < 0 || out < 0) return NOTFOUND;
+	int i = monitor(kind, in, out);
 	*on = i >= 0; if (i >= 0) enc->guid = hs[i].enc; return OK;
 }
 R CSCTStartMonitorAudioInputEndpointEx2(const W *in, const W *out, uint32_t latency, uint32_t nbuf, uint32_t flag, ENCODING enc, void *effects, float vol, void **h)
