@@ -127,16 +127,11 @@ namespace Meltazo
 
         #region Resources
 
-        private static object FindAppResource(string AKey)
-        {
-            return Application.Current.TryFindResource(AKey);
-        }
-
         private static object GetResource(string AKey)
         {
             try
             {
-                return FindAppResource(AKey);
+                return Application.Current.TryFindResource(AKey);
             }
             catch (Exception)
             {
@@ -223,19 +218,7 @@ namespace Meltazo
 
         public static string GetCurrentUserRegistryKey(string ASubKey, string AName, string ADefault)
         {
-            try
-            {
-                using (RegistryKey Key = Registry.CurrentUser.OpenSubKey(GetAppRegistryPath(ASubKey)))
-                {
-                    if (Key != null)
-                        return Convert.ToString(Key.GetValue(AName, ADefault));
-                }
-            }
-            catch (Exception e)
-            {
-                Util.PrintDebug("GetCurrentUserRegistryKey fail: " + AName + " " + e.Message);
-            }
-            return ADefault;
+            return Util.GetRegistryValue(Registry.CurrentUser, GetAppRegistryPath(ASubKey), AName, ADefault);
         }
 
         public static void SetCurrentUserRegistryKey(string ASubKey, string AName, string AValue)
@@ -674,33 +657,8 @@ namespace Meltazo
         public static bool GetMalcolmEndpointList(string AAdapterName, List<MalcolmLegacy.CTAUDENDPOINT> AEndpointList, MalcolmLegacy.CTAUDENDPOINTSTATE AState)
         {
             AEndpointList.Clear();
-            try
-            {
-                MalcolmLegacy.CTAUDADAPTER AudAdapter = new MalcolmLegacy.CTAUDADAPTER();
-                AudAdapter.dwSize = (uint)Marshal.SizeOf(AudAdapter);
-                AudAdapter.lpwszFriendlyName = AAdapterName;
-                MalcolmLegacy.CTPROPRIETARYAPOOUTPUTEFFECTTYPECOLLECTION OutputEffects = new MalcolmLegacy.CTPROPRIETARYAPOOUTPUTEFFECTTYPECOLLECTION();
-                MalcolmLegacy.CTPROPRIETARYAPOINPUTEFFECTTYPECOLLECTION InputEffects = new MalcolmLegacy.CTPROPRIETARYAPOINPUTEFFECTTYPECOLLECTION();
-                MalcolmLegacy.CTAUDENDPOINTCOLLECTION EndpointCollection = new MalcolmLegacy.CTAUDENDPOINTCOLLECTION();
-
-                if (MalcolmLegacy.CSCTGetAudioEndpointsEx4(MalcolmLegacy.CTAUDENDPOINTDATAFLOW.CTAUDENDPOINTDATAFLOW_All, (uint)MalcolmLegacy.CTAUDENDPOINTTYPE.CTAUDENDPOINTTYPE_MASK_All,
-                        ref AudAdapter, (uint)MalcolmLegacy.CTAUDMANUFACTURER.CTAUDMANUFACTURER_All, (uint)MalcolmLegacy.CTAUDMISC.CTAUDMISC_DeviceMustBeSupportedByCreativeSoundCoreAPI, AState,
-                        ref OutputEffects, ref InputEffects, ref EndpointCollection) == MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
-                {
-                    for (int i = 0; i < EndpointCollection.dwCount; i++)
-                    {
-                        IntPtr pAudEndpoint = (IntPtr)((long)EndpointCollection.pCTAudEndpointArray + i * EndpointCollection.dwSizePerArrayElement);
-                        MalcolmLegacy.CTAUDENDPOINT AudEndpoint = (MalcolmLegacy.CTAUDENDPOINT)Marshal.PtrToStructure(pAudEndpoint, typeof(MalcolmLegacy.CTAUDENDPOINT));
-                        if (AudEndpoint.lpwszAudioAdapterFriendlyName == AAdapterName)
-                            AEndpointList.Add(AudEndpoint);
-                    }
-                    MalcolmLegacy.CSCTReleaseAudioEndpointCollection(ref EndpointCollection);
-                }
-            }
-            catch (Exception e)
-            {
-                Util.PrintDebug("GetMalcolmEndpointList fail: " + e.Message);
-            }
+            AEndpointList.AddRange(MalLgcyLib.GetEndpointList(AAdapterName, MalcolmLegacy.CTAUDENDPOINTDATAFLOW.CTAUDENDPOINTDATAFLOW_All, MalcolmLegacy.CTAUDENDPOINTTYPE.CTAUDENDPOINTTYPE_MASK_All,
+                (uint)MalcolmLegacy.CTAUDMANUFACTURER.CTAUDMANUFACTURER_All, AState).FindAll(E => E.lpwszAudioAdapterFriendlyName == AAdapterName));
             return (AEndpointList.Count > 0);
         }
 

@@ -158,21 +158,26 @@ namespace Meltazo
             return Params.ToArray();
         }
 
-        public static string GetHKLMRegistryKey(string ASubKey, string AName)
+        public static string GetRegistryValue(RegistryKey AHive, string ASubKey, string AName, string ADefault)
         {
             try
             {
-                using (RegistryKey Key = Registry.LocalMachine.OpenSubKey(ASubKey))
+                using (RegistryKey Key = AHive.OpenSubKey(ASubKey))
                 {
                     if (Key != null)
-                        return Convert.ToString(Key.GetValue(AName, ""));
+                        return Convert.ToString(Key.GetValue(AName, ADefault));
                 }
             }
             catch (Exception e)
             {
-                PrintDebug("GetHKLMRegistryKey fail: " + ASubKey + " " + e.Message);
+                PrintDebug("GetRegistryValue fail: " + ASubKey + "\\" + AName + " " + e.Message);
             }
-            return "";
+            return ADefault;
+        }
+
+        public static string GetHKLMRegistryKey(string ASubKey, string AName)
+        {
+            return GetRegistryValue(Registry.LocalMachine, ASubKey, AName, "");
         }
 
         public static string GetHKLMRegistryAppPathsKey(string AExeName)

@@ -54,7 +54,7 @@ public partial class MalcolmLegacy
 		}
 
 		// Endpoints of an adapter (all adapters when AAdapterName is null)
-		private static List<CTAUDENDPOINT> GetEndpointList(string AAdapterName, CTAUDENDPOINTDATAFLOW ADataFlow, CTAUDENDPOINTTYPE AType, uint AManufacturer, CTAUDENDPOINTSTATE AState)
+		internal static List<CTAUDENDPOINT> GetEndpointList(string AAdapterName, CTAUDENDPOINTDATAFLOW ADataFlow, CTAUDENDPOINTTYPE AType, uint AManufacturer, CTAUDENDPOINTSTATE AState)
 		{
 			CTAUDADAPTER Adapter = new CTAUDADAPTER();
 			Adapter.dwSize = (uint)Marshal.SizeOf(Adapter);

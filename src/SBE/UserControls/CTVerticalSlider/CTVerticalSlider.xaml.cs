@@ -10,17 +10,6 @@ namespace Meltazo
     /// </summary>
     public partial class CTVerticalSlider : UserControl
     {
-        double _defaultval = 0;
-
-        /// <summary>
-        /// the default value when DefaultButton is clicked.
-        /// </summary>
-        public double DefaultValue
-        {
-            get { return _defaultval; }
-            set { _defaultval = value; DefaultButton.Tag = _defaultval; }
-        }
-
         public double Value
         {
             get { return this.MainSlider.Value; }
@@ -39,22 +28,6 @@ namespace Meltazo
             set { this.MainSlider.Maximum = value; }
         }
 
-        /// <summary>
-        /// the step size of the slider (SmallChange and TickFrequency); 0 is ignored.
-        /// </summary>
-        public double StepSize
-        {
-            get { return this.MainSlider.TickFrequency; }
-            set
-            {
-                if (value == 0)
-                    return;
-                MainSlider.SmallChange = value;
-                MainSlider.TickFrequency = value;
-                MainSlider.LargeChange = value;
-            }
-        }
-
         public event RoutedPropertyChangedEventHandler<double> ValueChanged;
 
         public CTVerticalSlider()
@@ -64,7 +37,7 @@ namespace Meltazo
 
         private void DefaultButton_Click(object sender, RoutedEventArgs e)
         {
-            this.MainSlider.Value = _defaultval;
+            this.MainSlider.Value = 0;
         }
 
         private void MainSlider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
