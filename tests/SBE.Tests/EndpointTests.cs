@@ -12,6 +12,7 @@ namespace SBE.Tests
     public class EndpointTests
     {
         private const string AdapterName = "Sound Blaster Stand-in";
+        private const string HardwareID = "USB_VID_041E_PID_3EB0";
         private const string SpdifOutID = "{0.0.0.00000000}.{5be0a003-0000-4000-8000-0000000003eb}";
         private const string WhatUHearID = "{0.0.1.00000000}.{5be0a004-0000-4000-8000-0000000003eb}";
         private const CTAUDENDPOINTRESULT Success = CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success;
@@ -26,7 +27,7 @@ namespace SBE.Tests
             Assert.Equal(StandIn.PlaybackEndpointID, playback);
             Assert.Equal(StandIn.RecordingEndpointID, recording);
             Assert.Equal(AdapterName, adapter);
-            Assert.Equal("USB_VID_041E_PID_3EB0", MalLgcyLib.GetHardwareID(playback));
+            Assert.Equal(HardwareID, MalLgcyLib.GetHardwareID(playback));
             string clsid = MalLgcyLib.GetMalcolmCLSID(playback);
             Assert.Equal(StandIn.SoundCoreCLSID, clsid);
 
@@ -188,12 +189,17 @@ namespace SBE.Tests
             }
         }
 
+        private static void StopEncoding(EncoderManager AEncoderMgr)
+        {
+            AEncoderMgr.UnregisterEncoderChangeCallback();
+            MalLgcyLib.StopGlobalMonitorAudioInputEndpoint(WhatUHearID, SpdifOutID);
+            CSCTEnableAudioEndpoint(WhatUHearID, false);
+        }
+
         private static MalcolmControl NewMalcolmControl()
         {
             MalcolmControl malCtrl = new MalcolmControl();
-            string endpoint = StandIn.NewEndpointID();
-            malCtrl.BindPlaybackEndpoint(StandIn.SoundCoreCLSID, endpoint);
-            malCtrl.SelectPlaybackEndpoint(endpoint);
+            StandIn.Bind(malCtrl, StandIn.NewEndpointID());
             return malCtrl;
         }
 
@@ -208,7 +214,7 @@ namespace SBE.Tests
             string encoding;
             try
             {
-                encoderMgr.InitializeEncoder(AdapterName, "USB_VID_041E_PID_3EB0");
+                encoderMgr.InitializeEncoder(AdapterName, HardwareID);
                 Assert.True(EncoderManager.DolbyDigitalLiveSupported());
                 Assert.Equal(SpdifOutID, encoderMgr.DestEndpointID);
 
@@ -224,9 +230,7 @@ namespace SBE.Tests
             }
             finally
             {
-                encoderMgr.UnregisterEncoderChangeCallback();
-                MalLgcyLib.StopGlobalMonitorAudioInputEndpoint(WhatUHearID, SpdifOutID);
-                CSCTEnableAudioEndpoint(WhatUHearID, false);
+                StopEncoding(encoderMgr);
             }
         }
 
@@ -240,7 +244,7 @@ namespace SBE.Tests
             bool dts;
             try
             {
-                encoderMgr.InitializeEncoder(AdapterName, "USB_VID_041E_PID_3EB0");
+                encoderMgr.InitializeEncoder(AdapterName, HardwareID);
                 encoderMgr.StartDolbyDigitalLiveEncoder(malCtrl);
 
                 Assert.Equal(Success, encoderMgr.StartDTSInteractiveEncoder(malCtrl));
@@ -257,9 +261,7 @@ namespace SBE.Tests
             }
             finally
             {
-                encoderMgr.UnregisterEncoderChangeCallback();
-                MalLgcyLib.StopGlobalMonitorAudioInputEndpoint(WhatUHearID, SpdifOutID);
-                CSCTEnableAudioEndpoint(WhatUHearID, false);
+                StopEncoding(encoderMgr);
             }
         }
     }

@@ -13,10 +13,7 @@ namespace SBE.Tests
 
         private void BindBoth()
         {
-            Assert.Equal(MalCtrlInitResult.Success, MalCtrl.BindPlaybackEndpoint(StandIn.SoundCoreCLSID, PlaybackID));
-            Assert.Equal(MalCtrlInitResult.Success, MalCtrl.BindRecordingEndpoint(StandIn.SoundCoreCLSID, RecordingID));
-            MalCtrl.SelectPlaybackEndpoint(PlaybackID);
-            MalCtrl.SelectRecordingEndpoint(RecordingID);
+            StandIn.Bind(MalCtrl, PlaybackID, RecordingID);
         }
 
         [Fact]

@@ -23,8 +23,7 @@ namespace SBE.Tests
             Directory.CreateDirectory(DataHome);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataHome);
             Assert.True(ProductInfo.LoadProductInfo());
-            Assert.Equal(MalCtrlInitResult.Success, MalCtrl.BindPlaybackEndpoint(StandIn.SoundCoreCLSID, PlaybackID));
-            MalCtrl.SelectPlaybackEndpoint(PlaybackID);
+            StandIn.Bind(MalCtrl, PlaybackID);
 
             CTAudLib.HardwareID = MalLgcyLib.GetHardwareID(StandIn.PlaybackEndpointID);
             CTAudLib.PlaybackEndpointID = PlaybackID;
@@ -149,8 +148,7 @@ namespace SBE.Tests
 
         public HardwareProfileTests()
         {
-            Assert.Equal(MalCtrlInitResult.Success, MalCtrl.BindPlaybackEndpoint(StandIn.SoundCoreCLSID, PlaybackID));
-            MalCtrl.SelectPlaybackEndpoint(PlaybackID);
+            StandIn.Bind(MalCtrl, PlaybackID);
         }
 
         private MalcolmHWProfile NewHWProfileMgr()

@@ -14,11 +14,7 @@ namespace SBE.Tests
 
         public RulesTests()
         {
-            string playback = StandIn.NewEndpointID(), recording = StandIn.NewEndpointID();
-            MalCtrl.BindPlaybackEndpoint(StandIn.SoundCoreCLSID, playback);
-            MalCtrl.BindRecordingEndpoint(StandIn.SoundCoreCLSID, recording);
-            MalCtrl.SelectPlaybackEndpoint(playback);
-            MalCtrl.SelectRecordingEndpoint(recording);
+            StandIn.Bind(MalCtrl, StandIn.NewEndpointID(), StandIn.NewEndpointID());
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using Meltazo;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -16,6 +17,17 @@ namespace SBE.Tests
         public static string NewEndpointID()
         {
             return "{0.0.0.00000000}.{" + Guid.NewGuid() + "}";
+        }
+
+        // Binds the endpoints to the device stand-in and makes them the current ones
+        public static void Bind(MalcolmControl AMalCtrl, string APlaybackID, string ARecordingID = null)
+        {
+            Assert.Equal(MalCtrlInitResult.Success, AMalCtrl.BindPlaybackEndpoint(SoundCoreCLSID, APlaybackID));
+            AMalCtrl.SelectPlaybackEndpoint(APlaybackID);
+            if (ARecordingID == null)
+                return;
+            Assert.Equal(MalCtrlInitResult.Success, AMalCtrl.BindRecordingEndpoint(SoundCoreCLSID, ARecordingID));
+            AMalCtrl.SelectRecordingEndpoint(ARecordingID);
         }
     }
 }
