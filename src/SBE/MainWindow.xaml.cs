@@ -1474,7 +1474,7 @@ namespace Meltazo
 
                     if (CmdLineParameter.Length > 0)
                     {
-                        string ExecutingFileName = Path.GetFileName(System.Reflection.Assembly.GetExecutingAssembly().Location);
+                        string ExecutingFileName = Path.GetFileName(Environment.ProcessPath);
                         if (Path.GetFileName(CmdLineParameter[0]).ToLower() == ExecutingFileName.ToLower())
                         {
                             foreach (String Param in CmdLineParameter)
