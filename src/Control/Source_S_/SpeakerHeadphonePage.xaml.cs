@@ -34,6 +34,7 @@ namespace Meltazo
         public HeadphonePage(MalcolmControl ACtrl, CTAudioLibrary AudioLib, SpeakerTestingFunction AFunction)
         {
             InitializeComponent();
+            SpeakersCtrl.SpeakerTestStatusChanged += OnSpeakerTestStatusChanged;
             if (ProductInfo.IsHeadsetProduct())
                 lblSpkConfig.Content = MalcolmUtil.GetResourceString("resStrHPConfiguration");
 
@@ -191,6 +192,8 @@ namespace Meltazo
             InitializeControls();
             UpdateControls();
             SetSpeakersCtrlEndpointID();
+            MainWindow MWnd = System.Windows.Application.Current.MainWindow as MainWindow;
+            SpeakersCtrl.SetMalCtrl(MalCtrl, MWnd.IsBTAudioDevice());
         }
 
         private void InitializeControls()

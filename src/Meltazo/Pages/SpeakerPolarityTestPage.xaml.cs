@@ -45,6 +45,7 @@ namespace Meltazo
         public SpeakerPolarityTestPage(MalcolmControl ACtrl, CTAudioLibrary AudioLib, SpeakerTestingFunction AFunction)
         {
             InitializeComponent();
+            SPSpeakersCtrl.SpeakerTestStatusChanged += OnSpeakerTestStatusChanged;
 
             MalCtrl                 = ACtrl;
             AudioLibrary            = AudioLib;

@@ -49,6 +49,7 @@ namespace Meltazo
         public SpeakerCalibratorPage(MalcolmControl ACtrl, CTAudioLibrary AudioLib, SpeakerTestingFunction AFunction)
         {
             InitializeComponent();
+            SCSpeakersCtrl.SpeakerTestStatusChanged += OnSpeakerTestStatusChanged;
             MalCtrl = ACtrl;
             AudioLibrary = AudioLib;
             SpeakerTestingStateChanged = AFunction;

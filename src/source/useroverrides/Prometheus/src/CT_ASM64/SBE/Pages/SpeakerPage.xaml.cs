@@ -36,6 +36,7 @@ namespace Meltazo
         public SpeakerPage(MalcolmControl ACtrl, CTAudioLibrary AudioLib, SpeakerTestingFunction AFunction)
         {
             this.InitializeComponent();
+            SpeakersCtrl.SpeakerTestStatusChanged += OnSpeakerTestStatusChanged;
 
             if (ProductInfo.IsHeadsetProduct()) lblSpkModel.Content = (String)MalcolmUtil.GetResourceString("resStrHPConfiguration");
             MalCtrl = ACtrl;
