@@ -46,16 +46,35 @@ namespace SBE.Tests
             }
         }
 
-        [Fact]
-        public void StandInDeviceGetsAThemeShippedWithTheProgram()
+        private static string ShippedTheme()
         {
             string theme = MalcolmUtil.GetTheme(MalLgcyLib.GetHardwareID(StandIn.PlaybackEndpointID));
 
-            Assert.Equal("Blue", theme);
             // LoadTheme merges Theme/Theme<name>.xaml only when SBT<name>.dll lies beside the program
             Assert.True(File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SBT" + theme + ".dll")));
             using (ResourceReader reader = new ResourceReader(typeof(App).Assembly.GetManifestResourceStream("SBE.g.resources")))
                 Assert.Contains(reader.Cast<DictionaryEntry>(), e => (string)e.Key == "theme/theme" + theme.ToLowerInvariant() + ".baml");
+            return theme;
+        }
+
+        [Fact]
+        public void StandInDeviceGetsAThemeShippedWithTheProgram()
+        {
+            Assert.Equal("Blue", ShippedTheme());
+
+            // Malcolm.ini's UIGeneration2=1 starts the program as a UI generation 2 product
+            string ini = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Malcolm.ini");
+            File.WriteAllText(ini, "[Settings]\nUIGeneration2=1\n");
+            try
+            {
+                ProductInfo.SetApplicationVariables();
+                Assert.Equal("Gamma", ShippedTheme());
+            }
+            finally
+            {
+                File.Delete(ini);
+                ProductInfo.SetApplicationVariables();
+            }
         }
 
         [Fact]
