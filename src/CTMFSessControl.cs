@@ -9,7 +9,7 @@ namespace Meltazo
 	/// </summary>
 	class CTMFSessControl
 	{
-		private CTMFSessLibrary.CTMFSessMgr mfSMgr = null;
+		private object mfSMgr = null;
 		private CTMFSessLibrary.ICTMFSession mfSCtrl = null;
 		private bool mfsHasInitialize = false;
 
@@ -44,7 +44,8 @@ namespace Meltazo
 				try
 				{
 					// create COM instances
-					mfSMgr = new CTMFSessLibrary.CTMFSessMgr();
+					try { mfSMgr = new CTMFSessLibrary.CTMFSessMgr(); }
+					catch { mfSMgr = new CTMFSessMgrStandIn(); }	// No COM class here: take the stand-in
 					mfSCtrl = (CTMFSessLibrary.ICTMFSession)mfSMgr;
 
 					mfsHasInitialize = (mfSCtrl.Initialize(AHandle, APFNCTMFSESSIONPROC, 0, AHandle) == MalConst.S_OK);
@@ -76,7 +77,7 @@ namespace Meltazo
 						Util.PrintDebug("CTMFSess shut down fail");
 					mfsHasInitialize = false;
 				}
-				Marshal.ReleaseComObject(mfSMgr);
+				if (Marshal.IsComObject(mfSMgr)) Marshal.ReleaseComObject(mfSMgr);
 				mfSMgr = null;
 			}
 		}

@@ -132,6 +132,29 @@ namespace SBE.Tests
             }
         }
 
+        // As CTSpeakers plays a speaker's test file beside the exe; a file that is not there is refused
+        [Fact]
+        public void SpeakerTestFilePlaysThroughToItsEndAndAMissingFileIsRefused()
+        {
+            CTMFSessControl session = new CTMFSessControl();
+            List<CTMFSESSIONPROCMSG> reported = new List<CTMFSESSIONPROCMSG>();
+            PFNCTMFSESSIONPROC callback = (msg, lParam, userData) => { reported.Add(msg); return 0; };
+            string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WmaFile");
+            try
+            {
+                Assert.True(session.CTMFSessInitialize(IntPtr.Zero, StandIn.PlaybackEndpointID, callback));
+                Assert.True(session.CTMFPlayFile(Path.Combine(folder, "FL_7_1.wma")));
+                Assert.Equal(new[] { CTMFSESSIONPROCMSG.CTMFSESSIONPROCMSG_MESessionStarted, CTMFSESSIONPROCMSG.CTMFSESSIONPROCMSG_MESessionEnded }, reported);
+
+                Assert.False(session.CTMFPlayFile(Path.Combine(folder, "XX_7_1.wma")));
+                Assert.Equal(2, reported.Count);
+            }
+            finally
+            {
+                session.CTMFSessRelease();
+            }
+        }
+
         [Fact]
         public void AutoCheckSettingIsKeptAndOnlyANewVersionWhileCheckingLeadsToTheDialog()
         {
