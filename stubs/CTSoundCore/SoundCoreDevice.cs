@@ -2,7 +2,8 @@
 // Its hardware state is kept per endpoint ID, so every object bound to an endpoint sees the same device. One context
 // (stereo); the features and parameters the program's MalcolmControlIDs map to; presets, lists and profiles exchanged
 // through _PARAM_DATA blobs laid out as the program's structs (KbCmdEnums.cs); a ParamChanged event to the callback of
-// every object bound to the endpoint whenever a value is set.
+// every object bound to the endpoint whenever a value is set. A capture endpoint is the card's recording side: it holds the
+// microphone profiles and takes the microphone values of a multiple command sent to the playback side.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -36,6 +37,7 @@ namespace CTSoundCore
             lock (Devices) return new List<string>(Devices.Keys);
         }
 
+        internal static DeviceState CardRecording;     // the card's recording endpoint: the one bound last
         DeviceState Dev;
         internal ICallback Callback;
         internal uint EventMask;
@@ -74,6 +76,7 @@ namespace CTSoundCore
             if (pHardwareInfo.infoType != _etHardwareInfoType.ETHARDWAREINFOTYPE_ENDPOINTID || id.Length == 0)
                 throw Error(E_INVALIDARG);
             Dev = Endpoint(id.ToString());
+            if (Dev.Recording) CardRecording = Dev;
         }
 
         public void EnumContexts(uint dwIndex, ref _stContextInfo pContextInfo)
@@ -250,13 +253,13 @@ namespace CTSoundCore
             Add(AFeature, AParam, _etParamType.ETPARAM_TYPE_DATA, 0, 0, 0, 0, -1, AEfx);
         }
 
-        public _stParamValue Value(double AValue)
+        public _stParamValue Value(double AValue, bool AClamp = true)
         {
             _stParamValue v = new _stParamValue();
             v.paramType = Type;
             if (Type == _etParamType.ETPARAM_TYPE_BOOLEAN) v.paramVal.boolVal = (byte)(AValue != 0 ? 1 : 0);
             else if (Type == _etParamType.ETPARAM_TYPE_DWORD) v.paramVal.dwordVal = (uint)AValue;
-            else v.paramVal.floatVal = (float)Math.Max(Min, Math.Min(Max, AValue));
+            else v.paramVal.floatVal = (float)(AClamp ? Math.Max(Min, Math.Min(Max, AValue)) : AValue);
             return v;
         }
 
@@ -273,7 +276,7 @@ namespace CTSoundCore
                 info.defaultVal = Value(Def);
                 info.minVal = Value(Min);
                 info.maxVal = Value(Max);
-                info.stepSize = Value(Step);
+                info.stepSize = Value(Step, false);
             }
             return info;
         }
@@ -308,7 +311,7 @@ namespace CTSoundCore
             Float(F.ETFEATURE_PROCESSING_BASSMANAGEMENT, _etParamBassManagement.ETPARAM_BASSMGR_CROSSOVER_FREQUENCY, 50, 250, 80, 10, 109, SB | 22);
             Bool(F.ETFEATURE_PROCESSING_BASSMANAGEMENT, _etParamBassManagement.ETPARAM_BASSMGR_SUB_WOOFER_BOOST, false, 117);
 
-            Dword(F.ETFEATURE_SPKHP_PROCESSING_CONTROL, _etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_VIRTUALSPEAKER, 0x3, 148);
+            Dword(F.ETFEATURE_SPKHP_PROCESSING_CONTROL, _etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_VIRTUALSPEAKER, DeviceState.SpeakerConfigs[0], 148);
             Dword(F.ETFEATURE_SPKHP_PROCESSING_CONTROL, _etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_SPEAKER, 0x3);
             Dword(F.ETFEATURE_SPKHP_PROCESSING_CONTROL, _etParamProcessingControl.ETPARAM_PROCESSING_CONTROL_SPEAKERMASK, 0);
             Data(F.ETFEATURE_SPKHP_PROCESSING_CONTROL, _etParamProcessingControl.ETPARAM_PROCESSING_RETURN_SPEAKERMASK);
@@ -528,11 +531,13 @@ namespace CTSoundCore
     public class DeviceState
     {
         public readonly string EndpointID;
+        internal readonly bool Recording;   // a capture endpoint's ID starts with {0.0.1.
         public _etContext Context;
 
-        internal static readonly uint[] SpeakerConfigs = { 0x3, 0x33, 0x3F, 0x63F };
+        // speakers in bits 0-11, the physical speakers in bits 12-23; headphones are bit 31 alone
+        internal static readonly uint[] SpeakerConfigs = { 0x3003, 0x33033, 0x3F03F, 0x63F63F, 0x80000000 };
         internal static readonly string[] SpeakerEQNames = { "None", "Stereo Headphones" };
-        internal static readonly uint[] MultiplexOutputs = { 1, 2 };
+        internal static readonly uint[] MultiplexOutputs = { 0, 1 };   // front-panel headphones, speakers
         internal static readonly uint[] MultiplexInputs = { 4, 5 };
         internal static readonly string[] DirectMonitorSources = { "Master Microphone", "Microphone 1", "Microphone 2", "Line In 1" };
         internal static readonly string[] VIPSources = { "Line/Mic 1", "Line/Mic 2" };
@@ -540,6 +545,7 @@ namespace CTSoundCore
         internal static readonly uint[] JackPinConfigs = { 0x01014010, 0x01A19010 };
         internal static readonly string[] JackNames = { "Line Out", "Microphone" };
         internal static readonly uint[,] FactoryProfiles = { { 1, 1, 1 }, { 2, 1, 5 }, { 3, 1, 9 }, { 65, 1, 13 } };
+        static readonly uint[,] MicProfiles = { { 66, 1, 0 }, { 66, 2, 0 }, { 66, 3, 0 }, { 66, 4, 0 } };   // Karaoke, Chat, Broadcast, Recording
         static readonly Dictionary<F, uint> ThxFeatures = new Dictionary<F, uint> {
             { F.ETFEATURE_PROCESSING_3DENGINE, 1 }, { F.ETFEATURE_PROCESSING_DIALOGPLUS, 2 }, { F.ETFEATURE_PROCESSING_SMARTVOLUME, 4 },
             { F.ETFEATURE_PROCESSING_CRYSTALIZER, 8 }, { F.ETFEATURE_PROCESSING_PARAM_EQUALIZER, 16 },
@@ -557,6 +563,7 @@ namespace CTSoundCore
         internal DeviceState(string AEndpointID)
         {
             EndpointID = AEndpointID;
+            Recording = AEndpointID.StartsWith("{0.0.1.");
             Reset();
         }
 
@@ -572,9 +579,10 @@ namespace CTSoundCore
                 SpeakerEQ = new Dictionary<uint, uint>();
                 ThxSlots = new Dictionary<uint, Dictionary<ParamDef, _stParamValue>>();
                 Profiles = new List<EffectsProfile>();
-                for (int i = 0; i < FactoryProfiles.GetLength(0); i++)
-                    Profiles.Add(new EffectsProfile { MainID = FactoryProfiles[i, 0], SubID = FactoryProfiles[i, 1],
-                        AvatarID = (byte)FactoryProfiles[i, 2], Values = Factory(def => def.Efx >= 0) });
+                uint[,] factory = Recording ? MicProfiles : FactoryProfiles;
+                for (int i = 0; i < factory.GetLength(0); i++)
+                    Profiles.Add(new EffectsProfile { MainID = factory[i, 0], SubID = factory[i, 1],
+                        AvatarID = (byte)factory[i, 2], Values = Factory(def => def.Efx >= 0) });
                 ActiveProfile = 0;
                 ProfileDirty = false;
             }
@@ -648,7 +656,7 @@ namespace CTSoundCore
             return Values[ADef];
         }
 
-        void Write(ParamDef ADef, _stParamValue AValue)
+        void Write(ParamDef ADef, _stParamValue AValue, uint AParam = 0)
         {
             PresetGroup g;
             PresetGroup.Of.TryGetValue(ADef.Feature, out g);
@@ -664,7 +672,16 @@ namespace CTSoundCore
                 }
             }
             if (ADef.Efx >= 0 && !Loading) ProfileDirty = true;
-            Fire(ADef.Feature, ADef.Id);
+            Fire(ADef.Feature, ADef.Id, AParam);
+
+            // One surround type is active: switching virtual (type 1) or stereo surround (type 2) on switches the other off
+            int surround = Array.IndexOf(new[] { F.ETFEATURE_PROCESSING_3DENGINE, F.ETFEATURE_PROCESSING_SIMPLESURROUND }, ADef.Feature);
+            if (surround >= 0 && ADef.Id == 0 && AValue.paramVal.boolVal != 0)
+            {
+                ParamDef other = ParamDef.Of(surround == 0 ? F.ETFEATURE_PROCESSING_SIMPLESURROUND : F.ETFEATURE_PROCESSING_3DENGINE, 0);
+                Write(other, other.Value(0));
+                Write(ParamDef.Of(F.ETFEATURE_SPKHP_SURROUND_TYPE, (int)_etParamSurroundType.ETPARAM_SURROUND_TYPE_ACTIVE), Dword((uint)surround + 1));
+            }
         }
 
         internal void Fire(F AFeature, int AParamId, uint AParam = 0)
@@ -698,11 +715,11 @@ namespace CTSoundCore
                     break;
                 case nameof(_etParamHWProfileControl.ETPARAM_SAVE_HW_PROFILE):
                 case nameof(_etParamHWProfileControl.ETPARAM_LOAD_HW_PROFILE):
-                    uint slots = Values[ParamDef.Of(F.ETFEATURE_SPKHP_HW_PROFILE_CONTROL, (int)_etParamHWProfileControl.ETPARAM_NUM_HW_PROFILE)].paramVal.dwordVal;
-                    if (index < 1 || index > slots) throw SoundCoreDevice.Error(SoundCoreDevice.E_INVALIDARG);
+                    if (!IsThxSlot(index)) throw SoundCoreDevice.Error(SoundCoreDevice.E_INVALIDARG);
                     break;
             }
-            Write(ADef, AValue);
+            // a restore reports the restored profile's index
+            Write(ADef, AValue, ADef.Name == nameof(_etParamEffectsProfile.ETPARAM_EFFECTS_PROFILE_RESTORE) ? index : 0);
 
             // The THX hardware profile slots hold the settings of the THX effects, bass management and equalizer
             Predicate<ParamDef> thx = def => ThxFeatures.ContainsKey(def.Feature) && def.Type != _etParamType.ETPARAM_TYPE_DATA;
@@ -736,6 +753,12 @@ namespace CTSoundCore
                     Apply(ThxSlots.ContainsKey(index) ? ThxSlots[index] : Factory(thx));
                     break;
             }
+        }
+
+        // The THX hardware profile slots are 1 to NUM_HW_PROFILE
+        bool IsThxSlot(uint AIndex)
+        {
+            return AIndex >= 1 && AIndex <= Values[ParamDef.Of(F.ETFEATURE_SPKHP_HW_PROFILE_CONTROL, (int)_etParamHWProfileControl.ETPARAM_NUM_HW_PROFILE)].paramVal.dwordVal;
         }
 
         static void Need(ref _PARAM_DATA AData, int ASize)
@@ -922,15 +945,16 @@ namespace CTSoundCore
                     break;
                 case nameof(_etParamHWProfileControl.ETPARAM_SAVE_HW_PROFILE_VALID):
                 case nameof(_etParamHWProfileControl.ETPARAM_QUERY_HW_PROFILE):
-                    // stProfileEfxParamData: index, then bIsValid (BOOL) or ProfileEfx (the effects switched on in the slot)
+                    // stProfileEfxParamData: index, then bIsValid (BOOL, every slot) or ProfileEfx (the effects switched on in the slot)
                     Need(ref AData, 8);
                     Dictionary<ParamDef, _stParamValue> slot;
-                    ThxSlots.TryGetValue((uint)Marshal.ReadInt32(p), out slot);
+                    uint slotIndex = (uint)Marshal.ReadInt32(p);
+                    ThxSlots.TryGetValue(slotIndex, out slot);
                     uint efx = 0;   // the ENABLE parameter of each of these features has ID 0
                     if (slot != null)
                         foreach (KeyValuePair<ParamDef, _stParamValue> value in slot)
                             if (value.Key.Id == 0 && value.Value.paramVal.boolVal != 0) efx |= ThxFeatures[value.Key.Feature];
-                    Marshal.WriteInt32(p, 4, ADef.Name == nameof(_etParamHWProfileControl.ETPARAM_QUERY_HW_PROFILE) ? (int)efx : (slot != null ? 1 : 0));
+                    Marshal.WriteInt32(p, 4, ADef.Name == nameof(_etParamHWProfileControl.ETPARAM_QUERY_HW_PROFILE) ? (int)efx : (IsThxSlot(slotIndex) ? 1 : 0));
                     break;
                 default:
                     throw SoundCoreDevice.Error(SoundCoreDevice.E_NOMOREITEMS);
@@ -1000,12 +1024,15 @@ namespace CTSoundCore
             Fire(ADef.Feature, ADef.Id);
         }
 
-        // stMiscellaneousSingleCommand: paramType, paramSrcID, flValue; commands for parameters the device lacks are ignored
+        // stMiscellaneousSingleCommand: paramType, paramSrcID, flValue; commands for parameters the device lacks are ignored.
+        // The microphone's (param types below 87) go to the card's recording endpoint.
         void Command(IntPtr ACommand)
         {
             ParamDef def;
-            if (ParamDef.ByMisc.TryGetValue(Marshal.ReadInt32(ACommand, 0) | (Marshal.ReadInt32(ACommand, 4) << 16), out def))
-                Write(def, def.Value(BitConverter.Int32BitsToSingle(Marshal.ReadInt32(ACommand, 8))));
+            if (!ParamDef.ByMisc.TryGetValue(Marshal.ReadInt32(ACommand, 0) | (Marshal.ReadInt32(ACommand, 4) << 16), out def))
+                return;
+            DeviceState dev = ((def.Misc & 0xFFFF) < 87 && SoundCoreDevice.CardRecording != null) ? SoundCoreDevice.CardRecording : this;
+            lock (dev) dev.Write(def, def.Value(BitConverter.Int32BitsToSingle(Marshal.ReadInt32(ACommand, 8))));
         }
     }
 }

@@ -64,6 +64,35 @@ namespace SBE.Tests
         }
 
         [Fact]
+        public void SwitchingStereoSurroundOnTurnsVirtualSurroundOff()
+        {
+            BindBoth();
+            bool enable;
+            uint type;
+
+            MalCtrl.SetParamBool(MalcolmControlID.THXSurroundEnable, true);
+            MalCtrl.SetParamBool(MalcolmControlID.THXSimpleSurroundEnable, true);
+
+            Assert.True(MalCtrl.GetParamBool(MalcolmControlID.THXSurroundEnable, out enable) && !enable);
+            Assert.True(MalCtrl.GetParamInt(MalcolmControlID.THXSurroundActiveType, out type));
+            Assert.Equal(2u, type);
+        }
+
+        [Fact]
+        public void SpeakerPageFindsTheCurrentConfigurationAndTheHeadphoneOutputListed()
+        {
+            BindBoth();
+            List<_stEnumSpeakerConfigData> configs = new List<_stEnumSpeakerConfigData>();
+            uint current;
+
+            Assert.True(MalCtrl.GetSpkConfigList(MalcolmControlID.SpkEnumSpkConfig, configs));
+            Assert.True(MalCtrl.GetParamInt(MalcolmControlID.SpkConfig, out current));
+
+            Assert.Contains(configs, c => c.speakerMask == current);
+            Assert.True(MalCtrl.HasMultiplexOutputs(MalcolmControlID.SpkEnumMultiplexOutputs, Meltazo.etMultiplexOutputs.eMultiplexOutput_FrontPanel_Headphone));
+        }
+
+        [Fact]
         public void EqualizerPresetSavedIsListedAndCanBeMadeActive()
         {
             BindBoth();

@@ -12,6 +12,7 @@ namespace SBE.Tests
     public class ApplicationProfileTests : IDisposable
     {
         private readonly string PlaybackID = StandIn.NewEndpointID();
+        private readonly string RecordingID = "{0.0.1.00000000}.{" + Guid.NewGuid() + "}";
         private readonly MalcolmControl MalCtrl = new MalcolmControl();
         private readonly MalcolmProfile ProfileMgr;
         private readonly CTAudioLibrary CTAudLib = new CTAudioLibrary();
@@ -23,7 +24,7 @@ namespace SBE.Tests
             Directory.CreateDirectory(DataHome);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataHome);
             Assert.True(ProductInfo.LoadProductInfo());
-            StandIn.Bind(MalCtrl, PlaybackID);
+            StandIn.Bind(MalCtrl, PlaybackID, RecordingID);
 
             CTAudLib.HardwareID = MalLgcyLib.GetHardwareID(StandIn.PlaybackEndpointID);
             CTAudLib.PlaybackEndpointID = PlaybackID;
@@ -66,6 +67,23 @@ namespace SBE.Tests
             Assert.Equal(80f, Device(_etFeature.ETFEATURE_PROCESSING_CRYSTALIZER, _etParamCrystalizer.ETPARAM_CRYSTALIZER_VALUE));
             Assert.Equal(25f, Device(_etFeature.ETFEATURE_PROCESSING_BASSENHANCEMENT, _etParamXBass.ETPARAM_XBASS_VALUE));
             Assert.Equal(6f, Device(_etFeature.ETFEATURE_PROCESSING_PARAM_EQUALIZER, _etParamGraphicEQ.ETPARAM_GEQ_FILTER_GAIN_BAND3));
+            Assert.Equal(saved, ProfileMgr.GetProfileIndex());
+        }
+
+        [Fact]
+        public void SavedMicrophoneValueIsRestoredOnTheRecordingDevice()
+        {
+            MalCtrl.SetParamBool(MalcolmControlID.MicNoiseEnable, true);
+            Assert.True(ProfileMgr.SaveAsProfile("Evening"));
+            int saved = ProfileMgr.GetProfileIndex();
+            MalCtrl.SetParamBool(MalcolmControlID.MicNoiseEnable, false);
+            List<MalcolmControlID> changed = new List<MalcolmControlID>();
+            MalCtrl.MalcolmCallback += (mask, id, param, endpoint) => changed.Add(id);
+
+            ProfileMgr.SetProfileIndex(saved);
+            changed.ForEach(ProfileMgr.CheckModified);
+
+            Assert.Equal(true, SoundCoreDevice.Endpoint(RecordingID).GetValue(_etFeature.ETFEATURE_PROCESSING_VIP_NOISEREDUCTION, (int)_etParamVIP_NoiseReduction.ETPARAM_VIP_NR_ENABLE));
             Assert.Equal(saved, ProfileMgr.GetProfileIndex());
         }
 
@@ -200,6 +218,25 @@ namespace SBE.Tests
             Assert.True(MalCtrl.SavePreset(MalcolmControlID.EqualizerSavePreset, "Mine"));
             Assert.True(mgr.IfCurrentProfileModified());
             Assert.True(mgr.SaveCurrentHWProfile());
+            Assert.False(mgr.IfCurrentProfileModified());
+        }
+
+        [Fact]
+        public void RestoredProfileReadsUnmodifiedWhenLoadedAgain()
+        {
+            MalcolmHWProfile mgr = NewHWProfileMgr();
+            HWProfileObject profile = mgr.GetHWProfileList()[2];
+            mgr.SelectHWProfile(profile);
+            MalCtrl.SetParamFloat(MalcolmControlID.THXCrystalValue, 80);
+            Assert.True(mgr.SaveCurrentHWProfile());
+            Assert.False(mgr.IfCurrentProfileModified());
+
+            // as ResetCurrentHWProfile restores the profile and loads it
+            Assert.True(MalCtrl.SetParamInt(MalcolmControlID.ProfileRestore, profile.ProfileIndex));
+            mgr.SelectHWProfile(profile);
+
+            Assert.True(profile.IsFactoryDefault);
+            Assert.Equal(50f, CrystalValue());
             Assert.False(mgr.IfCurrentProfileModified());
         }
 

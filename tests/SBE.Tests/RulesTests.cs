@@ -28,7 +28,7 @@ namespace SBE.Tests
             Assert.True(MalCtrl.GetJackDeviceConfigList(MalcolmControlID.JackEnumDeviceConfig, jacks));
             Assert.True(MalCtrl.GetMultiplexInputsList(MalcolmControlID.MixerEnumMultiplexInputs, inputs));
 
-            Assert.Equal(new[] { "resStrStereo", "resStrQuadraphonic", "resStr51Surround", "resStr71Surround" },
+            Assert.Equal(new[] { "resStrStereo", "resStrQuadraphonic", "resStr51Surround", "resStr71Surround", "resStrHeadphones" },
                 speakers.Select(s => MalcolmUtil.GetSpeakerConfigStr(s.speakerMask)));
             Assert.Equal(new[] { "resStrStereoAndMic", "resStrHpAndMic" }, jacks.Select(j => MalcolmUtil.GetDeviceConfigStr(j.jackUsageConfig)));
             Assert.Equal(new[] { "resStrMic", "resStrLineIn" }, inputs.Select(i => MalcolmUtil.GetMultiplexInputsName(i.dwItem)));
@@ -67,7 +67,7 @@ namespace SBE.Tests
             List<_stEnumSpeakerEnhancementPresetV2> speakerEQs = new List<_stEnumSpeakerEnhancementPresetV2>();
 
             Assert.True(MalCtrl.GetPresetList(MalcolmControlID.EqualizerEnumPreset, presets));
-            Assert.True(MalCtrl.GetSpeakerEQList(MalcolmControlID.SpkEnumSpeakerEQ, 0x3, speakerEQs));
+            Assert.True(MalCtrl.GetSpeakerEQList(MalcolmControlID.SpkEnumSpeakerEQ, 0x3003, speakerEQs));
 
             Assert.Equal(10, presets.Count);
             foreach (stEnumPresetData preset in presets)
