@@ -88,6 +88,18 @@ namespace SBE.Tests
         }
 
         [Fact]
+        public void DefaultProfileSetsMicrophoneAndEaxBackToTheirFactoryValues()
+        {
+            MalCtrl.SetParamBool(MalcolmControlID.MicNoiseEnable, true);
+            MalCtrl.SetActivePreset(MalcolmControlID.EAX3ActivePreset, 3);
+
+            ProfileMgr.SetProfileIndex(1);
+
+            Assert.Equal(false, SoundCoreDevice.Endpoint(RecordingID).GetValue(_etFeature.ETFEATURE_PROCESSING_VIP_NOISEREDUCTION, (int)_etParamVIP_NoiseReduction.ETPARAM_VIP_NR_ENABLE));
+            Assert.Equal(1u, Device(_etFeature.ETFEATURE_PROCESSING_EXBASSCONTROL, _etParamEAX3.ETPARAM_EAX3_ACTIVE_PRESET));
+        }
+
+        [Fact]
         public void CorruptedProfileIsNotAppliedAndLeftOutOfTheList()
         {
             MalCtrl.SetParamBool(MalcolmControlID.THXCrystalEnable, true);
