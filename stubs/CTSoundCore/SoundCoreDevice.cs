@@ -1025,7 +1025,7 @@ namespace CTSoundCore
         }
 
         // stMiscellaneousSingleCommand: paramType, paramSrcID, flValue; commands for parameters the device lacks are ignored.
-        // The microphone's (param types below 87) go to the card's recording endpoint.
+        // The microphone's (param types below 87, ParamType_CMSS3DEnable) go to the card's recording endpoint.
         void Command(IntPtr ACommand)
         {
             ParamDef def;
