@@ -714,8 +714,10 @@ namespace Meltazo
 			if (!HasInitialized) return ARes;
 
 			// only single language should be used, else change it to make more efficient
+			string strAvatar = Avatar;
 			if (CheckDuplicatedProfileName(AName))
 			{
+				SetAvatar(strAvatar);
 				if (!Directory.Exists(ProfileSaveFolder)) Directory.CreateDirectory(ProfileSaveFolder);
 				string GUID_FullName = Util.GetSaveGuidFullName(ProfileSaveFolder, ".xml");
 
@@ -960,8 +962,10 @@ namespace Meltazo
 				return ADeviceID.ToUpper() == CurrentHardwareID.ToUpper();
 			else if (ADeviceID.StartsWith("HDAUDIO") || ADeviceID.StartsWith("PCI"))
 			{
-				string strFirstHalf = ADeviceID.Remove(ADeviceID.LastIndexOf("SUBSYS_"));
-				string strCurrentFirstHalf = CurrentHardwareID.Remove(CurrentHardwareID.LastIndexOf("SUBSYS_"));
+				int nIdx = ADeviceID.LastIndexOf("SUBSYS_");
+				int nCurrentIdx = CurrentHardwareID.LastIndexOf("SUBSYS_");
+				string strFirstHalf = nIdx >= 0 ? ADeviceID.Remove(nIdx) : ADeviceID;
+				string strCurrentFirstHalf = nCurrentIdx >= 0 ? CurrentHardwareID.Remove(nCurrentIdx) : CurrentHardwareID;
 				return strFirstHalf.ToUpper() == strCurrentFirstHalf.ToUpper();
 			}		
 			else 
