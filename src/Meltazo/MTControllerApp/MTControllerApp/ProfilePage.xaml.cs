@@ -198,7 +198,14 @@ namespace Meltazo
 
                 if (imgFile != null && imgFile != "")
                 {
-                    AvatarName.AvtImage.Source = BitmapFrame.Create(new Uri(imgFile), BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
+                    try
+                    {
+                        AvatarName.AvtImage.Source = BitmapFrame.Create(new Uri(imgFile), BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
+                    }
+                    catch
+                    {
+                        AvatarName.AvtImage.Source = MalcolmUtil.GetResourceImageBrush("ImageAvatarBkgnd");
+                    }
                 }
                 else
                 {
