@@ -38,7 +38,13 @@ namespace Meltazo
 
         private MalCtrlInitResult BindEndpoint(Dictionary<string, SoundCoreObject> AObjectList, string ACLSID, string AEndpointID)
         {
-            RemoveEndpoint(AObjectList, AEndpointID);
+            SoundCoreObject OldObject = RemoveEndpoint(AObjectList, AEndpointID);
+            bool bWasPlayback = (OldObject != null) && (OldObject == PlaybackObject);
+            bool bWasRecording = (OldObject != null) && (OldObject == RecordingObject);
+            if (bWasPlayback)
+                PlaybackObject = null;
+            if (bWasRecording)
+                RecordingObject = null;
 
             SoundCoreObject SndCoreObject = new SoundCoreObject(ACLSID, AEndpointID, bCheckBTDevice, dwSupportedBTDeviceVID, dwSupportedBTDevicePID);
             if (!SndCoreObject.IsInitialized && !MalcolmUtil.IsInternalTest())
@@ -51,6 +57,10 @@ namespace Meltazo
 
             SndCoreObject.evtSoundCoreCallbackHandler += new SoundCoreCallbackHandler(OnSoundCoreCallback);
             AObjectList[AEndpointID] = SndCoreObject;
+            if (bWasPlayback)
+                PlaybackObject = SndCoreObject;
+            if (bWasRecording)
+                RecordingObject = SndCoreObject;
             return MalCtrlInitResult.Success;
         }
 

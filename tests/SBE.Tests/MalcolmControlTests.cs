@@ -25,6 +25,8 @@ namespace SBE.Tests
             Assert.Equal(RecordingID, MalCtrl.GetCurrentRecordingSoundcoreObject().GetEndpointID);
             Assert.Equal(_etContext.ETCONTEXT_STEREO, MalCtrl.GetCurrentModeID());
 
+            Assert.Equal(MalCtrlInitResult.Success, MalCtrl.BindPlaybackEndpoint(StandIn.SoundCoreCLSID, PlaybackID));
+
             MalCtrl.ClearAllEndpoints();
             Assert.Null(MalCtrl.GetCurrentPlaybackSoundcoreObject());
             Assert.False(MalCtrl.SetParamBool(MalcolmControlID.THXMasterOnOff, true));
