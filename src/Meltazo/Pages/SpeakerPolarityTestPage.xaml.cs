@@ -549,6 +549,8 @@ namespace Meltazo
             {
                 StopSpeakerTesting();
                 SPSpeakersCtrl.StopPolarityTest();
+                SaveOldSettings();
+                bModified = false;
             }
             else
             {
@@ -665,7 +667,7 @@ namespace Meltazo
             {
                 if (MalCtrl.GetParamBool(SpkPolarity[i].mcidSpeakerPolarity, out SpkPolarity[i].bOldInvert))
                 {
-                    SpkPolarity[i].bInvert = false;
+                    SpkPolarity[i].bInvert = SpkPolarity[i].bOldInvert;
                     SPSpeakersCtrl.PolarityTestUpdate(SpkPolarity[i].uSpeaker, SpkPolarity[i].bInvert);
                 }
             }
