@@ -25,22 +25,22 @@ namespace Meltazo
             try
             {
                 if (_surroundtype == CTEffectCtrlSurroundType.SurroundType_Simple)
-                    return 1;
+                    return 1.0;
 
                 double iValue = System.Convert.ToDouble(value);
 
                 if (iValue <= 33)
-                    return 0;
+                    return 0.0;
                 else if (iValue <= 67)
                     return (iValue - 33) / 34;
                 else if (iValue <= 100)
-                    return 1;
+                    return 1.0;
 
-                return 0;
+                return 0.0;
             }
             catch (System.Exception)
             {
-                return 0;
+                return 0.0;
             }
 
         }
