@@ -225,7 +225,7 @@ public partial class MalcolmLegacy
 		CTAUDENDPOINTSTATE stateCTAudEndpoint,
 		ref CTAUDADAPTERCOLLECTION pCTAudAdapterCollection);
 
-	[DllImport("MalLgcy.dll", CharSet = CharSet.Unicode, EntryPoint = "CSCTGetAudioAdaptersEx3")]
+	[DllImport("MalLgcy.dll", CharSet = CharSet.Unicode, EntryPoint = "CSCTGetAudioAdaptersEx2")]
 	public static extern CTAUDENDPOINTRESULT CSCTGetAudioAdaptersEx2(
 		UInt32 dwFlagManufacturer,
 		CTAUDENDPOINTSTATE stateCTAudEndpoint,
