@@ -2158,37 +2158,43 @@ namespace Meltazo
             else
             {
                 WaitForSingleObject(MalCallbackObjectHandle, INFINITE);
-                Util.PrintDebug("Start Handle Callback: " + AID.ToString() + " / " + AEventMask);
-
-                switch (AEventMask)
+                try
                 {
-                    case _etEventMask.etEventMask_RequeryFeatureSupport:
-                        HandleFeatureRequery(AEndpointID);
-                        break;
-                    case _etEventMask.etEventMask_ContextChanged:
-                        RefreshModeChange();
-                        break;
-                    case _etEventMask.etEventMask_ParamChanged:
-                    case _etEventMask.etEventMask_DspMbrGroupChanged:
-                    case _etEventMask.etEventMask_RequiredRefresh:
-                        if (AID != MalcolmControlID.Invalid)
-                        {
-                            UpdateMalcolmPageFeature(AID);
-                            if (ProfileMgr != null)
-                                ProfileMgr.CheckModified(AID);
-                            if (SpkHWProfileMgr != null)
-                                SpkHWProfileMgr.UpdateHWProfile(AID, AParam, AEndpointID, !btnSpkSettings.CurrentSelected);
-                            if (MicHWProfileMgr != null)
-                                MicHWProfileMgr.UpdateHWProfile(AID, AParam, AEndpointID, !btnMicSettings.CurrentSelected);
-                            if (HybridProfileMgr != null)
-                                HybridProfileMgr.UpdateHybridProfile(AID, AParam, AEndpointID, !btnSpkSettings.CurrentSelected);
-                        }
-                        break;
-                    case _etEventMask.etEventMask_AlgorithmApplied:
-                        break;
+                    Util.PrintDebug("Start Handle Callback: " + AID.ToString() + " / " + AEventMask);
+
+                    switch (AEventMask)
+                    {
+                        case _etEventMask.etEventMask_RequeryFeatureSupport:
+                            HandleFeatureRequery(AEndpointID);
+                            break;
+                        case _etEventMask.etEventMask_ContextChanged:
+                            RefreshModeChange();
+                            break;
+                        case _etEventMask.etEventMask_ParamChanged:
+                        case _etEventMask.etEventMask_DspMbrGroupChanged:
+                        case _etEventMask.etEventMask_RequiredRefresh:
+                            if (AID != MalcolmControlID.Invalid)
+                            {
+                                UpdateMalcolmPageFeature(AID);
+                                if (ProfileMgr != null)
+                                    ProfileMgr.CheckModified(AID);
+                                if (SpkHWProfileMgr != null)
+                                    SpkHWProfileMgr.UpdateHWProfile(AID, AParam, AEndpointID, !btnSpkSettings.CurrentSelected);
+                                if (MicHWProfileMgr != null)
+                                    MicHWProfileMgr.UpdateHWProfile(AID, AParam, AEndpointID, !btnMicSettings.CurrentSelected);
+                                if (HybridProfileMgr != null)
+                                    HybridProfileMgr.UpdateHybridProfile(AID, AParam, AEndpointID, !btnSpkSettings.CurrentSelected);
+                            }
+                            break;
+                        case _etEventMask.etEventMask_AlgorithmApplied:
+                            break;
+                    }
+                    Util.PrintDebug("Finish Handle Callback: " + AID.ToString() + " / " + AEventMask);
                 }
-                Util.PrintDebug("Finish Handle Callback: " + AID.ToString() + " / " + AEventMask);
-                SetEvent(MalCallbackObjectHandle);
+                finally
+                {
+                    SetEvent(MalCallbackObjectHandle);
+                }
             }
         }
         #endregion
