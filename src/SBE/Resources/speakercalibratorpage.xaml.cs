@@ -373,13 +373,14 @@ namespace Meltazo
         private void cboxSpkCbDistUnit_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             MalcolmUtil.SetCurrentUserRegistryKey("", RegKeySpeakerCalibratorUnit, cboxSpkCbDistUnit.SelectedItem == cboxItemSpkCbDistFt ? "Imperial" : "Metric");
+            bool bPrevUpdateUI = bUpdateUI;
             bUpdateUI = true;
             for (int Ax = 0; Ax < 6; ++Ax)
             {
                 AssignDistanceUpDownRange(Ax);
                 GetDistance(ref SpeakerData[Ax]);
             }
-            bUpdateUI = false;
+            bUpdateUI = bPrevUpdateUI;
         }
 
         int GetDistanceIndex(Object sender)
