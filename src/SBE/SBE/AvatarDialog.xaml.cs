@@ -318,7 +318,16 @@ namespace Meltazo
             if (bResult == true)
             {
                 // copy and resize the jpg to the default user avatar folder
-                Bitmap OriBitmap = new Bitmap(openfile.FileName);
+                Bitmap OriBitmap;
+                try
+                {
+                    OriBitmap = new Bitmap(openfile.FileName);
+                }
+                catch (Exception ex)
+                {
+                    Util.PrintDebug("Error when loading avatar: " + ex.Message);
+                    return;
+                }
 
                 int nOriWidth = OriBitmap.Width;
                 int nOriHeight = OriBitmap.Height;
@@ -335,14 +344,14 @@ namespace Meltazo
                     if (fRatioHit < fRatioWid)
                     {
                         fRatio = fRatioHit;
-                        nResizedWidth = (int)(nOriWidth * fRatio);
+                        nResizedWidth = Math.Max(1, (int)(nOriWidth * fRatio));
                         nResizedHeight = 100;
                     }
                     else
                     {
                         fRatio = fRatioWid;
                         nResizedWidth = 100;
-                        nResizedHeight = (int)(nOriHeight * fRatio);
+                        nResizedHeight = Math.Max(1, (int)(nOriHeight * fRatio));
                     }
                 }
 
