@@ -56,7 +56,7 @@ namespace Meltazo
             set 
             { 
                 _currentselected = value;
-                ImageHighlight.Visibility = (value) ? Visibility.Visible : Visibility.Collapsed;
+                ImageActive.Visibility = (value) ? Visibility.Visible : Visibility.Collapsed;
             }
         }
 
