@@ -495,7 +495,7 @@ namespace Meltazo
 
             if (iSelIndex >= 0 && iSelIndex < mDeviceConfigList.Count)
             {
-                MalCtrl.SetParamInt(MalcolmControlID.JackDeviceConfig, mDeviceConfigList[iSelIndex].jackUsageConfig);
+                MalCtrl.SetParamInt(MalcolmControlID.JackDeviceConfig, (uint)(cboxJackGroup.Items[iSelIndex] as ComboBoxItem).Tag);
             }
         }
 
