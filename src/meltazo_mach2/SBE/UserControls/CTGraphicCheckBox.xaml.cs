@@ -41,7 +41,14 @@ namespace Meltazo
 			get { return LogoImage.Height; }
 		}
 
-		public static readonly DependencyProperty IsCheckedProperty = DependencyProperty.Register("IsChecked", typeof(Boolean?), typeof(CTGraphicCheckBox));
+		public static readonly DependencyProperty IsCheckedProperty = DependencyProperty.Register("IsChecked", typeof(Boolean?), typeof(CTGraphicCheckBox), new PropertyMetadata(null, OnIsCheckedChanged));
+
+		private static void OnIsCheckedChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+		{
+			CTGraphicCheckBox control = (CTGraphicCheckBox)d;
+			if (control.MainCheckBox.IsChecked != (Boolean?)e.NewValue)
+				control.MainCheckBox.IsChecked = (Boolean?)e.NewValue;
+		}
 		public Boolean? IsChecked
 		{
 			set { MainCheckBox.IsChecked = value; this.SetValue(CTGraphicCheckBox.IsCheckedProperty, value); }
@@ -60,6 +67,7 @@ namespace Meltazo
 
 		private void MainCheckBox_Click(object sender, RoutedEventArgs e)
 		{
+			this.SetCurrentValue(CTGraphicCheckBox.IsCheckedProperty, MainCheckBox.IsChecked);
 			if (CheckBoxClick != null)
 				CheckBoxClick(this, e);
 		}
