@@ -1476,7 +1476,9 @@ namespace Meltazo
             }
             else
             {
-                UpdateAudioEndpointMonitoringStatus();
+                this.Dispatcher.BeginInvoke(
+                        DispatcherPriority.Normal,
+                        new Action(UpdateAudioEndpointMonitoringStatus));
             }
 
             return MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success;
