@@ -2373,10 +2373,10 @@ namespace Meltazo
 
             if (UpdateMasterVolume)
             {
-                Boolean IsWindowsMasterMute = false;
-                if (CTAudLib.UpdateWindowsPlaybackEndptID(NotifyEndpointID, ref IsWindowsMasterMute))
+                Boolean IsMasterVolumeCallbackRegistered = false;
+                if (CTAudLib.UpdateWindowsPlaybackEndptID(NotifyEndpointID, ref IsMasterVolumeCallbackRegistered))
                 {
-                    UpdateMasterVolumeControls(IsWindowsMasterMute);
+                    UpdateMasterVolumeControls(IsMasterVolumeCallbackRegistered);
                 }
             }
 
