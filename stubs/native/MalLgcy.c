@@ -1,5 +1,5 @@
 /* Stand-in for MalLgcy.dll, the sound card driver's native audio-endpoint library (P/Invoke class
-   MalcolmLegacy, src/Malleg_1.cs), with only the entry points the program calls.
+   MalcolmLegacy, src/MalcolmLegacy.cs), with only the entry points the program calls.
    One adapter "Sound Blaster Stand-in" (USB VID 041E PID 3EB0) with a playback endpoint (Speakers), a recording
    endpoint (Microphone), an S/PDIF output and the card's "What U Hear" recording endpoint (the mix being played,
    the encoders' source; disabled, as Windows installs it), held in memory: states, Windows default endpoints,
