@@ -39,8 +39,8 @@ namespace Meltazo
         {
             if (eEvent == 1)
             {
-                string mCLSID = MalLgcyLib.GetMalcolmCLSID(AEndpointID);
-                SoundCoreObject soundCoreObject = GetSoundCoreObject(mCLSID, AEndpointID);
+                string strCLSID = MalLgcyLib.GetMalcolmCLSID(AEndpointID);
+                SoundCoreObject soundCoreObject = GetSoundCoreObject(strCLSID, AEndpointID);
                 if (soundCoreObject == null)
                 {
                     return;
@@ -67,9 +67,9 @@ namespace Meltazo
         
         private int CTHotkeyCallbackFunc(int eEvent, IntPtr ACTHotkey, int lpClientData)
         {
-            HKDetectLibrary.CTHOTKEY cTHOTKEY = default(HKDetectLibrary.CTHOTKEY);
-            cTHOTKEY = (HKDetectLibrary.CTHOTKEY)Marshal.PtrToStructure(ACTHotkey, typeof(HKDetectLibrary.CTHOTKEY));
-            ReceiveCallback(eEvent, cTHOTKEY.szEPID, (HotKeyTask)cTHOTKEY.nTaskID);
+            HKDetectLibrary.CTHOTKEY hotKey = default(HKDetectLibrary.CTHOTKEY);
+            hotKey = (HKDetectLibrary.CTHOTKEY)Marshal.PtrToStructure(ACTHotkey, typeof(HKDetectLibrary.CTHOTKEY));
+            ReceiveCallback(eEvent, hotKey.szEPID, (HotKeyTask)hotKey.nTaskID);
             return MalConst.S_OK;
         }
 
@@ -99,29 +99,29 @@ namespace Meltazo
             {
                 return result;
             }
-            HKDetectLibrary.CTHOTKEYCOLLECTION cTHOTKEYCOLLECTION = default(HKDetectLibrary.CTHOTKEYCOLLECTION);
+            HKDetectLibrary.CTHOTKEYCOLLECTION hotKeyCollection = default(HKDetectLibrary.CTHOTKEYCOLLECTION);
             try
             {
-                if (HKDetectLibrary.CTGetHotkey(AEndpointID, ref cTHOTKEYCOLLECTION) == MalConst.S_OK)
+                if (HKDetectLibrary.CTGetHotkey(AEndpointID, ref hotKeyCollection) == MalConst.S_OK)
                 {
-                    IntPtr intPtr = cTHOTKEYCOLLECTION.pCTHotkeyArray;
-                    HKDetectLibrary.CTHOTKEY[] array = new HKDetectLibrary.CTHOTKEY[cTHOTKEYCOLLECTION.dwCount];
-                    for (int i = 0; (long)i < (long)cTHOTKEYCOLLECTION.dwCount; i++)
+                    IntPtr pHotKey = hotKeyCollection.pCTHotkeyArray;
+                    HKDetectLibrary.CTHOTKEY[] hotKeys = new HKDetectLibrary.CTHOTKEY[hotKeyCollection.dwCount];
+                    for (int i = 0; (long)i < (long)hotKeyCollection.dwCount; i++)
                     {
-                        array[i] = default(HKDetectLibrary.CTHOTKEY);
-                        array[i] = (HKDetectLibrary.CTHOTKEY)Marshal.PtrToStructure(intPtr, typeof(HKDetectLibrary.CTHOTKEY));
-                        intPtr = (IntPtr)((long)intPtr + Marshal.SizeOf(array[i]));
+                        hotKeys[i] = default(HKDetectLibrary.CTHOTKEY);
+                        hotKeys[i] = (HKDetectLibrary.CTHOTKEY)Marshal.PtrToStructure(pHotKey, typeof(HKDetectLibrary.CTHOTKEY));
+                        pHotKey = (IntPtr)((long)pHotKey + Marshal.SizeOf(hotKeys[i]));
                     }
-                    HKDetectLibrary.CTReleaseHKInfo(ref cTHOTKEYCOLLECTION);
-                    for (int i = 0; i < array.Length; i++)
+                    HKDetectLibrary.CTReleaseHKInfo(ref hotKeyCollection);
+                    for (int i = 0; i < hotKeys.Length; i++)
                     {
                         HotKeyInfo hotKeyInfo = new HotKeyInfo();
-                        hotKeyInfo.TaskID = (HotKeyTask)array[i].nTaskID;
-                        hotKeyInfo.ModifierKey = array[i].nModifiers;
-                        hotKeyInfo.VirtualKey = (uint)KeyInterop.KeyFromVirtualKey((int)array[i].nVirtKey);
-                        hotKeyInfo.IsEnabled = array[i].nEnableKey == 1;
-                        hotKeyInfo.IsRegistered = array[i].nRegisterResult;
-                        hotKeyInfo.EndpointID = array[i].szEPID;
+                        hotKeyInfo.TaskID = (HotKeyTask)hotKeys[i].nTaskID;
+                        hotKeyInfo.ModifierKey = hotKeys[i].nModifiers;
+                        hotKeyInfo.VirtualKey = (uint)KeyInterop.KeyFromVirtualKey((int)hotKeys[i].nVirtKey);
+                        hotKeyInfo.IsEnabled = hotKeys[i].nEnableKey == 1;
+                        hotKeyInfo.IsRegistered = hotKeys[i].nRegisterResult;
+                        hotKeyInfo.EndpointID = hotKeys[i].szEPID;
                         AHKInfoList.Add(hotKeyInfo);
                     }
                     result = true;
@@ -144,56 +144,56 @@ namespace Meltazo
             {
                 return result;
             }
-            HKDetectLibrary.CTHOTKEYCOLLECTION cTHOTKEYCOLLECTION = default(HKDetectLibrary.CTHOTKEYCOLLECTION);
-            cTHOTKEYCOLLECTION.dwCount = (uint)AHKInfoList.Count;
+            HKDetectLibrary.CTHOTKEYCOLLECTION hotKeyCollection = default(HKDetectLibrary.CTHOTKEYCOLLECTION);
+            hotKeyCollection.dwCount = (uint)AHKInfoList.Count;
             if (AEndpointID.Length > 260)
             {
                 AEndpointID = AEndpointID.Substring(0, 260);
             }
-            HKDetectLibrary.CTHOTKEY[] array = new HKDetectLibrary.CTHOTKEY[AHKInfoList.Count];
+            HKDetectLibrary.CTHOTKEY[] hotKeys = new HKDetectLibrary.CTHOTKEY[AHKInfoList.Count];
             for (int i = 0; i < AHKInfoList.Count; i++)
             {
-                array[i] = default(HKDetectLibrary.CTHOTKEY);
-                array[i].nTaskID = (uint)AHKInfoList[i].TaskID;
-                array[i].nModifiers = AHKInfoList[i].ModifierKey;
-                array[i].nVirtKey = (uint)KeyInterop.VirtualKeyFromKey((Key)AHKInfoList[i].VirtualKey);
-                array[i].nEnableKey = ((!AHKInfoList[i].IsEnabled) ? 0u : 1u);
-                array[i].szEPID = AEndpointID;
+                hotKeys[i] = default(HKDetectLibrary.CTHOTKEY);
+                hotKeys[i].nTaskID = (uint)AHKInfoList[i].TaskID;
+                hotKeys[i].nModifiers = AHKInfoList[i].ModifierKey;
+                hotKeys[i].nVirtKey = (uint)KeyInterop.VirtualKeyFromKey((Key)AHKInfoList[i].VirtualKey);
+                hotKeys[i].nEnableKey = ((!AHKInfoList[i].IsEnabled) ? 0u : 1u);
+                hotKeys[i].szEPID = AEndpointID;
             }
-            if (array.Length != 0)
+            if (hotKeys.Length != 0)
             {
-                cTHOTKEYCOLLECTION.pCTHotkeyArray = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(HKDetectLibrary.CTHOTKEY)) * array.Length);
-                IntPtr intPtr = cTHOTKEYCOLLECTION.pCTHotkeyArray;
-                for (int i = 0; i < array.Length; i++)
+                hotKeyCollection.pCTHotkeyArray = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(HKDetectLibrary.CTHOTKEY)) * hotKeys.Length);
+                IntPtr pHotKey = hotKeyCollection.pCTHotkeyArray;
+                for (int i = 0; i < hotKeys.Length; i++)
                 {
-                    Marshal.StructureToPtr(array[i], intPtr, fDeleteOld: false);
-                    intPtr = (IntPtr)((long)intPtr + Marshal.SizeOf(array[i]));
+                    Marshal.StructureToPtr(hotKeys[i], pHotKey, fDeleteOld: false);
+                    pHotKey = (IntPtr)((long)pHotKey + Marshal.SizeOf(hotKeys[i]));
                 }
             }
             else
             {
-                cTHOTKEYCOLLECTION.pCTHotkeyArray = IntPtr.Zero;
+                hotKeyCollection.pCTHotkeyArray = IntPtr.Zero;
             }
             try
             {
-                if (HKDetectLibrary.CTSetHotkey(ref cTHOTKEYCOLLECTION) == MalConst.S_OK)
+                if (HKDetectLibrary.CTSetHotkey(ref hotKeyCollection) == MalConst.S_OK)
                 {
-                    if (cTHOTKEYCOLLECTION.dwCount == array.Length)
+                    if (hotKeyCollection.dwCount == hotKeys.Length)
                     {
-                        IntPtr intPtr = cTHOTKEYCOLLECTION.pCTHotkeyArray;
-                        for (int j = 0; j < cTHOTKEYCOLLECTION.dwCount; j++)
+                        IntPtr pHotKey = hotKeyCollection.pCTHotkeyArray;
+                        for (int j = 0; j < hotKeyCollection.dwCount; j++)
                         {
-                            array[j] = (HKDetectLibrary.CTHOTKEY)Marshal.PtrToStructure(intPtr, typeof(HKDetectLibrary.CTHOTKEY));
-                            intPtr = (IntPtr)((long)intPtr + Marshal.SizeOf(array[j]));
+                            hotKeys[j] = (HKDetectLibrary.CTHOTKEY)Marshal.PtrToStructure(pHotKey, typeof(HKDetectLibrary.CTHOTKEY));
+                            pHotKey = (IntPtr)((long)pHotKey + Marshal.SizeOf(hotKeys[j]));
                         }
-                        for (int j = 0; j < array.Length; j++)
+                        for (int j = 0; j < hotKeys.Length; j++)
                         {
-                            AHKInfoList[j].TaskID = (HotKeyTask)array[j].nTaskID;
-                            AHKInfoList[j].ModifierKey = array[j].nModifiers;
-                            AHKInfoList[j].VirtualKey = (uint)KeyInterop.KeyFromVirtualKey((int)array[j].nVirtKey);
-                            AHKInfoList[j].IsEnabled = array[j].nEnableKey == 1;
-                            AHKInfoList[j].IsRegistered = array[j].nRegisterResult;
-                            AHKInfoList[j].EndpointID = array[j].szEPID;
+                            AHKInfoList[j].TaskID = (HotKeyTask)hotKeys[j].nTaskID;
+                            AHKInfoList[j].ModifierKey = hotKeys[j].nModifiers;
+                            AHKInfoList[j].VirtualKey = (uint)KeyInterop.KeyFromVirtualKey((int)hotKeys[j].nVirtKey);
+                            AHKInfoList[j].IsEnabled = hotKeys[j].nEnableKey == 1;
+                            AHKInfoList[j].IsRegistered = hotKeys[j].nRegisterResult;
+                            AHKInfoList[j].EndpointID = hotKeys[j].szEPID;
                         }
                     }
                     result = true;
@@ -206,9 +206,9 @@ namespace Meltazo
             catch
             {
             }
-            if (cTHOTKEYCOLLECTION.pCTHotkeyArray != IntPtr.Zero)
+            if (hotKeyCollection.pCTHotkeyArray != IntPtr.Zero)
             {
-                Marshal.FreeHGlobal(cTHOTKEYCOLLECTION.pCTHotkeyArray);
+                Marshal.FreeHGlobal(hotKeyCollection.pCTHotkeyArray);
             }
 
             if (result)
@@ -224,8 +224,8 @@ namespace Meltazo
             }
             try
             {
-                int num = HKDetectLibrary.CTUnbindHotkey(AEndpointID, 0);
-                if (num == MalConst.S_OK || num == MalConst.S_FALSE)
+                int hr = HKDetectLibrary.CTUnbindHotkey(AEndpointID, 0);
+                if (hr == MalConst.S_OK || hr == MalConst.S_FALSE)
                 {
                     CallHotKeyStatusChanged(AEndpointID);  
                     return true;
