@@ -106,7 +106,7 @@ namespace Meltazo
                 {
                     IntPtr pHotKey = hotKeyCollection.pCTHotkeyArray;
                     HKDetectLibrary.CTHOTKEY[] hotKeys = new HKDetectLibrary.CTHOTKEY[hotKeyCollection.dwCount];
-                    for (int i = 0; (long)i < (long)hotKeyCollection.dwCount; i++)
+                    for (int i = 0; i < hotKeyCollection.dwCount; i++)
                     {
                         hotKeys[i] = default(HKDetectLibrary.CTHOTKEY);
                         hotKeys[i] = (HKDetectLibrary.CTHOTKEY)Marshal.PtrToStructure(pHotKey, typeof(HKDetectLibrary.CTHOTKEY));
