@@ -37,7 +37,7 @@ namespace Meltazo
         
         public void ReceiveCallback(int eEvent, string AEndpointID, HotKeyTask ATaskID)
         {
-            if (eEvent == 1)
+            if (eEvent == HKDetectLibrary.CTHK_CALLBACKEVENT_HKPRESSED)
             {
                 string strCLSID = MalLgcyLib.GetMalcolmCLSID(AEndpointID);
                 SoundCoreObject soundCoreObject = GetSoundCoreObject(strCLSID, AEndpointID);
@@ -57,7 +57,7 @@ namespace Meltazo
             }
             else
             {
-                if (eEvent == 2)
+                if (eEvent == HKDetectLibrary.CTHK_CALLBACKEVENT_ENDPOINT_CLEARED)
                 {
                     RemoveSoundcoreObject(AEndpointID);
                 }
@@ -146,9 +146,9 @@ namespace Meltazo
             }
             HKDetectLibrary.CTHOTKEYCOLLECTION hotKeyCollection = default(HKDetectLibrary.CTHOTKEYCOLLECTION);
             hotKeyCollection.dwCount = (uint)AHKInfoList.Count;
-            if (AEndpointID.Length > 260)
+            if (AEndpointID.Length > HKDetectLibrary.MAX_EPID_LEN)
             {
-                AEndpointID = AEndpointID.Substring(0, 260);
+                AEndpointID = AEndpointID.Substring(0, HKDetectLibrary.MAX_EPID_LEN);
             }
             HKDetectLibrary.CTHOTKEY[] hotKeys = new HKDetectLibrary.CTHOTKEY[AHKInfoList.Count];
             for (int i = 0; i < AHKInfoList.Count; i++)
