@@ -47,45 +47,45 @@ namespace Meltazo
 
         public static string GetProfileGroupName(UInt32 AGroupID)
         {
-            string tile = null;
+            string name = null;
 
             switch (AGroupID)
             {
                 case SBX_MAIN_PROFILE_GAMING:
-                    tile = MalcolmUtil.GetResourceString("resStrProfileGroupGaming");
+                    name = MalcolmUtil.GetResourceString("resStrProfileGroupGaming");
                     break;
                 case SBX_MAIN_PROFILE_MOVIES:
-                    tile = MalcolmUtil.GetResourceString("resStrProfileGroupMovies");
+                    name = MalcolmUtil.GetResourceString("resStrProfileGroupMovies");
                     break;
                 case SBX_MAIN_PROFILE_MUSIC:
-                    tile = MalcolmUtil.GetResourceString("resStrProfileMusic");
+                    name = MalcolmUtil.GetResourceString("resStrProfileMusic");
                     break;
                 case SBX_MAIN_PROFILE_COMMUNICATION:
-                    tile = MalcolmUtil.GetResourceString("resStrProfiles");
+                    name = MalcolmUtil.GetResourceString("resStrProfiles");
                     break;
                 case SBX_MAIN_PROFILE_GENRE_ADVENTURE_AND_ACTION:
-                    tile = MalcolmUtil.GetResourceString("resStrProfileAdventureAndAction");
+                    name = MalcolmUtil.GetResourceString("resStrProfileAdventureAndAction");
                     break;
                 case SBX_MAIN_PROFILE_GENRE_DRIVING_SIMULATION:
-                    tile = MalcolmUtil.GetResourceString("resStrProfileDrivingSimulation");
+                    name = MalcolmUtil.GetResourceString("resStrProfileDrivingSimulation");
                     break;
                 case SBX_MAIN_PROFILE_GENRE_FIRST_PERSON_SHOOTER:
-                    tile = MalcolmUtil.GetResourceString("resStrProfileFirstPersonShooter");
+                    name = MalcolmUtil.GetResourceString("resStrProfileFirstPersonShooter");
                     break;
                 case SBX_MAIN_PROFILE_GENRE_REAL_TIME_STRATEGY:
-                    tile = MalcolmUtil.GetResourceString("resStrProfileRealTimeStrategy");
+                    name = MalcolmUtil.GetResourceString("resStrProfileRealTimeStrategy");
                     break;
                 default:
-                    tile = MalcolmUtil.GetResourceString("resStrCustom");
+                    name = MalcolmUtil.GetResourceString("resStrCustom");
                     break;
             }
 
-            return tile;
+            return name;
         }
 
         public static string GetHybridProfileName(UInt32 AMainIndex, UInt32 ASubIndex)
         {
-            string tile = MalcolmUtil.GetResourceString("resStrCustom");
+            string name = MalcolmUtil.GetResourceString("resStrCustom");
 
             switch (AMainIndex)
             {
@@ -94,19 +94,19 @@ namespace Meltazo
                         switch (ASubIndex)
                         {
                             case SBX_GAMING_MODE_PROFILE_DEFAULT:
-                                tile = MalcolmUtil.GetResourceString("resStrProfileGroupGaming");
+                                name = MalcolmUtil.GetResourceString("resStrProfileGroupGaming");
                                 break;
                             case SBX_GAMING_MODE_PROFILE_POSITIONAL_AUDIO:
-                                tile = MalcolmUtil.GetResourceString("resStrProfilePositionalAudio");
+                                name = MalcolmUtil.GetResourceString("resStrProfilePositionalAudio");
                                 break;
                             case SBX_GAMING_MODE_PROFILE_CINEMATIC_ACTION:
-                                tile = MalcolmUtil.GetResourceString("resStrProfileCinematicAction");
+                                name = MalcolmUtil.GetResourceString("resStrProfileCinematicAction");
                                 break;
                             case SBX_GAMING_MODE_PROFILE_STADIUM_SURROUND:
-                                tile = MalcolmUtil.GetResourceString("resStrProfileStadiumSurround");
+                                name = MalcolmUtil.GetResourceString("resStrProfileStadiumSurround");
                                 break;
                             case SBX_GAMING_MODE_PROFILE_CLEAR_COMMS:
-                                tile = MalcolmUtil.GetResourceString("resStrProfileClearComms");
+                                name = MalcolmUtil.GetResourceString("resStrProfileClearComms");
                                 break;
                             default:
                                 break;
@@ -119,19 +119,19 @@ namespace Meltazo
                         switch (ASubIndex)
                         {
                             case SBX_MOVIE_MODE_PROFILE_DEFAULT:
-                                tile = MalcolmUtil.GetResourceString("resStrProfileGroupMovies");
+                                name = MalcolmUtil.GetResourceString("resStrProfileGroupMovies");
                                 break;
                             case SBX_MOVIE_MODE_PROFILE_DYNAMIC_BOOST:
-                                tile = MalcolmUtil.GetResourceString("resStrProfileDynamicBoost");
+                                name = MalcolmUtil.GetResourceString("resStrProfileDynamicBoost");
                                 break;
                             case SBX_MOVIE_MODE_PROFILE_NIGHT_MODE:
-                                tile = MalcolmUtil.GetResourceString("resStrProfileNightMode");
+                                name = MalcolmUtil.GetResourceString("resStrProfileNightMode");
                                 break;
                             case SBX_MOVIE_MODE_PROFILE_LOUD_MODE:
-                                tile = MalcolmUtil.GetResourceString("resStrProfileLoudMode");
+                                name = MalcolmUtil.GetResourceString("resStrProfileLoudMode");
                                 break;
                             case SBX_MOVIE_MODE_PROFILE_CLEAR_DIALOG:
-                                tile = MalcolmUtil.GetResourceString("resStrProfileClearDialog");
+                                name = MalcolmUtil.GetResourceString("resStrProfileClearDialog");
                                 break;
                             default:
                                 break;
@@ -144,19 +144,19 @@ namespace Meltazo
                         switch (ASubIndex)
                         {
                             case SBX_MUSIC_MODE_PROFILE_DEFAULT:
-                                tile = MalcolmUtil.GetResourceString("resStrProfileMusic");
+                                name = MalcolmUtil.GetResourceString("resStrProfileMusic");
                                 break;
                             case SBX_MUSIC_MODE_PROFILE_WARM_SOUND:
-                                tile = MalcolmUtil.GetResourceString("resStrProfileWarmSound");
+                                name = MalcolmUtil.GetResourceString("resStrProfileWarmSound");
                                 break;
                             case SBX_MUSIC_MODE_PROFILE_VOCAL_PURITY:
-                                tile = MalcolmUtil.GetResourceString("resStrProfileVocalPurity");
+                                name = MalcolmUtil.GetResourceString("resStrProfileVocalPurity");
                                 break;
                             case SBX_MUSIC_MODE_PROFILE_SBX_DEFAULT:
-                                tile = MalcolmUtil.GetResourceString("resStrProfileSBXDefault");
+                                name = MalcolmUtil.GetResourceString("resStrProfileSBXDefault");
                                 break;
                             case SBX_MUSIC_MODE_PROFILE_SMART_VOLUME:
-                                tile = MalcolmUtil.GetResourceString("resStrProfileSmartVolume");
+                                name = MalcolmUtil.GetResourceString("resStrProfileSmartVolume");
                                 break;
                             default:
                                 break;
@@ -169,19 +169,19 @@ namespace Meltazo
                         switch (ASubIndex)
                         {
                             case SBX_COMMUNICATION_MODE_PROFILE_DEFAULT:
-                                tile = MalcolmUtil.GetResourceString("resStrProfileGroupCommunication");
+                                name = MalcolmUtil.GetResourceString("resStrProfileGroupCommunication");
                                 break;
                             case SBX_COMMUNICATION_MODE_PROFILE_VOICE_CALL:
-                                tile = MalcolmUtil.GetResourceString("resStrProfileVoiceCall");
+                                name = MalcolmUtil.GetResourceString("resStrProfileVoiceCall");
                                 break;
                             case SBX_COMMUNICATION_MODE_PROFILE_VOICE_FOCUS:
-                                tile = MalcolmUtil.GetResourceString("resStrProfileVoiceFocus");
+                                name = MalcolmUtil.GetResourceString("resStrProfileVoiceFocus");
                                 break;
                             case SBX_COMMUNICATION_MODE_PROFILE_VOICE_RECOGNITION:
-                                tile = MalcolmUtil.GetResourceString("resStrProfileVoiceRecognition");
+                                name = MalcolmUtil.GetResourceString("resStrProfileVoiceRecognition");
                                 break;
                             case SBX_COMMUNICATION_MODE_PROFILE_VOICE_FX:
-                                tile = MalcolmUtil.GetResourceString("resStrProfileVoiceFX");
+                                name = MalcolmUtil.GetResourceString("resStrProfileVoiceFX");
                                 break;
                             default:
                                 break;
@@ -194,19 +194,19 @@ namespace Meltazo
                         switch (ASubIndex)
                         {
                             case SBX_KARAOKE_MODE_PROFILE_DEFAULT:
-                                tile = MalcolmUtil.GetResourceString("resStrProfileGroupKaraoke");
+                                name = MalcolmUtil.GetResourceString("resStrProfileGroupKaraoke");
                                 break;
                             case SBX_KARAOKE_MODE_PROFILE_KARAOKE:
-                                tile = MalcolmUtil.GetResourceString("resStrProfileKaraoke");
+                                name = MalcolmUtil.GetResourceString("resStrProfileKaraoke");
                                 break;
                             case SBX_KARAOKE_MODE_PROFILE_CHAT:
-                                tile = MalcolmUtil.GetResourceString("resStrProfileChat");
+                                name = MalcolmUtil.GetResourceString("resStrProfileChat");
                                 break;
                             case SBX_KARAOKE_MODE_PROFILE_BROADCAST:
-                                tile = MalcolmUtil.GetResourceString("resStrProfileBroadcast");
+                                name = MalcolmUtil.GetResourceString("resStrProfileBroadcast");
                                 break;
                             case SBX_KARAOKE_MODE_PROFILE_RECORDING:
-                                tile = MalcolmUtil.GetResourceString("resStrProfileRecording");
+                                name = MalcolmUtil.GetResourceString("resStrProfileRecording");
                                 break;
                             default:
                                 break;
@@ -216,29 +216,29 @@ namespace Meltazo
                     }
                 case SBX_MAIN_PROFILE_GENRE_ADVENTURE_AND_ACTION:
                     {
-                        tile = MalcolmUtil.GetResourceString("resStrProfileAdventureAndAction");
+                        name = MalcolmUtil.GetResourceString("resStrProfileAdventureAndAction");
                         break;
                     }
                 case SBX_MAIN_PROFILE_GENRE_DRIVING_SIMULATION:
                     {
-                        tile = MalcolmUtil.GetResourceString("resStrProfileDrivingSimulation");
+                        name = MalcolmUtil.GetResourceString("resStrProfileDrivingSimulation");
                         break;
                     }
                 case SBX_MAIN_PROFILE_GENRE_FIRST_PERSON_SHOOTER:
                     {
-                        tile = MalcolmUtil.GetResourceString("resStrProfileFirstPersonShooter");
+                        name = MalcolmUtil.GetResourceString("resStrProfileFirstPersonShooter");
                         break;
                     }
                 case SBX_MAIN_PROFILE_GENRE_REAL_TIME_STRATEGY:
                     {
-                        tile = MalcolmUtil.GetResourceString("resStrProfileRealTimeStrategy");
+                        name = MalcolmUtil.GetResourceString("resStrProfileRealTimeStrategy");
                         break;
                     }
                 default:
                     break;
             }
 
-            return tile;
+            return name;
         }
 
         public static etProfileAvatarID GetHybridProfileAvatarIDFromProfileIndex(UInt32 AMainIndex, UInt32 ASubIndex)
@@ -467,7 +467,7 @@ namespace Meltazo
 
         public static string GetHybridProfileDescription(UInt32 AMainIndex, UInt32 ASubIndex)
         {
-            string tile = MalcolmUtil.GetResourceString("resStrCustom");
+            string description = MalcolmUtil.GetResourceString("resStrCustom");
 
             switch (AMainIndex)
             {
@@ -478,16 +478,16 @@ namespace Meltazo
                             case SBX_GAMING_MODE_PROFILE_DEFAULT:
                                 break;
                             case SBX_GAMING_MODE_PROFILE_POSITIONAL_AUDIO:
-                                tile = MalcolmUtil.GetResourceString("resStrDescriptionPositionalAudio");
+                                description = MalcolmUtil.GetResourceString("resStrDescriptionPositionalAudio");
                                 break;
                             case SBX_GAMING_MODE_PROFILE_CINEMATIC_ACTION:
-                                tile = MalcolmUtil.GetResourceString("resStrDescriptionCinematicAction");
+                                description = MalcolmUtil.GetResourceString("resStrDescriptionCinematicAction");
                                 break;
                             case SBX_GAMING_MODE_PROFILE_STADIUM_SURROUND:
-                                tile = MalcolmUtil.GetResourceString("resStrDescriptionStadiumSurround");
+                                description = MalcolmUtil.GetResourceString("resStrDescriptionStadiumSurround");
                                 break;
                             case SBX_GAMING_MODE_PROFILE_CLEAR_COMMS:
-                                tile = MalcolmUtil.GetResourceString("resStrDescriptionClearComms");
+                                description = MalcolmUtil.GetResourceString("resStrDescriptionClearComms");
                                 break;
                             default:
                                 break;
@@ -502,16 +502,16 @@ namespace Meltazo
                             case SBX_MOVIE_MODE_PROFILE_DEFAULT:
                                 break;
                             case SBX_MOVIE_MODE_PROFILE_DYNAMIC_BOOST:
-                                tile = MalcolmUtil.GetResourceString("resStrDescriptionDynamicBoost");
+                                description = MalcolmUtil.GetResourceString("resStrDescriptionDynamicBoost");
                                 break;
                             case SBX_MOVIE_MODE_PROFILE_NIGHT_MODE:
-                                tile = MalcolmUtil.GetResourceString("resStrDescriptionNightMode");
+                                description = MalcolmUtil.GetResourceString("resStrDescriptionNightMode");
                                 break;
                             case SBX_MOVIE_MODE_PROFILE_LOUD_MODE:
-                                tile = MalcolmUtil.GetResourceString("resStrDescriptionLoudMode");
+                                description = MalcolmUtil.GetResourceString("resStrDescriptionLoudMode");
                                 break;
                             case SBX_MOVIE_MODE_PROFILE_CLEAR_DIALOG:
-                                tile = MalcolmUtil.GetResourceString("resStrDescriptionClearDialog");
+                                description = MalcolmUtil.GetResourceString("resStrDescriptionClearDialog");
                                 break;
                             default:
                                 break;
@@ -526,16 +526,16 @@ namespace Meltazo
                             case SBX_MUSIC_MODE_PROFILE_DEFAULT:
                                 break;
                             case SBX_MUSIC_MODE_PROFILE_WARM_SOUND:
-                                tile = MalcolmUtil.GetResourceString("resStrDescriptionWarmSound");
+                                description = MalcolmUtil.GetResourceString("resStrDescriptionWarmSound");
                                 break;
                             case SBX_MUSIC_MODE_PROFILE_VOCAL_PURITY:
-                                tile = MalcolmUtil.GetResourceString("resStrDescriptionVocalPurity");
+                                description = MalcolmUtil.GetResourceString("resStrDescriptionVocalPurity");
                                 break;
                             case SBX_MUSIC_MODE_PROFILE_SBX_DEFAULT:
-                                tile = MalcolmUtil.GetResourceString("resStrDescriptionSBXDefault");
+                                description = MalcolmUtil.GetResourceString("resStrDescriptionSBXDefault");
                                 break;
                             case SBX_MUSIC_MODE_PROFILE_SMART_VOLUME:
-                                tile = MalcolmUtil.GetResourceString("resStrDescriptionSmartVolume");
+                                description = MalcolmUtil.GetResourceString("resStrDescriptionSmartVolume");
                                 break;
                             default:
                                 break;
@@ -550,16 +550,16 @@ namespace Meltazo
                             case SBX_COMMUNICATION_MODE_PROFILE_DEFAULT:
                                 break;
                             case SBX_COMMUNICATION_MODE_PROFILE_VOICE_CALL:
-                                tile = MalcolmUtil.GetResourceString("resStrDescriptionVoiceCall");
+                                description = MalcolmUtil.GetResourceString("resStrDescriptionVoiceCall");
                                 break;
                             case SBX_COMMUNICATION_MODE_PROFILE_VOICE_FOCUS:
-                                tile = MalcolmUtil.GetResourceString("resStrDescriptionVoiceFocus");
+                                description = MalcolmUtil.GetResourceString("resStrDescriptionVoiceFocus");
                                 break;
                             case SBX_COMMUNICATION_MODE_PROFILE_VOICE_RECOGNITION:
-                                tile = MalcolmUtil.GetResourceString("resStrDescriptionVoiceRecognition");
+                                description = MalcolmUtil.GetResourceString("resStrDescriptionVoiceRecognition");
                                 break;
                             case SBX_COMMUNICATION_MODE_PROFILE_VOICE_FX:
-                                tile = MalcolmUtil.GetResourceString("resStrDescriptionVoiceFX");
+                                description = MalcolmUtil.GetResourceString("resStrDescriptionVoiceFX");
                                 break;
                             default:
                                 break;
@@ -571,7 +571,7 @@ namespace Meltazo
                     break;
             }
 
-            return tile;
+            return description;
         }
     }
 }
