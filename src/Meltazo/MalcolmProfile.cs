@@ -1274,12 +1274,12 @@ namespace Meltazo
 				float AValue = Util.ConvertStringToFloat(strValue);
 
 				double nMin;
-				double nStep;
-				double nMax;
 				double nDefault;
-				uint nDecimals;
+				double nMax;
+				double nStep;
+				uint nAttribute;
 
-				if (MalCtrl.GetParamInfoRange(AID, out nStep, out nMin, out nMax, out nDefault, out nDecimals)) {
+				if (MalCtrl.GetParamInfoRange(AID, out nDefault, out nMin, out nMax, out nStep, out nAttribute)) {
 					MalCtrl.SetParamFloat(AID, AValue * (float)(nMax - nMin));
 				}
 			}
@@ -1508,12 +1508,12 @@ namespace Meltazo
                 float AValue = Util.ConvertStringToFloat(strValue);
 
                 double nMin;
-                double nStep;
-                double nMax;
                 double nDefault;
-                uint nDecimals;
+                double nMax;
+                double nStep;
+                uint nAttribute;
 
-                if (MalCtrl.GetParamInfoRange(AID, out nStep, out nMin, out nMax, out nDefault, out nDecimals))
+                if (MalCtrl.GetParamInfoRange(AID, out nDefault, out nMin, out nMax, out nStep, out nAttribute))
                 {
                     float value = AValue * (float)(nMax - nMin);
                     ARes = AddMiscellaneousSingleCommandToList(AID, value, ref AMiscellaneousCommandList);
@@ -1661,11 +1661,11 @@ namespace Meltazo
 			if (MalCtrl.GetParamFloat(AID, out AParamValue))
 			{
 				double nMin;
-				double nStep;
-				double nMax;
 				double nDefault;
-				uint nDecimals;
-				if (MalCtrl.GetParamInfoRange(AID, out nStep, out nMin, out nMax, out nDefault, out nDecimals))
+				double nMax;
+				double nStep;
+				uint nAttribute;
+				if (MalCtrl.GetParamInfoRange(AID, out nDefault, out nMin, out nMax, out nStep, out nAttribute))
 				{
 					AValue = AParamValue / (float)(nMax - nMin);
 					return true;
