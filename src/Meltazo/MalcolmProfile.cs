@@ -376,7 +376,7 @@ namespace Meltazo
 					if (!AProfileInfo.Equals(default(NorvoniaProfileInfo)))
 					{
 						CurrentProfileFullName = AProfileInfo.ProfileFileName;
-						MalXMLList = new Hashtable((IDictionary)AProfileInfo.ContentXMLList);
+						MalXMLList = new Hashtable(AProfileInfo.ContentXMLList);
 						SetCurrentProfileAvatar();
 						HasModified = false;
 						LoadRegSucceed = true;
@@ -730,7 +730,7 @@ namespace Meltazo
 					AProfileInfo.DisplayName = AName;
 					AProfileInfo.AvatarFileName = Avatar;   
 					AProfileInfo.ProfileType = NorvoniaProfileType.ProfileTypeCustom;
-                    AProfileInfo.ContentXMLList = new Hashtable((IDictionary)MalXMLList);
+                    AProfileInfo.ContentXMLList = new Hashtable(MalXMLList);
 
 					InsertProfileToProfileList(MalcolmProfileList, AProfileInfo);
 
