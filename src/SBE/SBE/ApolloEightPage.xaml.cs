@@ -123,10 +123,10 @@ namespace Meltazo
 
         private void GetAdditionalDefaultValue()
         {
-            double dummy, dMax, dMin;
-            uint updateFrequency;
+            double dMin, dMax, dStep;
+            uint uAttribute;
 
-            malCtrl.GetParamInfoRange(MalcolmControlID.THXBassValue, out bassDefaultVal, out dummy, out dMax, out dMin, out updateFrequency);
+            malCtrl.GetParamInfoRange(MalcolmControlID.THXBassValue, out bassDefaultVal, out dMin, out dMax, out dStep, out uAttribute);
         }
 
         private void UpdateSlider()
