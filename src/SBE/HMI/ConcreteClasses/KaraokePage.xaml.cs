@@ -549,7 +549,7 @@ namespace Meltazo
             {
                 HWProfileObject HWProfileObj = this.HWProfileMgr.CurrentHWProfile;
                 if (HWProfileObj != null)
-                    return (HWProfileObj.MainIndex == (UInt32)0x42 && HWProfileObj.SubIndex == (UInt32)0x4);
+                    return (HWProfileObj.MainIndex == (UInt32)etProfileCategory.Karaoke && HWProfileObj.SubIndex == (UInt32)etProfileKaraokeIndex.KaraokeSubCategoryRecording);
                 else return MalcolmUtil.IsInternalTest();
             }
             else return false;
@@ -624,8 +624,8 @@ namespace Meltazo
                         UInt32 uiMicType = 0;
                         if (this.MalCtrl.GetMicrophoneConfigTypeBitmask(MalcolmControlID.MicrophoneConfigEnumType, MicrophoneConfigSourceInfoList[iMicrophoneConfigSourceInfo].source, ref uiMicType))
                         {
-                            if ((uiMicType & 0x1) == 0x1) MalcolmUtil.AddComboBoxItem(cboxKMicSelect, MalcolmUtil.GetResourceString("resStrVocalMic"), (UInt32)0x1);
-                            if ((uiMicType & 0x2) == 0x2) MalcolmUtil.AddComboBoxItem(cboxKMicSelect, MalcolmUtil.GetResourceString("resStrInstrumentMic"), (UInt32)0x2);
+                            if ((uiMicType & 0x1) == 0x1) MalcolmUtil.AddComboBoxItem(cboxKMicSelect, MalcolmUtil.GetResourceString("resStrVocalMic"), (UInt32)ctMicrophoneConfigType.MicrophoneConfigType_Vocal);
+                            if ((uiMicType & 0x2) == 0x2) MalcolmUtil.AddComboBoxItem(cboxKMicSelect, MalcolmUtil.GetResourceString("resStrInstrumentMic"), (UInt32)ctMicrophoneConfigType.MicrophoneConfigType_Instrument);
                         }
 
                         this.ShowHideMicrophoneConfigControls(cboxKMicSelect, txtKMicSelect, this.IsRecordingMode());
@@ -713,7 +713,7 @@ namespace Meltazo
 
         private void UpdateMic2ConfigControlsUI(UInt32 AMicType)
         {
-            if((UInt32)0x2 == AMicType)
+            if((UInt32)ctMicrophoneConfigType.MicrophoneConfigType_Instrument == AMicType)
             {
                 this.gridKMicVol2VisibleCtrl.Visibility = System.Windows.Visibility.Visible;
                 this.gridKMicListenInstVisibleCtrl.Visibility = System.Windows.Visibility.Visible;
@@ -745,9 +745,9 @@ namespace Meltazo
 
         private string GetMicrophoneConfigText(UInt32 AMicType)
         {
-            if ((UInt32)0x1 == AMicType) 
+            if ((UInt32)ctMicrophoneConfigType.MicrophoneConfigType_Vocal == AMicType) 
                 return MalcolmUtil.GetResourceString("resStrVocalMic");
-            else if ((UInt32)0x2 == AMicType) 
+            else if ((UInt32)ctMicrophoneConfigType.MicrophoneConfigType_Instrument == AMicType) 
                 return MalcolmUtil.GetResourceString("resStrInstrumentMic");
             else
                 return "";
