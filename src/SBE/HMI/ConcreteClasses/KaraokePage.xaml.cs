@@ -1126,9 +1126,9 @@ namespace Meltazo
             if (this.gridKPitchShift.Visibility == Visibility.Visible)
             {
                 double dbDefault, dbMinimum, dbMaximum, dbStepSize;
-                UInt32 uiNumberOfPossibilities;
+                UInt32 uiAttribute;
 
-                if (this.MalCtrl.GetParamInfoRange(MalcolmControlID.PitchShiftFactor, out dbDefault, out dbMinimum, out dbMaximum, out dbStepSize, out uiNumberOfPossibilities))
+                if (this.MalCtrl.GetParamInfoRange(MalcolmControlID.PitchShiftFactor, out dbDefault, out dbMinimum, out dbMaximum, out dbStepSize, out uiAttribute))
                 {
                     this.ctrlPitchShift.Visibility = System.Windows.Visibility.Visible;
                     this.ctrlPitchShift.MinValue = (int)dbMinimum;
