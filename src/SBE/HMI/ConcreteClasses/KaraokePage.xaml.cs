@@ -1155,7 +1155,7 @@ namespace Meltazo
 
         private void OnPitchShiftValueChanged(int ANewValue)
         {
-            this.MalCtrl.SetParamDouble(MalcolmControlID.PitchShiftFactor, (double)ANewValue);
+            this.MalCtrl.SetParamDouble(MalcolmControlID.PitchShiftFactor, ANewValue);
         }
 
         private void InitializeVocalRemoval()
