@@ -124,12 +124,12 @@ namespace Meltazo
 
             if (this.MalCtrl.GetPresetList(MalcolmControlID.EAX3EnumPreset, PresetData))
             {
-                int nH1 = (PresetData.Count + 1)/2;
+                int nFirstColumnCount = (PresetData.Count + 1)/2;
 
                 for (int ii = 0; ii < PresetData.Count; ii++)
                 {
                     if (PresetData[ii].presetInfo.presetType == etPresetType.ePresetType_Standard)
-                        this.AddStandardEAXRadioButton((ii < nH1), PresetData[ii].presetInfo.presetId);
+                        this.AddStandardEAXRadioButton((ii < nFirstColumnCount), PresetData[ii].presetInfo.presetId);
 
                 }
             }
@@ -250,11 +250,11 @@ namespace Meltazo
 
         private void AddDummyEAXRadioButton() // for test 
         {
-            int nH1 = 4;
+            int nFirstColumnCount = 4;
 
             for (int ii = 1; ii <= 8; ii++)
             {
-                this.AddStandardEAXRadioButton((ii <= nH1), ii);
+                this.AddStandardEAXRadioButton((ii <= nFirstColumnCount), ii);
             }
         }
         #endregion Initialize
