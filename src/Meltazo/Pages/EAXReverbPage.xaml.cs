@@ -183,35 +183,35 @@ namespace Meltazo
             string strContent = "";
             switch (APresetID)
             {
-                case 1:
+                case (int)etPresetEAX3.ePresetEAX3_Amphitheater:
                     strContent = MalcolmUtil.GetResourceString("resStrPresetAmphitheater");
                     break;
 
-                case 2:
+                case (int)etPresetEAX3.ePresetEAX3_JazzClub:
                     strContent = MalcolmUtil.GetResourceString("resStrPresetJazzClub");
                     break;
 
-                case 3:
+                case (int)etPresetEAX3.ePresetEAX3_OperaHall:
                     strContent = MalcolmUtil.GetResourceString("resStrPresetOperaHall");
                     break;
 
-                case 4:
+                case (int)etPresetEAX3.ePresetEAX3_OrchestraPit:
                     strContent = MalcolmUtil.GetResourceString("resStrPresetOrchestraPit");
                     break;
 
-                case 5:
+                case (int)etPresetEAX3.ePresetEAX3_RecitalHall:
                     strContent = MalcolmUtil.GetResourceString("resStrPresetRecitalHall");
                     break;
 
-                case 6:
+                case (int)etPresetEAX3.ePresetEAX3_RoyalHall:
                     strContent = MalcolmUtil.GetResourceString("resStrPresetRoyalHall");
                     break;
 
-                case 7:
+                case (int)etPresetEAX3.ePresetEAX3_StoneHall:
                     strContent = MalcolmUtil.GetResourceString("resStrPresetStoneHall");
                     break;
 
-                case 8:
+                case (int)etPresetEAX3.ePresetEAX3_Theater:
                     strContent = MalcolmUtil.GetResourceString("resStrPresetTheater");
                     break;
 
