@@ -135,7 +135,7 @@ namespace Meltazo
       boolUpdateUI = true;
       switch (FeatureType)
       {
-        case 0: //Surround
+        case (int)MiniviewTHXSetting.Surround:
           explanation = MalcolmUtil.GetResourceString("resStrSurroundToolTip");
           featureName = MalcolmUtil.GetResourceString("resStrTHXSurround");
           
@@ -150,7 +150,7 @@ namespace Meltazo
             THXEffectControl.THXEffectMode.THXEffectSurround);
           break;
         
-        case 1: //Crystalizer
+        case (int)MiniviewTHXSetting.Crystalizer:
           explanation = MalcolmUtil.GetResourceString("resStrCrystalizerToolTip");
           featureName = MalcolmUtil.GetResourceString("resStrTHXCrystalizer");
           
@@ -165,7 +165,7 @@ namespace Meltazo
             THXEffectControl.THXEffectMode.THXEffectCrystalizer);
           break;
         
-        case 2: //Bass
+        case (int)MiniviewTHXSetting.Bass:
           explanation = MalcolmUtil.GetResourceString("resStrXBassToolTip");
           featureName = MalcolmUtil.GetResourceString("resStrTHXBass");
           
@@ -180,7 +180,7 @@ namespace Meltazo
             THXEffectControl.THXEffectMode.THXEffectBass);
           break;
         
-        case 3: //Smart Vol
+        case (int)MiniviewTHXSetting.SmartVolume:
           explanation = MalcolmUtil.GetResourceString("resStrSmartVolToolTip");
           featureName = MalcolmUtil.GetResourceString("resStrTHXSmartVol");
           
@@ -195,7 +195,7 @@ namespace Meltazo
             THXEffectControl.THXEffectMode.THXEffectSmartVolume);
           break;
         
-        case 4: //Dialog plus
+        case (int)MiniviewTHXSetting.DialogPlus:
           explanation = MalcolmUtil.GetResourceString("resStrDialogPlusToolTip");
           featureName = MalcolmUtil.GetResourceString("resStrTHXDialogPlus");
           
@@ -249,23 +249,23 @@ namespace Meltazo
     {
       switch (FeatureType)
       {
-        case 0:
+        case (int)MiniviewTHXSetting.Surround:
           MiniTHXEffectCtrl.SurroundEnable = ChkBxTHXFeature.IsChecked == true;
           break;
         
-        case 1:
+        case (int)MiniviewTHXSetting.Crystalizer:
           MiniTHXEffectCtrl.CrystalizerEnable = ChkBxTHXFeature.IsChecked == true;
           break;
         
-        case 2:
+        case (int)MiniviewTHXSetting.Bass:
           MiniTHXEffectCtrl.XbassEnable = ChkBxTHXFeature.IsChecked == true;
           break;
         
-        case 3:
+        case (int)MiniviewTHXSetting.SmartVolume:
           MiniTHXEffectCtrl.SmartVolumeEnable = ChkBxTHXFeature.IsChecked == true;
           break;
         
-        case 4:
+        case (int)MiniviewTHXSetting.DialogPlus:
           MiniTHXEffectCtrl.DialogPlusEnable = ChkBxTHXFeature.IsChecked == true;
           break;
       }
@@ -354,31 +354,31 @@ namespace Meltazo
     {
       switch (FeatureType)
       {
-        case 0: //Surround
+        case (int)MiniviewTHXSetting.Surround:
           if (!boolUpdateUI)
             malCtr.SetParamDouble(MalcolmControlID.THXSurroundValue, CTSliderTHXFeature.Value);
           MiniTHXEffectCtrl.SurroundLevel = CTSliderTHXFeature.Value;
           break;
         
-        case 1: //Crystalizer
+        case (int)MiniviewTHXSetting.Crystalizer:
           if (!boolUpdateUI)
             malCtr.SetParamDouble(MalcolmControlID.THXCrystalValue, CTSliderTHXFeature.Value);
           MiniTHXEffectCtrl.CrystalizerLevel = CTSliderTHXFeature.Value;
           break;
         
-        case 2: //Bass
+        case (int)MiniviewTHXSetting.Bass:
           if (!boolUpdateUI)
             malCtr.SetParamDouble(MalcolmControlID.THXBassValue, CTSliderTHXFeature.Value);
           MiniTHXEffectCtrl.XbassLevel = CTSliderTHXFeature.Value;
           break;
         
-        case 3: //Smart Vol
+        case (int)MiniviewTHXSetting.SmartVolume:
           if (!boolUpdateUI)
             malCtr.SetParamDouble(MalcolmControlID.THXSmrtVolValue, CTSliderTHXFeature.Value);
           MiniTHXEffectCtrl.SmartVolumeLevel = CTSliderTHXFeature.Value;
           break;
         
-        case 4: //Dialog plus
+        case (int)MiniviewTHXSetting.DialogPlus:
           if (!boolUpdateUI)
             malCtr.SetParamDouble(MalcolmControlID.THXDlgPlusValue, CTSliderTHXFeature.Value);
           MiniTHXEffectCtrl.DialogPlusLevel = CTSliderTHXFeature.Value;
@@ -396,31 +396,31 @@ namespace Meltazo
       
       switch (FeatureType)
       {
-        case 0: //Surround
+        case (int)MiniviewTHXSetting.Surround:
           malCtr.SetParamBool(MalcolmControlID.THXSurroundEnable, 
             ChkBxTHXFeature.IsChecked == true);
           SetSurroundEnabledProperty(this, ChkBxTHXFeature.IsChecked == true);
           break;
         
-        case 1: //Crystalizer
+        case (int)MiniviewTHXSetting.Crystalizer:
           malCtr.SetParamBool(MalcolmControlID.THXCrystalEnable, 
             ChkBxTHXFeature.IsChecked == true);
           SetCrystalizerEnabledProperty(this, ChkBxTHXFeature.IsChecked == true);
           break;
         
-        case 2: //Bass
+        case (int)MiniviewTHXSetting.Bass:
           malCtr.SetParamBool(MalcolmControlID.THXBassEnable, 
             ChkBxTHXFeature.IsChecked == true);
           SetBassEnabledProperty(this, ChkBxTHXFeature.IsChecked == true);
           break;
         
-        case 3: //Smart Vol
+        case (int)MiniviewTHXSetting.SmartVolume:
           malCtr.SetParamBool(MalcolmControlID.THXSmrtVolEnable, 
             ChkBxTHXFeature.IsChecked == true);
           SetSmartVolEnabledProperty(this, ChkBxTHXFeature.IsChecked == true);
           break;
         
-        case 4: //Dialog plus
+        case (int)MiniviewTHXSetting.DialogPlus:
           malCtr.SetParamBool(MalcolmControlID.THXDlgPlusEnable, 
             ChkBxTHXFeature.IsChecked == true);
           SetDialogPlusEnabledProperty(this, ChkBxTHXFeature.IsChecked == true);
