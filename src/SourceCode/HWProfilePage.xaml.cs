@@ -101,14 +101,14 @@ namespace Meltazo
                 {
                     try
                     {
-                        HWProfileInfoDialog dialog4 = new HWProfileInfoDialog();
+                        HWProfileInfoDialog dialog = new HWProfileInfoDialog();
                         Point DesktopLocation = this.TranslatePoint(new Point(0, 0), Application.Current.MainWindow);
                         DesktopLocation.X += Application.Current.MainWindow.Left;
                         DesktopLocation.Y += Application.Current.MainWindow.Top;
-                        dialog4.Owner = Application.Current.MainWindow;
-                        dialog4.Left = DesktopLocation.X;
-                        dialog4.Top = DesktopLocation.Y;
-                        dialog4.ShowDialogWithInfo(MalcolmHWProfileUtil.GetHWProfileAvatarImageSource(ClickedProfileAvatar.AvatarID),
+                        dialog.Owner = Application.Current.MainWindow;
+                        dialog.Left = DesktopLocation.X;
+                        dialog.Top = DesktopLocation.Y;
+                        dialog.ShowDialogWithInfo(MalcolmHWProfileUtil.GetHWProfileAvatarImageSource(ClickedProfileAvatar.AvatarID),
                                                     ClickedProfileAvatar.ProfileName,
                                                     MalcolmHWProfileUtil.GetHWProfileDescription(ClickedProfileAvatar.HWProfile.MainIndex, ClickedProfileAvatar.HWProfile.SubIndex));
                     }
@@ -169,14 +169,14 @@ namespace Meltazo
                 {
                     try
                     {
-                        HWProfileInfoDialog2 dialog4 = new HWProfileInfoDialog2();
+                        HWProfileInfoDialog2 dialog = new HWProfileInfoDialog2();
                         Point DesktopLocation = this.TranslatePoint(new Point(0, 0), Application.Current.MainWindow);
                         DesktopLocation.X += Application.Current.MainWindow.Left;
                         DesktopLocation.Y += Application.Current.MainWindow.Top;
-                        dialog4.Owner = Application.Current.MainWindow;
-                        dialog4.Left = DesktopLocation.X;
-                        dialog4.Top = DesktopLocation.Y;
-                        dialog4.ShowDialogWithInfo(ClickedHWProfile.MainIndex);
+                        dialog.Owner = Application.Current.MainWindow;
+                        dialog.Left = DesktopLocation.X;
+                        dialog.Top = DesktopLocation.Y;
+                        dialog.ShowDialogWithInfo(ClickedHWProfile.MainIndex);
                     }
                     catch
                     { }

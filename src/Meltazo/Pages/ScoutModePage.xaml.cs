@@ -97,13 +97,13 @@ namespace Meltazo
         {
             bool bConfigured = false;
 
-            HotKeyDialog win2 = new HotKeyDialog();
+            HotKeyDialog dialog = new HotKeyDialog();
             try
             {
-                win2.Owner = Application.Current.MainWindow;
-                win2.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+                dialog.Owner = Application.Current.MainWindow;
+                dialog.WindowStartupLocation = WindowStartupLocation.CenterOwner;
 
-                bConfigured = win2.UpdateHotKey(MalCtrl.GetCurrentPlaybackEndpointID());
+                bConfigured = dialog.UpdateHotKey(MalCtrl.GetCurrentPlaybackEndpointID());
             }
             catch
             {
