@@ -1751,11 +1751,11 @@ namespace Meltazo
                 IntPtr pEffectsParam = ProfileDetail.EffectsParamDetail;
                 for (int i = 0; i < (long)NumEffects; i++)
                 {
-                    stEffectsParamDetail params1 = new stEffectsParamDetail();
-                    params1 = (stEffectsParamDetail)Marshal.PtrToStructure(pEffectsParam, typeof(stEffectsParamDetail));
-                    Util.PrintDebug("Profile Detail: Effects " + i.ToString() + " / ID " + params1.ProfileEffectID.ToString("X") + " / ParamID " + params1.ProfileEffectParamID.ToString("X") + " / Value " + Util.ConvertToStringX(params1.ParamValue) + " / Type " + params1.ParamType.ToString());
-                    AEffectParamList.Add(params1);
-                    pEffectsParam = (IntPtr)((long)pEffectsParam + Marshal.SizeOf(params1));
+                    stEffectsParamDetail effectParam = new stEffectsParamDetail();
+                    effectParam = (stEffectsParamDetail)Marshal.PtrToStructure(pEffectsParam, typeof(stEffectsParamDetail));
+                    Util.PrintDebug("Profile Detail: Effects " + i.ToString() + " / ID " + effectParam.ProfileEffectID.ToString("X") + " / ParamID " + effectParam.ProfileEffectParamID.ToString("X") + " / Value " + Util.ConvertToStringX(effectParam.ParamValue) + " / Type " + effectParam.ParamType.ToString());
+                    AEffectParamList.Add(effectParam);
+                    pEffectsParam = (IntPtr)((long)pEffectsParam + Marshal.SizeOf(effectParam));
                 }
                 CoTaskMemFree(ProfileDetail.EffectsParamDetail);
             }

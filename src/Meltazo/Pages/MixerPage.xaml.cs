@@ -1172,8 +1172,8 @@ namespace Meltazo
             if (bUseSoundCoreMicBoost && CurrentSndCoreObject != null )
             {
                 double DefaultValue, MinValue, MaxValue, StepSize;
-                UInt32 dwStepCount;
-                if (CurrentSndCoreObject.GetParamInfoRange(MalcolmControlID.MicrophoneBoost, out DefaultValue, out MinValue, out MaxValue, out StepSize, out dwStepCount))
+                UInt32 dwAttribute;
+                if (CurrentSndCoreObject.GetParamInfoRange(MalcolmControlID.MicrophoneBoost, out DefaultValue, out MinValue, out MaxValue, out StepSize, out dwAttribute))
                 {
                     sldrMixerMicBoost.Visibility = Visibility.Visible;
                     sldrMixerMicBoost.MinValue = MinValue;
@@ -1301,8 +1301,8 @@ namespace Meltazo
 
         private void UpdateGlobalMonitorAudioInputEndpoint( string ASrcEndpointID )
         {
-            string szMsg;
-            if ( MalLgcyLib.GetGlobalMonitorAudioInputEndpointStatus( ASrcEndpointID, AudioLibrary.PlaybackEndpointID, out szMsg ) )
+            string szEncoding;
+            if ( MalLgcyLib.GetGlobalMonitorAudioInputEndpointStatus( ASrcEndpointID, AudioLibrary.PlaybackEndpointID, out szEncoding ) )
             {
                 ckboxMixerMicListen.IsChecked = true;
             }
