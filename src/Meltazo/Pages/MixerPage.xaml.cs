@@ -813,12 +813,12 @@ namespace Meltazo
             }
             else if (MalcolmUtil.IsInternalTest())
             {
-                AddRadioButton( spnlMixerInputDevCtrls, 0u, MalcolmUtil.GetResourceString( "resStrRearMic" ) );
-                AddRadioButton( spnlMixerInputDevCtrls, 3u, MalcolmUtil.GetResourceString( "resStrRearLineIn" ) );
-                AddRadioButton( spnlMixerInputDevCtrls, 2u, MalcolmUtil.GetResourceString( "resStrFrontMic" ) );
-                AddRadioButton( spnlMixerInputDevCtrls, 1u, MalcolmUtil.GetResourceString( "resStrFrontAuxiliary" ) );
-                AddRadioButton( spnlMixerInputDevCtrls, 4u, MalcolmUtil.GetResourceString( "resStrMic" ) );
-                AddRadioButton( spnlMixerInputDevCtrls, 5u, MalcolmUtil.GetResourceString( "resStrLineIn" ) );
+                AddRadioButton( spnlMixerInputDevCtrls, (uint)etMultiplexInputs.eMultiplexInputs_BackPanel_Mic1, MalcolmUtil.GetResourceString( "resStrRearMic" ) );
+                AddRadioButton( spnlMixerInputDevCtrls, (uint)etMultiplexInputs.eMultiplexInputs_BackPanel_LineIn1, MalcolmUtil.GetResourceString( "resStrRearLineIn" ) );
+                AddRadioButton( spnlMixerInputDevCtrls, (uint)etMultiplexInputs.eMultiplexInputs_FrontPanel_Microphone, MalcolmUtil.GetResourceString( "resStrFrontMic" ) );
+                AddRadioButton( spnlMixerInputDevCtrls, (uint)etMultiplexInputs.eMultiplexInputs_FrontPanel_Aux, MalcolmUtil.GetResourceString( "resStrFrontAuxiliary" ) );
+                AddRadioButton( spnlMixerInputDevCtrls, (uint)etMultiplexInputs.eMultiplexInputs_MicIn, MalcolmUtil.GetResourceString( "resStrMic" ) );
+                AddRadioButton( spnlMixerInputDevCtrls, (uint)etMultiplexInputs.eMultiplexInputs_LineIn, MalcolmUtil.GetResourceString( "resStrLineIn" ) );
             }
         }
 
