@@ -1809,22 +1809,22 @@ namespace Meltazo
 
         private void GetJackPinConfig(uint AJackConfig, ref PinConfig APinConfig)
         {
-            uint temp = (uint)(AJackConfig & 0x0F);
+            uint temp = AJackConfig & 0x0F;
             try {APinConfig.Sequence = (PinSequence)temp;} catch { APinConfig.Sequence = PinSequence.HP; }
-            temp = (uint)((AJackConfig >> 4) & 0x0F);
+            temp = (AJackConfig >> 4) & 0x0F;
             try { APinConfig.DefAssociation = (PinAssociation)temp; } catch { APinConfig.DefAssociation = PinAssociation.Group; }
-            APinConfig.Misc = (uint)((AJackConfig >> 8) & 0x0F);
-            temp = (uint)((AJackConfig >> 12) & 0x0F);
+            APinConfig.Misc = (AJackConfig >> 8) & 0x0F;
+            temp = (AJackConfig >> 12) & 0x0F;
             APinConfig.Color = (PinColor)temp;
-            temp = (uint)((AJackConfig >> 16) & 0x0F);
+            temp = (AJackConfig >> 16) & 0x0F;
             APinConfig.ConnType = (PinConnType)temp;
-            temp = (uint)((AJackConfig >> 20) & 0x0F);
+            temp = (AJackConfig >> 20) & 0x0F;
             APinConfig.DefDevice = (PinDefaultDevice)temp;
-            temp = (uint)((AJackConfig >> 24) & 0x0F);
+            temp = (AJackConfig >> 24) & 0x0F;
             try { APinConfig.Location1 = (PinLocation03)temp; } catch { APinConfig.Location1 = PinLocation03.Front; }
-            temp = (uint)((AJackConfig >> 28) & 0x03);
+            temp = (AJackConfig >> 28) & 0x03;
             APinConfig.Location2 = (PinLocation45)temp;
-            temp = (uint)((AJackConfig >> 30) & 0x03);
+            temp = (AJackConfig >> 30) & 0x03;
             APinConfig.Connectivity = (PinConnectivity)temp;
         }
 

@@ -196,7 +196,7 @@ namespace Meltazo
             MalcolmLegacy.CTAUDENDPOINTRESULT hr;
             UInt32 dwStateMask = 0;  //0 (ignores the end-user mute-state flag) MAL_NOISE_SUPPRESSION_DISABLE
             MalcolmLegacy.CTHANDLECOLLECTION stHandleCollection = new MalcolmLegacy.CTHANDLECOLLECTION();
-            hr = MalcolmLegacy.CSCTOpenMonitoringControl(AEndpointID, (UInt32)dwStateMask, ref stHandleCollection);
+            hr = MalcolmLegacy.CSCTOpenMonitoringControl(AEndpointID, dwStateMask, ref stHandleCollection);
             if (hr == MalcolmLegacy.CTAUDENDPOINTRESULT.CTAUDENDPOINTRESULT_Success)
             {
                 IntPtr[] stHandleArray = new IntPtr[stHandleCollection.dwCount];

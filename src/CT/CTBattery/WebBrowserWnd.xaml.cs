@@ -63,7 +63,7 @@ namespace Meltazo
         {
             if (Owner == null) return;
 
-            Point location = PlacementTarget.TranslatePoint(new Point(), Owner as UIElement);
+            Point location = PlacementTarget.TranslatePoint(new Point(), Owner);
             Point size = new Point(PlacementTarget.ActualWidth, PlacementTarget.ActualHeight);
 
             HwndSource hwndSource = PresentationSource.FromVisual(Owner) as HwndSource;

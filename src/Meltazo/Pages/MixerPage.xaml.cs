@@ -938,7 +938,7 @@ namespace Meltazo
             if (CurrentMixerControl != null)
             {
                 AControlPoint = CurrentMixerControl.TransformToAncestor(gridMixerMain).Transform(new Point(0, 0));
-                AControlPoint.Y = (double)(Convert.ToInt32(AControlPoint.Y));
+                AControlPoint.Y = Convert.ToInt32(AControlPoint.Y);
                 AControlPoint.Y += 35 - 56;
             }
             else if (gridMixerRecInputDevice.Visibility == Visibility.Visible && btnMixerRecInputDevice.IsChecked == true)

@@ -1010,7 +1010,7 @@ namespace Meltazo
         //
         private void ckboxSpkSwfMgt_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            MalCtrl.SetParamBool(MalcolmControlID.SpkSwfMgtEnable, (bool)(ckboxSpkSwfMgt.IsChecked == true));
+            MalCtrl.SetParamBool(MalcolmControlID.SpkSwfMgtEnable, ckboxSpkSwfMgt.IsChecked == true);
         }
 
         private void sldrSpkSwfMgt_ValueChanged(object sender, System.Windows.RoutedPropertyChangedEventArgs<double> e)
@@ -1048,10 +1048,10 @@ namespace Meltazo
                 catch
                 {
                     Util.PrintDebug("Error: Speaker Configuration Selection Changed");
-                    return (UInt32)0;
+                    return 0;
                 }
             }
-            return (UInt32)0;
+            return 0;
         }
 
         private void ckboxOptSpk_Click(object sender, System.Windows.RoutedEventArgs e)
@@ -1118,7 +1118,7 @@ namespace Meltazo
 
         private void ckboxSpkSwfBoost_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            MalCtrl.SetParamBool(MalcolmControlID.SpkSwfBoostEnable, (bool)(ckboxSpkSwfBoost.IsChecked == true));
+            MalCtrl.SetParamBool(MalcolmControlID.SpkSwfBoostEnable, ckboxSpkSwfBoost.IsChecked == true);
         }
 
         //
@@ -1202,7 +1202,7 @@ namespace Meltazo
 
         private void ckboxRetainHpHighGain_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            MalCtrl.SetParamBool(MalcolmControlID.SpkRetainHpLoadSettings, (bool)(ckboxRetainHpHighGain.IsChecked == true));
+            MalCtrl.SetParamBool(MalcolmControlID.SpkRetainHpLoadSettings, ckboxRetainHpHighGain.IsChecked == true);
         }
 
         private void rbtnHeadphoneGain_Click(object sender, System.Windows.RoutedEventArgs e)

@@ -38,7 +38,7 @@ namespace Meltazo
             this.InitializeComponent();
             SpeakersCtrl.SpeakerTestStatusChanged += OnSpeakerTestStatusChanged;
 
-            if (ProductInfo.IsHeadsetProduct()) lblSpkModel.Content = (String)MalcolmUtil.GetResourceString("resStrHPConfiguration");
+            if (ProductInfo.IsHeadsetProduct()) lblSpkModel.Content = MalcolmUtil.GetResourceString("resStrHPConfiguration");
             MalCtrl = ACtrl;
             AudioLibrary = AudioLib;
             SpkModelDB = new SpeakerModelDB();
@@ -696,7 +696,7 @@ namespace Meltazo
                             if ((cboxSpeakerEQ.Items[i] as ComboBoxItem).Tag is _stEnumSpeakerEnhancementPresetV2)
                             {
                                 AEnumSpkEQPresetV2 = (_stEnumSpeakerEnhancementPresetV2)(cboxSpeakerEQ.Items[i] as ComboBoxItem).Tag;
-                                if (AEnumSpkEQPresetV2.SEPreset.index == (UInt32)AEQIndex)
+                                if (AEnumSpkEQPresetV2.SEPreset.index == AEQIndex)
                                 {
                                     cboxSpeakerEQ.SelectedIndex = i;
                                     string imagePath = Util.ConvertToString(AEnumSpkEQPresetV2.imageFile);

@@ -33,7 +33,7 @@ namespace Meltazo
             {
                 RadioButton btn = ModeSelectButtonList[i];
                 btn.Content = "";
-                btn.Tag = (object)null;
+                btn.Tag = null;
             }
         }
 

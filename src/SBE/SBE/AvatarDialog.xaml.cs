@@ -137,7 +137,7 @@ namespace Meltazo
                 }
 
                 // extract the factory avatar from the resource to the factory avatar folder
-                ImageSource ImgSource = (ImageSource)MalcolmUtil.GetResourceImageBrush(AResourceName);
+                ImageSource ImgSource = MalcolmUtil.GetResourceImageBrush(AResourceName);
                 if (ImgSource != null)
                 {
                     Bitmap GuidImg = CreateBitmapFromResource((BitmapSource)ImgSource);

@@ -6,11 +6,11 @@ namespace Meltazo
 
     public partial class CTNumericUpDown : UserControl
     {
-        private static readonly DependencyProperty MaximumProperty = DependencyProperty.Register("Maximum", typeof(float), typeof(CTNumericUpDown), new UIPropertyMetadata((object)100f));
-        private static readonly DependencyProperty MinimumProperty = DependencyProperty.Register("Minimum", typeof(float), typeof(CTNumericUpDown), new UIPropertyMetadata((object)(-100f)));
+        private static readonly DependencyProperty MaximumProperty = DependencyProperty.Register("Maximum", typeof(float), typeof(CTNumericUpDown), new UIPropertyMetadata(100f));
+        private static readonly DependencyProperty MinimumProperty = DependencyProperty.Register("Minimum", typeof(float), typeof(CTNumericUpDown), new UIPropertyMetadata(-100f));
         private static readonly DependencyProperty ValueProperty = DependencyProperty.Register("Value", typeof(float), typeof(CTNumericUpDown));
-        private static readonly DependencyProperty StepProperty = DependencyProperty.Register("Step", typeof(float), typeof(CTNumericUpDown), new UIPropertyMetadata((object)1f));
-        private static readonly DependencyProperty DecimalPlacesProperty = DependencyProperty.Register("DecimalPlaces", typeof(int), typeof(CTNumericUpDown), new UIPropertyMetadata((object)0));
+        private static readonly DependencyProperty StepProperty = DependencyProperty.Register("Step", typeof(float), typeof(CTNumericUpDown), new UIPropertyMetadata(1f));
+        private static readonly DependencyProperty DecimalPlacesProperty = DependencyProperty.Register("DecimalPlaces", typeof(int), typeof(CTNumericUpDown), new UIPropertyMetadata(0));
         private float OldValue = 0f;
 
         public float Maximum
@@ -21,7 +21,7 @@ namespace Meltazo
             }
             set
             {
-                this.SetValue(MaximumProperty, (object)value);
+                this.SetValue(MaximumProperty, value);
             }
         }
 
@@ -33,7 +33,7 @@ namespace Meltazo
             }
             set
             {
-                this.SetValue(MinimumProperty, (object)value);
+                this.SetValue(MinimumProperty, value);
             }
         }
 
@@ -62,7 +62,7 @@ namespace Meltazo
                     fmt += "#";
 
                 this.tboxValue.Text = String.Format("{0:0." + fmt + "}", value);
-                this.SetValue(ValueProperty, (object)value);
+                this.SetValue(ValueProperty, value);
             }
         }
 
@@ -74,7 +74,7 @@ namespace Meltazo
             }
             set
             {
-                this.SetValue(StepProperty, (object)value);
+                this.SetValue(StepProperty, value);
             }
         }
 
@@ -86,7 +86,7 @@ namespace Meltazo
             }
             set
             {
-                this.SetValue(DecimalPlacesProperty, (object)value);
+                this.SetValue(DecimalPlacesProperty, value);
             }
         }
 
@@ -97,7 +97,7 @@ namespace Meltazo
             RoutedPropertyChangedEventArgs<float> args = new RoutedPropertyChangedEventArgs<float>(this.OldValue, this.Value);
             this.OldValue = args.NewValue;
             if (this.ValueChanged != null)
-                this.ValueChanged((object)this, args);
+                this.ValueChanged(this, args);
         }
 
         public CTNumericUpDown()
