@@ -20,10 +20,9 @@ namespace Meltazo
                     try
                     {
                         // values[0]:Value; values[1]:Minimum; values[2]:Maximum; values[3]:ActualWidth; values[4]:Slider thumb width
-                        double i;
-                        if (System.Convert.ToDouble(values[0]) >= (System.Convert.ToDouble(values[2])-System.Convert.ToDouble(values[1]))/2) i = 1;
-                        else i = 0;
-                        double HalfBtnOffSet = i;
+                        double HalfBtnOffSet;
+                        if (System.Convert.ToDouble(values[0]) >= (System.Convert.ToDouble(values[2])-System.Convert.ToDouble(values[1]))/2) HalfBtnOffSet = 1;
+                        else HalfBtnOffSet = 0;
 
                         TDefaultMarkerPosition.Left = (System.Convert.ToDouble(values[0]) - System.Convert.ToDouble(values[1])) / (System.Convert.ToDouble(values[2]) - System.Convert.ToDouble(values[1])) *
                                         (System.Convert.ToDouble(values[3]) - DefaultBtnSizeWidth*2) - System.Convert.ToDouble(values[4])/2 + DefaultBtnSizeWidth + HalfBtnOffSet;
