@@ -813,12 +813,12 @@ namespace Meltazo
             }
             else if (MalcolmUtil.IsInternalTest())
             {
-                AddRadioButton( spnlMixerInputDevCtrls, 0u, MalcolmUtil.GetResourceString( "resStrRearMic" ) );
-                AddRadioButton( spnlMixerInputDevCtrls, 3u, MalcolmUtil.GetResourceString( "resStrRearLineIn" ) );
-                AddRadioButton( spnlMixerInputDevCtrls, 2u, MalcolmUtil.GetResourceString( "resStrFrontMic" ) );
-                AddRadioButton( spnlMixerInputDevCtrls, 1u, MalcolmUtil.GetResourceString( "resStrFrontAuxiliary" ) );
-                AddRadioButton( spnlMixerInputDevCtrls, 4u, MalcolmUtil.GetResourceString( "resStrMic" ) );
-                AddRadioButton( spnlMixerInputDevCtrls, 5u, MalcolmUtil.GetResourceString( "resStrLineIn" ) );
+                AddRadioButton( spnlMixerInputDevCtrls, (uint)etMultiplexInputs.eMultiplexInputs_BackPanel_Mic1, MalcolmUtil.GetResourceString( "resStrRearMic" ) );
+                AddRadioButton( spnlMixerInputDevCtrls, (uint)etMultiplexInputs.eMultiplexInputs_BackPanel_LineIn1, MalcolmUtil.GetResourceString( "resStrRearLineIn" ) );
+                AddRadioButton( spnlMixerInputDevCtrls, (uint)etMultiplexInputs.eMultiplexInputs_FrontPanel_Microphone, MalcolmUtil.GetResourceString( "resStrFrontMic" ) );
+                AddRadioButton( spnlMixerInputDevCtrls, (uint)etMultiplexInputs.eMultiplexInputs_FrontPanel_Aux, MalcolmUtil.GetResourceString( "resStrFrontAuxiliary" ) );
+                AddRadioButton( spnlMixerInputDevCtrls, (uint)etMultiplexInputs.eMultiplexInputs_MicIn, MalcolmUtil.GetResourceString( "resStrMic" ) );
+                AddRadioButton( spnlMixerInputDevCtrls, (uint)etMultiplexInputs.eMultiplexInputs_LineIn, MalcolmUtil.GetResourceString( "resStrLineIn" ) );
             }
         }
 
@@ -938,7 +938,7 @@ namespace Meltazo
             if (CurrentMixerControl != null)
             {
                 AControlPoint = CurrentMixerControl.TransformToAncestor(gridMixerMain).Transform(new Point(0, 0));
-                AControlPoint.Y = (double)(Convert.ToInt32(AControlPoint.Y));
+                AControlPoint.Y = Convert.ToInt32(AControlPoint.Y);
                 AControlPoint.Y += 35 - 56;
             }
             else if (gridMixerRecInputDevice.Visibility == Visibility.Visible && btnMixerRecInputDevice.IsChecked == true)
@@ -1172,8 +1172,8 @@ namespace Meltazo
             if (bUseSoundCoreMicBoost && CurrentSndCoreObject != null )
             {
                 double DefaultValue, MinValue, MaxValue, StepSize;
-                UInt32 dwStepCount;
-                if (CurrentSndCoreObject.GetParamInfoRange(MalcolmControlID.MicrophoneBoost, out DefaultValue, out MinValue, out MaxValue, out StepSize, out dwStepCount))
+                UInt32 dwAttribute;
+                if (CurrentSndCoreObject.GetParamInfoRange(MalcolmControlID.MicrophoneBoost, out DefaultValue, out MinValue, out MaxValue, out StepSize, out dwAttribute))
                 {
                     sldrMixerMicBoost.Visibility = Visibility.Visible;
                     sldrMixerMicBoost.MinValue = MinValue;
@@ -1301,8 +1301,8 @@ namespace Meltazo
 
         private void UpdateGlobalMonitorAudioInputEndpoint( string ASrcEndpointID )
         {
-            string szMsg;
-            if ( MalLgcyLib.GetGlobalMonitorAudioInputEndpointStatus( ASrcEndpointID, AudioLibrary.PlaybackEndpointID, out szMsg ) )
+            string szEncoding;
+            if ( MalLgcyLib.GetGlobalMonitorAudioInputEndpointStatus( ASrcEndpointID, AudioLibrary.PlaybackEndpointID, out szEncoding ) )
             {
                 ckboxMixerMicListen.IsChecked = true;
             }
