@@ -66,7 +66,7 @@ namespace Meltazo
             if (i >= 0)
             {
                 bListAMD = true;
-                HotKeyObjectList.Add(new HotKeyObject(HotKeyObjectList.Count, new HotKeyInfo { TaskID = hkList[i].TaskID, IsEnabled = hkList[i].IsEnabled, ModifierKey = hkList[i].ModifierKey, VirtualKey = hkList[i].VirtualKey, IsRegistered = hkList[i].IsRegistered, EndpointID = hkList[i].EndpointID }));
+                HotKeyObjectList.Add(new HotKeyObject(HotKeyObjectList.Count, new HotKeyInfo { TaskID = hkList[i].TaskID, IsEnabled = hkList[i].IsEnabled, ModifierKey = hkList[i].ModifierKey, InputKey = hkList[i].InputKey, IsRegistered = hkList[i].IsRegistered, EndpointID = hkList[i].EndpointID }));
             }
             else
                 HotKeyObjectList.Add(new HotKeyObject(HotKeyObjectList.Count, new HotKeyInfo { TaskID = HotKeyTask.ScoutModeOn, IsEnabled = true, IsRegistered = (uint)MalcolmLegacy.S_FALSE, EndpointID = HotKeyEndpointID }));
@@ -75,7 +75,7 @@ namespace Meltazo
             if (i >= 0)
             {
                 bListAAD = true;
-                HotKeyObjectList.Add(new HotKeyObject(HotKeyObjectList.Count, new HotKeyInfo { TaskID = hkList[i].TaskID, IsEnabled = hkList[i].IsEnabled, ModifierKey = hkList[i].ModifierKey, VirtualKey = hkList[i].VirtualKey, IsRegistered = hkList[i].IsRegistered, EndpointID = hkList[i].EndpointID }));
+                HotKeyObjectList.Add(new HotKeyObject(HotKeyObjectList.Count, new HotKeyInfo { TaskID = hkList[i].TaskID, IsEnabled = hkList[i].IsEnabled, ModifierKey = hkList[i].ModifierKey, InputKey = hkList[i].InputKey, IsRegistered = hkList[i].IsRegistered, EndpointID = hkList[i].EndpointID }));
             }
             else
                 HotKeyObjectList.Add(new HotKeyObject(HotKeyObjectList.Count, new HotKeyInfo { TaskID = HotKeyTask.ScoutModeOff, IsEnabled = true, IsRegistered = (uint)MalcolmLegacy.S_FALSE, EndpointID = HotKeyEndpointID }));
@@ -101,8 +101,8 @@ namespace Meltazo
             List<HotKeyInfo> hkList = new List<HotKeyInfo>();
             for (int i = 0; i < HotKeyObjectList.Count; i++)
             {
-                if ((HotKeyObjectList[i].HotKeyModifierKey != 0) && (HotKeyObjectList[i].HotKeyVirtualKey != 0))
-                    hkList.Add(new HotKeyInfo { EndpointID = HotKeyEndpointID, IsEnabled = (ckboxHotKeyEnable.IsChecked == true) ? true : false, ModifierKey = HotKeyObjectList[i].HotKeyModifierKey, VirtualKey = HotKeyObjectList[i].HotKeyVirtualKey, TaskID = HotKeyObjectList[i].HotKeyTastID });
+                if ((HotKeyObjectList[i].HotKeyModifierKey != 0) && (HotKeyObjectList[i].HotKeyInputKey != 0))
+                    hkList.Add(new HotKeyInfo { EndpointID = HotKeyEndpointID, IsEnabled = (ckboxHotKeyEnable.IsChecked == true) ? true : false, ModifierKey = HotKeyObjectList[i].HotKeyModifierKey, InputKey = HotKeyObjectList[i].HotKeyInputKey, TaskID = HotKeyObjectList[i].HotKeyTastID });
             }
             if (hkList.Count > 0)
             {
@@ -205,9 +205,9 @@ namespace Meltazo
                 {
                     HotKeyObjectList[i].HotKeyModifierKey = m;
                     if (!((rKey == Key.LeftShift) || (rKey == Key.RightShift) || (rKey == Key.LeftCtrl) || (rKey == Key.RightCtrl) || (rKey == Key.LeftAlt) || (rKey == Key.RightAlt) || (rKey == Key.LWin) || (rKey == Key.RWin)))
-                        HotKeyObjectList[i].HotKeyVirtualKey = (uint)rKey;
+                        HotKeyObjectList[i].HotKeyInputKey = (uint)rKey;
                     else
-                        HotKeyObjectList[i].HotKeyVirtualKey = 0;
+                        HotKeyObjectList[i].HotKeyInputKey = 0;
                 }
             }
             catch
@@ -252,9 +252,9 @@ namespace Meltazo
             if ((AIndex >= 0) && (AIndex < HotKeyObjectList.Count))
             {
                 if (HotKeyObjectList[AIndex].HotKeyModifierKey == 0)
-                    HotKeyObjectList[AIndex].HotKeyVirtualKey = 0;
+                    HotKeyObjectList[AIndex].HotKeyInputKey = 0;
 
-                if (HotKeyObjectList[AIndex].HotKeyVirtualKey == 0)
+                if (HotKeyObjectList[AIndex].HotKeyInputKey == 0)
                     HotKeyObjectList[AIndex].HotKeyModifierKey = 0;
             }
         }
@@ -341,15 +341,15 @@ namespace Meltazo
             }
         }
 
-        public uint HotKeyVirtualKey
+        public uint HotKeyInputKey
         {
             get
             {
-                return hkInfo.VirtualKey;
+                return hkInfo.InputKey;
             }
             set
             {
-                hkInfo.VirtualKey = value;
+                hkInfo.InputKey = value;
                 OnPropertyChanged("HotKeySequence");
             }
         }

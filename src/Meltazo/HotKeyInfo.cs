@@ -41,7 +41,7 @@ namespace Meltazo
         }
 
         
-        public uint VirtualKey
+        public uint InputKey
         {
             get
             {
@@ -126,11 +126,11 @@ namespace Meltazo
                 {
                     text = text + MalcolmUtil.GetResourceString("resStrKeyAlt") + " + ";
                 }
-                if (VirtualKey == 0)
+                if (InputKey == 0)
                 {
                     return text;
                 }
-                return text + ((Key)VirtualKey).ToString();
+                return text + ((Key)InputKey).ToString();
             }
         }
 

@@ -118,7 +118,7 @@ namespace Meltazo
                         HotKeyInfo hotKeyInfo = new HotKeyInfo();
                         hotKeyInfo.TaskID = (HotKeyTask)hotKeys[i].nTaskID;
                         hotKeyInfo.ModifierKey = hotKeys[i].nModifiers;
-                        hotKeyInfo.VirtualKey = (uint)KeyInterop.KeyFromVirtualKey((int)hotKeys[i].nVirtKey);
+                        hotKeyInfo.InputKey = (uint)KeyInterop.KeyFromVirtualKey((int)hotKeys[i].nVirtKey);
                         hotKeyInfo.IsEnabled = hotKeys[i].nEnableKey == 1;
                         hotKeyInfo.IsRegistered = hotKeys[i].nRegisterResult;
                         hotKeyInfo.EndpointID = hotKeys[i].szEPID;
@@ -156,7 +156,7 @@ namespace Meltazo
                 hotKeys[i] = default(HKDetectLibrary.CTHOTKEY);
                 hotKeys[i].nTaskID = (uint)AHKInfoList[i].TaskID;
                 hotKeys[i].nModifiers = AHKInfoList[i].ModifierKey;
-                hotKeys[i].nVirtKey = (uint)KeyInterop.VirtualKeyFromKey((Key)AHKInfoList[i].VirtualKey);
+                hotKeys[i].nVirtKey = (uint)KeyInterop.VirtualKeyFromKey((Key)AHKInfoList[i].InputKey);
                 hotKeys[i].nEnableKey = ((!AHKInfoList[i].IsEnabled) ? 0u : 1u);
                 hotKeys[i].szEPID = AEndpointID;
             }
@@ -190,7 +190,7 @@ namespace Meltazo
                         {
                             AHKInfoList[j].TaskID = (HotKeyTask)hotKeys[j].nTaskID;
                             AHKInfoList[j].ModifierKey = hotKeys[j].nModifiers;
-                            AHKInfoList[j].VirtualKey = (uint)KeyInterop.KeyFromVirtualKey((int)hotKeys[j].nVirtKey);
+                            AHKInfoList[j].InputKey = (uint)KeyInterop.KeyFromVirtualKey((int)hotKeys[j].nVirtKey);
                             AHKInfoList[j].IsEnabled = hotKeys[j].nEnableKey == 1;
                             AHKInfoList[j].IsRegistered = hotKeys[j].nRegisterResult;
                             AHKInfoList[j].EndpointID = hotKeys[j].szEPID;

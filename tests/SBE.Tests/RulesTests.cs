@@ -80,7 +80,7 @@ namespace SBE.Tests
         [Fact]
         public void HotKeyShowsModifiersInOrderThenTheKey()
         {
-            HotKeyInfo all = new HotKeyInfo { ModifierKey = 1 | 2 | 4, VirtualKey = (uint)Key.S };
+            HotKeyInfo all = new HotKeyInfo { ModifierKey = 1 | 2 | 4, InputKey = (uint)Key.S };
             HotKeyInfo altOnly = new HotKeyInfo { ModifierKey = 1 };
 
             Assert.Equal("resStrKeyCtrl + resStrKeyShift + resStrKeyAlt + S", all.KeySequence);
