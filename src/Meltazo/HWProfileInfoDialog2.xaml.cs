@@ -18,13 +18,13 @@ namespace Meltazo
         {
             switch (AProfileIndex)
             {
-                case 2:
+                case (uint)etProfileCategory.Music:
                     rbtnInfoMusic.IsChecked = true;
                     break;
-                case 1:
+                case (uint)etProfileCategory.Movie:
                     rbtnInfoMovie.IsChecked = true;
                     break;
-                case 3:
+                case (uint)etProfileCategory.Gaming:
                     rbtnInfoGame.IsChecked = true;
                     break;
             }
@@ -33,9 +33,9 @@ namespace Meltazo
 
         private void HWProfileInfo2Window_Loaded(object sender, RoutedEventArgs e)
         {
-            lblInfoMusic.Content = MalcolmHWProfileUtil.GetHWProfileName(2).ToUpper();
-            lblInfoMovie.Content = MalcolmHWProfileUtil.GetHWProfileName(1).ToUpper();
-            lblInfoGame.Content = MalcolmHWProfileUtil.GetHWProfileName(3).ToUpper();
+            lblInfoMusic.Content = MalcolmHWProfileUtil.GetHWProfileName((int)etProfileCategory.Music).ToUpper();
+            lblInfoMovie.Content = MalcolmHWProfileUtil.GetHWProfileName((int)etProfileCategory.Movie).ToUpper();
+            lblInfoGame.Content = MalcolmHWProfileUtil.GetHWProfileName((int)etProfileCategory.Gaming).ToUpper();
         }
 
         private void gridHWProfileInfo_MouseDown(object sender, MouseButtonEventArgs e)
